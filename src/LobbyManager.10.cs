@@ -1,0 +1,346 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public partial class LobbyManager : MonoBehaviour
+{
+    public static readonly string SceneNameMenu = "DemoWorker-Scene";
+    public static string SceneNameGame = "DemoWorkerGame-Scene";
+
+    public enum CAMERATYPE
+    {
+        MAIN = 0,
+        SUB,
+    }
+
+    public enum POPUPSTATE
+    {
+        NONE = 0,
+        COUNTRY,
+        GETGOLD,                    // 골드 부족
+        BUYGOLD,                    // 골드 구매
+        BUYGEM,                     // 젬 구매
+        NOMATCH,
+        UNLOCK,                     // 잠금해제
+        NICKNAME,                   // 닉네임
+        USEDEVICE,                  // 디바이스 구별
+        BADUSER,
+        LOGOUT,
+    }
+
+    public enum POPUPTYPE
+    {
+        NONE = 0,
+        YESNO,
+        OK,
+    }
+
+    public class ButtonEntry
+    {
+        public GAMEBUTTON   button;
+        public string       inputName;
+        public bool         held;
+    }
+
+    public enum PLAYERTYPE
+    {
+        USA,
+        RUSSIA,
+    }
+
+    public enum GAMEBUTTON
+    {
+        FIRE,
+        MELEE,
+        SCOPE,
+        GRENADE,
+        RANK,
+        COVER,
+        CROUCH,
+        SPRINT,
+        GEAR,
+        PAUSE,
+        MAX
+    }
+
+    public enum MAINMENU
+    {
+        GARAGE,
+        UPGRADE,
+        SKILLS,
+        STORE,
+        BATTLES,
+        SETTING,
+        RANK,
+        MAX
+    }
+
+    #region private 변수
+
+    private class LobbyItem
+    {
+        public int                   key;
+        public int                   tabId;
+        public int                   selected;
+        public int                   count;
+        public Rect                  rect;
+        public string                label;
+        public string                subLabel;
+        public Texture2D             icon;
+        public Dictionary<int, bool> tankOptions;
+    }
+
+    private class LobbyMap
+    {
+        public int                  key;
+        public Rect                 rect;
+        public string               label;
+        public string               subLabel;
+        public Texture2D            icon;
+    }
+
+    #endregion
+
+    public void ShowPurchaseFailed()
+    {
+        ShowPopup(POPUPTYPE.OK, "In-app purchase Failed");
+        AAAAAAAAAAAAAAqt = "Please try again later";
+        AAAAAAAAAAAAAAAAAAAAApy = m_imgList[14];
+    }
+
+    // 네트워크 그룹에 정보 셋팅
+    private void SetNetworkInfo()
+    {
+        // Without a local player there is nothing to publish to, so no loadout or stats are set.
+        if( NetworkClient.player == null )
+            return;
+
+        // Slots 0 and 1 come from the same country code; slot 0's count is published as the equip
+        // item and slot 1's as the shop item.
+        UserData.ItemSlotEntry pUsaNetworkSlot = UserData.Instance.GetEquipmentSlot(MatchSession.inst.GetCountryCode(), 0);
+        if( pUsaNetworkSlot != null )
+        {
+            Debug.Log("OnPlayerNetworkSlot =" + pUsaNetworkSlot.Count);
+            ItemUtil.SetEquipItem(NetworkClient.player, pUsaNetworkSlot.Count);
+        }
+
+        UserData.ItemSlotEntry pRusNetworkSlot = UserData.Instance.GetEquipmentSlot(MatchSession.inst.GetCountryCode(), 1);
+        if( pRusNetworkSlot != null )
+        {
+            ItemUtil.SetShopItem(NetworkClient.player, pRusNetworkSlot.Count);
+        }
+
+        // Team starts as none, and kill, death, score and assist are zeroed so each match begins
+        // from zero for this player.
+        TeamResolver.SetTeam(NetworkClient.player, PunTeams.Team.none);
+
+        ItemUtil.SetKill(NetworkClient.player, 0);
+        ItemUtil.SetDeath(NetworkClient.player, 0);
+        ItemUtil.SetScore(NetworkClient.player, 0);
+        ItemUtil.SetAssist(NetworkClient.player, 0);
+
+        ItemUtil.SetCountry(NetworkClient.player, AAAAAAAAAAAAAAAAqq);
+
+        ItemUtil.SetTitleItem(NetworkClient.player, UserData.Instance.ReturnCurrentUsedTitle());
+    }
+    
+    // A new room was created
+    public void OnJoinedRoom()
+    {
+        Debug.Log("OnJoinedRoom");
+    }
+
+    // No new room could be created
+    public void OnPhotonCreateRoomFailed()
+    {
+        ErrorDialog = "Error: Can't create room (room name maybe already used).";
+        Debug.Log("OnPhotonCreateRoomFailed got called. This can happen if the room exists (even if not visible). Try another room name.");
+    }
+
+    // No room was joined 
+    public void OnPhotonJoinRoomFailed( object[] cause  )
+    {
+        // This reads cause[1], so the array must hold at least two entries or this throws.
+        ErrorDialog =  "Error: Can't join room (full or unknown room name). " + cause[1];
+        Debug.Log("OnPhotonJoinRoomFailed got called. This can happen if the room is not existing or full or closed.");
+    }
+
+    // No matching room found to join
+    public void OnPhotonRandomJoinFailed()
+    {
+        ErrorDialog = "Error: Can't join random room (none found).";
+        Debug.Log("OnPhotonRandomJoinFailed got called. Happens if no room is available (or all full or invisible or closed). JoinrRandom filter-options can limit available rooms.");
+        // A failed random join falls back to creating a room, so the player does not stay in the
+        // lobby.
+        CreateRoom();
+    }
+
+    // A new room was created. Called locally when you created a room
+    public void OnCreatedRoom()
+    {
+        Debug.Log("OnCreatedRoom");
+        switch(AAAAAAAAAAAAAAAAAAAArd)
+        {
+            case 0:
+                SceneNameGame = "WorldWar_01";
+                break;
+            case 1:
+                SceneNameGame = "WorldWar_03";
+                break;
+            case 2:
+                SceneNameGame = "WorldWar_04";
+                break;
+        }
+
+        SceneNameGame = "Room";
+        LoadingScreen.Instance.LoadScene(SceneNameGame);
+    }
+
+    //called after Disconnection from Photon when the virtual room is exited
+    public void OnDisconnectedFromPhoton()
+    {
+        Debug.Log("Disconnected from Photon.");
+    }
+
+    // called when the connection to the photon master got established but failed afterwards.
+    public void OnFailedToConnectToPhoton(object parameters)
+    {
+        AAAAAAAAAAAAAAAAAAAgb = true;
+        Debug.Log("OnFailedToConnectToPhoton. StatusCode: " + parameters + " ServerAddress: " + NetworkClient.ServerAddress);
+    }
+    
+    // Called when connected to the master - Joins the lobby or if you don't want this - something else.
+    public void OnConnectedToMaster()
+    {
+        Debug.Log("As OnConnectedToMaster() got called, the PhotonServerSetting.AutoJoinLobby must be off. Joining lobby by calling PhotonNetwork.JoinLobby().");
+        // The log assumes AutoJoinLobby is off, so the lobby is joined here by hand after the
+        // master connection.
+        NetworkClient.JoinLobby();
+    }
+
+    // This is useful usually so that we can show how many players we have on the servers. You would call this a few times, unlike the initial value which we call only once when this game scene loads
+    public void OnLobbyStatisticsUpdate()
+    {
+        string logSrt = NetworkClient.countOfPlayers.ToString() + " Players Online";
+        Debug.Log(logSrt);
+    }
+
+    void OnApplicationQuit()
+    {
+        OnLobbyStatisticsUpdate();
+    }
+
+    private void ServerConnect()    // 서버에 접속하는 함수
+    {
+        // The connect runs as a coroutine so it can span several frames without blocking the menu.
+        StartCoroutine(NetworkCoroutines.inst.ConnectToPhoton());
+    }
+
+    /// <summary>
+    /// A one-finger touch drags the list, and a flick on release starts inertia that decays
+    /// linearly to zero over inertiaDuration. With zero or two or more fingers, only the inertia
+    /// runs and any pending row tap is dropped.
+    /// </summary>
+    private void MoveScrollInCircle()
+    {
+        if (Input.touchCount != 1)
+        {
+            // -1 means no row is waiting to be selected.
+            AAAAAAAAAAAAAAAcp = -1;
+            if (AAAAAAAAAAAAAAAAAch != 0)
+            {
+                // Compute how far along the inertia has progressed, as a proportional of max inertia
+                float t = (Time.time - AAAAAAAAAAAAAAAcq) / inertiaDuration;
+
+                // If we've gone too far past the background limits, reverse direction of speed
+                if (scrollPosition.y <= 0 || scrollPosition.y >= numRows * rowSize.y - AAAAAAAAAAAAAAAcr.y)
+                    AAAAAAAAAAAAAAAAAch = -AAAAAAAAAAAAAAAAAch;
+
+                // Lerp interpolates between 2 values, used here to make speed less as the removeal becomes more recent
+                float easedSpeed = Mathf.Lerp(AAAAAAAAAAAAAAAAAch, 0, t);
+                // The speed falls linearly with t, e.g. a flick of 800 at t = 0.5 moves 400 per
+                // second, and at t = 1 it stops.
+                scrollPosition.y += easedSpeed * Time.deltaTime;
+
+                // cancel inertial movement at end
+                if (t >= 1.0f)
+                    AAAAAAAAAAAAAAAAAch = 0;
+            }
+        }
+        else
+        {
+            Touch touch = Input.touches[0];
+            bool touchInWindow = ScrollWindowContainsTouchPoint(touch.position);
+            if (touch.phase == TouchPhase.Began && touchInWindow)
+            {
+                // handle initial start only
+                AAAAAAAAAAAAAAAcp = CalculateRowFromTouchPosition(touch.position);
+                // A new touch stops any running inertia.
+                AAAAAAAAAAAAAAAAAch = 0;
+            }
+            else if (touch.phase == TouchPhase.Canceled || !touchInWindow)
+            {
+                // touch is no longer on display area, cancel any inertial panning
+                AAAAAAAAAAAAAAAcp = -1;
+            }
+            else if (touch.phase == TouchPhase.Moved && touchInWindow)
+            {
+                // Any movement cancels the pending tap, so a drag never selects a row.
+                AAAAAAAAAAAAAAAcp = -1;
+                // handle manual touch movement
+                scrollPosition.y += touch.deltaPosition.y;
+            }
+            else if (touch.phase == TouchPhase.Ended)
+            {
+                // Only a touch that began in the window and ended without moving still holds a
+                // row, and that counts as a selection.
+                if (AAAAAAAAAAAAAAAcp > -1 && touchInWindow)
+                    Debug.Log("Player selected row " + AAAAAAAAAAAAAAAcp);
+                else
+                {
+                    // handle touch release
+                    if (Mathf.Abs(touch.deltaPosition.y) >= 10)
+                        AAAAAAAAAAAAAAAAAch = (int)(touch.deltaPosition.y / touch.deltaTime);
+                    // The flick speed is pixels per second, e.g. 20 px in a 0.02 s frame gives
+                    // 1000. A last-frame move under 10 px keeps the earlier speed, but the inertia
+                    // clock restarts either way.
+                    AAAAAAAAAAAAAAAcq = Time.time;
+                }
+            }
+        }
+    }
+
+    private class ItemCount
+    {
+        public int      key;
+        public int      count;
+    }
+
+    /// <summary>
+    /// The touch y is flipped from bottom-up to top-down, offset by the scroll and divided by the
+    /// row height. For example, screen 1000, touch y 700, scroll 100 and row 80 give (300+100)/80 =
+    /// row 5. The result is capped at numRows.
+    /// </summary>
+    private int CalculateRowFromTouchPosition(Vector2 pos)
+    {
+        float yPos = Screen.height - pos.y;
+
+        // take into consideration how far we have scrolled
+        yPos += scrollPosition.y;
+
+        // calculate base on y touch position which row this touch is for, assumes 1 column
+        int row = (int)(yPos / rowSize.y);
+
+        // cap rows at maximum row index
+        row = Mathf.Min(row, numRows);
+
+        return row;
+    }
+
+    private bool ScrollWindowContainsTouchPoint(Vector2 point)
+    {
+        // The y is flipped to a top-left origin to match the window rect.
+        Vector2 correctedPoint = new Vector2(point.x, Screen.height - point.y);
+        Rect correctRect = new Rect(AAAAAAAAAAAAAAAAcv.x, AAAAAAAAAAAAAAAAcv.y, AAAAAAAAAAAAAAAcr.x, AAAAAAAAAAAAAAAcr.y);
+        return correctRect.Contains(correctedPoint);
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class PlayerCamera : MonoBehaviour
+{
+    private CameraFilterPack_Color_GrayScale m_cfpGrayScale;
+
+	// Use this for initialization
+	void Start ()
+    {
+        // The filter is added at runtime and disabled at once, so the camera starts in colour.
+        m_cfpGrayScale = gameObject.AddComponent(typeof(CameraFilterPack_Color_GrayScale)) as CameraFilterPack_Color_GrayScale;
+
+        SetGrayScaleEnabled(false);
+    }
+
+    public void SetGrayScaleEnabled(bool bIsTrue)
+    {
+        // The null check lets this be called before Start has run.
+        if (m_cfpGrayScale != null)
+            m_cfpGrayScale.enabled = bIsTrue;
+    }
+}

@@ -1,0 +1,853 @@
+using UnityEngine;
+using Photon;
+
+public partial class PlayerNode : Photon.MonoBehaviour
+{
+	public void BeginMelee()
+	{
+		if (waterState >= WATERSTATE.WATERUNDER)
+			return;
+
+		if (isBlockingAim)
+			return;
+
+		if (m_idxMotion == -825361010)
+			return;
+
+		if(m_bUser && isInCover)
+			return;
+
+		FSM_Move.SendEvent ("toMelee");
+
+		isMeleeActive = true;
+		healthRegenRate = 0;
+
+		UpdateAnimatorMotion ();
+		UpdateMotionEffects ();
+
+		attackIndex = Random.Range(0, attackVariantCount);
+		SetWeaponNumber(attackIndex);
+	}
+
+	public void TryMeleeStrike()
+	{
+		isMeleeActive = false;
+		PlayerNode pNearPlayer = PlayerManager.inst.FindNearbySoldier (this, 2.2f, true);
+		
+		Debug.Log("pNearPlayer = " + pNearPlayer);
+		if (pNearPlayer != null)
+		{
+			Vector3 pMyPos = this.transform.position;
+			Vector3 pLeft = pMyPos + this.transform.right + new Vector3(0, 1, 0);
+			Vector3 pRight = pMyPos - this.transform.right + new Vector3(0, 1, 0);
+			
+			Plane pPlane = new Plane(pMyPos, pLeft, pRight);
+			
+			if(true == pPlane.GetSide(pNearPlayer.GetPosition()))
+			{
+				Vector3 pPoint = pMyPos;
+				Vector3 pNextP1 = pPoint + this.transform.forward * 1 - transform.right * 1.5f;
+				Vector3 pNextP2 = pNextP1 + new Vector3(0, 1, 0);
+				
+				Plane pPlane2 = new Plane(pPoint, pNextP1, pNextP2);
+				if(false==pPlane2.GetSide(pNearPlayer.GetPosition()))
+				{
+					Vector3 pNextP3 = pNextP1 + this.transform.right * 3;
+					Vector3 pNextP4 = pNextP3 + new Vector3(0, 1, 0);
+					
+					Plane pPlane3 = new Plane(pPoint, pNextP3, pNextP4);
+					if(true==pPlane3.GetSide(pNearPlayer.GetPosition()))
+					{
+						SpawnBloodFx (pNearPlayer);
+					
+						pNearPlayer.HandleHit(GetPosition(), 50);
+						
+
+						PhotonView pView = pNearPlayer.gameObject.GetComponent<PhotonView>();
+
+						if(photonView.isMine)
+						{
+							float fPower = UserData.Instance.GetMeleePower((int)m_idxClass, attackIndex);
+							Debug.Log("Melee Power = " + fPower);
+							photonView.RPC("OnMeleeRPC", PhotonTargets.Others, photonView.viewID, pView.viewID, fPower);
+
+							if(cameraManager != null)
+							{
+								cameraManager.OnShootShake(40.0f);
+							}
+						}
+					}
+				}
+			}
+		}
+	}
+	[PunRPC]
+	void OnMeleeRPC( int viewID, int targetID, float fPower )
+	{
+		if(viewID < 0 )
+			return;
+
+		Debug.Log ("OnMeleeRPC = " + viewID + " / " + targetID);
+
+
+		// view에서 player를 찾아. 총 쏴. 
+		PhotonView pView;
+		pView = PhotonView.Find (viewID);
+		if (pView == null)
+			return;
+		
+		PlayerNode pPlayer = pView.gameObject.GetComponent<PlayerNode> ();
+		if (pPlayer == null)
+			return;
+
+		if(targetID < 0)
+			return;
+		
+		PhotonView pTargetView;
+		pTargetView = PhotonView.Find (targetID);
+		
+		if(pTargetView == null)
+			return;
+		
+		PlayerNode pHurtPlayer = pTargetView.gameObject.GetComponent<PlayerNode> ();
+		if (pHurtPlayer == null)
+			return;
+
+		pHurtPlayer.TakeDamage (fPower,pPlayer,DAMAGETYPE.MELEE);
+		
+		SpawnBloodFx (pHurtPlayer);
+
+		pHurtPlayer.HandleHit(pPlayer.GetPosition(), fPower);
+	}
+
+	// 이건, 마지막 시선 방향 tr로 물어보는 거임. 
+	public bool TryShotgunAttack( float fPower, PlayerNode pAtkPlayer, string sName )
+	{
+		float fRange = 10.0f;
+		PlayerNode pNearPlayer = PlayerManager.inst.FindNearbySoldier (this, fRange, true);
+
+		if (pNearPlayer != null)
+		{
+			// sniper일경우 벽 체크를 한 번 더 해 주다.
+			if(sName =="CoverBox")
+			{
+				float fD1 = Vector3.Distance(FSM_Gun.transform.position, GetHitPoint());
+				float fD2 = Vector3.Distance(FSM_Gun.transform.position, pNearPlayer.GetPosition());
+				
+				if(fD1 < fD2)
+				{
+					return false;
+				}
+			}
+
+			Debug.Log ("OnShotgunAttack = " + fPower);
+
+			Transform tr = FSM_Gun.transform;
+			Vector3 pPoint = tr.position - tr.forward * 1;
+
+			Vector3 pNextP1 = pPoint + tr.right + new Vector3 (0, 1, 0);
+			Vector3 pNextP2 = pPoint - tr.right + new Vector3 (0, 1, 0);
+			
+			Plane pPlane = new Plane (pPoint, pNextP1, pNextP2);
+			if (false == pPlane.GetSide (pNearPlayer.GetPosition ()))
+				return false;
+			
+			Debug.Log ("OnShotgunAttack2 = " + fPower);
+			
+			Vector3 pNextP3 = pPoint + tr.forward * 2 - FSM_Gun.transform.right * 2;
+			Vector3 pNextP4 = pNextP3 + new Vector3 (0, 1, 0);
+			
+			Plane pPlane2 = new Plane (pPoint, pNextP3, pNextP4);
+			
+			if (pPlane2.GetSide (pNearPlayer.GetPosition ()))
+				return false;
+			
+			Vector3 pNextP5 = pNextP3 + tr.right * 4;
+			Vector3 pNextP6 = pNextP5 + new Vector3 (0, 1, 0);
+			
+			Plane pPlane3 = new Plane (pPoint, pNextP5, pNextP6);
+			Debug.Log ("OnShotgunAttack3 = " + fPower);
+			if (false == pPlane3.GetSide (pNearPlayer.GetPosition ()))
+				return false;
+			
+			Debug.Log ("OnShotgunAttack4 = " + fPower);
+			
+			float dis = (pNearPlayer.GetPosition () - pPoint).magnitude;
+			
+			Vector3 pFrontP1 = pPoint + tr.forward + tr.up;
+			Vector3 pFrontP2 = pPoint + tr.forward - tr.up;
+			
+			Plane pPlaneFront = new Plane (pPoint, pFrontP1, pFrontP2);
+			
+			bool bFrontDir = pPlaneFront.GetSide (pNearPlayer.GetPosition ());
+			
+			Debug.Log ("pPlaneFront= " + bFrontDir);
+			
+			Vector3 pSPoint = tr.position + tr.forward * 0.5f + tr.up * 0.4f;
+			
+			bool bHitSuccess = false;
+			
+			RaycastHit hit;
+			
+			for (int ii = 0; ii < 10; ii ++)
+			{
+				Vector3 fwd = FSM_Gun.transform.forward;
+				
+				fwd = tr.forward;
+				
+				if (bFrontDir) {
+					fwd = fwd + FSM_Gun.transform.right * 0.12f * ii;
+				} else {
+					fwd = fwd - FSM_Gun.transform.right * 0.12f * ii;
+				}
+				
+				fwd.Normalize ();
+				
+				if (Physics.Raycast (pSPoint, fwd, out hit, 100)) {
+					GameObject pTarget = hit.collider.gameObject;
+					string sName2 = pTarget.name;
+					
+					switch (sName2) {
+					case "soldier_1":
+						bHitSuccess = true;
+						break;
+					}
+				}
+				
+				if (bHitSuccess)
+					break;
+				
+				Vector3 pSPoint2 = pSPoint - tr.up * 0.2f;
+				
+				fwd = fwd + FSM_Gun.transform.up * 0.15f * ii;
+				
+				fwd.Normalize ();
+				
+				if (Physics.Raycast (pSPoint2, fwd, out hit, 100)) {
+					GameObject pTarget = hit.collider.gameObject;
+					string sName2 = pTarget.name;
+					
+					switch (sName2) {
+					case "soldier_1":
+						bHitSuccess = true;
+						break;
+					}
+				}
+				
+				if (bHitSuccess)
+					break;
+			}
+			
+			if (hasAimAssist) {
+				bHitSuccess = true;
+			}
+
+			if (false == bHitSuccess)
+				return false;
+
+			///-------------------
+			if(dis < fRange)
+			{
+				float fR = (fRange - dis) / fRange;
+				float fAddPower = fPower * fR * 2.5f;
+				fPower = fAddPower;
+
+				Debug.Log("fAddPower = " + fAddPower + " / distance : " + dis);
+
+				if(fPower > 200)
+					fPower = 200;
+			}
+			///-------------------
+			
+			
+			
+			Debug.Log ("OnShotgunAttack5 = " + fPower + "/" + pAtkPlayer);
+			
+			int idTarget = -1;
+			if (pNearPlayer != null) {
+				PhotonView pView = pNearPlayer.gameObject.GetComponent<PhotonView> ();
+				idTarget = pView.viewID;
+			}
+
+			if (true == photonView.isMine) {
+				photonView.RPC ("OnShootRPC", PhotonTargets.All, photonView.viewID, idTarget, fPower, false, GetHitPoint());
+			}
+			return true;
+
+		}
+		return false;
+	}
+
+	//---------------------------
+	// 원거리 , 폭파 
+	//---------------------------
+	[PunRPC]
+	void OnShotgunRPC( int viewID, int targetID, float fPower )
+	{
+		if(viewID < 0 )
+			return;
+
+		Debug.Log ("OnShotgunRPC = " + viewID + " / " + targetID);
+		// view에서 player를 찾아. 총 쏴. 
+		PhotonView pView;
+		pView = PhotonView.Find (viewID);
+		if (pView == null)
+			return;
+		PlayerNode pPlayer = pView.gameObject.GetComponent<PlayerNode> ();
+		if (pPlayer == null)
+			return;
+
+		if(targetID < 0)
+			return;
+
+		PhotonView pTargetView;
+		pTargetView = PhotonView.Find (targetID);
+
+		if(pTargetView == null)
+			return;
+
+		PlayerNode pHurtPlayer = pTargetView.gameObject.GetComponent<PlayerNode> ();
+		if (pHurtPlayer == null)
+			return;
+
+		pHurtPlayer.TakeDamage (fPower,pPlayer,DAMAGETYPE.WEAPON);
+		
+		if( fPower > 0.0f)
+		{
+			SpawnBloodFx (pHurtPlayer);
+		}
+	}
+
+	void StartHitFlash()
+	{
+		isFlashlightOn = true;
+		
+		flashlightIntensity = 0;
+		if (shaderManager != null) {
+			shaderManager.ApplyShader (ShaderManager.SHADERTYPE.RIM, false);
+		}
+	}
+
+	void SetStandingCollider( bool bEnable = true )
+	{
+		CapsuleCollider pCollider = gameObject.GetComponent<CapsuleCollider> ();
+		if (pCollider == null)
+			return;
+
+		Vector3 pos = pCollider.center;
+		if (bEnable) {
+			pos.y = 1.14f;
+			pCollider.height = 2.3f;
+		} else {
+			pos.y = 0.7f;
+			pCollider.height = 1.35f;
+		}
+		pCollider.direction = 1;
+		pCollider.center = pos;
+	}
+
+	void SetSwimCollider (bool bSquat = true)
+	{
+		CapsuleCollider pCollider = gameObject.GetComponent<CapsuleCollider> ();
+		if (pCollider == null)
+			return;
+		
+		Vector3 pos = pCollider.center;
+		if (bSquat) {
+		    pCollider.direction = 2;
+			pos.y = 0.25f;
+			pCollider.height = 1.7f;
+		} else {
+			pCollider.direction = 1;
+			pos.y = 0.85f;
+			pCollider.height = 1.7f;
+		}
+		
+		pCollider.center = pos;
+	}
+
+	void SetCrouchCollider( bool bAtk = true )
+	{
+		if (isCameraShakeEnabled == bAtk) // 지금 모드가 같으면 스킵
+			return;
+
+		CapsuleCollider pCollider = gameObject.GetComponent<CapsuleCollider> ();
+		if (pCollider == null)
+			return;
+		
+		Vector3 pos = pCollider.center;
+		if (bAtk) {
+			pCollider.direction = 2;
+			pos.y = 1.2f;
+			pCollider.height = 1.7f;
+		} else {
+			pCollider.direction = 1;
+			pos.y = 0.85f;
+			pCollider.height = 1.7f;
+		}
+		
+		pCollider.center = pos;
+
+		isCameraShakeEnabled = bAtk;
+
+	}
+
+	//---------------------------------------------
+	// 최종 파워를 정해본다. HP에 반영하자. 
+	//---------------------------------------------
+	Vector2 GetBodyDamage( PlayerNode pNearPlayer, float fPower)
+	{
+		Vector3 pHead = lastHitPoint;
+
+		// 체크를 하자. 
+		float dis = pHead.y - pNearPlayer.GetTransform().position.y;
+		
+		Debug.Log("GetBodyDamage = " + dis);
+
+
+
+		bool isIdxClass = false;
+
+		switch (pNearPlayer.m_idxMotion) {
+		case 376746856:
+		case 430282409:
+		case 523314404:
+		case 556969549:
+		case 599598952:
+		case 621765631:
+		case 773171826:
+		case 1205243816:
+		case 1273720945:
+		case 1278189245:
+		case 1412923178:
+		case 1503169043:
+		case 1697808197:
+		case 1766529538:
+		case 1956344807:
+		case 1981086402:
+		case 1986972818:
+		case -1913355470:
+		case -1880959035:
+		case -1750051707:
+		case -1666886493:
+		case -1591678912:
+		case -1578053275:
+		case -1439307674:
+		case -1410997927:
+		case -1334755375:
+		case -910048666:
+		case -703806490:
+		case -591720413:
+		case -556828657:
+		case -515986240:
+		case -352328124:
+		case -343310587:
+		case 120178035:
+			isIdxClass = true;			
+			break;
+		}
+
+		bool bHead = false;
+		float addDamage = 0;
+		if (isIdxClass) {
+			if (dis >= 0.87f) {
+				addDamage = fPower * 0.5f;
+				bHead = true;
+			}
+				} else {
+			if (dis >= 1.4f) {
+				addDamage = fPower * 0.5f;
+				bHead = true;
+			}
+
+			if (dis <= 0.5f) {
+				addDamage = -(fPower * 0.3f);
+			}
+				}
+		
+		fPower = fPower + addDamage;
+		return new Vector2(fPower, (bHead)?1:0);
+	}
+
+	//---------------------------
+	// 슈팅 을 컨트롤러에게 실행하도록 한다. 
+	//---------------------------
+	public void Shoot( bool bShoot , bool bExp = false)
+	{
+		Debug.Log("OnShoot = " + bShoot);
+		if (waterState >= WATERSTATE.WATERUNDER)
+			return;
+
+		if (! m_bUser) {
+			gearManager.FireWeapon(-1, 0, false, false);
+
+			FireWeapon(this, true, true);
+
+			return;
+		}
+
+		if (IsDead()) {
+			return;
+		}
+
+		// 수류탄 쉬프트 
+		if(bExp)
+		{
+			if(ammoCount <= 0)
+				return;
+
+			if(isInCover && aimType!=AIMTYPE.TOP)
+				return;
+		}
+		else
+		{
+			if (!IsGearReady())
+				return;
+		}
+
+		if (isActionLocked || isFiring)
+			return;
+
+		if (isClimbing)
+			return;
+
+		if (isInCover && !isAiming)
+			return;
+
+		if (isBlockingAim)
+			return;
+
+		if (isSwitchingGear || isAimLocked)
+			return;
+		
+		switch (m_idxMotion) {
+			case 395189384:
+			case 912428772:
+			case 1872303695:
+			case 1980390644:
+			case 2110663009:
+			case 2112801704:
+			case -2142500783:
+			case -1340002297:
+			case -1281596672:
+			case -825361010:
+			return;
+		}
+
+		float fTemp = gearManager.GetActiveFireDelay ();
+		float accPower = gearManager.GetRandomRoll ();
+
+		fTemp = fTemp * accPower * 0.01f;
+		
+		// 여기서 데미지 적용 해 준다. 
+		PlayerNode pNearPlayer = null;
+
+		string sName = string.Empty;
+
+		if (currentTarget != null) {
+			sName = currentTarget.name;
+			pNearPlayer = currentTarget.GetComponent<PlayerNode> ();
+			if(pNearPlayer!=null)
+			{
+				if(pNearPlayer.IsPlayingSpecialMotion())
+					pNearPlayer = null;
+			}
+		}
+		bool bBackdir = false;
+
+		if (bExp)
+		{
+			fTemp = 500;
+			pNearPlayer = null;
+		}
+		else if (pNearPlayer != null)
+		{
+				Vector2 dirValue = GetBodyDamage (pNearPlayer, fTemp);
+
+				if(dirValue.y > 0.0f)
+				{
+					bBackdir = true;
+				}
+				fTemp = dirValue.x;
+		}
+
+		bool bMissWall = false;
+
+		switch(gearManager.GetActiveGearType())
+		{
+		case GearManager.GEARTYPE.SHOTGUN:
+			if(bExp)
+			{
+				// bomb
+				if(cameraManager != null)
+				{
+					cameraManager.OnExplosssionShake(0.05f, 0.005f);
+				}
+			}
+			else
+			{
+				bMissWall = TryShotgunAttack(fTemp, pNearPlayer, sName);
+				fTemp = 0;
+
+				// 카메라 쉐이크 
+				if(cameraManager != null)
+				{
+					cameraManager.OnExplosssionShake(0.1f, 0.1f);
+				}
+			}
+			break;
+		case GearManager.GEARTYPE.SNIPER:
+
+			if(cameraManager != null)
+			{
+				cameraManager.OnExplosssionShake(0.15f, 0.1f);
+			}
+			break;
+		default:
+			if(cameraManager != null)
+			{
+				cameraManager.OnExplosssionShake(0.1f, 0.01f);
+			}
+			break;
+		}
+
+		if (gearManager.GetActiveGearType() == GearManager.GEARTYPE.SNIPER && isAiming) {
+			SetAim(false, false);
+		}
+
+		int viewId = -1;
+		if (pNearPlayer != null) {
+			PhotonView pView = pNearPlayer.gameObject.GetComponent<PhotonView> ();
+			viewId = pView.viewID;
+		}
+
+		if (!bExp) {
+			gearManager.FireWeapon (viewId, fTemp, bBackdir, bMissWall);
+		}
+		else
+		{
+			ammoCount--;
+			if(ammoCount <= 0)
+				ammoCount = 0;
+
+			SendShootRPC(viewId, 500, bBackdir);
+			return ;
+		}
+
+		animator.SetBool ("IsShoot", true);
+
+		gearManager.AddHeat (600);
+		float fRecoilPower = gearManager.GetActiveRange() * 0.1f;
+		ApplyLookInput (new Vector2 (Random.Range (-fRecoilPower, fRecoilPower), Random.Range (0.0f, fRecoilPower+1)));
+
+		if (!gearManager.IsBurstReady ()) {
+			FireWeapon(this, false, true);
+		}
+		switch (gearManager.GetActiveGearType()) {
+		case GearManager.GEARTYPE.SHOTGUN:
+		case GearManager.GEARTYPE.SNIPER:
+			StopShooting();
+			break;
+		}
+	}
+
+	public void SendShootRPC( int viewId, float powerShot, bool dirBack )
+	{
+		if (photonView.isMine) {
+			photonView.RPC ("OnShootRPC", PhotonTargets.All, photonView.viewID, viewId, powerShot, dirBack, GetHitPoint());
+
+			Debug.Log ("OnSendShoot = " + viewId + "/" + powerShot + "/" + dirBack);
+		}
+	}
+
+	//---------------------------
+	// 슈팅 이펙트 
+	//---------------------------
+	[PunRPC]
+	void OnShootRPC(  int viewID, int targetID, float fPower, bool bHeadShot, Vector3 aimPosition)
+	{
+		if(viewID < 0 )
+			return;
+
+		if (gearManager == null) 
+			return;
+
+		Debug.Log ("PunRPC = " + viewID + " / " + targetID + " / " + fPower);
+
+
+		// view에서 player를 찾아. 총 쏴. 
+		PhotonView pView;
+		pView = PhotonView.Find (viewID);
+		if (pView == null)
+			return;
+		PlayerNode pPlayer = pView.gameObject.GetComponent<PlayerNode> ();
+
+		if (pPlayer == null)
+				return;
+
+		pPlayer.SetHitPoint (aimPosition);
+
+		if (fPower >= 500) { // 수류탄 
+			pPlayer.ThrowGrenade ();
+			PlayerManager.inst.AddGrenade (viewID, fPower);
+		} else {
+			FireWeapon (pPlayer, false, PlayerManager.inst.GetLocalNode() != pPlayer);
+
+
+			if(targetID < 0)
+				return;
+	
+
+			PhotonView pHurt = PhotonView.Find (targetID);
+	
+			if(pHurt == null)
+				return;
+	
+
+			PlayerNode pHurtPlayer = pHurt.gameObject.GetComponent<PlayerNode> ();
+			if (pHurtPlayer == null)
+				return;
+
+			if (pPlayer == this) {
+				switch (gearManager.GetActiveGearType()) {
+				case GearManager.GEARTYPE.SHOTGUN:
+					if (cameraManager != null) {
+						cameraManager.OnShootShake (fPower);
+					}
+					break;
+				case GearManager.GEARTYPE.SNIPER:
+					if (cameraManager != null) {
+						cameraManager.OnShootShake (fPower * 0.3f);
+					}
+					break;
+				}
+			}
+			
+
+			// 데미지 처리. 
+            // 자기 팀원이 아닐때만 데미지를 준다. 
+			if ( ! PlayerManager.inst.CanDamageBetween(pPlayer.actorNr, pHurtPlayer.actorNr))
+			{
+				pHurtPlayer.TakeDamage (fPower,pPlayer, (bHeadShot)?DAMAGETYPE.HEAD: DAMAGETYPE.BODY);
+				
+				if( fPower > 0.0f)
+				{
+					SpawnBloodFx (pHurtPlayer);
+				}
+
+				PlayerInfo pUser = PlayerManager.inst.FindNetworkPlayer(pPlayer.actorNr);
+				if(pUser != null)
+				{
+                    int addPoint = (int)(fPower * 0.1f);
+                    if (addPoint > 0)
+                    {
+                        ItemUtil.AddPoint(pUser, addPoint);
+                    }
+				}
+			}
+		}
+	}
+
+	//---------------------------
+	// 슈팅 이펙트 끝남. animator 에서 에클론 해 버린다. 
+	//---------------------------
+	public void StopShooting()
+	{
+		if (!m_bUser)
+			return;
+
+		animator.SetBool ("IsShoot", false);
+
+		if (uxPlayer != null) {
+			if((int)uxPlayer.GetActiveButton()!=0)
+			{
+				gearManager.ResetBurstState ();
+			}
+		}
+	}
+
+	//---------------------------
+	// 슈팅 이펙트 끝남. animator 에서 에클론 해 버린다. 
+	//---------------------------
+	public void EndShootAnimation()
+	{
+		if (!m_bUser)
+			return;
+
+		animator.SetBool ("IsShoot", false);
+	}
+
+	public void SetCameraZoom(bool bPlay)
+	{
+		if (soundNode != null) 
+		{
+			if(bPlay)
+				soundNode.PlayLoopSound( 0 );
+			else
+				soundNode.StopSound( 0 );
+		}
+	}
+
+	public void SetUnderwater(bool bMoveUp)
+	{
+		if (waterState <= WATERSTATE.WATER)
+			return;
+		bool bDown = animator.GetBool("IsUnderWater");
+		if( bMoveUp)
+		{
+			if(! bDown)
+			{
+				animator.SetBool("IsSwim", false);
+				SetCrouchCollider(false);
+
+				waterState = WATERSTATE.WATERUNDER;
+				animator.SetBool("IsUnderWater", true);
+
+				if(isCameraShifting==false)
+				{
+					cameraLocalStart = new Vector3(0, 0, 0.2f);
+					cameraLocalEnd = cameraLocalStart + new Vector3(0, -1, 0.2f);
+					isCameraShifting = true;
+				}
+			}
+			SetSwimCollider(true);
+		}
+		else
+		{
+			if(bDown)
+			{
+				waterState = WATERSTATE.WATER;
+				animator.SetBool("IsUnderWater", false);
+				
+				if(isCameraShifting==false)
+				{
+					isCameraShifting = true;
+				}
+			}
+			SetSwimCollider(false);
+		}
+	}
+
+	public void SetClimbing( bool bClimb )
+	{
+		if (isInCover) 
+		{
+			return;
+		}
+
+		if (bClimb) {
+			if(!isClimbing)
+			{
+				isJumping = true;
+				burstTimer = 1;
+			}
+		}
+		else
+		{
+			if(isClimbing)
+			{
+				SetSprint(false);
+			}
+		}
+	}
+}

@@ -1,0 +1,800 @@
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+public partial class PlayerNode : Photon.MonoBehaviour
+{
+	public void HandleMoveInput(bool pressed)
+	{
+		// Any water state other than zero ignores the input before isAimingZoom is touched, so
+		// nothing here changes while in water.
+		if ((int)this.waterState > 0)
+		{
+			return;
+		}
+		this.isAimingZoom = pressed;
+		if (this.IsDead())
+		{
+			return;
+		}
+		// The listed motion states swallow the input. One state, while pressed, turns the press
+		// into a slide. All other states fall through to the cover, vault and roll handling.
+		switch (this.m_idxMotion)
+		{
+		case 395189384:
+		case 598914836:
+		case 912428772:
+		case 1872303695:
+		case 1980390644:
+			break;
+		case 785781886:
+			if (pressed)
+			{
+				this.Slide2(false);
+			}
+			break;
+		default:
+			if (this.isCrouched)
+			{
+				return;
+			}
+			if (this.isBlockingAim)
+			{
+				return;
+			}
+			if (this.isBlocked)
+			{
+				if (pressed)
+				{
+					this.SetCover(false, false);
+				}
+				return;
+			}
+			if (this.isInCover)
+			{
+				if (pressed)
+				{
+					// Pushing forward above 0.6 toward vault-capable cover vaults. Any other press
+					// leaves cover.
+					if (this.aimInput.y > 0.6f && this.currentCover.IsVault())
+					{
+						this.Vault(false);
+					}
+					else
+					{
+						this.SetCover(false, false);
+					}
+				}
+				return;
+			}
+			if (pressed)
+			{
+				// Entering cover needs the last ray hit within 4 units and the stick not pushed
+				// sideways or back past 0.6. SetCover still applies its own limit of 3 units.
+				if (!this.isInCover && !this.isCameraLerping && this.lastHitDistance <= 4f)
+				{
+					if (!(this.aimInput.x > 0.6f || this.aimInput.x < -0.6f || this.aimInput.y < -0.6f))
+					{
+						this.SetCover(true, false);
+						this.isWeaponBusy = true;
+					}
+				}
+				this.isJumping = true;
+				this.spreadAngle = 0f;
+				return;
+			}
+			else if (this.spreadAngle > 0f)
+			{
+				if (this.isAiming)
+				{
+					this.SetAim(false, false);
+				}
+				this.isJumping = false;
+				this.spreadAngle = 0f;
+				if (this.m_idxMotion != 2110663009)
+				{
+					this.animator.SetBool("IsRoll", true);
+					this.isBusy = true;
+					this.burstTimer = 0f;
+					this.animator.speed = 1f;
+					return;
+				}
+			}
+			break;
+		}
+	}
+
+	public void SetSprint(bool enable)
+	{
+		if (enable && this.IsDead())
+		{
+			return;
+		}
+		if (this.isAiming)
+		{
+			return;
+		}
+		if (this.isCrouched)
+		{
+			return;
+		}
+		if (this.isBlocked)
+		{
+			return;
+		}
+		if (this.isBlockingAim)
+		{
+			return;
+		}
+		if (this.isInCover)
+		{
+			if (enable)
+			{
+				if (this.aimInput.y > 0.6f && this.currentCover.IsVault())
+				{
+					this.Vault(false);
+				}
+				else
+				{
+					this.SetCover(false, false);
+				}
+			}
+			return;
+		}
+		// The FSM bool is written last, after the early-outs, so a refused sprint leaves the FSM
+		// value unchanged.
+		FsmBool fsmBool = this.FSM_Move.FsmVariables.GetFsmBool("SprintIsPressed");
+		if (enable)
+		{
+			this.isClimbing = true;
+			this.grenadeAngle = 0f;
+			this.animator.SetBool("IsSprint", true);
+			this.FSM_Direction.FsmVariables.GetFsmFloat("InputMagnitude").Value = 1f;
+		}
+		else if (this.isClimbing)
+		{
+			this.isWeaponBusy = true;
+		}
+		fsmBool.Value = enable;
+	}
+
+	public void Slide2(bool remote = false)
+	{
+		if (this.animator == null)
+		{
+			return;
+		}
+		// A local call only works in the slide-ready motion state. Remote calls skip that check
+		// and the camera setup, and they never send an RPC again, which stops echo loops.
+		if (!remote && this.m_idxMotion != 785781886)
+		{
+			return;
+		}
+		if (!remote)
+		{
+			this.isInterrupted = true;
+			this.fireCooldown = 0f;
+			this.cameraLocalStart = Camera.main.transform.localPosition;
+			this.cameraLocalStart.z = 0.2f;
+			// The camera z is pinned to 0.2, and the target drops 1.2 units and moves 0.2 forward.
+			this.cameraLocalEnd = this.cameraLocalStart + new Vector3(0f, -1.2f, 0.2f);
+			if (this.animator != null)
+			{
+				this.animator.speed = 1.5f;
+			}
+		}
+		if (this.animator != null)
+		{
+			this.animator.CrossFade("Slide", 0f);
+		}
+		if (remote)
+		{
+			return;
+		}
+		if (base.photonView.isMine)
+		{
+			base.photonView.RPC("OnSlideRPC", PhotonTargets.Others, new object[]
+			{
+				base.photonView.viewID
+			});
+		}
+	}
+
+	[PunRPC]
+	private void OnSlideRPC(int viewID)
+	{
+		if (viewID < 0)
+		{
+			return;
+		}
+		Debug.Log("OnSlideRPC = " + viewID);
+		// PhotonView.Find can return null for an unknown view, and this line dereferences the
+		// result before the null check on the component.
+		PlayerNode component = PhotonView.Find(viewID).gameObject.GetComponent<PlayerNode>();
+		if (component == null)
+		{
+			return;
+		}
+		component.Slide2(true);
+	}
+
+	private void Vault(bool remote = false)
+	{
+		if (remote)
+		{
+			this.animator.speed = 1.2f;
+			this.isAimLocked2 = true;
+			this.animator.SetBool("IsVault", true);
+			this.animator.CrossFade("Rifle_Vault_1m", 0f);
+			return;
+		}
+		if (this.isInCover)
+		{
+			this.SetCover(false, false);
+			// The player faces into the cover, away from its normal, and is pushed 0.4 units along
+			// the normal before the vault starts with gravity off.
+			Quaternion quaternion = Quaternion.LookRotation(-this.coverNormal);
+			this.SetFacingAngle(quaternion.eulerAngles.y, false);
+			base.transform.eulerAngles = new Vector3(0f, quaternion.eulerAngles.y, 0f);
+			Vector3 vector = base.transform.position;
+			vector += this.coverNormal * 0.4f;
+			base.transform.position = vector;
+			this.animator.speed = 1.2f;
+			this.isAimLocked2 = true;
+			this.animator.SetBool("IsVault", true);
+			this.SetGravity(false);
+			if (base.photonView.isMine)
+			{
+				base.photonView.RPC("OnVaultRPC", PhotonTargets.Others, new object[]
+				{
+					base.photonView.viewID
+				});
+				Debug.Log("Send OnVaultRPC = " + base.photonView.viewID);
+			}
+		}
+	}
+
+	[PunRPC]
+	private void OnVaultRPC(int viewID)
+	{
+		if (viewID < 0)
+		{
+			return;
+		}
+		Debug.Log("OnVaultRPC = " + viewID);
+		PlayerNode component = PhotonView.Find(viewID).gameObject.GetComponent<PlayerNode>();
+		if (component == null)
+		{
+			return;
+		}
+		component.Vault(true);
+	}
+
+	public void Climb(bool remote = false)
+	{
+		if (remote)
+		{
+			// The remote copy only lifts the player by 0.5 and plays the clip. Position and facing
+			// come from the owner's synced transform.
+			base.transform.Translate(0f, 0.5f, 0f);
+			this.animator.CrossFade("Climb2m", 0f);
+			this.damageTaken = 0f;
+			this.isDetected = true;
+			this.animator.speed = 1.2f;
+			return;
+		}
+		if (this.m_idxMotion == -1340002297)
+		{
+			return;
+		}
+		CoverNode component = this.lastHitObject.GetComponent<CoverNode>();
+		// Only HIGH cover within 2 units refreshes the anchor and normal. Otherwise the stored
+		// values from the last cover are used.
+		if (component != null && this.lastHitDistance <= 2f && component.GetVaultType() == CoverNode.VAULTTYPE.HIGH)
+		{
+			component.FindCover(base.transform.position, this.cameraOffset);
+			this.coverAnchor = component.GetCoverPosition();
+			this.coverNormal = component.GetCoverNormal();
+		}
+		// Climbing while crouched only stands the player up, so a second call is needed to climb.
+		if (this.isCrouched)
+		{
+			this.ToggleCrouch();
+			return;
+		}
+		// isDetected is set by the climb itself, so a repeat call during the climb does nothing.
+		if (this.isDetected)
+		{
+			return;
+		}
+		Quaternion quaternion = Quaternion.LookRotation(-this.coverNormal);
+		this.SetFacingAngle(quaternion.eulerAngles.y, false);
+		base.transform.eulerAngles = new Vector3(0f, quaternion.eulerAngles.y, 0f);
+		Vector3 vector = this.coverAnchor;
+		vector += this.coverNormal * 0.3f;
+		base.transform.position = vector;
+		base.transform.Translate(0f, 0.5f, 0f);
+		this.animator.CrossFade("Climb2m", 0f);
+		this.damageTaken = 0f;
+		this.isDetected = true;
+		this.animator.speed = 1.2f;
+		if (base.photonView.isMine)
+		{
+			base.photonView.RPC("OnClimbRPC", PhotonTargets.Others, new object[]
+			{
+				base.photonView.viewID
+			});
+			Debug.Log("RPC OnClimbRPC = " + base.photonView.viewID);
+		}
+	}
+
+	[PunRPC]
+	private void OnClimbRPC(int viewID)
+	{
+		if (viewID < 0)
+		{
+			return;
+		}
+		Debug.Log("OnClimbRPC = " + viewID);
+		PlayerNode component = PhotonView.Find(viewID).gameObject.GetComponent<PlayerNode>();
+		if (component == null)
+		{
+			return;
+		}
+		component.Climb(true);
+	}
+
+	private void SetDown(bool down, bool instant = false)
+	{
+		Debug.Log("OnDown = " + down);
+		if (this.animator == null)
+		{
+			return;
+		}
+		if (down)
+		{
+			this.animator.SetBool("IsDown", down);
+			// Knockdown forces the player out of cover even while aim is blocked. The local user
+			// is turned to face the cover and moved 0.6 units out along its normal.
+			if (this.isInCover || this.isBlocked)
+			{
+				this.SetCover(false, true);
+				if (this.m_bUser)
+				{
+					Quaternion quaternion = Quaternion.LookRotation(-this.coverNormal);
+					this.SetFacingAngle(quaternion.eulerAngles.y, false);
+					base.transform.eulerAngles = new Vector3(0f, quaternion.eulerAngles.y, 0f);
+					Vector3 vector = base.transform.position;
+					vector += this.coverNormal * 0.6f;
+					base.transform.position = vector;
+				}
+			}
+			if (this.isClimbing)
+			{
+				this.SetSprint(false);
+			}
+			this.animator.speed = 2f;
+			this.animator.CrossFade("Monster_Hit_To_Down", 0f);
+			this.isBlockingAim = true;
+			this.isJumping2 = true;
+			this.animator.SetLayerWeight(1, 0f);
+			this.cameraLocalStart = Camera.main.transform.localPosition;
+			this.cameraLocalEnd = this.cameraLocalStart + new Vector3(0f, -1f, 0.2f);
+			if (this.m_bUser)
+			{
+				FxPro component = Camera.main.GetComponent<FxPro>();
+				if (component != null && component.DOFEnabled)
+				{
+					component.DOFParams.FocalLengthMultiplier = 0.85f;
+				}
+				if (this.isAiming)
+				{
+					this.SetAim(false, true);
+				}
+			}
+		}
+		else
+		{
+			this.animator.speed = 2.5f;
+			this.isJumping2 = false;
+			this.verticalAim = 1f;
+			this.animator.SetBool("IsDown", false);
+			this.isRecovering = true;
+			// Instant recovery skips the get-up blend. It restores the speed and the upper-body
+			// layer right away, and it does not release the camera lock.
+			if (instant)
+			{
+				this.isBlockingAim = false;
+				this.isJumping2 = true;
+				this.verticalAim = 0f;
+				this.animator.speed = 1f;
+				this.animator.SetLayerWeight(1, 1f);
+			}
+			FxPro component2 = Camera.main.GetComponent<FxPro>();
+			if (component2 != null && component2.DOFEnabled)
+			{
+				component2.DOFParams.FocalLengthMultiplier = 0.25f;
+			}
+		}
+		// Remote copies run SetDown with instant set to false. Their photonView is not owned
+		// locally, so they do not send the RPC again.
+		if (base.photonView.isMine)
+		{
+			base.photonView.RPC("OnDownRPC", PhotonTargets.Others, new object[]
+			{
+				base.photonView.viewID,
+				down
+			});
+		}
+		if (this.m_bUser && !instant)
+		{
+			this.SetCameraLock(down);
+		}
+	}
+
+	[PunRPC]
+	private void OnDownRPC(int viewID, bool bEnable)
+	{
+		if (viewID < 0)
+		{
+			return;
+		}
+		Debug.Log(string.Concat(new object[]
+		{
+			"OnDownRPC = ",
+			viewID,
+			" / ",
+			bEnable
+		}));
+		PlayerNode component = PhotonView.Find(viewID).gameObject.GetComponent<PlayerNode>();
+		if (component == null)
+		{
+			return;
+		}
+		component.SetDown(bEnable, false);
+	}
+
+	public void SetAim(float value, bool sendEvent = false)
+	{
+		if (this.FSM_Camera == null)
+		{
+			return;
+		}
+		if (sendEvent)
+		{
+			this.FSM_Camera.SendEvent("toAim");
+		}
+		FsmFloat fsmFloat = this.FSM_Camera.FsmVariables.GetFsmFloat("AimAxis");
+		fsmFloat.Value = value;
+	}
+
+	private void Drown()
+	{
+		this.cameraDistance = 0f;
+		this.isCameraDetached = true;
+		if (!this.isCameraShifting)
+		{
+			this.isCameraShifting = true;
+		}
+		if (this.isAiming)
+		{
+			this.SetAim(false, false);
+		}
+		this.SetSwimCollider(false);
+		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_WATER_IMPACT, new Vector3(base.transform.position.x, 0f, base.transform.position.z), null, 0f, 0f, 0f);
+		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BUBBLE, new Vector3(base.transform.position.x, -1f, base.transform.position.z), null, 0f, 0f, 0f);
+		this.soundNode.PlaySound(7, 1f, false, 35f);
+	}
+
+	private void PlayCoverAnimation(PlayerNode.ANISTATE state)
+	{
+		this.FSM_Move.SendEvent("toCover");
+		switch (state)
+		{
+		case PlayerNode.ANISTATE.COVER_L:
+			this.animator.SetBool((!this.isReloading) ? "IsLoL" : "IsHiL", true);
+			this.animator.CrossFade((!this.isReloading) ? "CoverLo_Idle2CoverL" : "CoverHi_Idle2CoverL", 0f);
+			break;
+		case PlayerNode.ANISTATE.COVER_R:
+			this.animator.SetBool((!this.isReloading) ? "IsLoR" : "IsHiR", true);
+			this.animator.CrossFade((!this.isReloading) ? "CoverLo_Idle2CoverR" : "CoverHi_Idle2CoverR", 0f);
+			break;
+		}
+		this.animState = state;
+		this.animator.SetLayerWeight(1, 0f);
+		this.animator.SetLayerWeight(6, 1f);
+	}
+
+	public void ToggleCover()
+	{
+		this.SetCover(!this.isInCover, false);
+	}
+
+	public void SetCover(bool enable, bool force = false)
+	{
+		if (this.animator == null)
+		{
+			return;
+		}
+		if (this.canRagdoll)
+		{
+			return;
+		}
+		if (!force)
+		{
+			if (this.isBlockingAim || this.canRagdoll)
+			{
+				return;
+			}
+		}
+		if (enable)
+		{
+			if (this.fireCooldown > 1f)
+			{
+				return;
+			}
+			PlayerNode.ANISTATE danistate = PlayerNode.ANISTATE.COVER_R;
+			if (this.lastHitObject != null)
+			{
+				if (this.lastHitDistance > 3f)
+				{
+					return;
+				}
+				this.currentCover = this.lastHitObject.GetComponent<CoverNode>();
+				if (this.currentCover != null)
+				{
+					if (!this.currentCover.FindCover(base.transform.position, this.cameraOffset))
+					{
+						this.currentCover = null;
+						return;
+					}
+					if (this.isAiming)
+					{
+						this.SetAim(false, false);
+					}
+					this.coverAnchor = this.currentCover.GetCoverPosition();
+					this.coverNormal = this.currentCover.GetCoverNormal();
+					// Only the vertical gap between the cover anchor and the player is measured,
+					// since the x component is y and the other is zero. A gap of 0.3 or more
+					// rejects the cover and clears currentCover, so standing on a ledge above a
+					// low wall cannot snap into it.
+					float magnitude = new Vector2(this.coverAnchor.y - base.transform.position.y, 0f).magnitude;
+					if (magnitude >= 0.3f)
+					{
+						this.currentCover = null;
+						return;
+					}
+					if (this.currentCover.GetBlend() < 0.5f)
+					{
+						danistate = PlayerNode.ANISTATE.COVER_L;
+					}
+					if (this.currentCover.GetCoverType() == CoverNode.VAULTTYPE.LOWONLY)
+					{
+						this.isReloading = true;
+					}
+					else
+					{
+						this.isReloading = false;
+					}
+				}
+				else
+				{
+					return;
+				}
+				this.isBlocked = true;
+				this.lastHitTime = 0f;
+				Vector3 eulerAngles = this.lastHitObject.transform.eulerAngles;
+				this.baseAimEuler = eulerAngles;
+				// The cover normal's x and z are passed as a screen-space direction. The angle is
+				// mirrored with 360 minus the angle, then turned by 315 degrees and wrapped into 0
+				// to 360. For example, an angle of 90 gives 270, then 585, which wraps to 225.
+				float num2 = this.GetScreenAngle(Vector2.zero, new Vector3(this.coverNormal.x, this.coverNormal.z));
+				num2 = 360f - num2;
+				float num3 = num2 + 135f + 180f;
+				num3 %= 360f;
+				if (this.isClimbing)
+				{
+					this.SetSprint(false);
+				}
+				Debug.Log("OnCover = " + enable);
+				// The extra 5 degrees is added after the wrap, so the yaw can reach up to 365.
+				// baseAimEuler is read back from the transform so the later turns in
+				// SetCoverDirection start from the final yaw.
+				base.transform.eulerAngles = new Vector3(0f, num3 + 5f, 0f);
+				this.baseAimEuler = base.transform.eulerAngles;
+				this.animator.SetBool("IsRunOut", false);
+				this.animator.speed = 2f;
+				this.aimInput = Vector2.zero;
+				this.isInterrupted = false;
+			}
+			else
+			{
+				this.isInCover = false;
+				return;
+			}
+			this.PlayCoverAnimation(danistate);
+			this.isSwitching = true;
+			this.SetAim(0.5f, false);
+			this.SetRigidbodyLock(true);
+		}
+		else
+		{
+			// A cover exit plays at speed 1.6 when there is no cover. With cover it plays at 1.8
+			// for low cover and 1.5 for high cover.
+			float num4 = 1.6f;
+			this.animState = PlayerNode.ANISTATE.COVER_R;
+			this.isSwitching = true;
+			this.SetAim(false, false);
+			this.SetRigidbodyLock(false);
+			if (this.currentCover != null)
+			{
+				// With an occupied cover the exit runs out through IsRunOut and keeps the cover
+				// bools set. That is overridden when the next cover is aimed at, or when the exit
+				// is forced.
+				this.isFalling = (this.currentCover.IsOccupied() ? true : false);
+				if (this.currentCover.IsNextAimed())
+				{
+					this.isFalling = false;
+				}
+				if (force)
+				{
+					this.isFalling = false;
+				}
+				this.crouchHeight = 0f;
+				if (this.isFalling)
+				{
+					this.animator.SetBool("IsRunOut", true);
+				}
+				num4 = ((!this.isReloading) ? 1.8f : 1.5f);
+			}
+			// Every cover and aim bool is cleared before toWalk, so no cover pose is left blending
+			// once the move FSM changes state.
+			if (!this.isFalling)
+			{
+				this.animator.SetBool("IsHiR", false);
+				this.animator.SetBool("IsHiL", false);
+				this.animator.SetBool("IsLoR", false);
+				this.animator.SetBool("IsLoL", false);
+				this.animator.SetBool("IsAim", false);
+				this.animator.SetBool("IsAimTop", false);
+				this.animator.SetBool("IsWalk", false);
+				this.animState = PlayerNode.ANISTATE.FINISH;
+				this.FSM_Move.SendEvent("toWalk");
+			}
+			this.currentCover = null;
+			this.isInCover = false;
+			this.isCameraLocked = false;
+			this.isBlocked = false;
+			this.isCameraLerping = true;
+			this.lastHitTime = 0f;
+			this.isDead = false;
+			this.cameraLocalStart = Camera.main.transform.localPosition;
+			this.cameraLocalEnd = new Vector3(0f, 0f, 0.2f);
+			this.animator.speed = num4;
+		}
+		// isInCover is assigned last, on every path that gets this far. The early return on the
+		// exit path when there is no hit object clears it directly, because it skips this line.
+		this.isInCover = enable;
+	}
+
+	private void SetCoverDirection(PlayerNode.ANISTATE direction)
+	{
+		switch (this.m_idxMotion)
+		{
+		case 340455341:
+		case 701453134:
+		case 1273720945:
+		case 1986972818:
+			return;
+		}
+		if (this.isAiming || this.aimDirty)
+		{
+			return;
+		}
+		// Pushing toward the side the player already faces only sets the walk type and IsWalk. A
+		// new side drops the occupied flag and re-poses the body.
+		if (this.animState == direction)
+		{
+			if (this.lastHitObject != null && this.currentCover != null)
+			{
+				if (!this.isCameraLocked)
+				{
+					this.currentCover.SetWalkType((CoverNode.WALKTYPE)((direction != PlayerNode.ANISTATE.COVER_R) ? 2 : 1));
+				}
+				else
+				{
+					this.currentCover.SetWalkType(CoverNode.WALKTYPE.NONE);
+				}
+				if (!this.currentCover.IsOccupied())
+				{
+					switch (this.m_idxMotion)
+					{
+					case 1766529538:
+					case 376746856:
+						this.animator.SetBool("IsWalk", false);
+						break;
+					default:
+						this.animator.SetBool("IsWalk", true);
+						break;
+					}
+				}
+			}
+			return;
+		}
+		if (this.currentCover != null)
+		{
+			this.currentCover.SetOccupied(false, true);
+		}
+		this.animator.SetBool("IsWalk", false);
+		switch (this.m_idxMotion)
+		{
+		case 1766529538:
+		case 376746856:
+			break;
+		default:
+		{
+			bool flag = false;
+			if (!this.isReloading && direction == PlayerNode.ANISTATE.COVER_R)
+			{
+				flag = true;
+			}
+			if (flag)
+			{
+				// With the low-right pose the body turns 180 degrees from the cover yaw. Every
+				// other pose turns 120 degrees.
+				base.transform.eulerAngles = new Vector3(base.transform.eulerAngles.x, this.baseAimEuler.y + 180f, base.transform.eulerAngles.z);
+			}
+			else
+			{
+				base.transform.eulerAngles = new Vector3(base.transform.eulerAngles.x, this.baseAimEuler.y + 120f, base.transform.eulerAngles.z);
+			}
+			Debug.Log("OnCoverDirection = " + direction);
+			switch (direction)
+			{
+			case PlayerNode.ANISTATE.COVER_L:
+				this.animator.SetBool((!this.isReloading) ? "IsLoL" : "IsHiL", true);
+				this.isSwitching = true;
+				break;
+			case PlayerNode.ANISTATE.COVER_R:
+				this.animator.SetBool((!this.isReloading) ? "IsLoR" : "IsHiR", true);
+				this.isSwitching = true;
+				break;
+			}
+			this.animState = direction;
+			this.isDead = true;
+			this.stunTimer = 0f;
+			this.isCameraLocked = true;
+			// Low cover waits 0.9 seconds before the next switch, and high cover waits 0.77
+			// seconds.
+			this.cooldownRemaining = ((!this.isReloading) ? 0.9f : 0.77f);
+			break;
+		}
+		}
+	}
+
+	public void SetRigidbodyLock(bool locked)
+	{
+		// Only the local user's rigidbody is frozen. isBlocked2 is left unchanged for other
+		// players.
+		if (!this.m_bUser)
+		{
+			return;
+		}
+		Rigidbody component = base.GetComponent<Rigidbody>();
+		if (component != null)
+		{
+			if (locked)
+			{
+				// The first line replaces any existing constraints, and the others add to them.
+				// While in cover the body can move only vertically.
+				component.constraints = RigidbodyConstraints.FreezePositionX;
+				component.constraints |= RigidbodyConstraints.FreezePositionZ;
+				component.constraints |= RigidbodyConstraints.FreezeRotation;
+			}
+			else
+			{
+				component.constraints = RigidbodyConstraints.FreezeRotation;
+			}
+		}
+		this.isBlocked2 = locked;
+	}
+}

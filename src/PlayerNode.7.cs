@@ -1,0 +1,715 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+
+
+public partial class PlayerNode : Photon.MonoBehaviour
+{
+    public void SetCameraControl(bool enable)
+    {
+        if(playerCamera != null)
+        {
+            playerCamera.EnablePlayerControlCamera(enable);
+        }
+    }
+    public void SetSmoothFollowEnabled(bool enable)
+    {
+        if(smoothFollow != null)
+        {
+            smoothFollow.enabled = enable;
+        }
+    }
+    // Use this for initialization
+    public void InitializeEnemy()
+    {
+        UX_NPCStatus status = gameObject.AddComponent<UX_NPCStatus>();
+		soundNode = gameObject.AddComponent(typeof(SoundNode)) as SoundNode;
+		if (soundNode != null) {
+			soundNode.HasOwner (false);
+		}
+        // Camera, smooth follow and audio listener all start disabled on this node. The camera
+        // object is switched back on one second later by EnableVRCameraDelayed.
+        if (m_VRCamera != null)
+        {
+            playerCamera = m_VRCamera.gameObject.AddComponent<PlayerCamera>();
+            SetVrCameraEnabled(false);
+
+            smoothFollow = FSM_Look.gameObject.AddComponent<SmoothFollow>();
+            smoothFollow.target = gameObject.transform;
+            SetSmoothFollowEnabled(false);
+            
+            m_VRCamera.GetComponent<AudioListener>().enabled = false;
+
+            StartCoroutine(EnableVRCameraDelayed());
+        }
+
+		if (m_tranTarget != null) {
+			m_tranTarget.gameObject.SetActive (false);
+		}
+		shaderManager = gameObject.AddComponent (typeof(ShaderManager)) as ShaderManager;
+
+
+
+        // Looks up the player who owns this photon view. The node is registered under that ID only
+        // when the player is found.
+        PlayerInfo player = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
+        Debug.Log("SetEnermy = " + player);
+        if (player != null)
+        {
+        	int ownwerId = player.ID;
+            actorID = ownwerId;
+			SetNickName(player.NickName);
+			SetStatusValue(ItemUtil.GetIconId(player));
+
+            PlayerManager.inst.RegisterPlayer (ownwerId, this);
+        }
+
+        // Runs last, after all components have been added.
+        LockRigidbodyRotation();
+    }
+
+    IEnumerator EnableVRCameraDelayed()
+    {
+        // After the one-second wait the camera object is activated, but its PlayMaker FSM and the
+        // FSM_Look FSM are turned off so they do not drive this node's view.
+        yield return new WaitForSeconds(1);
+        if (m_VRCamera != null)
+        {
+            m_VRCamera.gameObject.SetActive(true);
+            PlayMakerFSM fsm = m_VRCamera.gameObject.GetComponent<PlayMakerFSM>();
+            fsm.enabled = false;
+            if(FSM_Look != null)
+                FSM_Look.enabled = false;
+        }
+    }
+    public void MarkReady()
+    {
+        isInvincible = true;
+    }
+	public void SetNickName(string strName)
+    {
+        UX_NPCStatus status = gameObject.GetComponent<UX_NPCStatus>();
+        if (status != null)
+        {
+            status.SetLabelText(strName);
+        }
+        lastAnimation = strName;
+    }
+    public void SetStatusValue(int iValue)
+    {
+        UX_NPCStatus status = gameObject.GetComponent<UX_NPCStatus>();
+        if (status != null)
+        {
+			status.SetIconId(iValue);
+        }
+    }
+    public void SetStatusFlag(bool bFriend)
+    {
+        UX_NPCStatus status = gameObject.GetComponent<UX_NPCStatus>();
+        if (status != null)
+        {
+            status.SetAlly(bFriend);
+        }
+    }
+    public void SetFacingAngle(float angle, bool bImmediate = false)
+    {
+        // Rotation requests are ignored once HP is 0 or below, so a dead body keeps its last
+        // orientation.
+        if (m_fHP <= 0)
+            return;
+		facingAngle = angle;
+		Vector3 euler = FSM_Look.gameObject.transform.localEulerAngles;
+		euler.y = angle;
+		FSM_Look.gameObject.transform.localEulerAngles = euler;
+    }
+    public void SetLookAngles(float pitch, float yaw)
+    {
+        if (m_fHP <= 0)
+            return;
+		facingAngle = yaw;
+		Vector3 euler = FSM_Look.gameObject.transform.localEulerAngles;
+		euler.x = pitch;
+		euler.y = yaw;
+		FSM_Look.gameObject.transform.localEulerAngles = euler;
+    }
+    public void SetTurretAngle(float angle, bool bImmediate = false)
+    {
+        if (m_fHP <= 0)
+            return;
+		m_fTurretAngle = angle;
+		// Without bImmediate the angle is only stored in m_fTurretAngle. With it, only the root's
+		// yaw changes and pitch and roll are kept.
+		if (bImmediate)
+		{
+			transform.eulerAngles = new Vector3(transform.eulerAngles.x, m_fTurretAngle, transform.eulerAngles.z);
+		}
+    }
+
+    public  void ApplyMotion(int iState, int xValue, int zValue)
+    {
+		// Incoming motion values are integers at ten times scale, so xValue 15 and zValue -7
+		// become blend parameters 1.5 and -0.7.
+		Vector2 moveEulerAngle = new Vector2 ((float)xValue, (float)zValue);
+		moveEulerAngle *= 0.1f;
+
+		if (animator == null)
+			return;
+		animator.SetFloat ("Horizontal", moveEulerAngle.x);
+		animator.SetFloat ("Vertical", moveEulerAngle.y);
+
+		// The blend floats above update on every call, but state-specific setup and the crossfade
+		// run only when the state differs from the last one applied. Resending the same state will
+		// not restart its animation.
+		if (m_idxMotion == iState)
+			return;
+		if (animator == null)
+			return;
+
+
+
+		Vector3 hitPos = FSM_Aim.transform.localPosition;
+
+		// Speed is chosen before either switch. One state gets 150 and every other state,
+		// including unknown ones, gets 120.
+		speed = iState == 785781886 ? 150.0f : 120f;
+		bool isJump = false;
+        // This first switch sets only animator playback speed and root motion. Any state not
+        // listed falls to the default of speed 1 with root motion off.
+        switch (iState)
+        {
+		case 2110663009:
+            {
+				animator.applyRootMotion = true;
+				animator.speed = 0.9f;
+				// This state crossfades to "Rolling" by name instead of by its own state value.
+				isJump = true;
+		    }
+			break;
+		case 1770588933:
+			{
+				animator.speed = 1.0f;
+			}
+			break;
+		case 120178035:
+		case 376746856:
+		case 430282409:
+		case 523314404:
+		case 556969549:
+		case 599598952:
+		case 621765631:
+		case 773171826:
+		case 1205243816:
+		case 1273720945:
+		case 1278189245:
+		case 1412923178:
+		case 1503169043:
+		case 1697808197:
+		case 1766529538:
+		case 1956344807:
+		case 1981086402:
+		case 1986972818:
+		case -1913355470:
+		case -1880959035:
+		case -1750051707:
+		case -1666886493:
+		case -1591678912:
+		case -1578053275:
+		case -1439307674:
+		case -1410997927:
+		case -1334755375:
+		case -910048666:
+		case -703806490:
+		case -591720413:
+		case -556828657:
+		case -515986240:
+		case -352328124:
+		case -343310587:
+			{
+				animator.applyRootMotion = false;
+	            animator.speed = 2f;
+			}
+            break;
+        case 395189384:
+        case 1872303695:
+        case 1980390644:
+            {
+                animator.speed = 2f;
+            }
+            break;
+		case -1340002297:
+			{
+				animator.speed = 1.2f;
+			}
+			break;
+		case 912428772:
+			{
+				animator.speed = 1.5f;
+			}
+			break;
+        default:
+            {
+				animator.applyRootMotion = false;
+	            animator.speed = 1f;
+            }
+            break;
+        }
+
+        // This second switch applies per-state side effects such as colliders, cover, aim flags
+        // and layer weights. A state listed here but not in the first switch still gets the
+        // default speed.
+        switch ( iState )
+        {
+		case 598914836:
+			{
+				Vault (false);
+				isAimLocked2 = true;
+			}
+			break;
+		case -1340002297:
+			{
+				isAimLocked2 = true;
+			}
+			break;
+		case 912428772:
+			{
+				SetStandingCollider (false);
+			}
+			break;
+		case 785781886:
+			{
+				animator.SetBool ("IsStopRU", false);
+				animator.SetBool ("IsStopLU", false);
+			}
+            break;
+		case 233574272:
+			{
+				animator.SetBool ("IsStopRU", false);
+				animator.SetBool ("IsStopLU", false);
+				if (canRagdoll && m_bRagdoll)
+					SetRagdoll (false, Vector3.zero, 1);
+			}
+			break;
+		case 395853582:
+			{
+				animator.SetBool ("IsCrouch", true);
+				animator.SetLayerWeight (1, 0f);
+				animator.SetLayerWeight (8, 1f);
+				SetStandingCollider (false);
+				isCrouched = true;
+				canMove = true;
+			}
+			break;
+		case 1424423967:
+			{
+				animator.SetBool ("IsCrouch", true);
+				animator.SetLayerWeight (1, 0f);
+				animator.SetLayerWeight (8, 1f);
+				SetStandingCollider (false);
+				animator.SetFloat ("InputMagnitude", 0f);
+			}
+			break;
+		case 1732263669:
+			{
+				animator.SetBool ("IsCrouch", true);
+				animator.SetLayerWeight (1, 0f);
+				animator.SetLayerWeight (8, 1f);
+				SetStandingCollider (false);
+				animator.SetFloat ("InputMagnitude", 1f);
+			}
+			break;
+		case 1260359075:
+			{
+				animator.SetBool ("IsCrouch", false);
+				animator.SetLayerWeight (1, 1f);
+				animator.SetLayerWeight (8, 0f);
+				animator.SetFloat ("InputMagnitude", 0f);
+				isCrouched = false;
+				canMove = true;
+			}
+			break;
+		case 1980390644:
+			{
+				animator.SetBool ("IsDown", true);
+			}
+			break;
+		case 395189384:
+			{
+				isBlockingAim = true;
+			}
+			break;
+		case 1872303695:
+			{
+				animator.SetBool ("IsDown", false);
+			}
+			break;
+		case 1986972818:
+			{
+				BeginAimTransition (true);
+				animator.SetBool("IsLoR", true);
+				SetStandingCollider (false);
+				// Random.Range with ints excludes the upper bound, so values 6 to 9 pass and a
+				// voice plays on about 4 out of 10 entries.
+				if (UnityEngine.Random.Range (0, 10) > 5) {
+					SoundLogic.inst.PlayRandomVoice ();
+				}
+			}
+			break;
+		case 1273720945:
+			{
+				BeginAimTransition (true);
+				animator.SetBool("IsHiR", true);
+				SetStandingCollider (true);
+
+				if (UnityEngine.Random.Range (0, 10) > 5) {
+					SoundLogic.inst.PlayRandomVoice ();
+				}
+			}
+			break;
+		case 1697808197:
+			{
+				animator.SetLayerWeight (1, 0f);
+				animator.SetLayerWeight (6, 1f);
+				animator.SetBool ("IsLoR", true);
+				animator.SetBool ("IsLoL", false);
+				animator.SetBool ("IsWalk", false);
+				SetStandingCollider (false);
+				isInCover = true;
+			}
+			break;
+		case 430282409:
+			{
+				animator.SetLayerWeight (1, 0f);
+				animator.SetLayerWeight (6, 1f);
+				animator.SetBool ("IsHiR", true);
+				animator.SetBool ("IsHiL", false);
+				animator.SetBool ("IsWalk", false);
+				SetStandingCollider (true);
+				isInCover = true;
+			}
+			break;
+		case 1503169043:
+			{
+				animator.SetLayerWeight (1, 0f);
+				animator.SetLayerWeight (6, 1f);
+				animator.SetBool ("IsLoR", false);
+				animator.SetBool ("IsLoL", true);
+				animator.SetBool ("IsWalk", false);
+				SetStandingCollider (false);
+				isInCover = true;
+			}
+			break;
+		case 621765631:
+			{
+				animator.SetLayerWeight (1, 0f);
+				animator.SetLayerWeight (6, 1f);
+				animator.SetBool ("IsHiR", false);
+				animator.SetBool ("IsHiL", true);
+				animator.SetBool ("IsWalk", false);
+				SetStandingCollider (true);
+				isInCover = true;
+			}
+			break;
+		case -591720413:
+			{
+				BeginAimTransition (false);
+				animator.SetBool ("IsLoR", false);
+				SetStandingCollider (true);
+			}
+			break;
+		case -515986240:
+			{
+				BeginAimTransition (false);
+				animator.SetBool ("IsHiR", false);
+				SetStandingCollider (true);
+			}
+			break;
+		case 120178035:
+		case 523314404:
+		case 1278189245:
+		case 1412923178:
+			{
+				animator.SetBool ("IsWalk", true);
+				isInCover = true;
+			}
+			break;
+       case 1766529538:
+			{
+				animator.SetBool ("IsLoR", false);
+				animator.SetBool ("IsLoL", true);
+			}
+			break;
+		case -556828657:
+			{
+				animator.SetBool("IsHiR", false);
+				animator.SetBool("IsHiL", true);
+			}
+			break;
+		case 376746856:
+			{
+				animator.SetBool("IsLoR", true);
+				animator.SetBool("IsLoL", false);
+			}
+			break;
+        case -1578053275:
+            {
+				animator.SetBool("IsHiR", true);
+				animator.SetBool("IsHiL", false);
+            }
+            break;
+
+        case 773171826:
+        case -1880959035:
+            {
+				animator.SetBool("IsAimTop", true);
+				BeginAimTransition (false);
+            }
+            break;
+        case 1205243816:
+        case -352328124:
+            {
+				animator.SetLayerWeight (1, 1.0f);
+				animator.SetLayerWeight (6, 0.0f);
+                SetStandingCollider(true);
+				animator.SetBool ("IsAimTop", true);
+
+            }
+            break;
+        case -1410997927:
+        case -910048666:
+            {
+                SetStandingCollider(false);
+				animator.SetBool ("IsAimTop", false);
+				BeginAimTransition (true);
+            }
+            break;
+
+        case 599598952:
+        case 1956344807:
+        case -1913355470:
+        case -1334755375:
+        case -703806490:
+		case -343310587:
+            {
+				animator.SetBool ("IsAim", true);
+            }
+            break;
+        case 1981086402:
+			{
+				hitPos.x = 0.5f;
+				animator.SetBool("IsAim", true);
+			}
+            break;
+        case 556969549:
+		{
+				hitPos.x = -1f;
+				animator.SetBool("IsAim", true);
+		}
+            break;
+        case -1750051707:
+        case -1666886493:
+        case -1591678912:
+        case -1439307674:
+            {
+				hitPos.x = 0f;
+				animator.SetBool("IsAim", false);
+            }
+            break;
+		case 1770588933:
+			{
+				// This state resets cover, aim blocking, busy, crouch and the rigidbody lock
+				// together, and leaves ragdoll if it was on. It works as the return-to-normal
+				// state.
+				hitPos.x = 0.0f;
+				animator.SetLayerWeight (1, 1.0f);
+				animator.SetLayerWeight (6, 0.0f);
+				animator.SetBool ("IsStopRU", true);
+				animator.SetBool ("IsStopLU", true);
+				animator.SetBool ("IsCrouch", false);
+
+				SetStandingCollider (true);
+
+				isBusy = false;
+				isBlockingAim = false;
+				isInCover = false;
+
+				SetRigidbodyLock (false);
+
+				if (canRagdoll && m_bRagdoll)
+					SetRagdoll (false, Vector3.zero, 1);
+			}
+			break;
+        }
+
+		// The aim offset is written back on every state change. States that do not set hitPos.x
+		// keep the current local position unchanged.
+		FSM_Aim.transform.localPosition = hitPos;
+
+		if ( isJump )
+			animator.CrossFade( "Rolling", 0f );
+		else
+			animator.CrossFade (iState, 0f);
+
+		// Recorded only after the crossfade, so the early return above compares against the last
+		// state actually played.
+		m_idxMotion = iState;
+    }
+
+	
+	
+	public void SetHealth(float health)
+    {
+        UX_NPCStatus status = gameObject.GetComponent<UX_NPCStatus>();
+        if (status != null)
+        {
+            status.SetGaugeValue(health);
+        }
+
+        m_fHP = health;
+	}
+
+    public void HandleHit(Vector3 dir, float damage)
+    {
+		Debug.Log ("OnHit = " + damage);
+        // Hits on dead players or while aim is blocked produce no reaction. Being hit forces the
+        // player out of cover before turning toward the hit.
+        if (m_fHP <= 0)
+            return;
+        if (isBlockingAim == true)
+            return;
+
+        if (isInCover == true)
+            SetCover(false, false);
+
+        FaceTowards(dir);
+
+        // The hit animation is skipped while the player is down, so it does not override the down
+        // pose.
+        if (animator.GetBool("IsDown") == false)
+        {
+			animator.CrossFade ("Hit", 0.0f);
+			Debug.Log ("KB_Hit_HighFront_Med");
+        }
+    }
+
+    /// <summary>
+    /// Returns the angle from p_vec2 to p_go around the up axis in the range 0 to 360. For example,
+    /// Vector3.Angle of 90 on the negative side becomes 270.
+    /// </summary>
+    public float GetSignedAngle(Vector3 p_vec2, Vector3 p_go)
+    {
+        float angle = Vector3.Angle(p_vec2, p_go);
+
+        if (GetSideSign(p_vec2, p_go, Vector3.up) == -1)
+        {
+            angle = 360f - angle;
+            // A result of about 360 wraps back to about 0, so the range stays below 360.
+            if (angle > 359.9999f)
+                angle -= 360f;
+
+            return angle;
+        }
+        return angle;
+    }
+    /// <summary>
+    /// Gives the sign of the cross product projected on normal. Parallel or opposite vectors give
+    /// 0, which GetSignedAngle treats as the positive side.
+    /// </summary>
+    public int GetSideSign(Vector3 A, Vector3 B, Vector3 normal)
+    {
+        Vector3 cross = Vector3.Cross(A, B);
+        float sign = Vector3.Dot(cross, normal);
+
+        if (sign > 0)
+            return 1;
+        else if (sign < 0)
+            return -1;
+
+        return 0;
+    }
+    public void TakeDamage(float fDamage, PlayerNode attackerNode, DAMAGETYPE type)
+    {
+        // Dead players and players with isFlashlightOn set take no damage at all.
+        if (IsDead() == true)
+            return;
+        if (isFlashlightOn == true)
+            return;
+
+        // A hit of 500 or more is passed to Die as hit type 2, and any smaller hit as type 1.
+        int hitType = fDamage >= 500 ? 2 : 1;
+        // HP is reduced before the m_bUser check. Nodes without m_bUser lose HP but get no down
+        // state, indicator, death handling, effects or gauge update here.
+        m_fHP -= fDamage;
+        if (m_bUser == false)
+            return;
+
+        // Knocks the player down when HP is left strictly between 0 and 30, unless aim is blocked
+        // or the player is in water. Falling to 0 or below goes to death instead.
+        if (isBlockingAim == false && waterState == WATERSTATE.NONE && m_fHP > 0 && m_fHP < 30)
+            SetDown(true, false);
+
+        // Damage Direction Effect
+        if (uxPlayer != null)
+        {
+			float angle = 0.0f;
+			if (attackerNode != null) {
+				Vector3 normVec = (attackerNode.GetPosition () - GetPosition ()).normalized;
+				// Angle of the attacker relative to facing, measured with GetSignedAngle on the up
+				// axis. With no attacker it stays 0.
+				angle = GetSignedAngle (transform.forward, normVec);
+			}
+			// Drowning always shows the indicator straight ahead, whatever attacker was passed.
+			if (type == DAMAGETYPE.DROWN) {
+				angle = 0.0f;
+			}
+
+			uxPlayer.ShowHitIndicator (angle);
+        }
+        // Anything under 1 HP counts as dead and is clamped to 0, so 0.5 HP remaining kills the
+        // player.
+        if (m_fHP < 1)
+        {
+            m_fHP = 0;
+
+            // The player turns toward the killer before Die runs.
+            if (attackerNode != null)
+                FaceTowards(attackerNode.GetPosition());
+
+            Die(attackerNode, hitType, type);
+        }
+
+        if (type == DAMAGETYPE.NORMAL)
+        {
+            // Normal damage of 30 or less plays the light hit effect. Larger normal hits and every
+            // other damage type play the damage effect scaled by fDamage.
+            if (fDamage <= 30.0f)
+            {
+                if (cameraManager != null)
+                {
+                    cameraManager.PlayHitEffect();
+                }
+            }
+            else
+            {
+                if (cameraManager != null)
+                {
+                    cameraManager.PlayDamageEffect(fDamage);
+                }
+            }
+        }
+        else
+        {
+            if (cameraManager != null)
+            {
+                cameraManager.PlayDamageEffect(fDamage);
+            }
+
+        }
+
+
+
+
+        // Pushes the final, possibly clamped, HP to the status gauge after all effects have run.
+        SetHealth(m_fHP);
+    }
+}

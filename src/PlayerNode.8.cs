@@ -1,0 +1,677 @@
+using UnityEngine;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+
+public partial class PlayerNode : Photon.MonoBehaviour {
+	public enum DAMAGETYPE{
+		WEAPON = 0,
+		HEADSHOT,		
+		MELEE,
+		GRENADE,
+		DROWN,
+		SYSTEM,
+		MAX,
+	};
+	public enum ANISTATE{
+		NONE = 0,
+		COVER_R,
+		COVER_L,
+		FINISH,
+		MAX,
+	}
+	public enum AIMTYPE{
+		NONE = 0,
+		TOP,
+		SIDE,
+		MAX,
+	};
+	public enum CLASSTYPE
+	{
+		ASSAULT = 0,
+		ENGINEER,
+		RECON,
+		MAX
+	}
+	public class PlayerStats
+	{
+		public string Name;
+		public int kill;
+		public int death;
+	}
+	public void Die( PlayerNode objAttPlayer, int nKillCount, DAMAGETYPE daType){		
+		bool bKillCam = false;				
+		if( animator == null )
+			return;
+
+		// Integer Random.Range excludes the upper bound, so the default death pose is 0 to 5.
+		// Later checks overwrite it in order (melee, headshot, cover or blocked, blocking aim,
+		// underwater), so the last matching rule wins.
+		int idxDeath = Random.Range(0, 6);
+
+		// Melee picks the pose from the attacker's weapon number. Any other weapon number keeps
+		// the random pose.
+		if(  daType == DAMAGETYPE.MELEE ){
+			switch( objAttPlayer.GetWeaponNumber() ){
+			case 0:
+				idxDeath = 6;
+				break;
+			case 1:
+			case 3:
+				idxDeath = 4;
+				break;
+			}
+		}
+		Debug.Log( objAttPlayer.GetWeaponNumber() + "=>" + idxDeath + "/"+daType );
+		// This comes after the melee switch, so a headshot always uses pose 2 even when the damage
+		// is melee-typed.
+		if( daType == DAMAGETYPE.HEADSHOT ){
+			idxDeath = 2;
+		}
+		// Any kill count above 1 asks for the kill cam. Cover, blocking aim, height and one motion
+		// state can also turn it on.
+		if( nKillCount > 1 ){
+			bKillCam = true;
+		}		
+		if( isAiming ){
+			SetAim( false, true );
+		}
+		if( isInCover || isBlocked ){
+			if( m_bUser ){
+				SetCover(false, true);
+			}
+			bKillCam = true;
+			idxDeath = 5;
+		}
+		if( isBlocked ){
+			isBlocked = false;
+			isCameraLerping = false;
+			lastHitTime = 0;
+		}
+		if( isBlockingAim ){
+			if( m_bUser ){
+				SetDown(false, true);
+			}
+			bKillCam = true;
+			idxDeath = 5;
+		}
+		// Underwater is checked after cover and aim, so pose 7 wins over pose 5. The water flags
+		// are cleared so the death state is not pulled back into swim states.
+		if( waterState >= WATERSTATE.WATERUNDER ){
+			idxDeath = 7;			
+			cameraLocalStart = new Vector3(0.0f, 0.0f, 0.2f);			
+			cameraLocalEnd = cameraLocalStart + new Vector3(0, -1,0.2f);		
+			if( animator != null ){
+				animator.SetBool("IsFall", false);
+				animator.SetBool("IsWater", false);
+				animator.SetBool("IsUnderWater", false);
+			}
+		}
+		if( isClimbing ){
+			SetSprint(false);
+		}
+		if( isInterrupted ){
+			isInterrupted = false;
+			fireCooldown = 0;
+		}
+		// A death at a height of 1.5 units or more always uses the kill cam.
+		if( transform.position.y >= 1.5f ){
+			bKillCam = true;
+		}		
+		switch( m_idxMotion ){
+		case 395189384:
+			bKillCam = true;
+			break;
+		}
+		FaceTowards( objAttPlayer.GetPosition() );
+		aimInput = Vector2.zero;
+		if( animator != null ){
+			animator.speed = 1.0f;
+			// Layer 1 is zeroed so no upper-body layer blends over the death clip. A crossfade of
+			// 0 switches to it at once.
+			animator.SetLayerWeight(1, 0);
+			animator.SetFloat("DeathType", idxDeath );	
+			animator.CrossFade("Death",0);
+		}
+		Debug.Log("OnDeath! = " + bKillCam );
+		if( m_bUser ){
+			if( cameraManager != null ){
+				CameraManager.BROKENTYPE shaketype = CameraManager.BROKENTYPE.MEDIUM;
+				switch( nKillCount ){
+				case 0:
+					shaketype = CameraManager.BROKENTYPE.SMALL;
+					break;
+				case 2:
+					shaketype = CameraManager.BROKENTYPE.HIGH;
+					break;
+				}
+			}
+			// Only the owning client broadcasts, and only to Others, so the receivers never send
+			// it again. An attacker without a PhotonView is sent as -1, which receivers drop
+			// because Find fails.
+			if( photonView.isMine == true ){
+				int tempPlayerID = -1;
+				PhotonView temp = objAttPlayer.gameObject.GetComponent<PhotonView>();
+				if( temp != null )
+					tempPlayerID = temp.viewID;
+				photonView.RPC ("OnDeathRPC", PhotonTargets.Others, photonView.viewID, tempPlayerID, nKillCount, (int)daType);
+				PlayerInfo info = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
+				if( info != null ){					
+					ItemUtil.AddScore( info, 1 );
+				}
+			}
+			Debug.Log("SendDeathRPC = " + photonView.viewID );
+			if( GameModeManager.inst.GetGameMode() == GameModeManager.GAMEMODE.SURVIVAL ){
+				GameState.Instance.OnGameResult (false );
+			}else{
+				GameState.Instance.StartFailCountdown();
+			}
+			SetCameraEnabled(true);
+		}
+		// IsDead reads this flag, so setting it marks the player as dead.
+		canRagdoll = true;	
+		GameState.Instance.AddKillFeed( objAttPlayer, this, daType, objAttPlayer.GetGearAmmo() );
+		PlayerManager.inst.UpdatePlayerRank ();
+	}		
+	[PunRPC]	
+	void OnDeathRPC( int viewID, int ActorViewID, int idxDeath, int type ){
+		if( viewID < 0 )
+			return;
+		// Only the copy whose own view matches the dead player acts, so the death is applied once
+		// per client.
+		if( viewID != photonView.viewID )
+			return;
+		Debug.Log("OnDeathRPC = " + viewID );
+		PhotonView targetView = PhotonView.Find( viewID );
+		if (targetView == null)
+			return;
+		PlayerNode pTarget = targetView.gameObject.GetComponent<PlayerNode> ();
+		if (pTarget == null)
+			return;
+		PhotonView actorView = PhotonView.Find( ActorViewID );
+		if (actorView == null)
+			return;
+		PlayerNode pActor = actorView.gameObject.GetComponent<PlayerNode> ();
+		if (pActor == null)
+			return;
+		// Only values 1 to 4 are mapped. 0, SYSTEM and any unknown value arrive as WEAPON.
+		DAMAGETYPE daType = DAMAGETYPE.WEAPON;
+		switch( type )
+		{
+		case 1:
+			daType = DAMAGETYPE.HEADSHOT;
+			break;
+		case 2:
+			daType = DAMAGETYPE.MELEE;
+			break;
+		case 3:
+			daType = DAMAGETYPE.GRENADE;
+			break;
+		case 4:
+			daType = DAMAGETYPE.DROWN;
+			break;
+		}
+		pTarget.Die( pActor, idxDeath, daType );		
+	}
+	public void ResetVrState(){
+		if( m_VRCamera == null )
+			return;
+		isMovementLocked = true;
+		recoilRecovery = 0;		
+	}
+	public void ToggleCrouch(){
+		// Crouch toggling is ignored in cover, while climbing and during the listed motion states,
+		// so the flag and colliders stay as they are.
+		if( isInCover )
+			return;
+		if( isClimbing )
+			return;	
+		switch( m_idxMotion ){
+		case 395189384:
+		case 598914836:
+		case 1872303695:
+		case 1980390644:
+			return;
+		}
+		isCrouched = !isCrouched;
+
+		// Layers 1 and 8 are swapped, so only one of the standing or crouching upper-body layers
+		// drives the pose. crouchBlend starts at the opposite end so it can blend from there.
+		if( isCrouched ){	
+			animator.SetBool("IsCrouch", true);
+			animator.CrossFade("Rifle_Idle2Crouch", 0);
+			animator.SetLayerWeight(1, 0);
+			animator.SetLayerWeight(8, 1);
+			SetStandingCollider(false);
+			canMove = true;
+			crouchBlend = 0;
+		}else{
+			animator.SetBool("IsCrouch", false);
+			animator.SetLayerWeight(1, 1);
+			animator.SetLayerWeight(8, 0);
+			SetStandingCollider(true);
+			canMove = true;
+			crouchBlend = 1;		
+		}
+	}
+	public string GetPlayerName(){
+		return lastAnimation;
+	}
+	public int GetWeaponSlot(){
+		return burstCount;
+	}
+	public int GetOwnerActorId(){
+		return ammoCount;
+	}
+	public bool IsReady(){
+		return isControlled;
+	}
+	public bool IsReloading(){
+		return isActionLocked;
+	}
+	public bool IsFalling(){
+		return isFalling2;
+	}
+	public bool IsDead(){
+		return canRagdoll;
+	}
+	public bool IsPlayingSpecialMotion(){
+		if( m_idxMotion == -1546996312 )
+			return true;
+		return false;
+	}
+	public bool IsUnderWater(){
+		// Plain WATER counts as underwater only below y = -1.7. WATERUNDER always counts.
+		if( waterState == WATERSTATE.WATER ){			
+			if( transform.position.y < -1.7f ){
+				return true;
+			}
+		}
+		if( waterState == WATERSTATE.WATERUNDER )
+			return true;
+		return false;
+	}
+	public bool HasAimAssist () {
+		return hasAimAssist;
+	}
+	public string GetTeamName(){
+		return pendingAnimation;
+	}
+	public float GetHealthRatio(){
+		// Health is taken on a 0 to 100 scale. For example, an m_fHP of 75 gives 0.75.
+		return m_fHP / 100.0f;
+	}	
+	public float GetHeartRatio(){	
+		return m_fHeart / 100.0f;
+	}	
+	public void SetClass( CLASSTYPE idxClass ){
+		m_idxClass = idxClass;		
+		gearManager = gameObject.GetComponent<GearManager> ();
+		if (gearManager != null) {
+			PlayerInfo info = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
+			if( info != null ){
+				// The loadout is equipped only when the owner's PlayerInfo is found. Otherwise the
+				// class is stored but no gear changes.
+				gearManager.EquipClassLoadout (m_idxClass, ItemUtil.GetSelectedItem( info ), ItemUtil.GetGrenade( info ) );		
+				gearManager.SetActiveGear (0);			
+				gearManager.SetAmmoRequired ( m_bUser );
+			}
+		}
+	}
+	void UpdateMotion(){		
+		if( m_bUser ){			
+			UpdateAnimatorMotion();		
+		}else{
+			UpdateMotionEffects ();
+		}
+	}
+
+	void FixedUpdate () {
+
+		// The player stays pinned to the cover point only while idle in cover. Aiming, a pending
+		// aim change or a block frees them.
+		if( isInCover && !isBlocked && currentCover != null && !isAiming && !aimDirty)
+		{					
+			transform.position = currentCover.GetCoverPosition();						
+		}
+		// The local player is nudged 0.03 units forward on each physics step while interrupted.
+		if( m_bUser && isInterrupted ){
+			transform.Translate(new Vector3(0, 0, 0.03f));
+		}
+		UpdateMotion ();
+		if( soundNode != null ){
+			soundNode.OnMotion( m_idxMotion );
+		}	
+	}
+	/// <summary>
+	/// idxDamage above 1 gives the heavier launch.
+	/// </summary>
+	public void SetRagdoll(bool ragdoll, Vector3 vPosition, int idxDamage = 1){
+		if (ragdoll) {
+			if (animator != null)
+				animator.enabled = false;			
+			// The push points away from vPosition, the source of the hit.
+			Vector3 forceVector = ((GetPosition () - vPosition).normalized);
+			forceVector.Normalize ();				
+			if( idxDamage > 1 ){
+				// Heavy hit: up plus half the horizontal push. A flat push of (1,0,0) becomes
+				// (0.5,1,0) * 20000.
+				forceVector = ( Vector3.up + (forceVector * 0.5f) ) * 20000;
+			}else{
+				Debug.Log("OnRagdoll = " + forceVector );
+				// Light hit: a small lift, then scaling. (1,0,0) becomes (1,0.2,0) * 10000.
+				forceVector.y += 0.2f;
+				forceVector *= 10000;	
+			}
+			m_bRagdoll = true;
+		}else{
+			if (animator != null)
+				animator.enabled = true;
+			m_bRagdoll = false;
+		}
+	}	
+	void LogHealth(){		
+		float prevHP = m_fHP;
+	}
+	void UpdateAnimatorMotion(){
+		if (animator == null)
+			return;		
+		AnimatorStateInfo currentInfo1 = animator.GetCurrentAnimatorStateInfo(0);	
+		m_idxMotion = currentInfo1.nameHash;
+	}
+	void SetMotionSpeed(int idxMotionHash){		
+		// The speed is set only when entering a new state, not on every frame.
+		if (idxMotionHash == m_idxMotion)
+			return;		
+		switch( idxMotionHash ){
+		case 2110663009:
+			animator.speed = 0.9f;
+			break;
+		case 1770588933:
+			animator.speed = 1.0f;
+			break;
+		case 340455341:
+		case 701453134:
+		case 1086968183:
+		case 1273720945:
+		case 1986972818:
+		case -591720413:
+		case -515986240:
+			animator.speed = 2.5f;
+			break;
+		case 1013790884:
+		case 1342919513:
+		case -1985223332:
+		case -472322134:
+			animator.speed = 2;
+			break;
+		case 120178035:
+		case 376746856:
+		case 430282409:
+		case 523314404:
+		case 556969549:
+		case 599598952:
+		case 621765631:
+		case 773171826:
+		case 1205243816:
+		case 1278189245:
+		case 1412923178:
+		case 1503169043:
+		case 1697808197:
+		case 1766529538:
+		case 1956344807:
+		case 1981086402:
+		case -1913355470:
+		case -1880959035:
+		case -1750051707:
+		case -1666886493:
+		case -1591678912:
+		case -1578053275:
+		case -1439307674:
+		case -1410997927:
+		case -1334755375:
+		case -910048666:
+		case -703806490:
+		case -556828657:
+		case -352328124:
+		case -343310587:
+			animator.speed = 2;
+			break;
+		case 395189384:
+		case 1872303695:
+		case 1980390644:
+			animator.speed = 2.0f;
+			break;
+		case -1340002297:
+			animator.speed = 1.2f;
+			break;
+		case 912428772:
+			animator.speed = 1.5f;
+			break;			
+		default:
+			// While aim is locked, an unlisted state keeps whatever speed is already set.
+			if( isAimLocked ){
+			}else{
+				animator.speed = 1.0f;
+				break;
+			}			
+			break;
+		}
+		m_idxMotion = idxMotionHash;
+	}
+	void UpdateMotionEffects(){
+		// Remote copies replay shots from the synced IsShoot flag. Local players do not go through
+		// here.
+		bool bShoot = animator.GetBool("IsShoot");
+		if( bShoot && IsGearReady() ){
+			Shoot(true, false);
+		}
+		AnimatorStateInfo currentInfo = animator.GetCurrentAnimatorStateInfo(0);
+		int idxMotionHash = currentInfo.nameHash;
+		switch( idxMotionHash ){
+		case -1629106433:
+		case 1189482105:
+			// Bubbles and surface ripples fire at most once per second while in these states. y =
+			// 0 is used as the water surface height.
+			bubbleTimer += Time.deltaTime;
+			if( bubbleTimer >= 1.0f ){
+				bubbleTimer = 0;
+				FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BUBBLE, transform.position + (transform.forward * 0.2f), null, 0, 0, 0);
+				Vector3 surface = new Vector3(transform.position.x, 0, transform.position.z);
+				if( idxMotionHash == 1189482105 ){
+					surface += transform.forward;
+					FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_WATER_SWIM, surface, null, 0, 0, 0);
+				}else{
+					FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_WATER_MOVE, surface, null, 0, 0, 0);
+				}
+			}
+			break;
+		case -446167121:
+			bubbleTimer += Time.deltaTime;
+			if( bubbleTimer >= 1.0f ){
+				bubbleTimer = 0;
+				FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BUBBLE, transform.position + (transform.forward * 0.2f), null, 0, 0, 0);
+			}
+			break;
+		}
+		// The collider and gravity switches below run only on a state change. The bubble timer
+		// above runs every frame.
+		if( m_idxMotion == idxMotionHash )
+			return;
+		switch( idxMotionHash ){
+		case 395189384:
+		case 395853582:
+		case 523314404:
+		case 912428772:
+		case 1278189245:
+		case 1424423967:
+		case 1503169043:
+		case 1697808197:
+		case 1732263669:
+		case 1766529538:
+		case 1986972818:
+		case 2110663009:
+		case -1410997927:
+		case -910048666:
+		case 376746856:
+			SetStandingCollider(false);
+			SetCrouchCollider(false);
+			break;
+		case 1914514016:
+		case -1629106433:
+		case -1129257368:
+			SetGravity(false);
+			SetSwimCollider(false);
+			SetCrouchCollider(false);
+			break;
+		case -1039032703:
+		case -446167121:
+			SetGravity(false);
+			SetSwimCollider(true);
+			SetCrouchCollider(false);
+			break;
+		case 233574272:
+		case 1770588933:
+			SetGravity(true);
+			SetStandingCollider(true);
+			SetCrouchCollider(false);
+			break;
+		case 1189482105:
+			SetCrouchCollider(true);
+			break;
+		default:
+			SetStandingCollider(true);
+			SetCrouchCollider(false);
+			break;
+		}
+		// Entering these states plays a splash at the surface, once per entry.
+		switch( idxMotionHash ){
+		case -1129257368:
+		case -1039032703:
+			FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_WATER_IMPACT, new Vector3(transform.position.x, 0, transform.position.z), null, 0, 0, 0);
+			break;
+		}
+		m_idxMotion = currentInfo.nameHash;
+	}
+	Vector3 GetGunHitPoint(Transform transform){		
+		Vector3 forward = transform.position;			
+		RaycastHit hit;
+		// The ray uses the given transform's position, but FSM_Gun's direction. When nothing is
+		// hit within 100 units, the point 100 units ahead is returned.
+		if( Physics.Raycast(forward, FSM_Gun.transform.forward, out hit, 100) ){
+			return hit.point;
+		}
+		Vector3 endpos = forward + (FSM_Gun.transform.forward * 100);
+		return endpos;
+	}
+	public void SpawnBloodFx( PlayerNode pTarget ){
+		if (pTarget != null) {
+			FXManager.Instance.PlayEffect (FXManager.FXTYPE.FX_BLOOD_01, pTarget.GetPosition () + new Vector3 (0, 0.5f, 0), null, 0, 0, 0);
+		}
+	}
+	public void FireWeapon(PlayerNode pShooter, bool bAI = false, bool bTopWeapon = true ){
+		Transform parent = pShooter.FSM_Gun.transform;
+		// Effects start 0.1 units above the gun transform. The muzzle flash is 1 unit ahead and
+		// the shell 0.3 units ahead.
+		Vector3 forward = parent.position + (parent.up * 0.1f);
+		FXManager.FXTYPE type = FXManager.FXTYPE.FX_BULLET_NORMAL;
+		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_MUZZLE_01, forward + parent.forward, pShooter.GetTransform(), parent.eulerAngles.y - 90, parent.eulerAngles.z, 360 - parent.eulerAngles.x);
+		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_CAPSULAS, forward + (parent.forward * 0.3f), pShooter.GetTransform(), parent.eulerAngles.y + 180, 0, 0 );
+		type = FXManager.FXTYPE.FX_BULLET_LOW;		
+		Vector3 targetPos = pShooter.GetHitPoint();
+		// AI shooters aim along the gun ray instead of the shooter's hit point.
+		if (bAI) {
+			targetPos = GetGunHitPoint (parent);
+		}
+		switch( pShooter.GetGearType() ) {
+		case GearManager.GEARTYPE.RIFLE:
+		case GearManager.GEARTYPE.SMG:			
+			GameObject bullet = null;
+			if (bTopWeapon) {
+				bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, forward, null, 0, 0, 0);
+				if( bullet != null ){
+					BulletNode node2 = bullet.GetComponent<BulletNode>();
+					if( node2 != null ){
+						Vector3 spread2 = new Vector3((float)Random.Range(-1, 1), Random.Range(-0.5f, 1), 0);
+						// Spread grows with distance at 2%. At a target 50 units away, the offset
+						// vector is scaled by 1.
+						spread2 *= (targetPos - forward).magnitude * 0.02f;
+						node2.Launch(forward, targetPos + spread2);
+						node2.SetDestroyTimer(7);
+					}
+				}
+			}
+
+			// The shot sound is skipped while the shooter is in this motion state.
+			if (pShooter.m_idxMotion != -825361010) {
+				int idxFire = 1;
+				// Active model ids from 7 upward use sound 24 instead of 1.
+				if (gearManager != null && gearManager.GetActiveModelId () >= 7) {
+					idxFire = 24;
+				}
+				if (soundNode != null) {
+					soundNode.OnShoot (idxFire, 1.0f, true, 80);
+				}
+			}
+			break;
+		case GearManager.GEARTYPE.SHOTGUN:
+			for( int i = 0; i < 3; i ++ ){
+				bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, forward, null, 0, 0, 0);
+				if( bullet != null ){
+					Vector3 dis = targetPos;
+					float magnitude = (dis - forward).magnitude;
+					// Shotgun pellets aim at most 8 units ahead. A target 20 units away is pulled
+					// in to 8.
+					if (magnitude > 8) {
+						Vector3 subtract = (dis - forward).normalized;
+						subtract *= 8.0f;
+						dis = forward + subtract;
+					}
+					BulletNode node2 = bullet.GetComponent<BulletNode>();
+					if( node2 != null ){
+						Vector3 spread2 = Vector3.zero;
+						Vector3 right = parent.right * 0.3f;
+						Vector3 up = parent.up * 0.3f;
+						// Three pellets spread 0.3 units apart: up-left, down and up-right.
+						switch( i ){
+						case 0:
+							dis = dis - right + up;
+							break;
+						case 1:
+							dis -= up;
+							break;
+						case 2:
+							dis = dis + right + up;
+							break;
+						}
+						node2.Launch(forward, dis );
+					}
+				}
+			}
+			if( pShooter.m_idxMotion != -825361010 && soundNode != null ){
+				soundNode.OnShoot(13, 1.0f, true, 80);
+			}
+			break;
+		case GearManager.GEARTYPE.SNIPER:
+			bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, forward, null, 0, 0, 0);
+			if( bullet != null ){
+				BulletNode node2 = bullet.GetComponent<BulletNode>();
+				if( node2 != null ){
+					node2.Launch(forward, targetPos );
+					node2.SetDestroyTimer(10);
+				}	
+			}
+			FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BIMPACT_01, targetPos, null, 0, 0, 0 );
+			if( pShooter.m_idxMotion != -825361010 && soundNode != null ){
+				soundNode.OnShoot(12, 1.0f, true, 80);
+			}
+			break;
+		}
+	}
+	void OnGUI(){
+		if( m_bUser && Input.GetKeyUp ("1") ){
+			Vector3 pos = Camera.main.transform.localPosition;
+			pos.y = -0.5f;
+			Camera.main.transform.localPosition = pos;
+		}
+	}
+}

@@ -1,0 +1,796 @@
+using UnityEngine;
+using HutongGames.PlayMaker;
+using System;
+using System.Collections.Generic;
+
+public partial class PlayerNode : Photon.MonoBehaviour
+{
+	// info
+	public int actorNr;
+	public int actorID;
+	public int killcount;
+	public int deathcount;
+	public int score;
+	public int progress;
+	public int state;
+	public int country;
+	public int level;
+
+	// status
+	public int respawn = -1;
+	public bool m_bBlueteam = true;
+	public bool m_bUser;
+	public bool m_bHelp;
+	public float m_fHP = 100f;
+	public float m_fHeart = 100f;
+	public float m_fHeartTime;
+	public float m_fExp;
+	public float m_fMaxExp;
+	public float m_fModExp;
+	public int m_nLevel;
+	public float facingAngle;
+	public float m_fTurretAngle;
+	public bool m_bRagdoll;
+	public int m_idxMotion;
+	public int m_idxSwitchWeapon;
+	public float speed = 50f;
+	public Transform m_tranTarget;
+	
+	// component
+	public PlayMakerFSM FSM_Move;
+	public PlayMakerFSM FSM_Direction;
+	public PlayMakerFSM FSM_Look;
+	public PlayMakerFSM FSM_Gun;
+	public PlayMakerFSM FSM_Camera;
+	public PlayMakerFSM FSM_Aim;
+	public Transform m_transCameraBase;
+	
+	// animator
+	private Animator animator;
+	private ANISTATE animState;
+	
+	// water
+	private WATERSTATE waterState;
+
+	private bool isMoving;
+	private bool isGrounded;
+	private bool isInCover;
+	private bool isAiming;
+	private AIMTYPE aimType;
+	private bool aimDirty;
+	private float aimBlend;
+	private float idleTimer;
+	private float aimFov;
+	private bool isDead;
+	private bool isSwitching;
+	private bool isRecovering;
+	private float stunTimer;
+	private bool isBlocked;
+	private bool isCameraLerping;
+	private float lastHitTime;
+	private bool isCameraLocked;
+	private float cooldownRemaining;
+	private GameObject lastHitObject;
+	private float lastHitDistance;
+	private bool isBlocked2;
+	private bool isReloading;
+	private int weaponIndex;
+	private bool isFalling;
+	private float crouchHeight;
+	private bool isInvincible;
+	private float targetFacing;
+	private bool isTurning;
+	private float lookOffset;
+	private float aimSpeed;
+	private bool aimTransitionPending;
+	private float aimTransitionTarget;
+	private int burstCount;
+	private bool isFalling2;
+	private float grenadeTimer;
+	private bool isActionLocked;
+	private bool isFiring;
+	private float reloadTimer;
+	private bool isMeleeActive;
+	private float healthRegenRate;
+	private bool isClimbing;
+	private bool isWeaponBusy;
+	private float grenadeAngle;
+	private float stamina;
+	private bool isJumping;
+	private float spreadAngle;
+	private bool isBusy;
+	private float burstTimer;
+	private bool isInterrupted;
+	private float fireCooldown;
+	private bool hasAimAssist;
+	private bool isAimLocked2;
+	private float jumpHeight;
+	private bool isCrouched;
+	private bool canMove;
+	private float crouchBlend;
+	private bool isAimLocked;
+	private bool isSwitchingGear;
+	private float holsterProgress;
+	private bool isBlockingAim;
+	private bool isJumping2;
+	private float verticalAim;
+	private bool isAimingZoom;
+	private bool isDetected;
+	private float damageTaken;
+	private bool canRagdoll;
+	private bool isHiding;
+	private float freezeTimer;
+	private bool cameraShakeActive;
+	private float recoilTimer;
+	private bool isMovementLocked;
+	private float recoilRecovery;
+	private bool invertLook;
+	private GameObject currentTarget;
+	private bool isFlashlightOn;
+	private float flashlightIntensity;
+	private bool isCameraDetached;
+	private float cameraDistance;
+	private bool isCameraShifting;
+	private float cameraLerp;
+	private float bubbleTimer;
+	private bool isCameraShakeEnabled;
+	
+	// move
+	private Vector3 coverAnchor = Vector3.zero;
+	private Vector3 baseAimEuler = Vector3.zero;
+	private Vector3 coverNormal = Vector3.zero;
+	private Vector3 aimDirection = Vector3.zero;
+	private Vector3 aimTarget = Vector3.zero;
+	private Vector3 cameraLocalStart = Vector3.zero;
+	private Vector3 cameraLocalEnd = Vector3.zero;
+	private Vector3 cameraOffset = Vector3.zero;
+	private Vector3 lastHitPoint = Vector3.zero;
+	private string lastAnimation = String.Empty;
+	private Vector3 cameraPivot = Vector3.zero;
+	private Vector3 targetPosition = Vector3.zero;
+	private Vector3 grenadeTarget = Vector3.zero;
+	private int ammoCount = 1;
+	private string pendingAnimation = String.Empty;
+	private Vector2 aimInput = Vector3.zero;
+	private float sprintThreshold = 50f;
+	private Vector2 recoilKick = Vector3.zero;
+	private float aimSensitivity = 1f;
+	
+	// kill and damge
+	public class PlayerStats
+	{
+		public string Name;
+		public int kill;
+		public int death;
+	}
+	private Dictionary<string, PlayerStats> statsByName = new Dictionary<string, PlayerStats>();
+	private string lastPlayerName = String.Empty;
+	
+	private int attackVariantCount = 1;
+	private int attackIndex = 1;
+	private bool isControlled = true;
+	
+	// camera
+	private CameraManager cameraManager;
+	private UX_Player uxPlayer;
+	
+	// ragdoll
+	private CapsuleCollider bodyCollider;
+	
+	// gear
+	private GearManager gearManager;
+	
+	// fx
+	private VideoNode videoNode;
+	private CoverNode currentCover;
+	private SoundNode soundNode;
+	private CoverFX coverEffects;
+	
+	// shader
+	private ShaderManager shaderManager;
+
+	// class
+	public CLASSTYPE m_idxClass;
+	
+	// VR
+	public Transform m_VRCamera;
+
+	// AddScript
+	private PlayerCamera playerCamera;
+	private SmoothFollow smoothFollow;
+	private UX_Minimap minimap;
+
+	void Start ()
+	{		
+		Initialize ();
+
+		ResetState ();
+
+		animator = this.gameObject.GetComponent<Animator> ();
+	}
+
+	private void Initialize ()
+	{
+		actorNr = photonView.ownerId;
+
+		if( photonView.isMine == true )
+		{			
+			SetAsLocalUser();
+		}
+		else
+		{
+			InitializeEnemy();
+		}
+		
+		SetClass( m_idxClass );
+	}
+
+	public void ResetState()
+	{
+		m_bHelp = false;
+		
+		m_fHP = 100f;
+		m_fHeart = 100f;
+		m_fHeartTime = 0f;
+		m_fExp = 0f;
+		m_fMaxExp = 0f;
+		m_fModExp = 0f;
+		m_nLevel = 0;
+		
+		facingAngle = 210f;
+		m_fTurretAngle = 0f;
+		targetFacing = 0f;
+		isBlocked = false;
+		isCameraLerping = false;
+		stunTimer = 0f;
+		isTurning = false;
+		m_bRagdoll = false;		
+		burstCount = 0;
+		isFalling2 = false;
+		isFlashlightOn = false;
+		ammoCount = 1;
+		isClimbing = false;
+		hasAimAssist = false;
+		pendingAnimation = String.Empty;
+		isCameraLocked = false;
+		isJumping = false;
+		spreadAngle = 0f;
+		isBusy = false;
+		burstTimer = 0f;
+		isInterrupted = false;
+		fireCooldown = 0f;
+		isBlockingAim = false;
+		isJumping2 = false;
+		verticalAim = 0f;
+		isActionLocked = false;
+		isFiring = false;
+		isMovementLocked = false;
+		recoilRecovery = 0f;
+		stamina = 0f;
+		aimInput = Vector3.zero;
+		sprintThreshold = 50f;
+		isAimLocked = false;
+		isSwitchingGear = false;
+		holsterProgress = 0f;
+		aimFov = 0f;
+		isAimingZoom = false;
+		isDetected = false;
+		damageTaken = 0f;
+		canRagdoll = false;
+		isHiding = false;
+		
+		// water
+		waterState = WATERSTATE.NONE;
+		
+		isCameraShakeEnabled = false;
+		aimInput = Vector2.zero;
+		currentTarget = null;
+
+		if( gearManager != null )
+		{
+			gearManager.UpdateAmmoCapacity();
+		}
+
+		SetRigidbodyLock(false);
+		
+		SetRagdoll(false, Vector3.zero, 1);
+		
+		SetGravity(true);
+
+		// animator
+		if( animator != null )
+		{
+			animator.SetLayerWeight(1, 1f);
+			animator.SetLayerWeight(6, 0f);
+			animator.speed = 1f;
+			animator.CrossFade("Idle And Rotate Blend Tree", 0f);				
+		}
+		
+		// move
+		if( m_transCameraBase != null )
+		{
+			m_transCameraBase.transform.localPosition = Vector3.zero;			
+		}
+		
+		FSM_Look.gameObject.transform.localEulerAngles = Vector3.zero;
+		
+		SetPosition( PlayerManager.inst.GetSpawnPosition( respawn, m_bUser ) );
+
+		FaceTowards( LevelManager.inst.GetCameraOffset() );
+
+		if( gearManager != null )
+		{
+			gearManager.RefreshWeaponStats();
+		}
+
+		SetCameraEnabled(false);
+	}
+	
+	public void CancelAim()
+	{
+		SetAim( false, false );
+	}
+
+	// damage Log
+	public void AddKillDeath( string playerName, int kill, int death )
+	{
+		if( statsByName.ContainsKey( playerName ) == false )
+		{
+			PlayerStats stats = new PlayerStats();
+			stats.Name = playerName;
+			stats.kill = kill;
+			stats.death = death;
+			statsByName.Add( playerName, stats );
+		}
+		else
+		{
+			statsByName[ playerName ].kill += kill;
+			statsByName[ playerName ].death += death;
+		}
+				
+		lastPlayerName = playerName;		
+	}
+
+	public PlayerStats GetLastStats()
+	{
+		if( lastPlayerName == String.Empty ) 
+		{
+			return null;
+		}
+
+		// fail safe
+		if( statsByName.ContainsKey(lastPlayerName) == false )
+		{
+			return null;
+		}
+
+		return statsByName[ lastPlayerName ];
+	}
+
+	public void FaceTowards( Vector3 target )
+	{
+		Vector3 direction = target - this.transform.position;
+		
+		Quaternion rotation = Quaternion.LookRotation( direction );
+		
+		SetFacingAngle( rotation.eulerAngles.y, false );
+				
+		this.transform.eulerAngles = new Vector3( 0f, rotation.eulerAngles.y, 0f );
+		
+		targetFacing = facingAngle;
+	}
+	
+	public void SetCameraManager( CameraManager manager )
+	{
+		cameraManager = manager;
+	}	
+
+	public void SetCameraEnabled( bool enabled )
+	{
+		if( cameraManager != null )
+		{
+			cameraManager.AAAAAAAAAAAAAAAAAAAnb(enabled);
+		}
+	}
+			
+	public void SetCameraLock( bool locked )
+	{
+		if( cameraManager != null )
+		{
+			cameraManager.AAAAAAAAAAAAAAna(locked);
+		}
+	}
+
+	public void RespawnPlayer()
+	{
+		ResetState();
+		
+		if( animator == null )
+		{
+			return;
+		}
+		
+		if( m_bUser == true )
+		{
+			if( cameraManager != null )
+			{
+				cameraManager.AAAAAAAAAAAAAAAAAAAAoh(false, CameraManager.BROKENTYPE.MEDIUM);
+			}
+
+			UnityEngine.Camera.main.fieldOfView = 50f;
+
+			if( animator != null )
+			{
+				Camera.main.transform.localPosition = new Vector3(0,0,0.2f);
+			}
+
+			LogHealth();
+
+			if( photonView.isMine == true )
+			{
+				photonView.AAAAAAAAAAAAAAAAAAjd( "OnRespwanRPC", PhotonTargets.Others, new object[]{photonView.viewID} );
+			}
+		}
+
+		StartHitFlash();
+	}
+
+	[PunRPC]
+	private void OnRespwanRPC(int viewID)
+	{
+		if( viewID < 0 )
+			return;
+		
+		Debug.Log("OnRespwanRPC = " + viewID);
+		
+		PhotonView PV = PhotonView.AAAAAAAAAAAAAAAAkg(viewID);
+		PlayerNode pPlayer = PV.gameObject.GetComponent<PlayerNode>();	
+		if( pPlayer == null )
+			return;
+
+		pPlayer.RespawnPlayer();
+	}
+	
+	public bool IsAim()
+	{
+		return isAiming;
+	}
+
+	public float GetAimOffset()
+	{
+		return aimBlend;
+	}
+
+	public bool IsCameraShakeActive()
+	{
+		return cameraShakeActive;
+	}
+
+	public float GetSprintSpeed()
+	{
+		return recoilTimer;
+	}
+	
+	private float GetRollAngle( Vector3 from, Vector3 to )
+	{			
+		return UnityEngine.Quaternion.FromToRotation( UnityEngine.Vector3.up, to - from ).eulerAngles.z;
+	}
+
+	private float GetScreenAngle( Vector2 point, Vector2 origin )
+	{			
+		Vector3 originPos = (Vector3)origin;
+		Vector3 pointPos = (Vector3)point;
+		
+		float dy = pointPos.y - originPos.y;
+		float dx = pointPos.x - originPos.x;
+		float radian = Mathf.Atan2(dy, dx);
+		
+		float angle = radian * 57.29578f - 135f;
+		if (angle >= 360f)
+		{
+			angle -= 360f;
+		}
+		
+		return angle;
+	}
+
+	public Vector3 GetHitPoint()
+	{
+		FsmVector3 hitPoint = FSM_Aim.FsmVariables.GetFsmVector3("HitPoint");
+		
+		return hitPoint.Value;
+	}	
+	
+	public void SetHitPoint( UnityEngine.Vector3 point )
+	{
+		FsmVector3 hitPoint = FSM_Aim.FsmVariables.GetFsmVector3("HitPoint");
+
+		hitPoint.Value = point;
+	}
+
+	public WATERSTATE GetWaterState()
+	{
+		return waterState;
+	}
+
+	public CameraManager GetCameraManager()
+	{
+		return cameraManager;
+	}
+	
+	//
+	// GearManager.
+	//
+	public GearManager.WeaponSlot GetCurrentGearInfo()
+	{
+		return gearManager.GetActiveWeapon();
+	}
+
+	public int GetGearIndex()
+	{
+		if( gearManager == null )
+		{
+			return 0;
+		}
+
+		return gearManager.GetCurrentIndex();
+	}
+	
+	public GearManager.GEARTYPE GetGearType()
+	{
+		if( gearManager == null )
+		{
+			return GearManager.GEARTYPE.MAX;
+		}
+
+		return gearManager.GetActiveGearType();
+	}
+	
+	public int GetGearAmmo()
+	{
+		if( gearManager == null )
+		{
+			return 0;
+		}
+
+		return gearManager.GetActiveModelId();
+	}
+
+	public bool IsGearReady()
+	{
+		if( gearManager == null )
+		{
+			return false;
+		}
+
+		return gearManager.CanFire( true );
+	}
+	
+	public void ChangeGear( int gearIndex = 0, bool fromNetwork = false )
+	{
+		if( animator == null )
+		{
+			return;
+		}
+
+		if( waterState >= WATERSTATE.DEEP )
+		{			
+			return;
+		}
+		
+		if( m_bUser == true && isAimLocked == true )
+		{			
+			return;
+		}
+		
+		if( IsDead() == true )
+		{			
+			return;
+		}
+		
+		if( isBlockingAim == true )
+		{					
+			return;
+		}
+		
+		if( fromNetwork == false )
+		{
+			if( isActionLocked == true )
+			{
+				isActionLocked = false;
+				reloadTimer = 0f;
+			}
+			
+			if( aimDirty == true )
+			{		
+				return;
+			}
+			
+			if( isAiming == true )
+			{				
+				SetAim( false, false );
+			}
+		}
+		
+		// play animation.
+		if( animator == null )
+		{
+			return;
+		}
+		
+		animator.CrossFade("Holster", 0.5f);			
+		isAimLocked = true;
+		
+		isSwitchingGear = true;		
+		holsterProgress = 0f;
+		
+		animator.speed = 1.2f;
+		
+		if( m_bUser == true )
+		{
+			// broad cast change gear.
+			if( photonView.isMine == true )
+			{				
+				photonView.AAAAAAAAAAAAAAAAAAjd("OnGearChageRPC", PhotonTargets.Others, new object[]{photonView.viewID, gearManager.GetCurrentIndex()} );
+			}
+		}
+		else
+		{
+			if( gearManager != null )
+			{
+				gearManager.SetActiveGear( gearIndex );
+			}
+		}
+	}	
+	
+	[PunRPC]
+	private void OnGearChageRPC(int viewID, int idxGear)
+	{
+		if( viewID < 0 )
+			return;
+		
+		Debug.Log("OnGearChageRPC = " + viewID );
+		
+		PhotonView PV = PhotonView.AAAAAAAAAAAAAAAAkg(viewID);
+		PlayerNode pPlayer = PV.gameObject.GetComponent<PlayerNode>();	
+		if( pPlayer == null )
+			return;
+
+		pPlayer.ChangeGear( idxGear, true );
+	}
+	
+	public void SetWeaponNumber( int weaponNumber )
+	{
+		if( animator != null )
+		{
+			animator.SetFloat("WeaponNumber", weaponNumber);
+		}
+	}
+	
+	public int GetWeaponNumber()
+	{
+		if( animator == null )
+		{
+			return 0;
+		}
+		
+		int weaponNumber = (int)animator.GetFloat("WeaponNumber");
+		
+		return weaponNumber;
+	}
+	
+	public void Reload()
+	{
+		// already.
+		if( isActionLocked == true )
+		{
+			return;
+		}
+
+		if( gearManager.CanUseWeapon() == false )
+		{
+			return;
+		}
+		
+		// No able reload.
+		if( isBlockingAim == true )
+		{
+			return;
+		}
+		
+		// turn aim.
+		if( isAiming == true )
+		{			
+			SetAim( false, false );
+		}
+		
+		// setting animation.
+		animator.CrossFade("Rifle_Reload_2", 0f);	
+		
+		burstCount = 0;
+		
+		// reload gun.
+		isActionLocked = true;		
+		reloadTimer = 0f;
+
+		if( isInCover == true )
+		{
+			animator.speed = 1f;
+		}
+
+		SoundLogic.inst.PlaySound( 4, 1f );		
+	}
+
+	public void TriggerGearAction()
+	{
+		if( waterState >= WATERSTATE.DEEP )
+		{			
+			return;
+		}
+		
+		gearManager.StartReload();		
+	}
+
+	public void ThrowGrenade()
+	{
+		if( isCrouched == true )
+		{
+			return;
+		}		
+
+		if( isFalling2 == true )
+		{			
+			return;
+		}
+		
+		switch( m_idxMotion )
+		{
+		case -2142500783:
+		case -1281596672:
+		case 2112801704:
+			return;
+		}
+		
+		bool bJumpGrenade = false;
+		if( isInCover == true )
+		{
+			if( isReloading == false && isAiming == true )
+			{
+				bJumpGrenade = true;
+			}
+		}
+
+		float fLookAngleX = GetLookEulerAngles().x;
+		Debug.Log("fLookAngleX = " + fLookAngleX);
+
+		float fGrenadeType = 0f;
+
+		if( fLookAngleX > 10f 
+			&& fLookAngleX <= 90f )
+		{
+			fGrenadeType = 1f;
+		}
+
+		if( aimType == AIMTYPE.TOP )
+		{
+			fGrenadeType = 0f;
+		}
+		
+		animator.SetFloat("GrenadeType", fGrenadeType);
+		
+		if( bJumpGrenade == true )
+		{			
+			animator.CrossFade( animState == ANISTATE.COVER_R ? "Rifle_Grenade_Throw_Single2" : "Rifle_Grenade_Throw_Single3", 0f );														
+		}
+		else
+		{						
+			animator.CrossFade("Rifle_Grenade_Throw_Single", 0f);							
+		}
+				
+		isFalling2 = true;
+		
+		grenadeTimer = 0f;
+		
+		Debug.Log("m_bGrenade = " + isFalling2);
+	}
+}

@@ -1,0 +1,1136 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Touch and input overlay for the local player. Every gameplay action goes through the PlayerNode
+/// on the same GameObject. Each handler looks that component up again and returns early when it is
+/// absent.
+/// </summary>
+public class UX_Player : Photon.MonoBehaviour
+{
+	
+	public enum GAMEBUTTON
+	{
+		FIRE = 0,
+		MELEE,
+		SCOPE,
+		GRENADE,
+		RANK,
+		COVER,
+		CROUCH,
+		SPRINT,
+		GEAR,
+		RELOAD,
+		PAUSE,
+		MAX
+	}
+	
+	public enum POPUPTYPE
+	{
+		NONE = 0,
+		YESNO,
+		OK
+	}
+	
+	public enum POPUPSTATE
+	{
+		NONE = 0,
+		LEAVE
+	}
+
+	public Texture2D[] m_imgList;
+
+	public class ButtonBinding
+	{
+		public UX_Player.GAMEBUTTON Button;
+
+		public string InputName;
+
+		public bool IsPressed;
+	}
+
+	private bool m_isPressing = false;
+
+	private float m_pressTime = 0f;
+
+	private bool m_holdFlag = false;
+
+	private float m_hitAlpha = 0f;
+
+	private float m_hitAngle = 0f;
+
+	private bool m_showScope = false;
+
+	private float m_scopeAlpha = 0f;
+
+	private bool m_isCrouching = false;
+
+	private float m_dangerAlpha = 0f;
+
+	private bool m_isCharging = false;
+
+	private int m_chargeStep = 0;
+
+	private float m_chargeValue = 0f;
+
+	private UX_Player.GAMEBUTTON m_activeButton = UX_Player.GAMEBUTTON.MAX;
+
+	private float m_fireTime = 0f;
+
+	private bool m_hideButtons = false;
+
+	private List<UnityEngine.Rect> m_buttonRects = new List<UnityEngine.Rect>();
+
+	private bool m_dangerFadeIn = true;
+
+	private List<UX_Player.ButtonBinding> m_buttonBindings = new List<UX_Player.ButtonBinding>();
+
+	private int m_activeTouchId = -1;
+
+	private UnityEngine.Rect m_popupRect;
+
+	private UX_Player.POPUPSTATE m_popupState;
+
+	private UX_Player.POPUPTYPE m_popupType = UX_Player.POPUPTYPE.NONE;
+
+	private Texture2D m_popupIcon;
+
+	private string m_popupTitle = "Text\n";
+
+	private string m_popupMessage = "Text\n";
+
+	private UnityEngine.Rect m_crosshairRect = new UnityEngine.Rect(0f, 0f, 0f, 0f);
+
+	public UX_Player()
+	{
+	}
+
+	/// <summary>
+	/// Loads the textures, lays out the buttons and sets up the input bindings. The texture indices
+	/// used later are fixed by this order, so a texture inserted here shifts every reference below
+	/// it.
+	/// </summary>
+	private void Start()
+	{
+		this.m_imgList = new Texture2D[29];
+		this.m_imgList[0] = (Resources.Load("UI/Play/ui_crosshair") as Texture2D);
+		this.m_imgList[1] = (Resources.Load("UI/Play/ui_button_fire") as Texture2D);
+		this.m_imgList[2] = (Resources.Load("UI/Play/ui_button_scope") as Texture2D);
+		this.m_imgList[3] = (Resources.Load("UI/Play/ui_button_fist") as Texture2D);
+		this.m_imgList[4] = (Resources.Load("UI/Play/ui_button_grenade") as Texture2D);
+		this.m_imgList[5] = (Resources.Load("UI/Play/ui_button_hide") as Texture2D);
+		this.m_imgList[6] = (Resources.Load("UI/Play/ui_play_exit") as Texture2D);
+		this.m_imgList[7] = (Resources.Load("UI/Play/ui_play_playerinfo") as Texture2D);
+		this.m_imgList[8] = (Resources.Load("UI/Play/ui_play_hp") as Texture2D);
+		this.m_imgList[9] = (Resources.Load("UI/Play/ui_play_stamina") as Texture2D);
+		this.m_imgList[10] = (Resources.Load("UI/Play/ui_crosshair_red") as Texture2D);
+		this.m_imgList[11] = (Resources.Load("UI/Play/ui_play_hit_normal") as Texture2D);
+		this.m_imgList[12] = (Resources.Load("UI/Play/ui_button_sprint") as Texture2D);
+		this.m_imgList[13] = (Resources.Load("UI/Play/ui_button_gear") as Texture2D);
+		this.m_imgList[14] = (Resources.Load("UI/Play/ui_sniper_hud") as Texture2D);
+		this.m_imgList[15] = (Resources.Load("UI/Play/ui_play_hp_low_danger") as Texture2D);
+		this.m_imgList[16] = (Resources.Load("UI/Play/ui_play_rank") as Texture2D);
+		this.m_imgList[17] = (Resources.Load("UI/Control/ui_dot_white") as Texture2D);
+		this.m_imgList[18] = (Resources.Load("UI/Play/ui_crosshair_hor") as Texture2D);
+		this.m_imgList[19] = (Resources.Load("UI/Play/ui_crosshair_vert") as Texture2D);
+		this.m_imgList[20] = (Resources.Load("UI/Play/ui_play_reload") as Texture2D);
+		this.m_imgList[21] = (Resources.Load("UI/Play/ui_play_exchange") as Texture2D);
+		this.m_imgList[22] = (Resources.Load("UI/Play/ui_button_circle") as Texture2D);
+		this.m_imgList[23] = (Resources.Load("UI/Play/ui_crosshair_hor_red") as Texture2D);
+		this.m_imgList[24] = (Resources.Load("UI/Play/ui_crosshair_vert_red") as Texture2D);
+		this.m_imgList[25] = (Resources.Load("UI/Play/ui_play_playerinfo_02") as Texture2D);
+		this.m_imgList[26] = (Resources.Load("UI/Play/ui_play_weaponinfo") as Texture2D);
+		this.m_imgList[27] = (Resources.Load("UI/Common/ui_common_sign") as Texture2D);
+		this.m_imgList[28] = (Resources.Load("UI/Play/ui_button_fire_auto") as Texture2D);
+		GameButton gameButton = base.gameObject.AddComponent(typeof(GameButton)) as GameButton;
+		// The crosshair box is a square 10% of the screen height, centred. For example, a
+		// 1080-pixel-high screen gives a 108x108 box. Many button offsets below are multiples of
+		// its width.
+		float num = (float)Screen.height * 0.1f;
+		this.m_crosshairRect = new UnityEngine.Rect((float)(Screen.width / 2) - num / 2f, (float)(Screen.height / 2) - num / 2f, num, num);
+		num = (float)Screen.width * 0.45f;
+		// The popup is 45% of the screen width and 50% of the screen height, centred on both axes.
+		this.m_popupRect = new UnityEngine.Rect((float)(Screen.width / 2) - num * 0.5f, (float)(Screen.height / 2) - (float)Screen.height * 0.25f, num * 1f, (float)Screen.height * 0.5f);
+		num = (float)Screen.height * 0.2f;
+		float num2 = 0f;
+		// With a right-side banner, every button moves left by 1.9 crosshair widths so none sit
+		// under it. On a 1080-pixel-high screen that shift is -205.2 px.
+		if (GameHolder.inst.HasRightBanner())
+		{
+			num2 = -this.m_crosshairRect.width * 1.9f;
+		}
+		// Exactly one rect is added per enum value, in enum order. That makes
+		// m_buttonRects[(int)button] the rect for that button. Adding a GAMEBUTTON value without
+		// adding a rect here would misalign every later index.
+		for (UX_Player.GAMEBUTTON gamebutton = UX_Player.GAMEBUTTON.FIRE; gamebutton < UX_Player.GAMEBUTTON.MAX; gamebutton = (UX_Player.GAMEBUTTON)(gamebutton + 1))
+		{
+			if (gamebutton != UX_Player.GAMEBUTTON.FIRE)
+			{
+				if (gamebutton != UX_Player.GAMEBUTTON.MELEE)
+				{
+					if (gamebutton != UX_Player.GAMEBUTTON.SCOPE)
+					{
+						if (gamebutton != UX_Player.GAMEBUTTON.GRENADE)
+						{
+							if (gamebutton != UX_Player.GAMEBUTTON.RANK)
+							{
+								if (gamebutton != UX_Player.GAMEBUTTON.COVER)
+								{
+									if (gamebutton != UX_Player.GAMEBUTTON.CROUCH)
+									{
+										if (gamebutton != UX_Player.GAMEBUTTON.SPRINT)
+										{
+											if (gamebutton != UX_Player.GAMEBUTTON.GEAR)
+											{
+												if (gamebutton != UX_Player.GAMEBUTTON.RELOAD)
+												{
+													if (gamebutton == UX_Player.GAMEBUTTON.PAUSE)
+													{
+														UnityEngine.Rect item = new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.height * 1.2f + num2, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height);
+														this.m_buttonRects.Add(item);
+													}
+												}
+												else
+												{
+													this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 4.8f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+												}
+											}
+											else
+											{
+												this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 6.5f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+											}
+										}
+										else
+										{
+											this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 5.3f + num2, (float)Screen.height - num * 1.1f, num * 0.6f, num * 0.6f));
+										}
+									}
+									else
+									{
+										this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 4.8f + num2, (float)Screen.height - num * 0.8f, num * 0.6f, num * 0.6f));
+									}
+								}
+								else
+								{
+									this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 2.8f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+								}
+							}
+							else
+							{
+								// The RANK strip is 4 button heights wide and half of one high, at
+								// the top centre. DrawButtons also uses its height as the base
+								// crosshair size.
+								this.m_buttonRects.Add(new UnityEngine.Rect((float)(Screen.width / 2) - num * 2f + num2, 0f, num * 4f, num * 0.5f));
+							}
+						}
+						else
+						{
+							this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 2.8f + num2, (float)Screen.height * 0.5f, num * 0.6f, num * 0.6f));
+						}
+					}
+					else
+					{
+						this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - num * 0.8f + num2, (float)Screen.height - num * 1.6f, num * 0.6f, num * 0.6f));
+					}
+				}
+				else
+				{
+					this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 4.5f + num2, (float)Screen.height * 0.5f, num * 0.6f, num * 0.6f));
+				}
+			}
+			else
+			{
+				this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - num * 2f + num2, (float)Screen.height - num * 1.8f, num, num));
+			}
+		}
+		// Each binding is polled on its own. The two bindings that share "Weapon" both fire on the
+		// same press.
+		this.AddBinding(UX_Player.GAMEBUTTON.FIRE, "Fire1");
+		this.AddBinding(UX_Player.GAMEBUTTON.COVER, "Run");
+		this.AddBinding(UX_Player.GAMEBUTTON.SCOPE, "Aim");
+		this.AddBinding(UX_Player.GAMEBUTTON.GEAR, "Weapon");
+		this.AddBinding(UX_Player.GAMEBUTTON.RELOAD, "Weapon");
+		this.AddBinding(UX_Player.GAMEBUTTON.GRENADE, "Fire2");
+		this.AddBinding(UX_Player.GAMEBUTTON.MELEE, "Fire3");
+		this.AddBinding(UX_Player.GAMEBUTTON.RANK, "Pause");
+	}
+
+	/// <summary>
+	/// Clears transient press, overlay and charge state. The button rects, bindings and
+	/// m_activeTouchId are left unchanged.
+	/// </summary>
+	public void ResetState()
+	{
+		this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+		this.m_isPressing = false;
+		this.m_pressTime = 0f;
+		this.m_holdFlag = false;
+		this.m_hitAlpha = 0f;
+		this.m_hitAngle = 0f;
+		this.m_showScope = false;
+		this.m_scopeAlpha = 0f;
+		this.m_isCrouching = false;
+		this.m_dangerFadeIn = true;
+		this.m_dangerAlpha = 0f;
+		this.m_isCharging = false;
+		this.m_chargeStep = 0;
+		this.m_chargeValue = 0f;
+	}
+
+	/// <summary>
+	/// Returns -1 when no touch id is being tracked.
+	/// </summary>
+	public int GetActiveTouchId()
+	{
+		return this.m_activeTouchId;
+	}
+
+	private void AddBinding(UX_Player.GAMEBUTTON button, string inputName)
+	{
+		UX_Player.ButtonBinding item = new UX_Player.ButtonBinding
+		{
+			Button = button,
+			InputName = inputName,
+			IsPressed = false
+		};
+		this.m_buttonBindings.Add(item);
+	}
+
+	public void ShowHitIndicator(float angle = 0f)
+	{
+		this.m_hitAlpha = 1f;
+		this.m_hitAngle = angle;
+	}
+
+	/// <summary>
+	/// Returns an empty rect when Start has not yet filled the list, so drawing before layout draws
+	/// nothing.
+	/// </summary>
+	private UnityEngine.Rect GetButtonRect(UX_Player.GAMEBUTTON button)
+	{
+		int num = (int)button;
+		if (num >= this.m_buttonRects.Count)
+		{
+			return new Rect(0f, 0f, 0f, 0f);
+		}
+		return this.m_buttonRects[num];
+	}
+
+	public void SetActiveButton(UX_Player.GAMEBUTTON button)
+	{
+		this.m_activeButton = button;
+	}
+
+	public UX_Player.GAMEBUTTON GetActiveButton()
+	{
+		return this.m_activeButton;
+	}
+
+	/// <summary>
+	/// Only one press is handled at a time. m_isPressing stays set until a matching HandleTouchUp,
+	/// so later touches are ignored until then.
+	/// </summary>
+	public void HandleTouchDown(UnityEngine.Vector2 position, int touchId = -1)
+	{
+		if (this.m_isPressing)
+		{
+			return;
+		}
+		// No button reacts while a popup is open. Its buttons are handled by IMGUI in DrawPopup.
+		if (this.m_popupType != UX_Player.POPUPTYPE.NONE)
+		{
+			return;
+		}
+		PlayerNode component = base.GetComponent<PlayerNode>();
+		if (component == null)
+		{
+			return;
+		}
+		if (component.IsDead())
+		{
+			return;
+		}
+		// The loop does not stop at the first hit. A position inside overlapping rects would
+		// trigger every button it covers.
+		for (UX_Player.GAMEBUTTON gamebutton = UX_Player.GAMEBUTTON.FIRE; gamebutton < UX_Player.GAMEBUTTON.MAX; gamebutton = (UX_Player.GAMEBUTTON)(gamebutton + 1))
+		{
+			int key = (int)gamebutton;
+			if (this.m_buttonRects[key].Contains(position))
+			{
+				// PAUSE bypasses the game-state gate so the player can still leave from the room,
+				// loading or result screens.
+				if (gamebutton != UX_Player.GAMEBUTTON.PAUSE)
+				{
+					switch (GameState.Instance.GetState())
+					{
+						case GameState.GAMESTATE.ROOM:
+						case GameState.GAMESTATE.LOADLEVEL:
+						case GameState.GAMESTATE.RESULT:
+							return;
+					}
+				}
+				// A touchId of -1 means the press is not tied to a finger. The previously tracked
+				// id is then kept.
+				if (touchId >= 0)
+				{
+					this.m_activeTouchId = touchId;
+				}
+				switch (gamebutton)
+				{
+					case UX_Player.GAMEBUTTON.FIRE:
+						if (!component.IsReady() && component.IsGearReady())
+						{
+							component.Shoot(true, false);
+						}
+						break;
+					case UX_Player.GAMEBUTTON.MELEE:
+						component.BeginMelee();
+						break;
+					case UX_Player.GAMEBUTTON.GRENADE:
+						if (!component.IsFalling())
+						{
+							component.Shoot(true, true);
+						}
+						break;
+					case UX_Player.GAMEBUTTON.RANK:
+						PlayerManager.inst.ToggleShowTeams();
+						break;
+					case UX_Player.GAMEBUTTON.COVER:
+						component.HandleMoveInput(true);
+						component.SetUnderwater(true);
+						break;
+					case UX_Player.GAMEBUTTON.SCOPE:
+						component.ToggleAim();
+						break;
+					case UX_Player.GAMEBUTTON.GEAR:
+						component.ChangeGear(0, false);
+						break;
+					case UX_Player.GAMEBUTTON.RELOAD:
+						component.TriggerGearAction();
+						break;
+					case UX_Player.GAMEBUTTON.PAUSE:
+						// During play, leaving needs confirmation through the YESNO popup, and the
+						// LEAVE state tells OnPopupConfirm what to do. In other states, apart from
+						// loading, the player leaves at once.
+						switch (GameState.Instance.GetState())
+						{
+							case GameState.GAMESTATE.PLAYING:
+								this.OpenPopup(UX_Player.POPUPTYPE.YESNO, "Do you want to leave the game?");
+								this.m_popupState = UX_Player.POPUPSTATE.LEAVE;
+								this.m_popupMessage = "You can get a penalty if you leave the game!";
+								break;
+							case GameState.GAMESTATE.LOADLEVEL:
+								break;
+							default:
+								this.LeaveGame();
+								break;
+						}
+						break;
+				}
+				this.m_activeButton = gamebutton;
+				this.m_pressTime = 0f;
+			}
+		}
+		// This is set even when the position hit no button. Any touch down therefore blocks
+		// further presses until it is released.
+		this.m_isPressing = true;
+	}
+
+	/// <summary>
+	/// With no tracked touch id, any touch up fully resets the press state. Otherwise only the
+	/// tracked finger's release does, and a release from any other finger is ignored.
+	/// </summary>
+	public void HandleTouchUp(UnityEngine.Vector2 position, int touchId = -1)
+	{
+		PlayerNode component = base.GetComponent<PlayerNode>();
+		if (component == null)
+		{
+			return;
+		}
+		if (this.m_activeTouchId == -1)
+		{
+			this.m_isPressing = false;
+			this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+			this.m_pressTime = 0f;
+			component.SetSprint(false);
+			component.HandleMoveInput(false);
+			component.SetUnderwater(false);
+		}
+		else if (this.m_activeTouchId == touchId)
+		{
+			if (this.m_activeButton == UX_Player.GAMEBUTTON.FIRE)
+			{
+				component.EndShootAnimation();
+			}
+			this.m_isPressing = false;
+			this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+			this.m_pressTime = 0f;
+			component.SetSprint(false);
+			component.HandleMoveInput(false);
+			component.SetUnderwater(false);
+			this.m_activeTouchId = -1;
+		}
+	}
+
+	public void HandleDrag(UnityEngine.Vector2 delta)
+	{
+		PlayerNode component = base.GetComponent<PlayerNode>();
+		if (component == null)
+		{
+			return;
+		}
+		component.ApplyLookInput(delta);
+	}
+
+	/// <summary>
+	/// Each leave increments a counter, and on reaching 2 it resets to 0 and shows a rewarded ad.
+	/// So the first leave gives 1 with no ad, and the second gives 2, which shows the ad and sets
+	/// the count back to 0.
+	/// </summary>
+	private void LeaveGame()
+	{
+		MatchSession.inst.SetPhase(1);
+		PlayerManager.inst.ClearRoomState();
+		NetworkClient.LeaveRoom();
+		MatchSession.inst.SetLeaveCount(MatchSession.inst.GetLeaveCount() + 1);
+		if (MatchSession.inst.GetLeaveCount() >= 2)
+		{
+			MatchSession.inst.SetLeaveCount(0);
+			AdsManager.Instance.ShowRewardedAd(false);
+		}
+	}
+
+	public void SetScopeOverlay(bool show)
+	{
+		this.m_showScope = show;
+		this.m_scopeAlpha = 0f;
+	}
+
+	/// <summary>
+	/// Turning crouch on restarts the low-health pulse from transparent, fading in. Turning it off
+	/// only zeroes the alpha.
+	/// </summary>
+	public void SetCrouch(bool crouch)
+	{
+		this.m_isCrouching = crouch;
+		this.m_dangerAlpha = 0f;
+		if (crouch)
+		{
+			this.m_dangerFadeIn = true;
+		}
+	}
+
+	public void SetScopeAlpha(float alpha)
+	{
+		this.m_scopeAlpha = alpha;
+	}
+
+	public void StartCharge()
+	{
+		this.m_isCharging = true;
+		switch (this.m_chargeStep)
+		{
+			case 0:
+				break;
+			case 1:
+				this.m_chargeValue = 1f;
+				break;
+			case 2:
+				break;
+		}
+	}
+
+	public void ApplyScopeSway(UnityEngine.Vector2 sway, float amount)
+	{
+	}
+
+	/// <summary>
+	/// Handles mapped input buttons. Edge detection through IsPressed means repeated down or up
+	/// events for the same binding are handled once.
+	/// </summary>
+	private void HandleButtonInput(int index, bool pressed)
+	{
+		PlayerNode component = base.GetComponent<PlayerNode>();
+		if (component == null)
+		{
+			return;
+		}
+		if (component.IsDead())
+		{
+			return;
+		}
+		if (index >= this.m_buttonBindings.Count)
+		{
+			return;
+		}
+		// Only presses are blocked in the room, loading and result states. Releases always go
+		// through, so a button held across a state change still clears.
+		if (pressed && this.m_buttonBindings[index].Button != UX_Player.GAMEBUTTON.PAUSE)
+		{
+			switch (GameState.Instance.GetState())
+			{
+				case GameState.GAMESTATE.ROOM:
+				case GameState.GAMESTATE.LOADLEVEL:
+				case GameState.GAMESTATE.RESULT:
+					return;
+			}
+		}
+		if (this.m_buttonBindings[index].IsPressed != pressed)
+		{
+			if (pressed)
+			{
+				switch (this.m_buttonBindings[index].Button)
+				{
+					case UX_Player.GAMEBUTTON.FIRE:
+						if (component.IsGearReady())
+						{
+							component.Shoot(true, false);
+						}
+						break;
+					case UX_Player.GAMEBUTTON.MELEE:
+						component.BeginMelee();
+						break;
+					case UX_Player.GAMEBUTTON.GRENADE:
+						if (!component.IsFalling())
+						{
+							component.Shoot(true, true);
+						}
+						break;
+					case UX_Player.GAMEBUTTON.RANK:
+						PlayerManager.inst.SetShowTeams(true);
+						break;
+					case UX_Player.GAMEBUTTON.COVER:
+						component.HandleMoveInput(true);
+						component.SetUnderwater(true);
+						break;
+					case UX_Player.GAMEBUTTON.SCOPE:
+						component.SetAim(true, false);
+						break;
+					case UX_Player.GAMEBUTTON.GEAR:
+						component.ChangeGear(0, false);
+						break;
+				}
+				// Unlike a touch, an input press does not check m_isPressing, so it can replace an
+				// active touch button.
+				this.m_activeButton = this.m_buttonBindings[index].Button;
+				this.m_pressTime = 0f;
+				this.m_isPressing = true;
+			}
+			else
+			{
+				switch (this.m_buttonBindings[index].Button)
+				{
+					case UX_Player.GAMEBUTTON.SCOPE:
+						component.SetAim(false, false);
+						break;
+					case UX_Player.GAMEBUTTON.COVER:
+						component.SetUnderwater(false);
+						break;
+					case UX_Player.GAMEBUTTON.RANK:
+						PlayerManager.inst.SetShowTeams(false);
+						break;
+				}
+				// Every release clears shooting, sprint and move input whatever the button was.
+				// This keeps held actions from persisting after any key up.
+				this.m_isPressing = false;
+				this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+				this.m_pressTime = 0f;
+				component.StopShooting();
+				component.SetSprint(false);
+				component.HandleMoveInput(false);
+			}
+			this.m_buttonBindings[index].IsPressed = pressed;
+		}
+	}
+
+	/// <summary>
+	/// GetButtonDown and GetButtonUp are true only on the frame of the transition, so this must run
+	/// once per frame to catch both.
+	/// </summary>
+	private void PollInput()
+	{
+		for (int i = 0; i < this.m_buttonBindings.Count; i++)
+		{
+			if (UnityEngine.Input.GetButtonDown(this.m_buttonBindings[i].InputName))
+			{
+				this.HandleButtonInput(i, true);
+			}
+			if (UnityEngine.Input.GetButtonUp(this.m_buttonBindings[i].InputName))
+			{
+				this.HandleButtonInput(i, false);
+			}
+		}
+	}
+
+	private void Update()
+	{
+		// While FIRE is the active button, a shot is requested every frame the gear is ready.
+		// Holding the button therefore gives continuous fire.
+		if (this.m_activeButton == UX_Player.GAMEBUTTON.FIRE)
+		{
+			PlayerNode component = base.GetComponent<PlayerNode>();
+			if (component == null)
+			{
+				return;
+			}
+			if (component.IsGearReady())
+			{
+				component.Shoot(true, false);
+				this.m_fireTime += Time.deltaTime * 2000f;
+			}
+		}
+		// The charge value runs through three steps. Step 0 rises at 5/s from 0 to 1 (0.2 s). Step
+		// 1 rises at 2/s from 1 to 2 (0.5 s), then is set back to 1. Step 2 falls at 5/s to 0 (0.2
+		// s) and ends charging. DrawButtons caps the value at 1 when sizing the crosshair.
+		if (this.m_isCharging)
+		{
+			int num = this.m_chargeStep;
+			if (num != 0)
+			{
+				if (num != 1)
+				{
+					if (num == 2)
+					{
+						this.m_chargeValue -= Time.deltaTime * 5f;
+						if (this.m_chargeValue <= 0f)
+						{
+							this.m_chargeValue = 0f;
+							this.m_chargeStep = 0;
+							this.m_isCharging = false;
+						}
+					}
+				}
+				else
+				{
+					this.m_chargeValue += Time.deltaTime * 2f;
+					if (this.m_chargeValue >= 2f)
+					{
+						this.m_chargeValue = 1f;
+						this.m_chargeStep = 2;
+					}
+				}
+			}
+			else
+			{
+				this.m_chargeValue += Time.deltaTime * 5f;
+				if (this.m_chargeValue >= 1f)
+				{
+					this.m_chargeValue = 1f;
+					this.m_chargeStep = 1;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The rotation pivot is always the screen centre, whatever the rect. The previous GUI.matrix
+	/// is restored so later draws are not rotated.
+	/// </summary>
+	private void DrawRotated(UnityEngine.Rect rect, float angle, Texture2D texture)
+	{
+		Vector2 pivotPoint = new Vector2((float)(Screen.width / 2), (float)(Screen.height / 2));
+		UnityEngine.Matrix4x4 matrix = UnityEngine.GUI.matrix;
+		UnityEngine.GUIUtility.RotateAroundPivot(angle, pivotPoint);
+		UnityEngine.GUI.DrawTexture(rect, texture);
+		UnityEngine.GUI.matrix = matrix;
+	}
+
+	/// <summary>
+	/// The PAUSE button is drawn in every state. The crosshair and the other buttons appear only in
+	/// play, and only while the player is alive.
+	/// </summary>
+	private void DrawButtons()
+	{
+		UnityEngine.Rect position = this.GetButtonRect(UX_Player.GAMEBUTTON.PAUSE);
+		UnityEngine.GUI.DrawTexture(position, this.m_imgList[6]);
+		switch (GameState.Instance.GetState())
+		{
+			case GameState.GAMESTATE.ROOM:
+			case GameState.GAMESTATE.LOADLEVEL:
+			case GameState.GAMESTATE.RESULT:
+				return;
+			default:
+			{
+				PlayerNode component = base.GetComponent<PlayerNode>();
+				if (component == null)
+				{
+					return;
+				}
+				if (component.IsDead())
+				{
+					return;
+				}
+				UnityEngine.Rect unityEngineRect = this.GetButtonRect(UX_Player.GAMEBUTTON.RANK);
+				// The base crosshair size is the RANK strip height, 10% of the screen height,
+				// scaled by (100 - accuracy)%. For example, 108 px at accuracy 80 gives 21.6 px.
+				// Higher accuracy means a tighter crosshair.
+				float num = unityEngineRect.height;
+				GearManager.WeaponSlot gear0 = component.GetCurrentGearInfo();
+				if (gear0 != null)
+				{
+					float num2 = gear0.CurrentAccuracy;
+					num2 = (100f - num2) * 0.01f;
+					num *= num2;
+				}
+				if (!PlayerManager.inst.IsMinimapVisible())
+				{
+					// The drawn size is the base plus up to one more base. That extra comes from
+					// the charge value (capped at 1) or from 1 minus the aim offset.
+					float width = num;
+					if (this.m_isCharging)
+					{
+						float num4 = this.m_chargeValue;
+						if (num4 > 1f)
+						{
+							num4 = 1f;
+						}
+						width += num4 * num;
+						UnityEngine.Rect position2 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
+						this.DrawCrosshair(position2, component.HasTarget());
+						if (component.HasTarget())
+						{
+							UnityEngine.Rect position3 = new Rect(position2.x, position2.y + position2.height, position2.width, position2.height * 0.3f);
+							this.DrawRect(position3, new UnityEngine.Color(0f, 0f, 0f, 0.4f));
+							UnityEngine.GUI.Label(position3, component.GetTeamName());
+						}
+					}
+					else
+					{
+						width += (1f - component.GetAimOffset()) * num;
+						UnityEngine.Rect position4 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
+						this.DrawCrosshair(position4, component.HasTarget());
+						if (component.HasTarget())
+						{
+							UnityEngine.Rect position5 = new Rect(position4.x - position4.width * 0.5f, position4.y + position4.height, position4.width * 2f, position4.height * 0.6f);
+							this.DrawRect(position5, new UnityEngine.Color(0f, 0f, 0f, 0.4f));
+							UnityEngine.GUI.Label(position5, component.GetTeamName(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+						}
+					}
+				}
+				// m_hideButtons hides only the touch buttons. The crosshair above is still drawn.
+				if (this.m_hideButtons)
+				{
+					return;
+				}
+				UnityEngine.Rect unityEngineRect2 = this.GetButtonRect(UX_Player.GAMEBUTTON.FIRE);
+				if (component.IsReady())
+				{
+					UnityEngine.Rect position6 = new UnityEngine.Rect(unityEngineRect2.x - unityEngineRect2.width * 0.02f, unityEngineRect2.y - unityEngineRect2.height * 0.05f, unityEngineRect2.width * 1.1f, unityEngineRect2.height * 1.1f);
+					if (this.m_activeButton == UX_Player.GAMEBUTTON.FIRE)
+					{
+						UnityEngine.GUI.DrawTexture(position6, this.m_imgList[28]);
+					}
+					else
+					{
+						UnityEngine.GUI.DrawTexture(position6, this.m_imgList[28]);
+					}
+				}
+				else
+				{
+					UnityEngine.GUI.DrawTexture(unityEngineRect2, this.m_imgList[1]);
+				}
+				UnityEngine.Rect position7 = this.GetButtonRect(UX_Player.GAMEBUTTON.SCOPE);
+				UnityEngine.GUI.DrawTexture(position7, this.m_imgList[2]);
+				UnityEngine.Rect position8 = this.GetButtonRect(UX_Player.GAMEBUTTON.MELEE);
+				UnityEngine.GUI.DrawTexture(position8, this.m_imgList[3]);
+				UnityEngine.Rect position9 = this.GetButtonRect(UX_Player.GAMEBUTTON.GRENADE);
+				UnityEngine.GUI.DrawTexture(position9, this.m_imgList[4]);
+				UnityEngine.Rect position10 = this.GetButtonRect(UX_Player.GAMEBUTTON.COVER);
+				UnityEngine.GUI.DrawTexture(position10, this.m_imgList[12]);
+				UnityEngine.Rect position11 = this.GetButtonRect(UX_Player.GAMEBUTTON.RELOAD);
+				UnityEngine.GUI.DrawTexture(position11, this.m_imgList[20]);
+				UnityEngine.GUI.DrawTexture(position11, this.m_imgList[22]);
+				UnityEngine.Rect position12 = this.GetButtonRect(UX_Player.GAMEBUTTON.GEAR);
+				UnityEngine.GUI.DrawTexture(position12, this.m_imgList[21]);
+				UnityEngine.GUI.DrawTexture(position12, this.m_imgList[22]);
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Draws four arms outside the rect's edges, so the gap between them equals the rect size. Each
+	/// arm is 3% of the screen height long and 20% of that thick, centred on the edge midpoint.
+	/// </summary>
+	private void DrawCrosshair(UnityEngine.Rect unityEngineRect, bool isRed = false)
+	{
+		float num = (float)Screen.height * 0.03f;
+		float num2 = num * 0.2f;
+		float num3 = num2 * 0.5f;
+		int textureIndex = (!isRed) ? 18 : 23;
+		int textureIndex2 = (!isRed) ? 19 : 24;
+		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x - num, unityEngineRect.y + unityEngineRect.height * 0.5f - num3, num, num2), this.m_imgList[textureIndex]);
+		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x + unityEngineRect.width, unityEngineRect.y + unityEngineRect.height * 0.5f - num3, num, num2), this.m_imgList[textureIndex]);
+		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x + unityEngineRect.width * 0.5f - num3, unityEngineRect.y - num, num2, num), this.m_imgList[textureIndex2]);
+		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x + unityEngineRect.width * 0.5f - num3, unityEngineRect.y + unityEngineRect.height, num2, num), this.m_imgList[textureIndex2]);
+	}
+
+	private void DrawPlayerInfo()
+	{
+		PlayerNode component = base.GetComponent<PlayerNode>();
+		if (component == null)
+		{
+			return;
+		}
+		if (component.IsDead())
+		{
+			return;
+		}
+		GearManager.WeaponSlot slot = component.GetCurrentGearInfo();
+		if (slot == null)
+		{
+			return;
+		}
+		// The panel is anchored at 47% of the width and 75% of the height. A right banner narrows
+		// it to 18% of the width.
+		UnityEngine.Rect position = new Rect((float)Screen.width * 0.47f, (float)Screen.height * 0.75f, (float)Screen.width * 0.2f, (float)Screen.height * 0.2f);
+		if (GameHolder.inst.HasRightBanner())
+		{
+			position.width = (float)Screen.width * 0.18f;
+		}
+		UnityEngine.GUI.DrawTexture(position, (component.GetWaterState() != PlayerNode.WATERSTATE.WATERUNDER) ? this.m_imgList[7] : this.m_imgList[25]);
+		UnityEngine.Rect position2 = new Rect(position.x - position.width * 0.23f, position.y + position.height * 0.08f, position.width * 0.56f, position.height * 0.4f);
+		UnityEngine.GUI.DrawTexture(position2, this.m_imgList[26]);
+		GameData.WeaponInfo ds = GameData.Instance.GetWeaponInfo(slot.ModelId);
+		if (ds != null)
+		{
+			UnityEngine.GUI.Label(new UnityEngine.Rect(position2.x + position2.width * 0.05f, position2.y + position2.height * 0.08f, position2.width, position2.height * 0.2f), ds.Name, GameHolder.inst.GetSkin().GetStyle("Text8"));
+			// The weapon icon is drawn at 70% opacity. GUI.color is then set to opaque white
+			// rather than to the previous value.
+			UnityEngine.GUI.color = new UnityEngine.Color(1f, 1f, 1f, 0.7f);
+			UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(position2.x + position2.width * 0.1f, position2.y, position2.width * 0.8f, position2.height), ds.Icon);
+			UnityEngine.GUI.color = UnityEngine.Color.white;
+		}
+		int ammo = slot.AmmoInMagazine;
+		UnityEngine.Rect position3 = new Rect(position.x + position.width * 0.42f, position.y + position.height * 0.15f, position.width * 0.15f, position.height * 0.16f);
+		UnityEngine.GUI.Label(position3, ammo.ToString() + "/" + slot.AmmoReserve.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+		UnityEngine.Rect position4 = new Rect(position3.x, position3.y + position3.height, position3.width, position3.height);
+		UnityEngine.GUI.Label(position4, component.GetOwnerActorId().ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+		UnityEngine.Rect rect = new Rect(position.x + position.width * 0.07f, position.y + position.height * 0.47f, position.width * 0.61f, position.height * 0.28f);
+		// Each bar draws the full-width texture inside a group clipped to width times ratio. The
+		// bar is cut off rather than squashed.
+		float num = rect.width * component.GetHealthRatio();
+		UnityEngine.GUI.BeginGroup(new UnityEngine.Rect(rect.x, rect.y, num, rect.height));
+		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0f, 0f, rect.width, rect.height), this.m_imgList[8]);
+		UnityEngine.GUI.EndGroup();
+		num = rect.width * component.GetHeartRatio();
+		UnityEngine.GUI.BeginGroup(new UnityEngine.Rect(rect.x, rect.y, num, rect.height));
+		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0f, 0f, rect.width, rect.height), this.m_imgList[9]);
+		UnityEngine.GUI.EndGroup();
+	}
+
+	/// <summary>
+	/// m_scopeAlpha is set only from outside. It starts at 0 each time the scope overlay is
+	/// switched on.
+	/// </summary>
+	private void DrawScope()
+	{
+		if (!this.m_showScope)
+		{
+			return;
+		}
+		UnityEngine.Color color = UnityEngine.GUI.color;
+		UnityEngine.GUI.color = new UnityEngine.Color(color.r, color.g, color.b, this.m_scopeAlpha);
+		UnityEngine.GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.m_imgList[14]);
+		UnityEngine.GUI.color = color;
+	}
+
+	private void DrawHitIndicator()
+	{
+		if (this.m_hitAlpha <= 0f)
+		{
+			return;
+		}
+		// The alpha falls by deltaTime / 4 on each OnGUI call. A full hit indicator lasts up to 4
+		// s of frame time, and less when OnGUI runs several times per frame.
+		this.m_hitAlpha -= Time.deltaTime / 4f;
+		if (this.m_hitAlpha <= 0f)
+		{
+			this.m_hitAlpha = 0f;
+		}
+		else
+		{
+			UnityEngine.Color color = UnityEngine.GUI.color;
+			UnityEngine.GUI.color = new UnityEngine.Color(color.r, color.g, color.b, this.m_hitAlpha);
+			float num = (float)Screen.height * 0.1f;
+			this.DrawRotated(new UnityEngine.Rect((float)(Screen.width / 2) - num * 2f, (float)Screen.height * 0.2f, num * 4f, num), this.m_hitAngle, this.m_imgList[11]);
+			UnityEngine.GUI.color = color;
+		}
+	}
+
+	private void DrawLowHealth()
+	{
+		PlayerNode component = base.GetComponent<PlayerNode>();
+		if (component == null)
+		{
+			return;
+		}
+		// The red overlay pulses only while HP is in (0, 30]. Each fade direction takes about one
+		// second of accumulated deltaTime.
+		if (component.m_fHP > 30f || component.m_fHP <= 0f)
+		{
+			return;
+		}
+		if (this.m_dangerFadeIn)
+		{
+			this.m_dangerAlpha += Time.deltaTime;
+			if (this.m_dangerAlpha >= 1f)
+			{
+				this.m_dangerFadeIn = false;
+				this.m_dangerAlpha = 1f;
+			}
+		}
+		else
+		{
+			this.m_dangerAlpha -= Time.deltaTime;
+			if (this.m_dangerAlpha <= 0f)
+			{
+				this.m_dangerFadeIn = true;
+				this.m_dangerAlpha = 0f;
+			}
+		}
+		UnityEngine.Color color = UnityEngine.GUI.color;
+		UnityEngine.GUI.color = new UnityEngine.Color(color.r, color.g, color.b, this.m_dangerAlpha);
+		UnityEngine.GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.m_imgList[15]);
+		UnityEngine.GUI.color = color;
+	}
+
+	/// <summary>
+	/// Passing NONE closes the popup, since DrawPopup and HandleTouchDown both check m_popupType.
+	/// The message text is not reset here.
+	/// </summary>
+	private void OpenPopup(UX_Player.POPUPTYPE type, string text)
+	{
+		UnityEngine.Debug.Log("OnPopup = " + type);
+		this.m_popupIcon = this.m_imgList[27];
+		this.m_popupType = type;
+		this.m_popupTitle = text;
+	}
+
+	/// <summary>
+	/// The popup state is read before it is cleared, so the leave happens only for a LEAVE
+	/// confirmation.
+	/// </summary>
+	private void OnPopupConfirm()
+	{
+		if (this.m_popupState == UX_Player.POPUPSTATE.LEAVE)
+		{
+			this.LeaveGame();
+		}
+		this.m_popupState = UX_Player.POPUPSTATE.NONE;
+		this.OpenPopup(UX_Player.POPUPTYPE.NONE, string.Empty);
+	}
+
+	/// <summary>
+	/// Dims the whole screen at 50% black, then draws the popup box. The confirm and cancel buttons
+	/// sit 1.6 row heights either side of centre, where a row height is 7.5% of the screen height.
+	/// </summary>
+	private void DrawPopup()
+	{
+		if (this.m_popupType == UX_Player.POPUPTYPE.NONE)
+		{
+			return;
+		}
+		this.DrawRect(new UnityEngine.Rect(0f, 0f, (float)Screen.width, (float)Screen.height), new UnityEngine.Color(0f, 0f, 0f, 0.5f));
+		float num = (float)Screen.height * 0.075f;
+		this.DrawRect(this.m_popupRect, UnityEngine.Color.black);
+		UnityEngine.Rect unityEngineRect = new Rect(this.m_popupRect.x, this.m_popupRect.y, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
+		this.DrawRect(new UnityEngine.Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new UnityEngine.Color(1f, 0.5f, 0f, 0.8f));
+		UnityEngine.GUI.Label(unityEngineRect, this.m_popupTitle, GameHolder.inst.GetSkin().GetStyle("Text16"));
+		if (this.m_popupIcon != null)
+		{
+			UnityEngine.Rect position = new Rect(this.m_popupRect.x + this.m_popupRect.width * 0.35f, this.m_popupRect.y + this.m_popupRect.height * 0.14f, this.m_popupRect.width * 0.3f, this.m_popupRect.height * 0.48f);
+			UnityEngine.GUI.DrawTexture(position, this.m_popupIcon);
+		}
+		UnityEngine.GUI.color = new UnityEngine.Color(1f, 0f, 0f, 0.8f);
+		UnityEngine.Rect unityEngineRect2 = new Rect(this.m_popupRect.x, this.m_popupRect.y + this.m_popupRect.height * 0.6f, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
+		UnityEngine.GUI.Label(unityEngineRect2, this.m_popupMessage, GameHolder.inst.GetSkin().GetStyle("Text16"));
+		UnityEngine.GUI.color = UnityEngine.Color.white;
+		UnityEngine.Rect unityEngineRect3 = new Rect(this.m_popupRect.x + this.m_popupRect.width / 2f - num * 1.5f, this.m_popupRect.y + this.m_popupRect.height - num * 1.5f, num * 3f, num * 0.9f);
+		UnityEngine.Rect position2 = new Rect(unityEngineRect3.x - num * 1.6f, unityEngineRect3.y, unityEngineRect3.width, unityEngineRect3.height);
+		UnityEngine.Rect position3 = new Rect(unityEngineRect3.x + num * 1.6f, unityEngineRect3.y, unityEngineRect3.width, unityEngineRect3.height);
+		string okText = "OK";
+		switch (this.m_popupType)
+		{
+			case UX_Player.POPUPTYPE.YESNO:
+			{
+				UnityEngine.Color color = UnityEngine.GUI.color;
+				UnityEngine.GUI.color = UnityEngine.Color.black;
+				UnityEngine.GUI.color = UnityEngine.Color.white;
+				if (this.DrawButton(position3, okText, UnityEngine.Color.white, true))
+				{
+					this.OnPopupConfirm();
+				}
+				if (this.DrawButton(position2, "CANCEL", UnityEngine.Color.white, true))
+				{
+					this.OpenPopup(UX_Player.POPUPTYPE.NONE, string.Empty);
+					this.m_popupState = UX_Player.POPUPSTATE.NONE;
+				}
+				UnityEngine.GUI.color = color;
+				break;
+			}
+			case UX_Player.POPUPTYPE.OK:
+				if (this.DrawButton(unityEngineRect3, okText, UnityEngine.Color.white, true))
+				{
+					this.OnPopupConfirm();
+				}
+				break;
+		}
+	}
+
+	/// <summary>
+	/// Sets GUI.color and does not restore it, so callers must reset the colour afterwards.
+	/// </summary>
+	private bool DrawButton(UnityEngine.Rect unityEngineRect, string text, UnityEngine.Color color, bool enabled = true)
+	{
+		this.DrawRect(unityEngineRect, new UnityEngine.Color(0f, 0f, 0f, 0.5f));
+		if (enabled)
+		{
+			this.DrawRect(new UnityEngine.Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new UnityEngine.Color(1f, 0.5f, 0f, 0.8f));
+		}
+		else
+		{
+			this.DrawRect(new UnityEngine.Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new UnityEngine.Color(0.5f, 0.5f, 0.5f, 0.8f));
+		}
+		UnityEngine.GUI.color = color;
+		return UnityEngine.GUI.Button(unityEngineRect, text, GameHolder.inst.GetSkin().GetStyle("Text16"));
+	}
+
+	/// <summary>
+	/// Draw order sets the stacking: the scope sits under everything, and the popup is drawn last
+	/// so it stays on top and its buttons take the clicks. Outside play only the buttons are drawn,
+	/// and DrawButtons itself shows just PAUSE there.
+	/// </summary>
+	private void OnGUI()
+	{
+		switch (GameState.Instance.GetState())
+		{
+			case GameState.GAMESTATE.ROOM:
+			case GameState.GAMESTATE.LOADLEVEL:
+			case GameState.GAMESTATE.RESULT:
+				this.DrawButtons();
+				return;
+			default:
+				this.DrawScope();
+				this.DrawPlayerInfo();
+				this.DrawButtons();
+				this.DrawHitIndicator();
+				this.DrawLowHealth();
+				this.DrawPopup();
+				return;
+		}
+	}
+
+	/// <summary>
+	/// Tints the white dot texture to fill a rect with a solid colour, then restores the previous
+	/// GUI.color.
+	/// </summary>
+	private void DrawRect(UnityEngine.Rect unityEngineRect, UnityEngine.Color color)
+	{
+		UnityEngine.Color previous = UnityEngine.GUI.color;
+		UnityEngine.GUI.color = color;
+		UnityEngine.GUI.DrawTexture(unityEngineRect, this.m_imgList[17]);
+		UnityEngine.GUI.color = previous;
+	}
+}
