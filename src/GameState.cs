@@ -248,7 +248,7 @@ public class GameState : Photon.MonoBehaviour
 		GameObject pRedPoint		= Create3DTextPlane ("RedPoint", new Vector3(0.09f, 0.245f, 0.28f), new Vector3(180,180,180), 0.02f, "0", Camera.main.transform);
 		pRedPoint.transform.localEulerAngles = new Vector3(180, 180, 180);
 		
-		m_txtGreenScore = pRedPoint.GetComponent<TextMesh>();
+		m_txtRedScore = pRedPoint.GetComponent<TextMesh>();
 
 	    Debug.Log("BuildVRMenu");
 	}
@@ -646,10 +646,10 @@ public class GameState : Photon.MonoBehaviour
 		switch (eKillerRule)
 		{
 			case PlayerNode.DAMAGETYPE.WEAPON:	
-				GameData.WeaponInfo oWeapon = GameData.Instance.GetWeaponInfo(nWeapon);
+				GameData.WeaponInfo oWeapon = GameData.Instance.GetWeaponInfoByOrderIndex(nWeapon);
 				if(oWeapon != null)
 				{
-					aInfo.icon = oWeapon.imgItem;
+					aInfo.icon = oWeapon.Icon;
 				}
 				break;
 				
@@ -1198,7 +1198,7 @@ public class GameState : Photon.MonoBehaviour
 	
 	private void UpdatePlayStateUI(GUISkin oSkin)
 	{
-		if(GameModeManager.inst.GetGameMode() == GameModeManager.GAMEMODE.NORMAL)
+		if(GameModeManager.inst.GetGameMode() == GameModeManager.GAMEMODE.NONE)
 			return;
 		
 		float fSIZE = Screen.height * 0.02f;

@@ -363,7 +363,11 @@ public void OnLobby () {
 	
 public void OnJoinedRoom() {
 }
-public void OnRoomLeft() {
+public void OnLeftRoom() {
+	LoadingScreen.Instance.LoadScene("Lobby");
+}
+public void OnDisconnectedFromPhoton() {
+	LoadingScreen.Instance.LoadScene("Lobby");
 }
 public void OnRoomNameChanged(string strRoomName) {
 }

@@ -165,12 +165,12 @@ public class PlayerManager : MonoBehaviour
 	/// replaces the first.
 	/// </summary>
 	void OnPlayerNetworkSlot() {
-		UserData.ItemSlotEntry index1 = UserData.Instance.GetItemSlot (MatchSession.inst.GetCharacterId(), 0);
+		UserData.ItemSlotEntry index1 = UserData.Instance.ItemSlotInfo (MatchSession.inst.GetCharacterId(), 0);
 		if (index1 != null) {
 			Debug.Log ("OnPlayerNetworkSlot1 ="+index1.Count);
 			ItemUtil.SetSlot(NetworkClient.player, index1.Count);
 		}
-		UserData.ItemSlotEntry index2 = UserData.Instance.GetItemSlot (MatchSession.inst.GetCharacterId(), 1);
+		UserData.ItemSlotEntry index2 = UserData.Instance.ItemSlotInfo (MatchSession.inst.GetCharacterId(), 1);
 		if (index2 != null) {
 			Debug.Log ("OnPlayerNetworkSlot2 ="+index2.Count);
 			ItemUtil.SetSlot(NetworkClient.player, index2.Count);
@@ -228,14 +228,14 @@ public class PlayerManager : MonoBehaviour
 		if (m_PhotonPlayer == null)
 			return;
 		
-		ItemUtil.SetScore(m_PhotonPlayer, pScore);
+		ItemUtil.SetGrade(m_PhotonPlayer, pScore);
 	}
 	
 	public void SetLocalKillCount(int pCount) {
 		if (m_PhotonPlayer == null)
 			return;
 		
-		ItemUtil.SetKillCount(m_PhotonPlayer, pCount);
+		ItemUtil.SetStage(m_PhotonPlayer, pCount);
 	}
 
 	public void SetLocalTeam(PunTeams.Team pTeam) {

@@ -117,6 +117,7 @@ public class RoomManager : Photon.MonoBehaviour
 		
 		PlayerManager.inst.SetRoomState(1);
 
+		NetworkClient.Instantiate("soldier_1", Vector3.zero, Quaternion.identity, 0);
 		PlayerNode pUserNode = PlayerManager.inst.GetLocalNode();
 		if (pUserNode != null)
 		{
@@ -229,13 +230,12 @@ public class RoomManager : Photon.MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		if (GameState.Instance.GetState() >= GameState.GAMESTATE.GAMEOVER)
+		if (GameState.Instance.GetState() >= GameState.GAMESTATE.RESULT)
 		{
 			return;
 		}
 
 		UpdateMatching();
-		LoadingScreen.Instance.Update();
 		LoadingScreen.Instance.UpdateFade();
 	}
 
@@ -301,7 +301,7 @@ public class RoomManager : Photon.MonoBehaviour
 		// Disabling the component stops Update and OnGUI for the lobby.
 		this.enabled = false;
 
-		if (GameModeManager.inst.GetMode() == GameModeManager.GAMEMODE.SURVIVAL)
+		if (GameModeManager.inst.GetGameMode() == GameModeManager.GAMEMODE.SURVIVAL)
 		{
 			GameState.Instance.SetAliveCount(PlayerManager.inst.GetPlayerCount());
 		}
@@ -367,6 +367,7 @@ public class RoomManager : Photon.MonoBehaviour
 			if (randmap > 3) randmap = 3;
 			Debug.Log("m_idxRoom = " + randmap);
 			m_idxRoom = randmap;
+			PlayerManager.inst.SetMapType(randmap);
 		}
 
 		// Set last so that drawing and matching begin only after m_idxRoom is settled.
@@ -417,12 +418,12 @@ public class RoomManager : Photon.MonoBehaviour
 			rcLv.x += fOr; rcTitle.x += fOr;
 		}
 		
-		int level = UserData.Instance.GetLevel();
+		int level = UserData.Instance.GetExpIndex();
 		GUI.DrawTexture(rcLv, GameData.Instance.GetLevelIcon(level));
 		GUI.Label(rcTitle, MatchSession.inst.GetUserName(), GameHolder.inst.GetSkin().GetStyle("Text28Italic"));
 		
 		// Lv
-		float nLvMulti = GameData.Instance.GetExpProgress(UserData.Instance.GetExp(MatchSession.inst.GetUserKey()));
+		float nLvMulti = GameData.Instance.GetExpProgress(UserData.Instance.GetScore(MatchSession.inst.GetUserKey()));
 		// The bar below the name is 15% of the title height and as wide as the title.
 		Rect rcLvGuage = new Rect(rcTitle.x, rcTitle.y + rcTitle.height * 1.7f, rcTitle.width * 1f, rcTitle.height * 0.15f); 
 		DrawRect(rcLvGuage, new Color(0f, 0f, 0f, 0.2f));
@@ -482,7 +483,7 @@ public class RoomManager : Photon.MonoBehaviour
 			GUI.color = new Color(1f, 1f, 1f, 0.7f);
 			
 			// The weapon ids are 1-based, so 1 is subtracted to get the GameData index.
-			GameData.WeaponInfo pWeapon = GameData.Instance.GetWeapon(ItemUtil.GetMainWeapon(pUser) - 1);
+			GameData.WeaponInfo pWeapon = GameData.Instance.GetWeaponInfoByOrderIndex(ItemUtil.GetMainWeapon(pUser) - 1);
 			if (pWeapon != null)
 			{
 				GUI.DrawTexture(new Rect(rcWeaponSlot.x + rcWeaponSlot.width * 0.1f, rcWeaponSlot.y, rcWeaponSlot.width * 0.8f, rcWeaponSlot.height), pWeapon.Icon);
@@ -491,7 +492,7 @@ public class RoomManager : Photon.MonoBehaviour
 			}
 			
 			GUI.color = new Color(1f, 1f, 1f, 0.7f);
-			GameData.WeaponInfo pWeapon2 = GameData.Instance.GetWeapon(ItemUtil.GetSubWeapon(pUser) - 1);
+			GameData.WeaponInfo pWeapon2 = GameData.Instance.GetWeaponInfoByOrderIndex(ItemUtil.GetSubWeapon(pUser) - 1);
 			if (pWeapon2 != null)
 			{
 				GUI.DrawTexture(new Rect(rcWeaponSlot2.x + rcWeaponSlot2.width * 0.1f, rcWeaponSlot2.y, rcWeaponSlot2.width * 0.8f, rcWeaponSlot2.height), pWeapon2.Icon);
@@ -699,8 +700,6 @@ public class RoomManager : Photon.MonoBehaviour
 		{
 			DrawMatchScreen();
 		}
-
-		LoadingScreen.Instance.Draw();
 	}
 	
 	#region - UI Event

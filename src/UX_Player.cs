@@ -787,8 +787,8 @@ public class UX_Player : Photon.MonoBehaviour
 						}
 						width += num4 * num;
 						UnityEngine.Rect position2 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
-						this.DrawCrosshair(position2, component.HasTarget());
-						if (component.HasTarget())
+						this.DrawCrosshair(position2, component.HasAimAssist());
+						if (component.HasAimAssist())
 						{
 							UnityEngine.Rect position3 = new Rect(position2.x, position2.y + position2.height, position2.width, position2.height * 0.3f);
 							this.DrawRect(position3, new UnityEngine.Color(0f, 0f, 0f, 0.4f));
@@ -799,8 +799,8 @@ public class UX_Player : Photon.MonoBehaviour
 					{
 						width += (1f - component.GetAimOffset()) * num;
 						UnityEngine.Rect position4 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
-						this.DrawCrosshair(position4, component.HasTarget());
-						if (component.HasTarget())
+						this.DrawCrosshair(position4, component.HasAimAssist());
+						if (component.HasAimAssist())
 						{
 							UnityEngine.Rect position5 = new Rect(position4.x - position4.width * 0.5f, position4.y + position4.height, position4.width * 2f, position4.height * 0.6f);
 							this.DrawRect(position5, new UnityEngine.Color(0f, 0f, 0f, 0.4f));
@@ -892,7 +892,7 @@ public class UX_Player : Photon.MonoBehaviour
 		UnityEngine.GUI.DrawTexture(position, (component.GetWaterState() != PlayerNode.WATERSTATE.WATERUNDER) ? this.m_imgList[7] : this.m_imgList[25]);
 		UnityEngine.Rect position2 = new Rect(position.x - position.width * 0.23f, position.y + position.height * 0.08f, position.width * 0.56f, position.height * 0.4f);
 		UnityEngine.GUI.DrawTexture(position2, this.m_imgList[26]);
-		GameData.WeaponInfo ds = GameData.Instance.GetWeaponInfo(slot.ModelId);
+		GameData.WeaponInfo ds = GameData.Instance.GetWeaponInfoByOrderIndex(slot.ModelId);
 		if (ds != null)
 		{
 			UnityEngine.GUI.Label(new UnityEngine.Rect(position2.x + position2.width * 0.05f, position2.y + position2.height * 0.08f, position2.width, position2.height * 0.2f), ds.Name, GameHolder.inst.GetSkin().GetStyle("Text8"));

@@ -195,16 +195,16 @@ public class UX_Result : MonoBehaviour {
     // 보상정보 갱신(GOLD/EXP)
     public void GrantRewards() {
         // DB 정보 가져오기
-        int goldVal = UserData.Instance.GetProperty( UserData.USERPROPERTY.GOLD );
+        int goldVal = UserData.Instance.GetUserProperty( UserData.USERPROPERTY.GOLD );
         
         goldVal += m_addGoldVal;
 
         // DB Update
-        UserData.Instance.SetProperty( UserData.USERPROPERTY.GOLD, goldVal );
+        UserData.Instance.SetUserProperty( UserData.USERPROPERTY.GOLD, goldVal );
 
-        UserData.Player pLVInfo = UserData.Instance.GetLVInfo( MatchSession.inst.GetJoinMapIndex() );
+        UserData.Player pLVInfo = UserData.Instance.GetPlayer( MatchSession.inst.GetJoinMapIndex() );
 
-        UserData.Instance.AddLVProperty( MatchSession.inst.GetJoinMapIndex(), m_addExpVal );
+        UserData.Instance.AddScore( MatchSession.inst.GetJoinMapIndex(), m_addExpVal );
  
         // massive data
         pLVInfo.kill += m_killVal;
@@ -213,19 +213,19 @@ public class UX_Result : MonoBehaviour {
 
 
         // 랭킹 정보 갱신       
-        RankService.RankRecord pAccountData = RankService.inst.GetRankRecord();
+        RankService.RankBoardData pAccountData = RankService.inst.GetRankMySelfData();
 
         // 점수 랭킹
         pAccountData.score += m_scoreVal/10;
         pAccountData.kill += m_killVal;
-        pAccountData.killstreak += m_addKillVal;
+        pAccountData.fly += m_addKillVal;
 
         // 서바이벌
         GameModeManager.GAMEMODE gameMode = GameModeManager.inst.GetGameMode();
         if( gameMode == GameModeManager.GAMEMODE.SURVIVAL ) {
             if( m_rankVal == 1 ) {
                 pLVInfo.Flags ++;
-                pAccountData.survivalWinCount ++;
+                pAccountData.air ++;
             }
         }
 
@@ -233,11 +233,11 @@ public class UX_Result : MonoBehaviour {
             switch( m_resultType ) {
                 case RESULTTYPE.WIN:
                     pLVInfo.Level ++;
-                    pAccountData.winCount ++;
+                    pAccountData.attacker ++;
                     break;
                 case RESULTTYPE.LOST:
                     pLVInfo.Group ++;
-                    pAccountData.loseCount ++;
+                    pAccountData.defender ++;
                     break;
                 case RESULTTYPE.DRAW:
                     pLVInfo.Tier ++;
@@ -260,7 +260,7 @@ public class UX_Result : MonoBehaviour {
     //------------------------------------------------------------------
     // 레벨 정보 서버 전송
     void NetworkUpdateCurrentInfo() {
-        UserData.Player pLVInfo = UserData.Instance.GetLVInfo( MatchSession.inst.GetJoinMapIndex() );
+        UserData.Player pLVInfo = UserData.Instance.GetPlayer( MatchSession.inst.GetJoinMapIndex() );
         if( pLVInfo == null ) {
             return;
         }
@@ -280,7 +280,7 @@ public class UX_Result : MonoBehaviour {
     //------------------------------------------------------------------
     // 랭킹 정보 서버 전송
     void NetworkUpdateRankInfo() {
-        RankService.RankRecord pUserRank = RankService.inst.GetRankRecord();
+        RankService.RankBoardData pUserRank = RankService.inst.GetRankMySelfData();
         UnityEngine.Debug.Log( "pUserRank = " + pUserRank );
         if( pUserRank == null ) {
             return;
@@ -289,11 +289,11 @@ public class UX_Result : MonoBehaviour {
         StartCoroutine( NetworkCoroutines.inst.SendRankResult( 
                                                     MatchSession.inst.GetJoinMapIndex(),
                                                     pUserRank.score,
-                                                    pUserRank.winCount,
-                                                    pUserRank.loseCount,
+                                                    pUserRank.attacker,
+                                                    pUserRank.defender,
                                                     pUserRank.kill,
-                                                    pUserRank.killstreak,
-                                                    pUserRank.survivalWinCount ) );
+                                                    pUserRank.fly,
+                                                    pUserRank.air ) );
     }
 
     //------------------------------------------------------------------
@@ -489,13 +489,13 @@ public class UX_Result : MonoBehaviour {
         matchTitleRT.x = titleRT.x+titleRT.width*0.5f;
         Rect exrt = new Rect( matchTitleRT.x, matchTitleRT.y+matchTitleRT.height*0.7f, 
                             matchTitleRT.width*0.8f, 2f );       
-        float ratio = GameData.Instance.GetExpProgress( UserData.Instance.GetExp( MatchSession.inst.GetJoinMapIndex() ) );
+        float ratio = GameData.Instance.GetExpProgress( UserData.Instance.GetScore( MatchSession.inst.GetJoinMapIndex() ) );
         OnMenuRect(exrt, Color.white );
         GUI.BeginGroup( new Rect(exrt.x, exrt.y, exrt.width*ratio, exrt.height) );
         OnMenuRect(new Rect(0f, 0f, exrt.width, exrt.height), new Color( 1f, 0.5f, 0f, 0.8f) );
         GUI.EndGroup();
 
-        int cur_lv = GameData.Instance.FindExpIndex( UserData.Instance.GetExp( MatchSession.inst.GetJoinMapIndex() ) );
+        int cur_lv = GameData.Instance.FindExpIndex( UserData.Instance.GetScore( MatchSession.inst.GetJoinMapIndex() ) );
         Rect lvRT = new Rect( matchTitleRT.x, matchTitleRT.y+matchTitleRT.height*0.4f, matchTitleRT.width*0.8f, titleRT.height*0.2f );    
         GUI.Label( lvRT, "Lv "+(cur_lv+1).ToString(), GameHolder.inst.GetResManager().GetStyle("Text8") );
 
