@@ -32,7 +32,8 @@ public class GameHolder : MonoBehaviour
 		{
 			if(instance == null)
 			{
-				instance			            = new GameHolder();
+				instance			            = new GameObject("GameHolder").AddComponent<GameHolder>();
+				DontDestroyOnLoad(instance.gameObject);
 
 				if(instance == null)
 				{
@@ -192,6 +193,25 @@ public class GameHolder : MonoBehaviour
 	{
 		return skin;
 	}
+
+	public GUISkin GetGUISkin() { return GetSkin(); }
+	public GUISkin GetGUIStyle() { return GetSkin(); }
+	public GUISkin GetGameSkin() { return GetSkin(); }
+	public GUISkin GetResManager() { return GetSkin(); }
+	public GUISkin GetResources() { return GetSkin(); }
+	public GUISkin GetTextManager() { return GetSkin(); }
+	public bool IsTest() { return IsWideScreen(); }
+	public bool IsWideLayout() { return IsWideScreen(); }
+	public bool IsExtraWeaponUnlocked() { return IsWideScreen(); }
+	public bool IsBattle() { return IsWideScreen(); }
+	public bool IsJp() { return IsWideScreen(); }
+	public bool HasRightBanner() { return IsWideScreen(); }
+	public bool IsNetworkTest() { return IsHighDefinition(); }
+	public bool IsLoading() { return LoadingScreen.Instance.GetState() != LoadingScreen.SCREENTYPE.NONE; }
+	public bool IsLogoShowing() { return IsToggled(); }
+	public bool IsVRMode() { return IsToggled(); }
+	public bool GetTutorialMode() { return IsToggled(); }
+	public void OnEnterGame() { OnJoined(); }
 
     public void Log(string text)
 	{

@@ -32,7 +32,7 @@ public class IapManager: MonoBehaviour, IStoreListener
 		{
 			if(instance == null)
 			{
-				instance			= new IapManager();
+				instance			= new GameObject("IapManager").AddComponent<IapManager>();
 				
 				if(instance == null)
 				{
@@ -115,6 +115,8 @@ public class IapManager: MonoBehaviour, IStoreListener
 
 	}
 	
+	public void							BuyProduct(int index) { BuyGem(index); }
+
 	public void							RestorePurchases()
 	{
 		// If we havent set up the Purchasing System ...

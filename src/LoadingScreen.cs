@@ -182,6 +182,16 @@ public partial class LoadingScreen
 		}
 	}
 	
+	public void ScreenFadeOut(SCREENTYPE state) { SetState(state); }
+	public void ActiveUI(SCREENTYPE state) { SetState(state); }
+	public void FadeToScene(string name) { LoadSceneAsync(name); }
+	public void ScreenFadeIn(string name) { LoadSceneAsync(name); }
+	public void ChangeScene(string name) { LoadSceneAsync(name); }
+	public void LoadLevel(string name) { LoadSceneAsync(name); }
+	public void ScreenFadeInFrame() { Draw(); }
+	public void DrawGUI() { Draw(); }
+	public void UpdateFade() { UpdateLoadProgress(); }
+
 	public SCREENTYPE GetState()
 	{
 		return CurrentScreen;
@@ -609,5 +619,13 @@ public partial class LoadingScreen
 		GUI.Label(new Rect(position.x, position.y, rect.width, rect.height), wrapped, style);
 
 		GUI.matrix = matrix;
+	}
+
+	// The point of the rect that the style's alignment anchors the text to (TextAnchor runs
+	// upper/middle/lower rows of left/center/right).
+	private void GetPivot(ref GUIStyle style, Vector2 position, Vector2 size, out Vector2 pivot)
+	{
+		int anchor = (int)style.alignment;
+		pivot = new Vector2(position.x + size.x * 0.5f * (anchor % 3), position.y + size.y * 0.5f * (anchor / 3));
 	}
 }

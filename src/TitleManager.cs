@@ -288,7 +288,7 @@ public class TitleManager : MonoBehaviour {
 			m_strLoginName = ( m_strDeviceID.Length >= 4 ) ? "Guest" + m_strDeviceID.Substring( m_strDeviceID.Length - 4 ) : "Guest" + m_strDeviceID;
 			m_strPW = "1234";
 			MatchSession.inst.m_strAccessID = m_strID;
-			MatchSession.inst.m_strLoginName = m_strID;
+			MatchSession.inst.m_strLoginName = m_strLoginName;
 			BeginLogin ();
 			m_MENUTYPE = MENUTYPE.LOGIN;
 			break;
@@ -489,7 +489,6 @@ public class TitleManager : MonoBehaviour {
 		Debug.Log ( "OnCheckServerACK = " + m_strVersion + "/" + _strRE );		
 		if ( OnCheckServerVersion ( _strVersion ) ) {
 			m_strDownloadURL = "http://" + _strRE;
-			m_strDownloadURL = "http://play.google.com/store/apps/details?id=com.example.game";
 			Debug.Log ( "m_strDownloadURL = " + m_strDownloadURL );
 			SetPopUp( POPUPTYPE.OK, "Not latest version!", "Please update to latest version!" );
 			m_ePopUp = POPUPSTATE.NOTVERSION;
@@ -531,7 +530,7 @@ public class TitleManager : MonoBehaviour {
 		GameData.Instance.ClearCollections();
 		UserData.Instance.Reset();
 		CountryCatalog.inst.Clear();
-		RankService.inst.Clear();
+		RankService.inst.ResetState();
 		MatchSession.inst.m_strAccessID = string.Empty;
 		MatchSession.inst.m_strLoginName = string.Empty;
 		MatchSession.inst.OnReset();
