@@ -1,0 +1,125 @@
+// Stand-in for Unity: UnityEngine.Object. An object is "live" until destroyed; `==` and the implicit bool
+// treat a destroyed object (or a component made with `new` and never added) as null, as Unity does.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+
+	public class Object
+	{
+		static int s_nextId;
+		int m_id = ++s_nextId;
+		string m_name;
+		internal bool m_destroyed;
+
+		public virtual string name { get { return m_name; } set { m_name = value; } }
+		public HideFlags hideFlags { get; set; }
+		public int GetInstanceID() => m_id;
+
+		internal virtual bool IsAlive() => !m_destroyed;
+
+		public static bool operator ==(Object a, Object b)
+		{
+			bool an = (object)a == null || !a.IsAlive(), bn = (object)b == null || !b.IsAlive();
+			if (an || bn) return an && bn;
+			return ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) => !(a == b);
+		public static implicit operator bool(Object o) => (object)o != null && o.IsAlive();
+		public override bool Equals(object o) => o is Object ob ? this == ob : o == null && !IsAlive();
+		public override int GetHashCode() => m_id;
+		public override string ToString() => (name ?? "") + " (" + GetType().FullName + ")";
+
+		public static void Destroy(Object obj) { Destroy(obj, 0f); }
+		public static void Destroy(Object obj, float t)
+		{
+			if (obj == null) return;
+			EngineLoop.ScheduleDestroy(obj, t);
+		}
+		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		{
+			if (obj == null) return;
+			obj.DoDestroy();
+		}
+		public static void DestroyObject(Object obj) { Destroy(obj); }
+		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
+
+		internal virtual void DoDestroy() { m_destroyed = true; }
+
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+			if (go != null) go.transform.root.gameObject.m_dontDestroy = true;
+		}
+
+		public static Object Instantiate(Object original) => Clone(original, null);
+		public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+		{
+			Object o = Clone(original, parent);
+			GameObject go = o as GameObject ?? (o as Component)?.gameObject;
+			if (go != null && !instantiateInWorldSpace)
+			{
+				Transform src = (original as GameObject ?? ((Component)original).gameObject).transform;
+				go.transform.localPosition = src.localPosition;
+				go.transform.localRotation = src.localRotation;
+				go.transform.localScale = src.localScale;
+			}
+			return o;
+		}
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate(original, position, rotation, null);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+		{
+			Object o = Clone(original, parent, true, position, rotation);
+			return o;
+		}
+		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
+		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
+		public static T Instantiate<T>(T original, Transform parent, bool worldSpace) where T : Object => (T)Instantiate((Object)original, parent, worldSpace);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
+
+		static Object Clone(Object original, Transform parent, bool place = false, Vector3 pos = default, Quaternion rot = default)
+		{
+			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			GameObject go = original as GameObject ?? (original as Component)?.gameObject;
+			if (go == null)
+			{
+				Object c = (Object)original.MemberwiseClone();
+				c.m_id = ++s_nextId;
+				c.name = original.name + "(Clone)";
+				return c;
+			}
+			var map = new Dictionary<Object, Object>();
+			GameObject copy = go.CloneHierarchy(map);
+			copy.name = go.name + "(Clone)";
+			if (parent != null) copy.transform.SetParent(parent, true);
+			if (place) { copy.transform.position = pos; copy.transform.rotation = rot; }
+			copy.AwakeHierarchy();
+			return original is GameObject ? copy : map[original];
+		}
+
+		public static Object FindObjectOfType(Type type)
+		{
+			Object[] all = FindObjectsOfType(type);
+			return all.Length > 0 ? all[0] : null;
+		}
+		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			var list = new List<Object>();
+			foreach (GameObject go in GameObject.s_all.ToArray())
+			{
+				if (!go || !go.activeInHierarchy) continue;
+				if (type.IsInstanceOfType(go)) list.Add(go);
+				foreach (Component c in go.m_components)
+					if (c && type.IsInstanceOfType(c)) list.Add(c);
+			}
+			return list.ToArray();
+		}
+		public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
+	}
+}

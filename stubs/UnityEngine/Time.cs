@@ -1,0 +1,49 @@
+// Stand-in for Unity: UnityEngine.Time. Time runs in fixed steps so that a run is repeatable: each frame
+// lasts captureDeltaTime seconds (1/30 s unless set), scaled by timeScale.
+namespace UnityEngine
+{
+	public static class Time
+	{
+		const float DefaultStep = 1f / 30f;
+		static float s_time, s_unscaled, s_levelLoad, s_delta;
+
+		public static float captureDeltaTime { get; set; } = DefaultStep;
+		public static int captureFramerate
+		{
+			get { return captureDeltaTime > 0f ? (int)System.Math.Round(1f / captureDeltaTime) : 0; }
+			set { captureDeltaTime = value > 0 ? 1f / value : DefaultStep; }
+		}
+		public static float timeScale { get; set; } = 1f;
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float maximumDeltaTime { get; set; } = 0.3333333f;
+		public static int frameCount { get; private set; }
+		public static float deltaTime => s_delta;
+		public static float smoothDeltaTime => s_delta;
+		public static float unscaledDeltaTime => frameCount > 0 ? captureDeltaTime : 0f;
+		public static float fixedUnscaledDeltaTime => fixedDeltaTime;
+		public static float time => s_time;
+		public static float fixedTime => s_time;
+		public static float unscaledTime => s_unscaled;
+		public static float realtimeSinceStartup => s_unscaled;
+		public static float timeSinceLevelLoad => s_time - s_levelLoad;
+
+		internal static void BeginFrame()
+		{
+			frameCount++;
+			s_delta = captureDeltaTime * timeScale;
+			s_time += s_delta;
+			s_unscaled += captureDeltaTime;
+		}
+
+		internal static void LevelLoaded() { s_levelLoad = s_time; }
+
+		internal static void Reset()
+		{
+			s_time = s_unscaled = s_levelLoad = s_delta = 0f;
+			frameCount = 0;
+			timeScale = 1f;
+			fixedDeltaTime = 0.02f;
+			captureDeltaTime = DefaultStep;
+		}
+	}
+}
