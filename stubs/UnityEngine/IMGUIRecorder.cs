@@ -70,7 +70,7 @@ namespace UnityEngine
 		{
 			List<string> lines = new List<string>();
 			foreach (Control c in s_Controls)
-				lines.Add(string.Format(CultureInfo.InvariantCulture, "{0} [{1:0},{2:0},{3:0},{4:0}] \"{5}\"", c.kind, c.rect.x, c.rect.y, c.rect.width, c.rect.height, c.text));
+				lines.Add(string.Format(CultureInfo.InvariantCulture, "{0} [{1:0},{2:0},{3:0},{4:0}] \"{5}\"", c.kind, c.rect.x, c.rect.y, c.rect.width, c.rect.height, (c.text ?? "").Replace("\n", "\\n")));
 			return lines;
 		}
 
