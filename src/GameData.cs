@@ -37,8 +37,9 @@ public class GameData
 			string path = "UI/Lobby/ui_level" + nNum;
 			STAGE_Textures[i] = (Resources.Load(path) as Texture2D);
 		}
-		// Both threshold lists only ever grow. Start must run once, or a second call appends
-		// duplicate thresholds and shifts every lookup.
+		// The Title runs Start on every visit, so the threshold lists are filled afresh.
+		m_listLevelStage.Clear();
+		m_listExpStage.Clear();
 		ParseLevelGraph();
 		ParseExpGraph();
 	}

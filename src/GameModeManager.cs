@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class GameModeManager : MonoBehaviour {
+public class GameModeManager {
 
 
 	public enum GAMEMODE

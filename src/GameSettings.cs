@@ -154,9 +154,8 @@ public class GameSettings {
 	
 	public float GetSensitivity(){
 		int index = (int)PLAYSETTYPE.SENSITIVITY;
-		// Before Start has filled the list, sensitivity falls back to 1, not to the stored default
-		// of 100.
-		if( index >= listSlider.Count ) return 1;
+		// Before Start has filled the list, sensitivity falls back to the stored default of 100.
+		if( index >= listSlider.Count ) return 100;
 		return listSlider[ index ].Value;
 	}
 

@@ -211,7 +211,7 @@ public class UserData {
     /// </summary>
     public void AddEnemyInfo(int id)
     {
-        GameData.WeaponInfo weapon = GameData.Instance.GetWeaponInfo(id);
+        GameData.WeaponInfo weapon = GameData.Instance.GetWeaponInfoByOrderIndex(id);
         if (weapon == null)
             return;
 
@@ -417,8 +417,8 @@ public class UserData {
 
         if (heroInfoMap[id].ItemEffects.ContainsKey(effectID))
         {
-            // The stage is looked up by the same id that keys the player map.
-            GameData.StageInfo stage = GameData.Instance.GetStage(id);
+            // Item effects are keyed by stage, so the stage is the effect's.
+            GameData.StageInfo stage = GameData.Instance.GetStage(effectID);
             if (stage != null)
             {
                 int p = stage.Stars;
@@ -458,6 +458,43 @@ public class UserData {
         int index = GameData.Instance.FindExpIndex(Instance.GetScore(MatchSession.inst.GetPlayerId()));
 
         return index;
+    }
+
+    /// <summary>
+    /// Melee damage of one attack variant of a soldier class, from the catalogue's melee table,
+    /// scaled by the DAMAGE stat. An unknown class or variant hits with the base 50.
+    /// </summary>
+    public float GetMeleePower(int classIdx, int attackIndex)
+    {
+        float power = 50f;
+        string[] row = GetMeleeRow(classIdx);
+        if (row != null && attackIndex >= 0 && attackIndex + 1 < row.Length)
+            power = float.Parse(row[attackIndex + 1]);
+        return power * GetCharStatRate((int)CHARSTATE.DAMAGE);
+    }
+
+    public int GetAttackVariantCount(int classIdx)
+    {
+        string[] row = GetMeleeRow(classIdx);
+        return row == null ? 1 : row.Length - 1;
+    }
+
+    string[] GetMeleeRow(int classIdx)
+    {
+        foreach (string[] row in TableManager.inst.GetRows("melee"))
+        {
+            if (row[0] == classIdx.ToString())
+                return row;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// The title the player shows: the tier of the current level.
+    /// </summary>
+    public int ReturnCurrentUsedTitle()
+    {
+        return GameData.Instance.GetTierForLevel(GetExpIndex());
     }
 
     public class StatusEffect
