@@ -200,19 +200,19 @@ public class GearManager : MonoBehaviour
         int count = 0;
         if (idx1 > 0)
         {
-            GameData.WeaponInfo gear = GameData.Instance.GetGearInfo(idx1 - 1);
+            GameData.WeaponInfo gear = GameData.Instance.GetWeaponInfoByOrderIndex(idx1 - 1);
             UpdateGearInfo(gear);
             count++;
         }
         if (idx2 > 0)
         {
-            GameData.WeaponInfo gear = GameData.Instance.GetGearInfo(idx2 - 1);
+            GameData.WeaponInfo gear = GameData.Instance.GetWeaponInfoByOrderIndex(idx2 - 1);
             UpdateGearInfo(gear);
             count++;
         }
         if (count <= 0)
         {
-            GameData.WeaponInfo gear = GameData.Instance.GetGearInfo(0);
+            GameData.WeaponInfo gear = GameData.Instance.GetWeaponInfoByOrderIndex(0);
             UpdateGearInfo(gear);
         }
     }
@@ -790,7 +790,7 @@ public class GearManager : MonoBehaviour
         for (int i = 0; i < m_listGear.Count; i++)
         {
             int idx = m_listGear[i].ModelId;
-            GameData.WeaponInfo gear = GameData.Instance.GetGearInfo(idx);
+            GameData.WeaponInfo gear = GameData.Instance.GetWeaponInfoByOrderIndex(idx);
             if (gear == null)
                 continue;
 

@@ -19,4 +19,13 @@ public class PlayerCamera : MonoBehaviour
         if (m_cfpGrayScale != null)
             m_cfpGrayScale.enabled = bIsTrue;
     }
+
+    /// <summary>
+    /// Turned on while this camera shows the player to a dead player (GameState's respawn
+    /// countdown), whose view is then grey.
+    /// </summary>
+    public void EnablePlayerControlCamera(bool enable)
+    {
+        SetGrayScaleEnabled(enable);
+    }
 }

@@ -728,7 +728,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
             // 자기 팀원이 아닐때만 데미지를 준다. 
 			if ( ! PlayerManager.inst.CanDamageBetween(pPlayer.actorNr, pHurtPlayer.actorNr))
 			{
-				pHurtPlayer.TakeDamage (fPower,pPlayer, (bHeadShot)?DAMAGETYPE.HEAD: DAMAGETYPE.BODY);
+				pHurtPlayer.TakeDamage (fPower,pPlayer, (bHeadShot)?DAMAGETYPE.HEADSHOT: DAMAGETYPE.WEAPON);
 				
 				if( fPower > 0.0f)
 				{
@@ -782,9 +782,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		if (soundNode != null) 
 		{
 			if(bPlay)
-				soundNode.PlayLoopSound( 0 );
+				soundNode.PlaySource( 0 );
 			else
-				soundNode.StopSound( 0 );
+				soundNode.StopSource( 0 );
 		}
 	}
 

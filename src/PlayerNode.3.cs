@@ -567,7 +567,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					{
 						danistate = PlayerNode.ANISTATE.COVER_L;
 					}
-					if (this.currentCover.GetCoverType() == CoverNode.VAULTTYPE.LOWONLY)
+					if (this.currentCover.GetCoverType() == CoverNode.COVERTYPE.HIGH)
 					{
 						this.isReloading = true;
 					}

@@ -38,7 +38,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		if( ( gearManager == null ) )
 			return;
-		if( waterState >= WATERSTATE.START_SWIM )
+		if( waterState >= WATERSTATE.WATER )
 			return;
 		if( IsDead() )
 			return;
@@ -67,7 +67,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		// overlay.
 		aimFov = 45.0f;
 
-		if( gearManager.GetGearType()==GearManager.GEARTYPE.SNIPER )
+		if( gearManager.GetActiveGearType()==GearManager.GEARTYPE.SNIPER )
 		{
 			FSM_Camera.enabled = false;
 			aimFov = 10.0f;
@@ -157,7 +157,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 							cameraLocalStart = UnityEngine.Camera.main.transform.localPosition;
 							cameraLocalEnd = cameraLocalStart + pivotPos;
 
-							if( gearManager.GetGearType()==GearManager.GEARTYPE.SNIPER )
+							if( gearManager.GetActiveGearType()==GearManager.GEARTYPE.SNIPER )
 							{
 								// For snipers only the camera depth is fixed at 1.2, overriding
 								// the z taken from the start position.
@@ -204,7 +204,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					{
 						eulerAngles = Quaternion.AngleAxis( 90, Vector3.up )*eulerAngles;
 						pivotPos = new Vector3( 0.5f,-0.5f, 0.0f );
-						if( gearManager.GetGearType()==GearManager.GEARTYPE.SNIPER )
+						if( gearManager.GetActiveGearType()==GearManager.GEARTYPE.SNIPER )
 						{
 							// On the left side a sniper gets no horizontal pivot shift, because
 							// 0.5 − 0.5 = 0.
@@ -274,7 +274,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 		if( isAiming && gearManager!=null )
 		{
-			if( gearManager.GetGearType()==GearManager.GEARTYPE.SNIPER )
+			if( gearManager.GetActiveGearType()==GearManager.GEARTYPE.SNIPER )
 			{
 				moveAxis *= 0.1f;
 			}
@@ -574,7 +574,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 						return;
 					}
 
-					if( gearManager.GetGearType()==GearManager.GEARTYPE.SHOTGUN )
+					if( gearManager.GetActiveGearType()==GearManager.GEARTYPE.SHOTGUN )
 					{
 						// Shotgun assist stops beyond 10 units between the two players.
 						if( ( GetPosition() - node.GetPosition() ).magnitude > 10.0f )
@@ -604,7 +604,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					
 					if( isControlled )
 					{
-						if( gearManager.GetGearType()==GearManager.GEARTYPE.SNIPER )
+						if( gearManager.GetActiveGearType()==GearManager.GEARTYPE.SNIPER )
 						{
 							// A controlled sniper gets assist only once fully zoomed, meaning
 							// aimBlend has reached 1.

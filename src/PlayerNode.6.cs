@@ -79,6 +79,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
         UpdateTarget();
         UpdateFireInput();
         UpdateDetection();
+        UpdateWaterState();
         HandleMotionChange();
 
         switch (animState)
@@ -674,7 +675,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
         soundNode = gameObject.AddComponent(typeof(SoundNode)) as SoundNode;
         if (soundNode != null)
         {
-            soundNode.SetLocalUser(true);
+            soundNode.SetAudible(true);
         }
         coverEffects = gameObject.AddComponent(typeof(CoverFX)) as CoverFX;
         if (Application.platform == RuntimePlatform.IPhonePlayer)
@@ -751,7 +752,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
         SwitchEquipment go = gameObject.GetComponent<SwitchEquipment>();
         if (go != null)
         {
-            go.Switch();
+            go.ApplyEquipment();
         }
     }
 

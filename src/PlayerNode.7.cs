@@ -26,7 +26,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
         UX_NPCStatus status = gameObject.AddComponent<UX_NPCStatus>();
 		soundNode = gameObject.AddComponent(typeof(SoundNode)) as SoundNode;
 		if (soundNode != null) {
-			soundNode.HasOwner (false);
+			soundNode.SetAudible (false);
 		}
         // Camera, smooth follow and audio listener all start disabled on this node. The camera
         // object is switched back on one second later by EnableVRCameraDelayed.
@@ -678,7 +678,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
             Die(attackerNode, hitType, type);
         }
 
-        if (type == DAMAGETYPE.NORMAL)
+        if (type == DAMAGETYPE.WEAPON)
         {
             // Normal damage of 30 or less plays the light hit effect. Larger normal hits and every
             // other damage type play the damage effect scaled by fDamage.

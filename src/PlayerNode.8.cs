@@ -1,6 +1,5 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
-using HutongGames.PlayMaker.Actions;
 
 public partial class PlayerNode : Photon.MonoBehaviour {
 	public enum DAMAGETYPE{
@@ -31,12 +30,6 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		ENGINEER,
 		RECON,
 		MAX
-	}
-	public class PlayerStats
-	{
-		public string Name;
-		public int kill;
-		public int death;
 	}
 	public void Die( PlayerNode objAttPlayer, int nKillCount, DAMAGETYPE daType){		
 		bool bKillCam = false;				
@@ -144,6 +137,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 					shaketype = CameraManager.BROKENTYPE.HIGH;
 					break;
 				}
+				cameraManager.AAAAAAAAAAAAAAAAAAAAoh(true, shaketype);
 			}
 			// Only the owning client broadcasts, and only to Others, so the receivers never send
 			// it again. An attacker without a PhotonView is sent as -1, which receivers drop
@@ -339,7 +333,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		}
 		UpdateMotion ();
 		if( soundNode != null ){
-			soundNode.OnMotion( m_idxMotion );
+			soundNode.HandleEvent( m_idxMotion );
 		}	
 	}
 	/// <summary>
@@ -591,12 +585,12 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				if( bullet != null ){
 					BulletNode node2 = bullet.GetComponent<BulletNode>();
 					if( node2 != null ){
-						Vector3 spread2 = new Vector3((float)Random.Range(-1, 1), Random.Range(-0.5f, 1), 0);
+						Vector3 spread2 = new Vector3(Random.Range(-1f, 1f), Random.Range(-0.5f, 1), 0);
 						// Spread grows with distance at 2%. At a target 50 units away, the offset
 						// vector is scaled by 1.
 						spread2 *= (targetPos - forward).magnitude * 0.02f;
-						node2.Launch(forward, targetPos + spread2);
-						node2.SetDestroyTimer(7);
+						node2.SetPath(forward, targetPos + spread2);
+						Destroy(bullet, 7);
 					}
 				}
 			}
@@ -609,7 +603,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 					idxFire = 24;
 				}
 				if (soundNode != null) {
-					soundNode.OnShoot (idxFire, 1.0f, true, 80);
+					soundNode.PlaySound (idxFire, 1.0f, true, 80);
 				}
 			}
 			break;
@@ -643,12 +637,12 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 							dis = dis + right + up;
 							break;
 						}
-						node2.Launch(forward, dis );
+						node2.SetPath(forward, dis );
 					}
 				}
 			}
 			if( pShooter.m_idxMotion != -825361010 && soundNode != null ){
-				soundNode.OnShoot(13, 1.0f, true, 80);
+				soundNode.PlaySound(13, 1.0f, true, 80);
 			}
 			break;
 		case GearManager.GEARTYPE.SNIPER:
@@ -656,13 +650,13 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			if( bullet != null ){
 				BulletNode node2 = bullet.GetComponent<BulletNode>();
 				if( node2 != null ){
-					node2.Launch(forward, targetPos );
-					node2.SetDestroyTimer(10);
+					node2.SetPath(forward, targetPos );
+					Destroy(bullet, 10);
 				}	
 			}
 			FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BIMPACT_01, targetPos, null, 0, 0, 0 );
 			if( pShooter.m_idxMotion != -825361010 && soundNode != null ){
-				soundNode.OnShoot(12, 1.0f, true, 80);
+				soundNode.PlaySound(12, 1.0f, true, 80);
 			}
 			break;
 		}

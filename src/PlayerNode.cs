@@ -573,7 +573,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		}
 
-		if( waterState >= WATERSTATE.DEEP )
+		if( waterState >= WATERSTATE.WATERUNDER )
 		{			
 			return;
 		}
@@ -723,7 +723,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 	public void TriggerGearAction()
 	{
-		if( waterState >= WATERSTATE.DEEP )
+		if( waterState >= WATERSTATE.WATERUNDER )
 		{			
 			return;
 		}

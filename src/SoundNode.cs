@@ -90,7 +90,7 @@ public class SoundNode : MonoBehaviour
     /// The third argument is stored as the event's volume and passed to PlaySound when the delay
     /// runs out.
     /// </summary>
-    public void QueueEvent(int _func_idx, float _startTime, float _endtTime = 0.0f)
+    public void QueueEvent(int _func_idx, float _startTime, float _endtTime = 1.0f)
     {
         PendingEvent Cmd = new PendingEvent();
         Cmd.EventId = _func_idx;
