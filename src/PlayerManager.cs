@@ -146,7 +146,7 @@ public class PlayerManager : MonoBehaviour
 	void UpdateRoomInfo() {
 		PlayerInfo[] otherPlayers = NetworkClient.otherPlayers;
 		foreach( PlayerInfo obj in otherPlayers ){
-			Debug.Log("  "+obj.GetDisplayName()+" slot: "+ItemUtil.GetKillCount(obj)+"/"+ItemUtil.GetKillCount(obj));
+			Debug.Log("  "+obj.NickName+" slot: "+ItemUtil.GetKillCount(obj)+"/"+ItemUtil.GetKillCount(obj));
 		}
 	}
 
