@@ -3,7 +3,8 @@
 // answers the client's NetworkCoroutines from them. Its settings are plain values, each read from
 // an environment variable: GAME_SERVER_VERSION, GAME_SERVER_DOWNLOAD, GAME_SERVER_MAINTENANCE (1 =
 // in maintenance), GAME_SERVER_DOWN (1 = no answers at all), GAME_SERVER_LIST ("name=address,...",
-// default one server on GAME_SERVER_HOST or localhost), GAME_SERVER_AD_COOLDOWN (seconds),
+// default one server at GAME_SERVER_HOST, else GAME_PHOTON_SERVER, else localhost: the address the
+// lobby hands to Photon), GAME_SERVER_AD_COOLDOWN (seconds),
 // GAME_SERVER_NOTICE.
 using System;
 using System.Collections.Generic;
@@ -38,7 +39,7 @@ namespace GameServer
 		public string DownloadHost = Setting("GAME_SERVER_DOWNLOAD", "localhost");
 		public bool Maintenance = Setting("GAME_SERVER_MAINTENANCE", "0") == "1";
 		public bool Down = Setting("GAME_SERVER_DOWN", "0") == "1";
-		public string ServerList = Setting("GAME_SERVER_LIST", "Server 1=" + Setting("GAME_SERVER_HOST", "localhost"));
+		public string ServerList = Setting("GAME_SERVER_LIST", "Server 1=" + Setting("GAME_SERVER_HOST", Setting("GAME_PHOTON_SERVER", "localhost")));
 		public int AdCooldown = int.Parse(Setting("GAME_SERVER_AD_COOLDOWN", "600"));
 		public List<string> Notices = new List<string>(Setting("GAME_SERVER_NOTICE", "").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries));
 		public int StartGold = 1000;
