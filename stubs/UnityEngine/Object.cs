@@ -118,7 +118,9 @@ namespace UnityEngine
 				foreach (Component c in go.m_components)
 					if (c && type.IsInstanceOfType(c)) list.Add(c);
 			}
-			return list.ToArray();
+			Array a = Array.CreateInstance(type, list.Count);
+			for (int i = 0; i < a.Length; i++) a.SetValue(list[i], i);
+			return (Object[])a;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
 	}
