@@ -35,7 +35,18 @@ namespace UnityEngine
 		public bool applyRootMotion { get; set; }
 		public int layerCount => 1;
 
-		public static int StringToHash(string name) => name == null ? 0 : name.GetHashCode();
+		static readonly Dictionary<int, string> s_hashes = new Dictionary<int, string>();
+
+		// A stable hash (not Unity's CRC): the name is remembered so that a state played by hash keeps its name.
+		public static int StringToHash(string name)
+		{
+			if (name == null) return 0;
+			int h = 0;
+			foreach (char c in name) h = h * 31 + c;
+			s_hashes[h] = name;
+			return h;
+		}
+		static string NameOf(int hash) => s_hashes.TryGetValue(hash, out string n) ? n : hash.ToString();
 
 		T Get<T>(string name) => m_params.TryGetValue(name, out object v) && v is T t ? t : default;
 		public void SetBool(string name, bool value) { m_params[name] = value; }
@@ -55,6 +66,8 @@ namespace UnityEngine
 			m_state = stateName;
 			m_stateStart = Time.time - normalizedTime / (speed != 0f ? speed : 1f);
 		}
+		public void Play(int stateNameHash) { Play(NameOf(stateNameHash)); }
+		public void CrossFade(int stateNameHash, float transitionDuration) { Play(NameOf(stateNameHash)); }
 		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
 		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
 		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }

@@ -127,12 +127,13 @@ namespace UnityEngine
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
+		public Vector4[] tangents { get; set; } = new Vector4[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
 		public int[] triangles { get; set; } = new int[0];
 		public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
 		public int vertexCount => vertices.Length;
-		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
+		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
 		public void RecalculateNormals() { }
 		public void RecalculateBounds()
 		{

@@ -36,6 +36,7 @@ namespace UnityEngine
 			Resources.Reset();
 			SceneManagement.SceneManager.Reset();
 			Random.InitState(0);
+			IMGUIRecorder.Reset();
 		}
 
 		public static void Run(int frames)

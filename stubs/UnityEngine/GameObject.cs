@@ -65,6 +65,12 @@ namespace UnityEngine
 			if (was != now) ActivationChanged(now);
 		}
 
+		public void SetActiveRecursively(bool state)
+		{
+			foreach (Transform ch in m_transform.m_children.ToArray()) ch.gameObject.SetActiveRecursively(state);
+			SetActive(state);
+		}
+
 		internal void ActivationChanged(bool now)
 		{
 			if (now && !m_awoken) { AwakeHierarchy(); return; }

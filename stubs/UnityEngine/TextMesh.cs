@@ -14,7 +14,6 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 		public TextAnchor anchor { get; set; }
 		public TextAlignment alignment { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public bool richText { get; set; } = true;
 	}
 }
