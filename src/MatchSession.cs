@@ -43,7 +43,6 @@ public class MatchSession {
 	}
 
 	public void SetPayloadInfo ( string _strVersion ) { m_strVersion = _strVersion; }
-	public string GetPayloadInfo () { return m_strVersion; }
 	public void SetDeviceID ( string _strDeviceID ) { m_strDeviceID = _strDeviceID; }
 	public string GetDeviceID () { return m_strDeviceID; }
 
