@@ -1,0 +1,209 @@
+using ExitGames.Client.Photon;
+
+/// <summary>
+/// Get/set helpers over a player's custom properties, under the keys of TNetArguments.cs; a set reaches
+/// every client in the room, and a value never set reads 0. Several names read the same value: kill
+/// (GetKill, GetKillCount), death (GetDeath, GetDeathCount), state (GetState, GetStage), slot1 (the
+/// main weapon), slot2 (the sub weapon or grenade), country (also the icon id).
+/// </summary>
+public static class ItemUtil
+{
+	// Values that TNetArguments.cs holds no key for.
+	private const string PlayerAssistProp = "assist";
+	private const string PlayerTitleProp = "title";
+	private const string PlayerUserIdProp = "userid";
+	private const string PlayerKillStreakProp = "killstreak";
+	private const string PlayerExpProp = "exp";
+
+	private static int Get(PlayerInfo player, string key)
+	{
+		object value = player.CustomProperties[key];
+		return value == null ? 0 : (int)value;
+	}
+
+	private static void Set(PlayerInfo player, string key, int value)
+	{
+		player.SetCustomProperties(new Hashtable { { key, value } });
+	}
+
+	private static void Add(PlayerInfo player, string key, int value)
+	{
+		Set(player, key, Get(player, key) + value);
+	}
+
+	public static int GetScore(PlayerInfo player)
+	{
+		return Get(player, PunPlayerScores.PlayerScoreProp);
+	}
+
+	public static void SetScore(PlayerInfo player, int score)
+	{
+		Set(player, PunPlayerScores.PlayerScoreProp, score);
+	}
+
+	public static void AddScore(PlayerInfo player, int score)
+	{
+		Add(player, PunPlayerScores.PlayerScoreProp, score);
+	}
+
+	public static void AddPoint(PlayerInfo player, int point)
+	{
+		Add(player, PunPlayerScores.PlayerScoreProp, point);
+	}
+
+	public static void AddPlayScore(PlayerInfo player, int score)
+	{
+		Add(player, PunPlayerScores.PlayerScoreProp, score);
+	}
+
+	public static int GetKillCount(PlayerInfo player)
+	{
+		return Get(player, PunPlayerKill.PlayerKillProp);
+	}
+
+	public static int GetKill(PlayerInfo player)
+	{
+		return GetKillCount(player);
+	}
+
+	public static void SetKill(PlayerInfo player, int kill)
+	{
+		Set(player, PunPlayerKill.PlayerKillProp, kill);
+	}
+
+	public static int GetDeathCount(PlayerInfo player)
+	{
+		return Get(player, PunPlayerDeath.PlayerDeathProp);
+	}
+
+	public static int GetDeath(PlayerInfo player)
+	{
+		return GetDeathCount(player);
+	}
+
+	public static void SetDeath(PlayerInfo player, int death)
+	{
+		Set(player, PunPlayerDeath.PlayerDeathProp, death);
+	}
+
+	public static void SetDeathCount(PlayerInfo player, int death)
+	{
+		SetDeath(player, death);
+	}
+
+	/// <summary>The level-load progress in percent; 100 means loaded.</summary>
+	public static int GetGrade(PlayerInfo player)
+	{
+		return Get(player, PunPlayerProgress.PlayerProgressProp);
+	}
+
+	public static void SetGrade(PlayerInfo player, int progress)
+	{
+		Set(player, PunPlayerProgress.PlayerProgressProp, progress);
+	}
+
+	public static int GetState(PlayerInfo player)
+	{
+		return Get(player, PunPlayerState.PlayerStateProp);
+	}
+
+	public static int GetStage(PlayerInfo player)
+	{
+		return GetState(player);
+	}
+
+	public static void SetStage(PlayerInfo player, int state)
+	{
+		Set(player, PunPlayerState.PlayerStateProp, state);
+	}
+
+	public static void SetEquipItem(PlayerInfo player, int item)
+	{
+		Set(player, PunPlayerSlot1.PlayerSlot1Prop, item);
+	}
+
+	public static void SetSlot(PlayerInfo player, int item)
+	{
+		SetEquipItem(player, item);
+	}
+
+	public static int GetMainWeapon(PlayerInfo player)
+	{
+		return Get(player, PunPlayerSlot1.PlayerSlot1Prop);
+	}
+
+	public static int GetSelectedItem(PlayerInfo player)
+	{
+		return GetMainWeapon(player);
+	}
+
+	public static void SetShopItem(PlayerInfo player, int item)
+	{
+		Set(player, PunPlayerSlot2.PlayerSlot2Prop, item);
+	}
+
+	public static int GetSubWeapon(PlayerInfo player)
+	{
+		return Get(player, PunPlayerSlot2.PlayerSlot2Prop);
+	}
+
+	public static int GetGrenade(PlayerInfo player)
+	{
+		return GetSubWeapon(player);
+	}
+
+	public static int GetCountry(PlayerInfo player)
+	{
+		return Get(player, PunPlayerCountry.PlayerCountryProp);
+	}
+
+	public static int GetIconId(PlayerInfo player)
+	{
+		return GetCountry(player);
+	}
+
+	public static void SetCountry(PlayerInfo player, int country)
+	{
+		Set(player, PunPlayerCountry.PlayerCountryProp, country);
+	}
+
+	public static int GetLevel(PlayerInfo player)
+	{
+		return Get(player, PunPlayerLevel.PlayerLevelProp);
+	}
+
+	public static int GetRespawn(PlayerInfo player)
+	{
+		return Get(player, PunPlayerRespawn.PlayerRespawnProp);
+	}
+
+	public static void SetRespawn(PlayerInfo player, int respawn)
+	{
+		Set(player, PunPlayerRespawn.PlayerRespawnProp, respawn);
+	}
+
+	public static void SetAssist(PlayerInfo player, int assist)
+	{
+		Set(player, PlayerAssistProp, assist);
+	}
+
+	public static void SetTitleItem(PlayerInfo player, int title)
+	{
+		Set(player, PlayerTitleProp, title);
+	}
+
+	public static void SetUserId(PlayerInfo player, int userId)
+	{
+		Set(player, PlayerUserIdProp, userId);
+	}
+
+	public static void SetKillStreak(PlayerInfo player, int streak)
+	{
+		Set(player, PlayerKillStreakProp, streak);
+	}
+
+	public static void AddPlayExp(PlayerInfo player, int exp)
+	{
+		Add(player, PlayerExpProp, exp);
+	}
+}
