@@ -45,7 +45,8 @@ public class PhotonNetwork
 
 	public static bool ConnectUsingSettings(string gameVersion)
 	{
-		return networkingPeer.Connect(PhotonServerSettings.ServerAddress, gameVersion);
+		string address = PhotonServerSettings.ServerAddress;
+		return networkingPeer.Connect(string.IsNullOrEmpty(address) ? RoomProtocol.Setting() : address, gameVersion);
 	}
 
 	public static bool JoinLobby()
