@@ -32,6 +32,7 @@ public partial class LobbyManager : MonoBehaviour
         NONE = 0,
         YESNO,
         OK,
+        UNIT = NONE,                // no popup open: the soldier panel's own controls take clicks
     }
 
     public class ButtonEntry
@@ -98,7 +99,23 @@ public partial class LobbyManager : MonoBehaviour
         public Texture2D            icon;
     }
 
+    private string AAAAAAAAAAAAAAqt;
+    private Texture2D AAAAAAAAAAAAAAAAAAAAApy;
+    private int AAAAAAAAAAAAAAAAqq;
+    private int AAAAAAAAAAAAAAAAAAAArd;
+    private bool AAAAAAAAAAAAAAAAAAAgb;
+    private int AAAAAAAAAAAAAAAcp;
+    private int AAAAAAAAAAAAAAAAAch;
+    private float AAAAAAAAAAAAAAAcq;
+    private Vector2 AAAAAAAAAAAAAAAcr;
+    private Vector2 AAAAAAAAAAAAAAAAcv;
+
     #endregion
+
+    public void OnBuyFailed()
+    {
+        ShowPurchaseFailed();
+    }
 
     public void ShowPurchaseFailed()
     {
@@ -116,14 +133,14 @@ public partial class LobbyManager : MonoBehaviour
 
         // Slots 0 and 1 come from the same country code; slot 0's count is published as the equip
         // item and slot 1's as the shop item.
-        UserData.ItemSlotEntry pUsaNetworkSlot = UserData.Instance.GetEquipmentSlot(MatchSession.inst.GetCountryCode(), 0);
+        UserData.ItemSlotEntry pUsaNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 0);
         if( pUsaNetworkSlot != null )
         {
             Debug.Log("OnPlayerNetworkSlot =" + pUsaNetworkSlot.Count);
             ItemUtil.SetEquipItem(NetworkClient.player, pUsaNetworkSlot.Count);
         }
 
-        UserData.ItemSlotEntry pRusNetworkSlot = UserData.Instance.GetEquipmentSlot(MatchSession.inst.GetCountryCode(), 1);
+        UserData.ItemSlotEntry pRusNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 1);
         if( pRusNetworkSlot != null )
         {
             ItemUtil.SetShopItem(NetworkClient.player, pRusNetworkSlot.Count);

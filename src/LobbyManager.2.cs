@@ -6,12 +6,12 @@ public partial class LobbyManager : MonoBehaviour
 {
 	private void ConfirmCountry()
 	{
-		int process = UserData.Instance.GetProperty(UserData.USERPROPERTY.PROCESS);
+		int process = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.PROCESS);
 		// PROCESS 0 marks the first-run setup. Confirming the country here chains straight into
 		// the nickname popup and advances PROCESS to 1, so this branch runs only once per account.
 		if (process == 0)
 		{
-			UserData.Instance.SetProperty(UserData.USERPROPERTY.COUNTRY, selectedCountryIndex);
+			UserData.Instance.SetUserProperty(UserData.USERPROPERTY.COUNTRY, selectedCountryIndex);
 			StartCoroutine(NetworkCoroutines.inst.UpdateCountry());
 			Debug.Log("NextProcess = " + process);
 
@@ -21,7 +21,7 @@ public partial class LobbyManager : MonoBehaviour
 			popupImage = null;
 			nickname = MatchSession.inst.GetNickname();
 
-			UserData.Instance.SetProperty(UserData.USERPROPERTY.PROCESS, 1);
+			UserData.Instance.SetUserProperty(UserData.USERPROPERTY.PROCESS, 1);
 			StartCoroutine(NetworkCoroutines.inst.UpdateProcess());
 			return;
 		}
@@ -30,7 +30,7 @@ public partial class LobbyManager : MonoBehaviour
 		// the popup is then closed.
 		if (popupState == POPUPSTATE.COUNTRY)
 		{
-			UserData.Instance.SetProperty(UserData.USERPROPERTY.COUNTRY, selectedCountryIndex);
+			UserData.Instance.SetUserProperty(UserData.USERPROPERTY.COUNTRY, selectedCountryIndex);
 			StartCoroutine(NetworkCoroutines.inst.UpdateCountry());
 		}
 
@@ -167,7 +167,7 @@ public partial class LobbyManager : MonoBehaviour
 		{
 			case MAINMENU.GARAGE:
 				UpdateSlotCounts();
-				WeaponManager.inst.RefreshWeapons();
+				WeaponManager.Instance.ResetWeapons();
 				if (videoNode != null)
 				{
 					VideoManager.Instance.PlayVideo(CurrentSlot);
@@ -177,7 +177,7 @@ public partial class LobbyManager : MonoBehaviour
 			case MAINMENU.UPGRADE:
 				RefreshSlotCooldowns();
 				UpdateSlotCounts();
-				WeaponManager.inst.RefreshWeapons();
+				WeaponManager.Instance.ResetWeapons();
 				ResetSlotCache();
 				if (videoNode != null)
 				{
@@ -203,6 +203,7 @@ public partial class LobbyManager : MonoBehaviour
 		currentMenu = menu;
 		selectedTab = 0;
 		SelectedRow = 0;
+		SelectedDurationIndex = 0;
 		scrollPosition = Vector2.zero;
 		OnReadMac();
 	}
@@ -299,15 +300,15 @@ public partial class LobbyManager : MonoBehaviour
 
 	private void OnPopupConfirmed()
 	{
-		int gold = UserData.Instance.GetProperty(UserData.USERPROPERTY.GOLD);
+		int gold = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GOLD);
 
 		switch (popupState)
 		{
 			case POPUPSTATE.GETGOLD:
 				// Gold is added with no upper check, so a large bonus can overflow int.
 				gold += bonusGold;
-				UserData.Instance.SetProperty(UserData.USERPROPERTY.GOLD, gold);
-				UpdateCurrency();
+				UserData.Instance.SetUserProperty(UserData.USERPROPERTY.GOLD, gold);
+				OnSelectCoin();
 				break;
 			case POPUPSTATE.BUYGOLD:
 				if (currentTankStats == null)
@@ -318,9 +319,9 @@ public partial class LobbyManager : MonoBehaviour
 				// other value spends nothing. The second is the amount, parsed from Currency, so a
 				// non-numeric Currency throws FormatException before any gold is added.
 				SpendCurrency(currentTankStats.Price + 1, int.Parse(currentTankStats.Currency));
-				gold += currentTankStats.Amount;
-				UserData.Instance.SetProperty(UserData.USERPROPERTY.GOLD, gold);
-				UpdateCurrency();
+				gold = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GOLD) + currentTankStats.Amount;
+				UserData.Instance.SetUserProperty(UserData.USERPROPERTY.GOLD, gold);
+				OnSelectCoin();
 				break;
 			case POPUPSTATE.BUYGEM:
 				if (currentTankStats == null)
@@ -350,7 +351,7 @@ public partial class LobbyManager : MonoBehaviour
 				GameData.Instance.ClearCollections();
 				UserData.Instance.Reset();
 				CountryCatalog.inst.Reset();
-				RankService.inst.Reset();
+				RankService.inst.ResetState();
 				LoadingScreen.Instance.LoadScene("Title");
 				break;
 			case POPUPSTATE.BADUSER:
@@ -358,7 +359,7 @@ public partial class LobbyManager : MonoBehaviour
 				GameData.Instance.ClearCollections();
 				UserData.Instance.Reset();
 				CountryCatalog.inst.Reset();
-				RankService.inst.Reset();
+				RankService.inst.ResetState();
 				LoadingScreen.Instance.LoadScene("Title");
 				break;
 			case POPUPSTATE.COUNTRY:
@@ -385,8 +386,8 @@ public partial class LobbyManager : MonoBehaviour
 
 	private void SpendCurrency(int currencyType, int amount)
 	{
-		int gold = UserData.Instance.GetProperty(UserData.USERPROPERTY.GOLD);
-		int gem = UserData.Instance.GetProperty(UserData.USERPROPERTY.GEM);
+		int gold = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GOLD);
+		int gem = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GEM);
 
 		switch (currencyType)
 		{
@@ -398,7 +399,7 @@ public partial class LobbyManager : MonoBehaviour
 				{
 					gold = 0;
 				}
-				UserData.Instance.SetProperty(UserData.USERPROPERTY.GOLD, gold);
+				UserData.Instance.SetUserProperty(UserData.USERPROPERTY.GOLD, gold);
 				break;
 			case 1:
 				gem -= amount;
@@ -406,7 +407,7 @@ public partial class LobbyManager : MonoBehaviour
 				{
 					gem = 0;
 				}
-				UserData.Instance.SetProperty(UserData.USERPROPERTY.GEM, gem);
+				UserData.Instance.SetUserProperty(UserData.USERPROPERTY.GEM, gem);
 				break;
 		}
 	}
@@ -436,7 +437,7 @@ public partial class LobbyManager : MonoBehaviour
 
 	public void CreateRoom()
 	{
-		PrepareMatch();
+		SetNetworkInfo();
 
 		string mapType = "0";
 		string roomState = "0";
@@ -482,7 +483,7 @@ public partial class LobbyManager : MonoBehaviour
 
 	private void JoinRoom(string roomName)
 	{
-		PrepareMatch();
+		SetNetworkInfo();
 		NetworkClient.JoinRoom(roomName);
 	}
 

@@ -303,7 +303,7 @@ public partial class LobbyManager : MonoBehaviour
 		// IsWaiting is set before the network call. While it is set, the character selection loop
 		// ignores clicks, so the character cannot change during matchmaking.
 		this.IsWaiting = true;
-		PrepareMatch();
+		SetNetworkInfo();
 		NetworkClient.JoinRandomRoom();
 	}
 
@@ -325,7 +325,7 @@ public partial class LobbyManager : MonoBehaviour
 			mapType = "1";
 		}
 		Debug.Log("QuickJoinByType = " + mapType);
-		PrepareMatch();
+		SetNetworkInfo();
 		Hashtable expectedProperties = new Hashtable
 		{
 			{
@@ -353,10 +353,10 @@ public partial class LobbyManager : MonoBehaviour
 			iconRect.x += offset;
 			nameRect.x += offset;
 		}
-		int level = UserData.Instance.GetLevel();
+		int level = UserData.Instance.GetExpIndex();
 		GUI.DrawTexture(iconRect, GameData.Instance.GetLevelIcon(level));
 		GUI.Label(nameRect, MatchSession.inst.GetPlayerName(), GameHolder.inst.GetSkin().GetStyle("Text28Italic"));
-		float progress = GameData.Instance.GetExpProgress(UserData.Instance.GetExp(MatchSession.inst.GetCurrentSlot()));
+		float progress = GameData.Instance.GetExpProgress(UserData.Instance.GetScore(MatchSession.inst.GetCurrentSlot()));
 		Rect barRect = new Rect(nameRect.x, nameRect.y + nameRect.height * 1.7f, nameRect.width * 1f, nameRect.height * 0.15f);
 		DrawTintedBox(barRect, new Color(0f, 0f, 0f, 0.2f));
 		// The group clips the full-width orange box to barRect.width × progress. For example,
@@ -387,8 +387,8 @@ public partial class LobbyManager : MonoBehaviour
 		GUI.color = Color.black;
 		GUI.DrawTexture(barRect, this.m_imgList[1]);
 		GUI.color = Color.white;
-		int gold = UserData.Instance.GetProperty(UserData.USERPROPERTY.GOLD);
-		int gem = UserData.Instance.GetProperty(UserData.USERPROPERTY.GEM);
+		int gold = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GOLD);
+		int gem = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GEM);
 		Rect itemRect = new Rect(barRect.x, barRect.y, barRect.width * 0.5f, barRect.height);
 		GUI.DrawTexture(new Rect(itemRect.x, itemRect.y, itemRect.height, itemRect.height), this.m_imgList[21]);
 		GUI.Label(new Rect(itemRect.x + itemRect.width * 0.2f, itemRect.y - itemRect.height * 0.1f, itemRect.height, itemRect.height), gold.ToString(), GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
@@ -469,8 +469,8 @@ public partial class LobbyManager : MonoBehaviour
 				MatchSession.inst.SelectCharacter(CurrentSlot);
 				RefreshSlotCooldowns();
 				UpdateSlotCounts();
-				WeaponManager.inst.SetTank(this.m_listTank[CurrentSlot + tankOffset]);
-				WeaponManager.inst.RefreshWeapons();
+				WeaponManager.Instance.MakeWeaponNode(this.m_listTank[CurrentSlot + tankOffset]);
+				WeaponManager.Instance.ResetWeapons();
 				VideoManager.Instance.PlayVideo(i);
 			}
 		}
@@ -493,8 +493,8 @@ public partial class LobbyManager : MonoBehaviour
 				tankOffset = 0;
 			}
 			ShowTank(CurrentSlot, true);
-			WeaponManager.inst.SetTank(this.m_listTank[CurrentSlot + tankOffset]);
-			WeaponManager.inst.RefreshWeapons();
+			WeaponManager.Instance.MakeWeaponNode(this.m_listTank[CurrentSlot + tankOffset]);
+			WeaponManager.Instance.ResetWeapons();
 		}
 		GUI.color = savedColor;
 		DrawRecordPanel();

@@ -131,13 +131,13 @@ public partial class LobbyManager : MonoBehaviour
 
 			if(nKind == 0)
 			{
-				if(UserData.Instance.GetValInfo(UserData.USERPROPERTY.GOLD) < nBuyVal)
+				if(UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GOLD) < nBuyVal)
 				{
 					isEnough = false;
 				}
 			}else
 			{
-				if(UserData.Instance.GetValInfo(UserData.USERPROPERTY.GEM) < nBuyVal)
+				if(UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GEM) < nBuyVal)
 				{
 					isEnough = false;
 				}
@@ -149,7 +149,7 @@ public partial class LobbyManager : MonoBehaviour
 			if (DrawBuyRow (buyRect, nBuyVal.ToString(), nKind, Color.white,isEnough)) {
 				StartCoroutine(NetworkCoroutines.inst.Unlock(CurrentSlot));
 				SpendCurrency (nKind, nBuyVal);
-				RefreshAfterUnlock ();
+				ReloadLobby ();
 			}
 		}
 
@@ -236,7 +236,7 @@ public partial class LobbyManager : MonoBehaviour
 			GUI.color = (i == selectedTab) ? new Color(1, 1, 1f, 1) : new Color(1, 1, 1, 0.8f);
 			GUI.Label(new Rect(weaponSizeRt.x + weaponSizeRt.width*0.05f, weaponSizeRt.y-weaponSizeRt.height*(0.4f),weaponSizeRt.width, weaponSizeRt.height), name, GameHolder.inst.GetGUIStyle().GetStyle("Text8"));
 
-			UserData.ItemSlotEntry	weaponInfo = UserData.Instance.GetItemSlot(CurrentSlot, i);
+			UserData.ItemSlotEntry	weaponInfo = UserData.Instance.ItemSlotInfo(CurrentSlot, i);
 			if(weaponInfo != null && weaponInfo.Count > 0)
 			{
 				// The slot's Count is shown as given, and Count minus one is used as the level
@@ -248,8 +248,8 @@ public partial class LobbyManager : MonoBehaviour
 				nonWeaponInfo = UserData.Instance.GetStatusEffect(CurrentSlot, nLv);
 				if(nonWeaponInfo != null)
 				{
-					GameData.WeaponInfo	weaponData = GameData.Instance.GetWeapon(nonWeaponInfo.Id);
-					Texture2D   weaponTexture	= weaponData.picture;
+					GameData.WeaponInfo	weaponData = GameData.Instance.GetWeaponInfoByOrderIndex(nonWeaponInfo.Id);
+					Texture2D   weaponTexture	= weaponData.Icon;
 					Rect weaponImgRt = new Rect(weaponSizeRt.x + weaponSizeRt.width*0.1f, weaponSizeRt.y, weaponSizeRt.width*0.8f, weaponSizeRt.height);
 					GUI.DrawTexture(weaponImgRt, weaponTexture);
 				}
@@ -262,7 +262,7 @@ public partial class LobbyManager : MonoBehaviour
 			{
 				selectedTab = i;
 				SelectedRow = 0;
-				WeaponManager.inst.InitWeapon ();
+				WeaponManager.Instance.ResetSlot ();
 			}
 		}
 
@@ -296,7 +296,7 @@ public partial class LobbyManager : MonoBehaviour
                 continue;
             }
 
-            GameData.WeaponInfo pntInfo = GameData.Instance.GetWeapon(i);
+            GameData.WeaponInfo pntInfo = GameData.Instance.GetWeaponInfoByOrderIndex(i);
             // A null weapon skips the rest of the loop body, including the rowRect.y advance, so
             // the next row is drawn in this row's place.
             if (pntInfo == null)
@@ -322,7 +322,7 @@ public partial class LobbyManager : MonoBehaviour
             }
 
             GUI.color = (i == SelectedRow) ? new Color(1, 1, 1, 1) : new Color(1, 1, 1, 0.8f);
-            GUI.DrawTexture(new Rect(rowRect.x + rowRect.width * 0.05f, rowRect.y, rowRect.width * 0.25f, rowRect.height), pntInfo.picture);
+            GUI.DrawTexture(new Rect(rowRect.x + rowRect.width * 0.05f, rowRect.y, rowRect.width * 0.25f, rowRect.height), pntInfo.Icon);
             GUI.Label(new Rect(rowRect.x + rowRect.width * 0.35f, rowRect.y, rowRect.width, rowRect.height), pntInfo.Name, GameHolder.inst.GetGUIStyle().GetStyle("Text8"));
 
             Rect lockRt = new Rect(rowRect.x + rowRect.width * 0.65f, rowRect.y, rowRect.height, rowRect.height);
@@ -342,7 +342,7 @@ public partial class LobbyManager : MonoBehaviour
             }
             else
             {
-                int	nHighAbleLevel = UserData.Instance.GetUserHighLevel();
+                int	nHighAbleLevel = UserData.Instance.GetExpIndex();
 
                 // A weapon counts as locked when its level is more than one above the user's
                 // highest level. Example: highest level 4 unlocks weapons up to level 5, and level
@@ -392,7 +392,7 @@ public partial class LobbyManager : MonoBehaviour
 				if (userBtl == null)
 				{
 					
-					int	nHighAbleLevel = UserData.Instance.GetUserHighLevel();
+					int	nHighAbleLevel = UserData.Instance.GetExpIndex();
 					if(nHighAbleLevel+1 < SelectedItem.level)
 					{
 						b_RedUnlockButton = true;
@@ -400,7 +400,7 @@ public partial class LobbyManager : MonoBehaviour
 				}
 			}
 
-			ShowDetail (SelectedItem, b_RedUnlockButton);
+			DrawWeaponPanel (SelectedItem, b_RedUnlockButton);
 		}
 	}
 }

@@ -209,7 +209,7 @@ public partial class LobbyManager : MonoBehaviour
             // gems. Unlocking always grants a one-day rental, 86400 seconds.
             int unlockCost = weapon.level * 10;
             bool canAfford = true;
-            if (UserData.Instance.GetProperty(UserData.USERPROPERTY.GEM) < unlockCost)
+            if (UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GEM) < unlockCost)
                 canAfford = false;
 
             GUI.color = Color.red;
@@ -270,7 +270,7 @@ public partial class LobbyManager : MonoBehaviour
                 int price = 0;
                 int currency = 0;
                 bool canAfford = true;
-                GameData.WeaponInfo info = GameData.Instance.GetWeapon(weapon.Id);
+                GameData.WeaponInfo info = GameData.Instance.GetWeaponInfoByOrderIndex(weapon.Id);
                 // If no GameData entry exists, the price stays 0 and canAfford stays true, so the
                 // buy row still shows 0 gold and can be pressed.
                 if (info != null)
@@ -288,12 +288,12 @@ public partial class LobbyManager : MonoBehaviour
 
                     if (currency == 0)
                     {
-                        if (UserData.Instance.GetProperty(UserData.USERPROPERTY.GOLD) < price)
+                        if (UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GOLD) < price)
                             canAfford = false;
                     }
                     else
                     {
-                        if (UserData.Instance.GetProperty(UserData.USERPROPERTY.GEM) < price)
+                        if (UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GEM) < price)
                             canAfford = false;
                     }
                 }
@@ -467,7 +467,7 @@ public partial class LobbyManager : MonoBehaviour
             }
             else
             {
-                int userLevel = UserData.Instance.GetUserLevel();
+                int userLevel = UserData.Instance.GetExpIndex();
                 // A stage unlocks one level early. It is locked only while userLevel + 1 is below
                 // the stage level. For example, a user at level 4 can open a level 5 stage but not
                 // a level 6 one.

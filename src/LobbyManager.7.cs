@@ -138,7 +138,7 @@ public partial class LobbyManager : MonoBehaviour {
 			int 	iCost	= _stageInfo.level * 10;
 			bool 	bEnable	= true;
 			
-			if( UserData.Instance.GetProperty( UserData.USERPROPERTY.GEM ) < iCost ) {
+			if( UserData.Instance.GetUserProperty( UserData.USERPROPERTY.GEM ) < iCost ) {
 				bEnable = false;
 			}
 
@@ -159,7 +159,7 @@ public partial class LobbyManager : MonoBehaviour {
 			if( DrawUnlockRow( btn_ok_area, iCost.ToString(), 1, Color.white, bEnable ) == true ) {
 				StartCoroutine( NetworkCoroutines.inst.UpdateItemState( CurrentSlot, _stageInfo.Id, 0, 0 ) );
 				SpendCurrency( 1, iCost );
-				RefreshLobby();
+				ReloadLobby();
 			}
 
 			GUI.color = old_col;
@@ -186,14 +186,14 @@ public partial class LobbyManager : MonoBehaviour {
 
 					iCompleteCost = iLevelCost;
 					
-					if( UserData.Instance.GetProperty( UserData.USERPROPERTY.GEM ) < iCompleteCost ) {
+					if( UserData.Instance.GetUserProperty( UserData.USERPROPERTY.GEM ) < iCompleteCost ) {
 						bEnable = false;
 					}
 
 					if( DrawFinishButton( btn_ok_area, iCompleteCost.ToString(), 1, Color.white, bEnable ) == true ) {
 						SpendCurrency( 1, iCompleteCost );
 						StartAdCountdown( _itemEffect );
-						RefreshLobby();
+						ReloadLobby();
 					}
 				}
 				else {
@@ -237,12 +237,12 @@ public partial class LobbyManager : MonoBehaviour {
 						}
 
 						if( iCurCurrencyIdx == 0 ) {
-							if( UserData.Instance.GetProperty( UserData.USERPROPERTY.GOLD ) < iTotalCost ) {
+							if( UserData.Instance.GetUserProperty( UserData.USERPROPERTY.GOLD ) < iTotalCost ) {
 								bEnable = false;
 							}
 						}
 						else {
-							if( UserData.Instance.GetProperty( UserData.USERPROPERTY.GEM ) < iTotalCost ) {
+							if( UserData.Instance.GetUserProperty( UserData.USERPROPERTY.GEM ) < iTotalCost ) {
 								bEnable = false;
 							}
 						}
@@ -252,7 +252,7 @@ public partial class LobbyManager : MonoBehaviour {
 							// whatever duration was chosen for the price.
 							StartCoroutine( NetworkCoroutines.inst.UpdateItemState( CurrentSlot, _stageInfo.Id, 24 * 60 * 60, _itemEffect.Source ) );
 							SpendCurrency( iCurCurrencyIdx, iTotalCost );
-							RefreshLobby();
+							ReloadLobby();
 						}
 					}
 				}
@@ -427,7 +427,7 @@ public partial class LobbyManager : MonoBehaviour {
 		bool bEnable		= true;
 
 		if( iCurrencyIdx == 0 ) {
-			if( UserData.Instance.GetProperty( UserData.USERPROPERTY.GOLD ) < iTotalCost ) {
+			if( UserData.Instance.GetUserProperty( UserData.USERPROPERTY.GOLD ) < iTotalCost ) {
 				bEnable = false;
 			}
 		}
@@ -436,7 +436,7 @@ public partial class LobbyManager : MonoBehaviour {
 			// throws here and stops the panel's drawing for this frame.
 			iTotalCost = int.Parse( good_data.Currency );
 
-			if( UserData.Instance.GetProperty( UserData.USERPROPERTY.GEM ) < iTotalCost ) {
+			if( UserData.Instance.GetUserProperty( UserData.USERPROPERTY.GEM ) < iTotalCost ) {
 				bEnable = false;
 			}
 		}
@@ -448,9 +448,9 @@ public partial class LobbyManager : MonoBehaviour {
 			ShowPopup( POPUPTYPE.YESNO, "Realy Buy Item?" );
 			inputText				= good_data.Description;
 			popupImage				= good_data.Icon;			
-			// Purchases reuse the popup states: currency indexes above 1 set NICKNAME, the rest
-			// set COUNTRY.
-			popupState				= iCurrencyIdx > 1 ? POPUPSTATE.NICKNAME : POPUPSTATE.COUNTRY;
+			// Currency indexes above 1 are bought through the store (BUYGEM), the rest with
+			// gold or gems (BUYGOLD).
+			popupState				= iCurrencyIdx > 1 ? POPUPSTATE.BUYGEM : POPUPSTATE.BUYGOLD;
 		}
 
 		GUI.color = old_col;
@@ -496,9 +496,8 @@ public partial class LobbyManager : MonoBehaviour {
 			GUI.Label( new Rect( button_area.x + button_area.width * 0.05f, button_area.y, button_area.width * 0.25f, button_area.height ), strType, GameHolder.inst.GetSkin().GetStyle( "Text18Italic" ) );
 
 			if( GUI.Button( new Rect( button_area.x, button_area.y, button_area.width * 0.5f, button_area.height ), string.Empty, GameHolder.inst.GetSkin().GetStyle( "Text16" ) ) ) {
-				// Row clicks only count while the popup type is OK, so they are ignored while a
-				// yes/no question is showing.
-				if( popupType == POPUPTYPE.OK ) {
+				// Row clicks only count while no popup is showing.
+				if( popupType == POPUPTYPE.NONE ) {
 					SelectedRow = i;
 				}
 			}
@@ -524,7 +523,7 @@ public partial class LobbyManager : MonoBehaviour {
 			}
 
 			if( GUI.Button( value_area, string.Empty, GameHolder.inst.GetSkin().GetStyle( "Text16" ) ) ) {
-				if( popupType == POPUPTYPE.OK ) {
+				if( popupType == POPUPTYPE.NONE ) {
 					SelectedRow = i;
 
 					switch( i ) {
@@ -551,6 +550,56 @@ public partial class LobbyManager : MonoBehaviour {
 							break;
 					}
 				}
+			}
+		}
+
+		GUI.color = old_col;
+	}
+
+	//-----------------------------------------------------------------------------------
+	private void DrawOptionPanel() {
+
+		float	basic_rate			= Screen.height * 0.1f;
+		Rect	gui_work_area		= new Rect( Screen.width * 0.05f, basic_rate * 2.3f, Screen.width * 0.15f, basic_rate * 1.1f );
+
+		if( GameHolder.inst.IsWideScreen() == true ) {
+			gui_work_area.x			= Screen.width * 0.07f;
+		}
+
+		Rect tv_area = new Rect( gui_work_area.x, gui_work_area.y, gui_work_area.width, gui_work_area.height * 0.6f );
+		DrawTintedBox( tv_area, Color.black );
+		GUI.Label( tv_area, " Option", GameHolder.inst.GetSkin().GetStyle( "Text18Italic" ) );
+
+		DrawAccountMenu( gui_work_area );
+
+		Color	old_col = GUI.color;
+
+		// The play settings follow the three account rows, one row each; ChangeMenu saves them
+		// when the tab is left.
+		for( int i = 0; i < GameSettings.Instance.GetPlaySettingCount(); ++i ) {
+			GameSettings.SettingEntry entry = GameSettings.Instance.GetPlaySettingEntry( i );
+
+			Rect button_area = new Rect( gui_work_area.x + gui_work_area.width * 1.0f, gui_work_area.y + ( i + 3 ) * 1.1f * gui_work_area.height * 0.65f, gui_work_area.width * 1.8f, gui_work_area.height * 0.7f );
+			GUI.color = new Color( 0.0f, 0.0f, 0.0f, 0.3f );
+			GUI.DrawTexture( button_area, m_imgList[ 1 ] );
+
+			GUI.color = new Color( 1.0f, 1.0f, 1.0f, 0.6f );
+			GUI.Label( new Rect( button_area.x + button_area.width * 0.05f, button_area.y, button_area.width * 0.25f, button_area.height ), entry.Label, GameHolder.inst.GetSkin().GetStyle( "Text18Italic" ) );
+
+			Rect value_area = new Rect( button_area.x + button_area.width * 0.5f, button_area.y, button_area.width * 0.5f, button_area.height );
+
+			if( entry.ControlType == GameSettings.CONTROLTYPE.SLIDER ) {
+				// The slider value is a percentage, stepped by 10 between 10 and 100.
+				GUI.Label( new Rect( value_area.x + value_area.width * 0.35f, value_area.y, value_area.width * 0.3f, value_area.height ), ( (int)entry.Value ).ToString(), GameHolder.inst.GetSkin().GetStyle( "Text18Italic" ) );
+				if( DrawLabeledButton( new Rect( value_area.x, value_area.y, value_area.width * 0.3f, value_area.height ), "-", Color.white ) && popupType == POPUPTYPE.NONE ) {
+					GameSettings.Instance.SetPlaySettingValue( i, (int)Mathf.Clamp( entry.Value - 10, 10, 100 ) );
+				}
+				if( DrawLabeledButton( new Rect( value_area.x + value_area.width * 0.7f, value_area.y, value_area.width * 0.3f, value_area.height ), "+", Color.white ) && popupType == POPUPTYPE.NONE ) {
+					GameSettings.Instance.SetPlaySettingValue( i, (int)Mathf.Clamp( entry.Value + 10, 10, 100 ) );
+				}
+			}
+			else if( DrawLabeledButton( value_area, entry.Enabled ? "ON" : "OFF", Color.white ) && popupType == POPUPTYPE.NONE ) {
+				GameSettings.Instance.SetPlaySettingEnabled( i, !entry.Enabled );
 			}
 		}
 

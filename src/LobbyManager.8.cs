@@ -39,7 +39,7 @@ public partial class LobbyManager : MonoBehaviour
             EnsureCharacter();
             // Old rank data is cleared before both requests start, so new results don't mix with
             // the previous list.
-            RankService.inst.Clear();
+            RankService.inst.ResetState();
             StartCoroutine( NetworkCoroutines.inst.RequestRankList(0));
             StartCoroutine( NetworkCoroutines.inst.RequestMyRank(MatchSession.inst.GetUserId(), 0));
         }
@@ -91,7 +91,7 @@ public partial class LobbyManager : MonoBehaviour
             if ( errorCode == 1 )
             {
                 isRankingVisible = false;
-                NetworkClient.RestartTitle("0.9");
+                NetworkClient.ConnectUsingSettings("0.9");
             }
             else
             {
@@ -148,7 +148,7 @@ public partial class LobbyManager : MonoBehaviour
             DrawWeaponPanel();
             break;
         case MAINMENU.SKILLS: 
-            DrawSkillPanel();
+            DrawTrainingPanel();
             break;
         case MAINMENU.STORE: 
             DrawGoodsPanel();
@@ -258,8 +258,8 @@ public partial class LobbyManager : MonoBehaviour
 		    ShowTank( CurrentSlot, true );
 		    MatchSession.inst.SelectCharacter( CurrentSlot );
 
-		    WeaponManager.inst.Input_WeaponItem( m_listTank[CurrentSlot + tankOffset]);
-		    WeaponManager.inst.Input_UpdateWeapon();
+		    WeaponManager.Instance.MakeWeaponNode( m_listTank[CurrentSlot + tankOffset]);
+		    WeaponManager.Instance.ResetWeapons();
 		}
     }
 
@@ -395,5 +395,57 @@ public partial class LobbyManager : MonoBehaviour
             return false;
         }
         return GUI.Button( rect, string.Empty, GameHolder.inst.GetGameSkin().GetStyle("Text16"));
+    }
+
+    /// <summary>
+    /// The rank board filled by RequestRankList, with the player's own row from RequestMyRank
+    /// under it.
+    /// </summary>
+    void        DrawRankPanel()
+    {
+        Color prevColor = GUI.color;
+
+        float unit = Screen.height * 0.1f;
+        Rect titleRT = new Rect( Screen.width * 0.05f, unit * 2.3f, Screen.width * 0.6f, unit * 0.5f);
+        if ( GameHolder.inst.IsJp() )
+        {
+            titleRT.x = Screen.width * 0.07f;
+        }
+        DrawTintedBox( titleRT, Color.black);
+        GUI.Label( titleRT, " Ranking", GameHolder.inst.GetGameSkin().GetStyle("Text18Italic"));
+
+        int count = RankService.inst.GetRankBoardSize();
+        float rowHeight = titleRT.height * 1.05f;
+        Rect listRT = new Rect( titleRT.x, titleRT.y + rowHeight, titleRT.width, rowHeight * 8f);
+        Rect contentRect = new Rect( 0, 0, titleRT.width, count * rowHeight);
+        scrollPosition = GUI.BeginScrollView( listRT, scrollPosition, contentRect, false, false
+            , GameHolder.inst.GetGameSkin().GetStyle("horizontalscrollbar2")
+            , GameHolder.inst.GetGameSkin().GetStyle("verticalscrollbar"));
+        for ( int i = 0; i < count; i++ )
+        {
+            RankService.RankBoardData data = RankService.inst.GetRankBoardData(i);
+            if ( data != null )
+            {
+                DrawRankRow( new Rect( 0, i * rowHeight, titleRT.width, titleRT.height), data, data.name, new Color( 0f, 0f, 0f, 0.3f));
+            }
+        }
+        GUI.EndScrollView();
+
+        DrawRankRow( new Rect( titleRT.x, listRT.yMax + rowHeight * 0.2f, titleRT.width, titleRT.height), RankService.inst.GetRankMySelfData(), MatchSession.inst.GetNickname(), new Color( 0.6f, 0.5f, 0.3f, 0.9f));
+
+        GUI.color = prevColor;
+    }
+
+    void        DrawRankRow(Rect rowRT, RankService.RankBoardData data, string name, Color color)
+    {
+        GUIStyle style = GameHolder.inst.GetGameSkin().GetStyle("Text16");
+        GUI.color = color;
+        GUI.DrawTexture( rowRT, m_imgList[1]);
+        GUI.color = Color.white;
+        // Ranks are kept from 0, as the board's indexes are, and shown from 1.
+        GUI.Label( new Rect( rowRT.x, rowRT.y, rowRT.width * 0.15f, rowRT.height), (data.rank + 1).ToString(), style);
+        GUI.Label( new Rect( rowRT.x + rowRT.width * 0.15f, rowRT.y, rowRT.width * 0.4f, rowRT.height), name, style);
+        GUI.Label( new Rect( rowRT.x + rowRT.width * 0.55f, rowRT.y, rowRT.width * 0.2f, rowRT.height), data.attacker + "/" + data.defender, style);
+        GUI.Label( new Rect( rowRT.x + rowRT.width * 0.75f, rowRT.y, rowRT.width * 0.25f, rowRT.height), data.score.ToString(), style);
     }
 }

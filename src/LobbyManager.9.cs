@@ -127,6 +127,23 @@ public partial class LobbyManager : MonoBehaviour {
 	{
 	}
 
+	/// <summary>
+	/// On touch devices a finger drags the lists, and a tap on the weapon list selects its row.
+	/// </summary>
+	private void ProcessPendingEvent()
+	{
+		MoveScrollInCircle();
+
+		if( Input.touchCount == 1 && Input.touches[0].phase == TouchPhase.Began )
+		{
+			Vector2 pos = new Vector2(Input.touches[0].position.x, Screen.height - Input.touches[0].position.y);
+			if( IsUpgradeButtonHit(pos) )
+			{
+				HandleUpgradeTouch(pos);
+			}
+		}
+	}
+
 	void ClearPendingCount()
 	{
 
@@ -175,8 +192,8 @@ public partial class LobbyManager : MonoBehaviour {
 			{
 				SelectedRow = i;
 
-				WeaponManager.inst.SelectWeaponIndex(selectedTab, SelectedRow);
-				WeaponManager.inst.SaveWeapon();
+				WeaponManager.Instance.SetCurrWeaponIndex(selectedTab, SelectedRow);
+				WeaponManager.Instance.SaveWeapon();
 
 				if( SelectedUpgrade != null )
 				{
@@ -199,8 +216,8 @@ public partial class LobbyManager : MonoBehaviour {
 		if( currentMenu != MAINMENU.UPGRADE )
 			return;
 
-		WeaponManager.inst.SelectWeaponIndex(selectedTab, SelectedRow);
-		WeaponManager.inst.SaveWeapon();
+		WeaponManager.Instance.SetCurrWeaponIndex(selectedTab, SelectedRow);
+		WeaponManager.Instance.SaveWeapon();
 
 		if( SelectedUpgrade != null )
 		{
@@ -264,18 +281,18 @@ public partial class LobbyManager : MonoBehaviour {
 	{
 		Debug.Log("UpdateSlotItem = " + saveSlot + "/" + weaponIdx + "/" + isRefresh );
 
-		UserData.ItemSlotEntry saveWeaponInfo = UserData.Instance.GetUserSlot(CurrentSlot, saveSlot);
+		UserData.ItemSlotEntry saveWeaponInfo = UserData.Instance.ItemSlotInfo(CurrentSlot, saveSlot);
 
 		if( saveWeaponInfo == null )
 			return;
 
-		UserData.StatusEffect slotItemNode = UserData.Instance.GetByUniqueId(CurrentSlot, weaponIdx);
+		UserData.StatusEffect slotItemNode = UserData.Instance.GetStatusEffect(CurrentSlot, weaponIdx);
 		if( slotItemNode == null )
 		{
 			return;
 		}
 
-		Dictionary<int, UserData.StatusEffect> itemNodeList = UserData.Instance.GetItemList(CurrentSlot);
+		Dictionary<int, UserData.StatusEffect> itemNodeList = UserData.Instance.GetStatusEffects(CurrentSlot);
 		if( itemNodeList == null)
 		{
 			return;
@@ -301,7 +318,7 @@ public partial class LobbyManager : MonoBehaviour {
 				{
 					bool secondWeapon = false;
 					
-					UserData.ItemSlotEntry node = UserData.Instance.GetUserSlot(CurrentSlot, 1);
+					UserData.ItemSlotEntry node = UserData.Instance.ItemSlotInfo(CurrentSlot, 1);
 					if( node != null && node.Count == 1 )
 					{
 						secondWeapon = true;
@@ -325,7 +342,7 @@ public partial class LobbyManager : MonoBehaviour {
 				}
 			}
 
-			WeaponManager.inst.RefreshTankMesh();
+			WeaponManager.Instance.ResetWeapons();
 
 			return;
 		}
@@ -340,7 +357,7 @@ public partial class LobbyManager : MonoBehaviour {
 		
 		if( saveWeaponInfo.Count != weaponIdx+1 ) // change item 
 		{
-			UserData.StatusEffect beforeItemNode = UserData.Instance.GetByUniqueId(CurrentSlot, saveWeaponInfo.Count-1);
+			UserData.StatusEffect beforeItemNode = UserData.Instance.GetStatusEffect(CurrentSlot, saveWeaponInfo.Count-1);
 			if( beforeItemNode != null )
 			{
 				Debug.Log("preItemNode = " + saveWeaponInfo.Count);
@@ -353,7 +370,7 @@ public partial class LobbyManager : MonoBehaviour {
 		
 		saveWeaponInfo.Count = weaponIdx+1;
 
-		WeaponManager.inst.RefreshTankMesh();
+		WeaponManager.Instance.ResetWeapons();
 
 		StartCoroutine(NetworkCoroutines.inst.SendTankSlot(CurrentSlot, slotItemNode.Id, slotItemNode.state, slotItemNode.Amount));
 
@@ -428,7 +445,7 @@ public partial class LobbyManager : MonoBehaviour {
 
 	public void SetItemValue(int slotIdx, int itemIdx, int value)
 	{
-		UserData.StatusEffect node = UserData.Instance.GetByUniqueId(slotIdx, itemIdx);
+		UserData.StatusEffect node = UserData.Instance.GetStatusEffect(slotIdx, itemIdx);
 		if( node != null )
 		{
 			node.Duration = value;
@@ -566,11 +583,11 @@ public partial class LobbyManager : MonoBehaviour {
 
 	public void OnBuyGem(int eventType )
 	{
-		int userGem = UserData.Instance.GetByUserProperty(UserData.USERPROPERTY.GEM);
+		int userGem = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GEM);
 		GameData.ShopProduct productInfo = GameData.Instance.GetGemProduct( eventType );
 		userGem += productInfo.Amount;
 
-		UserData.Instance.UpdateByUserProperty ( UserData.USERPROPERTY.GEM, userGem );
+		UserData.Instance.SetUserProperty ( UserData.USERPROPERTY.GEM, userGem );
 
 		OnSelectCoin();
 		StartCoroutine ( NetworkCoroutines.inst.SendPurchaseProduct( 1, eventType) );

@@ -271,7 +271,7 @@ public partial class LobbyManager:MonoBehaviour
 		
 		// This is only the stored value; CheckCountryChange replaces it with the system language
 		// code on first run.
-		selectedCountryIndex = UserData.Instance.GetProperty(UserData.USERPROPERTY.COUNTRY);
+		selectedCountryIndex = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.COUNTRY);
 		CheckCountryChange();
 	}
 	
@@ -374,7 +374,7 @@ public partial class LobbyManager:MonoBehaviour
 			UserData.ItemEffect effect = UserData.Instance.GetItemEffect(CurrentSlot, i);
 			if( effect == null )
 			{
-				int level = UserData.Instance.GetLevel();
+				int level = UserData.Instance.GetExpIndex();
 				if( level >= stage.level )
 				{
 					StartCoroutine(NetworkCoroutines.inst.RequestStageUnlock(CurrentSlot, stage.Id, 0, 0));
@@ -416,14 +416,14 @@ public partial class LobbyManager:MonoBehaviour
 				break;
 			}
 		}
-		UserData.ItemSlotEntry firstSlot = UserData.Instance.GetItemSlot(CurrentSlot, 0);
+		UserData.ItemSlotEntry firstSlot = UserData.Instance.ItemSlotInfo(CurrentSlot, 0);
 		if(firstSlot != null)
 		{
 			// Both slots are always written, so a slot with no matching effect is cleared back to
 			// 0.
 			firstSlot.Count = firstCount;
 		}
-		UserData.ItemSlotEntry secondSlot = UserData.Instance.GetItemSlot(CurrentSlot, 1);
+		UserData.ItemSlotEntry secondSlot = UserData.Instance.ItemSlotInfo(CurrentSlot, 1);
 		if(secondSlot != null)
 		{
 			secondSlot.Count = secondCount;
@@ -438,33 +438,33 @@ public partial class LobbyManager:MonoBehaviour
 	{		
 		WeaponManager WpManager = gameObject.AddComponent(typeof(WeaponManager)) as WeaponManager;
 		
-		WeaponManager.inst.SetWeaponClass(m_listTank[CurrentSlot+tankOffset]);
+		WeaponManager.Instance.MakeWeaponNode(m_listTank[CurrentSlot+tankOffset]);
 	  
 	}
 
 	/// <summary>
-	/// A player slot's Amount is a 1-based item slot index: Amount 3 writes to item slot 2, and
-	/// that slot's Count becomes 3. Slots with an amount of 0 or below are skipped.
+	/// A player slot's Amount is a 1-based item slot index: Amount 2 writes to item slot 1, and
+	/// that slot's Count becomes the effect's Id plus 1. Slots with an amount of 0 or below are skipped.
 	/// </summary>
 	private void UpdateCharacterSlots()
 	{
-		int cnt = UserData.Instance.GetPlayerSlotCount(CurrentSlot);
+		int cnt = UserData.Instance.GetStatusEffectCount(CurrentSlot);
 		
 		Debug.Log("UpdateCharSlot = " + cnt);
 		for( int i=0; i<cnt; ++i )
 		{
-			UserData.StatusEffect tValue = UserData.Instance.GetPlayerSlot(CurrentSlot, i);
+			UserData.StatusEffect tValue = UserData.Instance.GetStatusEffect(CurrentSlot, i);
 			if( tValue == null )
 				continue;
 			
 			if( tValue.Amount <= 0 )
 				continue;
-			UserData.ItemSlotEntry pInfo = UserData.Instance.GetItemSlot(CurrentSlot, tValue.Amount - 1);
+			UserData.ItemSlotEntry pInfo = UserData.Instance.ItemSlotInfo(CurrentSlot, tValue.Amount - 1);
 			if( pInfo == null )
 				continue;
 			
 			Debug.Log(pInfo.Slot);
-			pInfo.Count = tValue.Amount;
+			pInfo.Count = tValue.Id + 1;
 		}
 	}
 	
@@ -522,7 +522,7 @@ public partial class LobbyManager:MonoBehaviour
 	/// </summary>
 	private void CheckCountryChange()
 	{
-		int process = UserData.Instance.GetProperty(UserData.USERPROPERTY.PROCESS);
+		int process = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.PROCESS);
 		if(process != 0) 
 		{
 			return;
@@ -538,4 +538,19 @@ public partial class LobbyManager:MonoBehaviour
 			SetCurrentPage(selectedCountryIndex);		
 		}
  	}
+
+	/// <summary>
+	/// Asks the server for the player's own rank row, which a finished match may have changed.
+	/// </summary>
+	private void UpdateRank()
+	{
+		StartCoroutine(NetworkCoroutines.inst.RequestMyRank(MatchSession.inst.GetUserId(), 0));
+	}
+
+	/// <summary>
+	/// The lobby has no notice view; notices are read on the Title screen.
+	/// </summary>
+	private void UpdateNotice()
+	{
+	}
 }
