@@ -426,17 +426,17 @@ public partial class LobbyManager : MonoBehaviour
             RankService.RankBoardData data = RankService.inst.GetRankBoardData(i);
             if ( data != null )
             {
-                DrawRankRow( new Rect( 0, i * rowHeight, titleRT.width, titleRT.height), data, data.name, new Color( 0f, 0f, 0f, 0.3f));
+                DrawRankRow( new Rect( 0, i * rowHeight, titleRT.width, titleRT.height), data, new Color( 0f, 0f, 0f, 0.3f));
             }
         }
         GUI.EndScrollView();
 
-        DrawRankRow( new Rect( titleRT.x, listRT.yMax + rowHeight * 0.2f, titleRT.width, titleRT.height), RankService.inst.GetRankMySelfData(), MatchSession.inst.GetNickname(), new Color( 0.6f, 0.5f, 0.3f, 0.9f));
+        DrawRankRow( new Rect( titleRT.x, listRT.yMax + rowHeight * 0.2f, titleRT.width, titleRT.height), RankService.inst.GetRankMySelfData(), new Color( 0.6f, 0.5f, 0.3f, 0.9f));
 
         GUI.color = prevColor;
     }
 
-    void        DrawRankRow(Rect rowRT, RankService.RankBoardData data, string name, Color color)
+    void        DrawRankRow(Rect rowRT, RankService.RankBoardData data, Color color)
     {
         GUIStyle style = GameHolder.inst.GetGameSkin().GetStyle("Text16");
         GUI.color = color;
@@ -444,7 +444,7 @@ public partial class LobbyManager : MonoBehaviour
         GUI.color = Color.white;
         // Ranks are kept from 0, as the board's indexes are, and shown from 1.
         GUI.Label( new Rect( rowRT.x, rowRT.y, rowRT.width * 0.15f, rowRT.height), (data.rank + 1).ToString(), style);
-        GUI.Label( new Rect( rowRT.x + rowRT.width * 0.15f, rowRT.y, rowRT.width * 0.4f, rowRT.height), name, style);
+        GUI.Label( new Rect( rowRT.x + rowRT.width * 0.15f, rowRT.y, rowRT.width * 0.4f, rowRT.height), data.name, style);
         GUI.Label( new Rect( rowRT.x + rowRT.width * 0.55f, rowRT.y, rowRT.width * 0.2f, rowRT.height), data.attacker + "/" + data.defender, style);
         GUI.Label( new Rect( rowRT.x + rowRT.width * 0.75f, rowRT.y, rowRT.width * 0.25f, rowRT.height), data.score.ToString(), style);
     }
