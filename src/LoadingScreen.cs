@@ -220,7 +220,7 @@ public partial class LoadingScreen
 				if (asyncOp.progress == 0.9f)
 				{
 					// 서버 게임 
-					if (GameModeManager.inst.GetMode() > 0)
+					if (GameModeManager.inst.GetGameMode() > 0)
 					{
 						if (GameState.Instance.GetState() == GameState.GAMESTATE.LOADLEVEL)
 						{
@@ -262,7 +262,7 @@ public partial class LoadingScreen
 				// when an online level load must go on to matchmaking.
 				int waitTime = 1;
 				
-				if (GameModeManager.inst.GetMode() > 0)
+				if (GameModeManager.inst.GetGameMode() > 0)
 				{
 					if (GameState.Instance.GetState() == GameState.GAMESTATE.LOADLEVEL)
 					{
@@ -433,7 +433,7 @@ public partial class LoadingScreen
 
 	private void DrawProgress()
 	{
-		if (GameModeManager.inst.GetMode() == 0)
+		if (GameModeManager.inst.GetGameMode() == 0)
 			return;
 
 		switch (CurrentScreen)

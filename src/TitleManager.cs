@@ -288,7 +288,7 @@ public class TitleManager : MonoBehaviour {
 			m_strLoginName = ( m_strDeviceID.Length >= 4 ) ? "Guest" + m_strDeviceID.Substring( m_strDeviceID.Length - 4 ) : "Guest" + m_strDeviceID;
 			m_strPW = "1234";
 			MatchSession.inst.m_strAccessID = m_strID;
-			MatchSession.inst.m_strLoginName = m_strLoginName;
+			MatchSession.inst.m_strLoginName = m_strID;
 			BeginLogin ();
 			m_MENUTYPE = MENUTYPE.LOGIN;
 			break;
@@ -658,6 +658,7 @@ public class TitleManager : MonoBehaviour {
 			ON_FREELOGIN = false;
 			MatchSession.inst.m_strAccessID = m_strID;
 			m_strPW = "1234";
+			MatchSession.inst.m_strPassword = m_strPW;
 			DoOnLogin ();
 			break;
 		case -1:
