@@ -443,7 +443,7 @@ public class NetworkingPeer
 	{
 		string scene = CurrentRoom.CustomProperties[CurrentSceneProperty] as string;
 		if (scene != null && PhotonNetwork.automaticallySyncScene && MasterId != LocalPlayer.ID && scene != SceneManager.GetActiveScene().name)
-			SceneManager.LoadScene(scene);
+			PhotonNetwork.LoadLevel(scene);
 	}
 
 	void ClearRoom()
@@ -520,7 +520,7 @@ public class NetworkingPeer
 		handler = go.AddComponent<PhotonHandler>();
 	}
 
-	/// <summary>Handles what each connection has queued: run on the main thread, once a frame.</summary>
+	/// <summary>Handles what each connection has queued, unless the queue is held: run on the main thread, once a frame.</summary>
 	internal static void Pump()
 	{
 		NetworkingPeer[] all;
@@ -529,7 +529,7 @@ public class NetworkingPeer
 		foreach (NetworkingPeer peer in all)
 		{
 			Action a;
-			while (peer.inbox.TryDequeue(out a))
+			while (PhotonNetwork.isMessageQueueRunning && peer.inbox.TryDequeue(out a))
 			{
 				NetworkingPeer current = PhotonNetwork.networkingPeer;
 				PhotonNetwork.networkingPeer = peer;

@@ -15,6 +15,9 @@ public class PhotonNetwork
 
 	public static bool automaticallySyncScene;
 
+	/// <summary>While false, what arrives waits unhandled; LoadLevel sets it false until the level has loaded.</summary>
+	public static bool isMessageQueueRunning = true;
+
 	public static string ServerAddress { get { return networkingPeer.ServerAddress; } }
 
 	public static ClientState connectionStateDetailed { get { return networkingPeer.State; } }
@@ -89,12 +92,22 @@ public class PhotonNetwork
 		networkingPeer.Disconnect();
 	}
 
-	/// <summary>Loads the scene; the master of a room with automaticallySyncScene makes the others load it too.</summary>
+	/// <summary>Loads the scene, holding the network messages until it is loaded; the master of a room with
+	/// automaticallySyncScene makes the others load it too.</summary>
 	public static void LoadLevel(string levelName)
 	{
 		if (automaticallySyncScene && isMasterClient)
 			room.SetCustomProperties(new Hashtable { { NetworkingPeer.CurrentSceneProperty, levelName } });
+		isMessageQueueRunning = false;
+		SceneManager.sceneLoaded -= Loaded;
+		SceneManager.sceneLoaded += Loaded;
 		SceneManager.LoadScene(levelName);
+	}
+
+	static void Loaded(Scene scene, LoadSceneMode mode)
+	{
+		SceneManager.sceneLoaded -= Loaded;
+		isMessageQueueRunning = true;
 	}
 
 	/// <summary>Clones the prefab at a Resources path for every player in the room, with a PhotonView owned by the local player.</summary>

@@ -60,12 +60,28 @@ public class RoomServer
 
 	public static void Main(string[] args)
 	{
+		if (StartUnlessListening() == null)
+		{
+			Console.WriteLine("a room server already answers on " + RoomProtocol.Setting());
+			return;
+		}
+		Console.WriteLine("room server listening on " + RoomProtocol.Setting());
+		Thread.Sleep(Timeout.Infinite);
+	}
+
+	/// <summary>Starts a room server at the setting's address unless one already answers there (null then).</summary>
+	public static RoomServer StartUnlessListening()
+	{
 		string host;
 		int port;
 		RoomProtocol.Split(RoomProtocol.Setting(), out host, out port);
-		new RoomServer(host, port);
-		Console.WriteLine("room server listening on " + host + ":" + port);
-		Thread.Sleep(Timeout.Infinite);
+		try
+		{
+			using (new TcpClient(host, port))
+				return null;
+		}
+		catch (SocketException) { }
+		return new RoomServer(host, port);
 	}
 
 	void Accept()

@@ -38,6 +38,8 @@ public class PhotonTests : IDisposable
 		EngineLoop.Reset();
 		server = RoomServerHelper.Start();
 		PhotonNetwork.networkingPeer = first = a;
+		PhotonNetwork.automaticallySyncScene = false;
+		PhotonNetwork.isMessageQueueRunning = true;
 		Listener.Heard.Clear();
 		Probe.Calls.Clear();
 		UnityEngine.Object.DontDestroyOnLoad(new GameObject("listener").AddComponent<Listener>());
@@ -195,6 +197,27 @@ public class PhotonTests : IDisposable
 		Assert.Contains("a:OnLeftRoom", Listener.Heard);
 		EngineLoop.Frame();
 		Assert.Null(FindOn(b, id));
+	}
+
+	[Fact]
+	public void JoinerLoadsTheMastersLevelBeforeItsObjectsArrive()
+	{
+		SceneManager.Register("Room", () => new GameObject("room"));
+		SceneManager.Register("Lobby", () => new GameObject("lobby"));
+		Resources.Register("soldier_1", new GameObject("soldier_1"));
+		NetworkClient.automaticallySyncScene = true;
+		Create(true);
+		NetworkClient.LoadLevel("Room");
+		Until(() => SceneManager.GetActiveScene().name == "Room");
+		int id = NetworkClient.Instantiate("soldier_1", Vector3.zero, Quaternion.identity, 0).GetComponent<PhotonView>().viewID;
+		SceneManager.LoadScene("Lobby");
+		Until(() => SceneManager.GetActiveScene().name == "Lobby");
+
+		As(b, () => NetworkClient.JoinRoom("war"));
+		Until(() => FindOn(b, id) != null);
+		EngineLoop.Run(3);
+		Assert.Equal("Room", SceneManager.GetActiveScene().name);
+		Assert.NotNull(FindOn(b, id));
 	}
 
 	[Fact]
