@@ -38,7 +38,6 @@ public class PhotonTests : IDisposable
 		EngineLoop.Reset();
 		server = RoomServerHelper.Start();
 		PhotonNetwork.networkingPeer = first = a;
-		PhotonNetwork.automaticallySyncScene = false;
 		PhotonNetwork.isMessageQueueRunning = true;
 		Listener.Heard.Clear();
 		Probe.Calls.Clear();
@@ -53,6 +52,9 @@ public class PhotonTests : IDisposable
 		b.Disconnect();
 		EngineLoop.Frame();
 		server.Stop();
+		PhotonNetwork.networkingPeer = new NetworkingPeer();
+		PhotonNetwork.PhotonServerSettings = new ServerSettings();
+		PhotonNetwork.automaticallySyncScene = false;
 	}
 
 	static void As(NetworkingPeer p, Action act)
