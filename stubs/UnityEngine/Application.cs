@@ -37,16 +37,21 @@ namespace UnityEngine
 				return dir;
 			}
 		}
-		public static bool isQuitting { get; private set; }
+		public static event Action quitting;
 
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
-		public static void Quit() { isQuitting = true; Console.WriteLine("Quit"); }
+		// Sends OnApplicationQuit to the live behaviours, then raises quitting (the start ends on it).
+		public static void Quit()
+		{
+			foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>()) EngineLoop.Send(b, "OnApplicationQuit");
+			quitting?.Invoke();
+		}
 
 		internal static void Reset()
 		{
 			runInBackground = false;
 			targetFrameRate = -1;
-			isQuitting = false;
+			quitting = null;
 			systemLanguage = SystemLanguage.English;
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}

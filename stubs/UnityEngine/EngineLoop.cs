@@ -175,6 +175,8 @@ namespace UnityEngine
 			}
 			co.m_done = true;
 			s_coroutines.Remove(co);
+			foreach (Coroutine parent in s_coroutines.ToArray())
+				if (parent.m_wait == co && !parent.m_done) Step(parent);
 		}
 
 		// phase 0: after Update, 1: after FixedUpdate, 2: end of frame.

@@ -73,23 +73,24 @@ namespace UnityEngine
 
 		internal void ActivationChanged(bool now)
 		{
-			if (now && !m_awoken) { AwakeHierarchy(); return; }
 			foreach (Component c in m_components.ToArray())
-				if (c is Behaviour b && c.m_awoken && b.enabled)
+			{
+				if (now && !c.m_awoken) c.Wake();
+				else if (c is Behaviour b && c.m_awoken && b.enabled)
 				{
 					if (!now && b is MonoBehaviour mb) mb.StopAllCoroutines();
 					EngineLoop.Send(c, now ? "OnEnable" : "OnDisable");
 				}
+			}
 			foreach (Transform ch in m_transform.m_children.ToArray())
 				if (ch.gameObject.m_active) ch.gameObject.ActivationChanged(now);
 		}
 
-		// Awake, then OnEnable, for every component of this object and its children not yet woken.
+		// Awake, then OnEnable, for every component of this object and its active children not yet woken.
 		internal void AwakeHierarchy()
 		{
 			m_awoken = true;
-			if (!activeInHierarchy) return;
-			foreach (Component c in m_components.ToArray()) c.Wake();
+			if (activeInHierarchy) foreach (Component c in m_components.ToArray()) c.Wake();
 			foreach (Transform ch in m_transform.m_children.ToArray()) ch.gameObject.AwakeHierarchy();
 		}
 

@@ -5,7 +5,8 @@ namespace UnityEngine
 	public static class Time
 	{
 		const float DefaultStep = 1f / 30f;
-		static float s_time, s_unscaled, s_levelLoad, s_delta;
+		static double s_time, s_unscaled, s_levelLoad;
+		static float s_delta;
 
 		public static float captureDeltaTime { get; set; } = DefaultStep;
 		public static int captureFramerate
@@ -21,11 +22,11 @@ namespace UnityEngine
 		public static float smoothDeltaTime => s_delta;
 		public static float unscaledDeltaTime => frameCount > 0 ? captureDeltaTime : 0f;
 		public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-		public static float time => s_time;
-		public static float fixedTime => s_time;
-		public static float unscaledTime => s_unscaled;
-		public static float realtimeSinceStartup => s_unscaled;
-		public static float timeSinceLevelLoad => s_time - s_levelLoad;
+		public static float time => (float)s_time;
+		public static float fixedTime => (float)s_time;
+		public static float unscaledTime => (float)s_unscaled;
+		public static float realtimeSinceStartup => (float)s_unscaled;
+		public static float timeSinceLevelLoad => (float)(s_time - s_levelLoad);
 
 		internal static void BeginFrame()
 		{
@@ -39,7 +40,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_time = s_unscaled = s_levelLoad = s_delta = 0f;
+			s_time = s_unscaled = s_levelLoad = 0;
+			s_delta = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;
