@@ -334,13 +334,13 @@ public class GameState : Photon.MonoBehaviour
 		PlayerManager.inst.SetRoomState(2);
 		
 		if(idxMap == 1)
-			LoadingScreen.Instance.LoadLevel("WorldWar_03");
+			LoadingScreen.Instance.LoadAdditiveScene("WorldWar_03");
 		else if(idxMap == 2)
-			LoadingScreen.Instance.LoadLevel("WorldWar_04");
+			LoadingScreen.Instance.LoadAdditiveScene("WorldWar_04");
 		else if(idxMap == 3)
-			LoadingScreen.Instance.LoadLevel("WorldWar_02");
+			LoadingScreen.Instance.LoadAdditiveScene("WorldWar_02");
 		else
-			LoadingScreen.Instance.LoadLevel("WorldWar_01");
+			LoadingScreen.Instance.LoadAdditiveScene("WorldWar_01");
 	}
 	
 	public void SendMapChange(int eMapType)
