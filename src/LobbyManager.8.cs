@@ -442,8 +442,7 @@ public partial class LobbyManager : MonoBehaviour
         GUI.color = color;
         GUI.DrawTexture( rowRT, m_imgList[1]);
         GUI.color = Color.white;
-        // Ranks are kept from 0, as the board's indexes are, and shown from 1.
-        GUI.Label( new Rect( rowRT.x, rowRT.y, rowRT.width * 0.15f, rowRT.height), (data.rank + 1).ToString(), style);
+        GUI.Label( new Rect( rowRT.x, rowRT.y, rowRT.width * 0.15f, rowRT.height), data.rank.ToString(), style);
         GUI.Label( new Rect( rowRT.x + rowRT.width * 0.15f, rowRT.y, rowRT.width * 0.4f, rowRT.height), data.name, style);
         GUI.Label( new Rect( rowRT.x + rowRT.width * 0.55f, rowRT.y, rowRT.width * 0.2f, rowRT.height), data.attacker + "/" + data.defender, style);
         GUI.Label( new Rect( rowRT.x + rowRT.width * 0.75f, rowRT.y, rowRT.width * 0.25f, rowRT.height), data.score.ToString(), style);
