@@ -375,7 +375,7 @@ public partial class LobbyManager:MonoBehaviour
 			if( effect == null )
 			{
 				int level = UserData.Instance.GetExpIndex();
-				if( level >= stage.level )
+				if( level + 1 >= stage.level )
 				{
 					StartCoroutine(NetworkCoroutines.inst.RequestStageUnlock(CurrentSlot, stage.Id, 0, 0));
 				}
