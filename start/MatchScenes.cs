@@ -1,7 +1,34 @@
-// Registers the Match scene(s) and prefabs for the start (Unity's part: objects and their components).
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// Registers the Match scenes for the start (Unity's part: objects and their components): the Room,
+// whose root carries the scene's PhotonView and the LevelManager of the waiting room (ICE_01, the
+// level that adds the RoomManager), and the maps WorldWar_01..04, loaded on top of it, whose
+// WorldManager object tells the loading screen that the map is in. The art is blank.
 public static class MatchScenes
 {
 	public static void Register()
 	{
+		SceneManager.Register("Room", BuildRoom);
+		for (int i = 1; i <= 4; i++)
+			SceneManager.Register("WorldWar_0" + i, BuildMap);
+	}
+
+	static void BuildRoom()
+	{
+		GameObject root = new GameObject("LevelManager");
+		root.SetActive(false);
+		root.AddComponent<PhotonView>().viewID = 1;
+		root.AddComponent<LevelManager>().m_idxLevel = LevelManager.LEVELTYPE.ICE_01;
+		root.SetActive(true);
+
+		new GameObject("SoldierCamera").AddComponent<Camera>();
+		new GameObject("RoomLevel");
+		new GameObject("VideoManager").AddComponent<VideoManager>();
+	}
+
+	static void BuildMap()
+	{
+		new GameObject("WorldManager");
 	}
 }
