@@ -1,4 +1,4 @@
-// Stand-in for Unity: UnityEngine.Color and Color32, computed for real.
+// Stand-in for Unity: UnityEngine.Color, computed for real.
 using System;
 
 namespace UnityEngine
@@ -16,10 +16,7 @@ namespace UnityEngine
 		public static Color green => new Color(0f, 1f, 0f, 1f);
 		public static Color blue => new Color(0f, 0f, 1f, 1f);
 		public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-		public static Color cyan => new Color(0f, 1f, 1f, 1f);
-		public static Color magenta => new Color(1f, 0f, 1f, 1f);
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-		public static Color grey => gray;
 		public static Color clear => new Color(0f, 0f, 0f, 0f);
 
 		public float this[int i]
@@ -27,8 +24,6 @@ namespace UnityEngine
 			get { return i == 0 ? r : i == 1 ? g : i == 2 ? b : i == 3 ? a : throw new IndexOutOfRangeException(); }
 			set { if (i == 0) r = value; else if (i == 1) g = value; else if (i == 2) b = value; else if (i == 3) a = value; else throw new IndexOutOfRangeException(); }
 		}
-
-		public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
 
 		public static Color Lerp(Color x, Color y, float t)
 		{
@@ -42,24 +37,9 @@ namespace UnityEngine
 		public static Color operator *(Color x, float f) => new Color(x.r * f, x.g * f, x.b * f, x.a * f);
 		public static Color operator *(float f, Color x) => x * f;
 		public static Color operator /(Color x, float f) => new Color(x.r / f, x.g / f, x.b / f, x.a / f);
-		public static bool operator ==(Color x, Color y) => (Vector4)x == (Vector4)y;
+		public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
 		public static bool operator !=(Color x, Color y) => !(x == y);
-		public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-		public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
-		public override bool Equals(object o) => o is Color c && r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);
-		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
 		public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-	}
-
-	public struct Color32
-	{
-		public byte r, g, b, a;
-
-		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-		public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 	}
 }

@@ -7,7 +7,7 @@ using System.Reflection;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
+	public enum PrimitiveType { Cube = 3 }
 
 	public sealed class GameObject : Object
 	{
@@ -21,10 +21,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		GameObject(string name, bool awake)
 		{
 			m_name = name;
@@ -38,11 +34,9 @@ namespace UnityEngine
 		public override string name { get { return m_name; } set { m_name = value; } }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public Transform transform => m_transform;
 		public GameObject gameObject => this;
 		public bool activeSelf => m_active;
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public bool activeInHierarchy
 		{
 			get
@@ -101,8 +95,7 @@ namespace UnityEngine
 			c.m_gameObject = this;
 			m_components.Add(c);
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (t != null && GetComponent(t) == null) AddComponent(t);
+				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			if (m_awoken && activeInHierarchy) c.Wake();
 			return c;
 		}
@@ -120,29 +113,16 @@ namespace UnityEngine
 		}
 		public Component[] GetComponents(Type type) => Collect(type, false, false, true).ToArray();
 		public T[] GetComponents<T>() => Cast<T>(Collect(typeof(T), false, false, true));
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			List<Component> l = Collect(type, true, false, includeInactive);
-			return l.Count > 0 ? l[0] : null;
-		}
-		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
-		public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Collect(type, true, false, includeInactive).ToArray();
-		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => Cast<T>(Collect(typeof(T), true, false, includeInactive));
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public Component GetComponentInParent(Type type)
-		{
-			List<Component> l = Collect(type, false, true, false);
-			return l.Count > 0 ? l[0] : null;
-		}
+		public Component GetComponentInChildren(Type type) => First(Collect(type, true, false, false));
+		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
+		public Component[] GetComponentsInChildren(Type type) => Collect(type, true, false, false).ToArray();
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Cast<T>(Collect(typeof(T), true, false, includeInactive));
+		public Component GetComponentInParent(Type type) => First(Collect(type, false, true, false));
 		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false) => Collect(type, false, true, includeInactive).ToArray();
-		public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-		public T[] GetComponentsInParent<T>(bool includeInactive) => Cast<T>(Collect(typeof(T), false, true, includeInactive));
+		public Component[] GetComponentsInParent(Type type) => Collect(type, false, true, false).ToArray();
+		public T[] GetComponentsInParent<T>() => Cast<T>(Collect(typeof(T), false, true, false));
 
+		// Own components, then (children) each child's subtree in order, or (parents) each parent's.
 		List<Component> Collect(Type type, bool children, bool parents, bool includeInactive)
 		{
 			var list = new List<Component>();
@@ -159,6 +139,7 @@ namespace UnityEngine
 			}
 			return list;
 		}
+		static Component First(List<Component> l) => l.Count > 0 ? l[0] : null;
 		static T[] Cast<T>(List<Component> l) { var a = new T[l.Count]; for (int i = 0; i < a.Length; i++) a[i] = (T)(object)l[i]; return a; }
 
 		public static GameObject Find(string name)
@@ -178,8 +159,7 @@ namespace UnityEngine
 			foreach (GameObject g in s_all) if (g && g.activeInHierarchy && g.name == name) return g;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag)
+		public static GameObject FindWithTag(string tag)
 		{
 			foreach (GameObject g in s_all) if (g && g.activeInHierarchy && g.tag == tag) return g;
 			return null;
@@ -191,17 +171,12 @@ namespace UnityEngine
 			GameObject g = new GameObject(type.ToString());
 			g.AddComponent<MeshFilter>().mesh = new Mesh { name = type.ToString() };
 			g.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) g.AddComponent<SphereCollider>();
-			else if (type == PrimitiveType.Capsule) g.AddComponent<CapsuleCollider>();
-			else if (type == PrimitiveType.Plane || type == PrimitiveType.Quad) g.AddComponent<MeshCollider>();
-			else g.AddComponent<BoxCollider>();
+			g.AddComponent<BoxCollider>();
 			return g;
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		// Calls the method on every MonoBehaviour of this object that has it (an error if none has).
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			bool found = false;
 			foreach (Component c in m_components.ToArray())
@@ -209,14 +184,8 @@ namespace UnityEngine
 			if (!found && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (Transform t = m_transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		// SendMessage on this object and all its active children.
+		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			if (!activeInHierarchy) return;
 			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);

@@ -5,18 +5,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
 	public class Object
 	{
-		static int s_nextId;
-		int m_id = ++s_nextId;
 		string m_name;
 		internal bool m_destroyed;
 
 		public virtual string name { get { return m_name; } set { m_name = value; } }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() => m_id;
 
 		internal virtual bool IsAlive() => !m_destroyed;
 
@@ -28,8 +22,6 @@ namespace UnityEngine
 		}
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => (object)o != null && o.IsAlive();
-		public override bool Equals(object o) => o is Object ob ? this == ob : o == null && !IsAlive();
-		public override int GetHashCode() => m_id;
 		public override string ToString() => (name ?? "") + " (" + GetType().FullName + ")";
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -38,14 +30,11 @@ namespace UnityEngine
 			if (obj == null) return;
 			EngineLoop.ScheduleDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		public static void DestroyImmediate(Object obj)
 		{
 			if (obj == null) return;
 			obj.DoDestroy();
 		}
-		public static void DestroyObject(Object obj) { Destroy(obj); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		internal virtual void DoDestroy() { m_destroyed = true; }
 
@@ -56,31 +45,10 @@ namespace UnityEngine
 		}
 
 		public static Object Instantiate(Object original) => Clone(original, null);
-		public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			Object o = Clone(original, parent);
-			GameObject go = o as GameObject ?? (o as Component)?.gameObject;
-			if (go != null && !instantiateInWorldSpace)
-			{
-				Transform src = (original as GameObject ?? ((Component)original).gameObject).transform;
-				go.transform.localPosition = src.localPosition;
-				go.transform.localRotation = src.localRotation;
-				go.transform.localScale = src.localScale;
-			}
-			return o;
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate(original, position, rotation, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			Object o = Clone(original, parent, true, position, rotation);
-			return o;
-		}
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-		public static T Instantiate<T>(T original, Transform parent, bool worldSpace) where T : Object => (T)Instantiate((Object)original, parent, worldSpace);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
 		static Object Clone(Object original, Transform parent, bool place = false, Vector3 pos = default, Quaternion rot = default)
 		{
@@ -89,7 +57,6 @@ namespace UnityEngine
 			if (go == null)
 			{
 				Object c = (Object)original.MemberwiseClone();
-				c.m_id = ++s_nextId;
 				c.name = original.name + "(Clone)";
 				return c;
 			}

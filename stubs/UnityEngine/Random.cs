@@ -4,10 +4,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random(0);
-		static int s_seed;
 
-		public static int seed { get { return s_seed; } set { InitState(value); } }
-		public static void InitState(int value) { s_seed = value; rng = new System.Random(value); }
+		public static void InitState(int seed) { rng = new System.Random(seed); }
 
 		public static float value => (float)rng.NextDouble();
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
@@ -22,24 +20,5 @@ namespace UnityEngine
 				return v;
 			}
 		}
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				Vector2 v;
-				do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
-				return v;
-			}
-		}
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				Vector3 v;
-				do v = insideUnitSphere; while (v.sqrMagnitude < 1e-6f);
-				return v.normalized;
-			}
-		}
-		public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
 	}
 }

@@ -1,34 +1,18 @@
 // Stand-in for Unity: renderers. They keep their materials and settings; nothing is drawn.
 namespace UnityEngine
 {
-	public enum LineTextureMode { Stretch = 0, Tile = 1 }
-
 	public class Renderer : Component
 	{
 		Material[] m_materials = new Material[0];
 		bool m_instanced;
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
-		public bool castShadows { get; set; } = true;
-		public bool receiveShadows { get; set; } = true;
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
-
-		public Material sharedMaterial
-		{
-			get { return m_materials.Length > 0 ? m_materials[0] : null; }
-			set { if (m_materials.Length == 0) m_materials = new Material[1]; m_materials[0] = value; }
-		}
-		public Material[] sharedMaterials { get { return (Material[])m_materials.Clone(); } set { m_materials = (Material[])value.Clone(); m_instanced = false; } }
 
 		// The first access to material(s) gives this renderer its own copies, as in Unity.
 		public Material material
 		{
-			get { Instance(); return sharedMaterial; }
-			set { sharedMaterial = value; m_instanced = true; }
+			get { Instance(); return m_materials[0]; }
+			set { m_materials = new[] { value }; m_instanced = true; }
 		}
 		public Material[] materials
 		{
@@ -52,8 +36,6 @@ namespace UnityEngine
 	{
 		public Mesh sharedMesh { get; set; }
 		public Transform[] bones { get; set; } = new Transform[0];
-		public Transform rootBone { get; set; }
-		public bool updateWhenOffscreen { get; set; }
 	}
 
 	public class LineRenderer : Renderer
@@ -65,22 +47,10 @@ namespace UnityEngine
 		public float endWidth { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
 		public Color endColor { get; set; } = Color.white;
-		public LineTextureMode textureMode { get; set; }
-		public int positionCount { get { return m_positions.Length; } set { System.Array.Resize(ref m_positions, value); } }
-		public int numPositions { get { return positionCount; } set { positionCount = value; } }
-		public void SetVertexCount(int count) { positionCount = count; }
+		public void SetVertexCount(int count) { System.Array.Resize(ref m_positions, count); }
 		public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
 		public Vector3 GetPosition(int index) => m_positions[index];
-		public void SetPositions(Vector3[] positions) { m_positions = (Vector3[])positions.Clone(); }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-	}
-
-	public class TrailRenderer : Renderer
-	{
-		public float time { get; set; } = 5f;
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public void Clear() { }
 	}
 }

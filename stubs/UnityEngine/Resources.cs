@@ -28,20 +28,6 @@ namespace UnityEngine
 			return type.IsInstanceOfType(found) ? found : null;
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object => Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
-		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-		public static Object[] LoadAll(string path, Type type)
-		{
-			string dir = path.TrimEnd('/') + "/";
-			var list = new List<Object>();
-			foreach (var kv in s_assets)
-				if ((kv.Key == path || kv.Key.StartsWith(dir) && !kv.Key.EndsWith("/")) && type.IsInstanceOfType(kv.Value)) list.Add(kv.Value);
-			return list.ToArray();
-		}
-
-		public static void UnloadAsset(Object asset) { }
-		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { progress = 1f };
-
 		static Object Find(string path, Type type)
 		{
 			if (s_assets.TryGetValue(path, out Object asset)) return asset;

@@ -5,7 +5,6 @@
 // rises over frames and stops at 0.9 until allowSceneActivation is true.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace UnityEngine
 {
@@ -16,15 +15,12 @@ namespace UnityEngine
 
 		public float progress { get; internal set; }
 		public bool isDone { get; internal set; }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get { return m_allow; } set { m_allow = value; } }
-		public event Action<AsyncOperation> completed;
 
 		internal void Finish()
 		{
 			progress = 1f;
 			isDone = true;
-			completed?.Invoke(this);
 		}
 	}
 }
@@ -36,19 +32,9 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		internal string m_name;
-		internal int m_index;
 
 		public string name => m_name;
-		public int buildIndex => m_index;
-		public string path => m_name == null ? null : "Assets/Scenes/" + m_name + ".unity";
 		public bool isLoaded => m_name != null && SceneManager.s_loaded.Contains(m_name);
-		public bool IsValid() => m_name != null;
-		public GameObject[] GetRootGameObjects() { string n = m_name; return GameObject.s_all.FindAll(g => g.transform.parent == null && g.m_scene == n).ToArray(); }
-
-		public static bool operator ==(Scene a, Scene b) => a.m_name == b.m_name;
-		public static bool operator !=(Scene a, Scene b) => a.m_name != b.m_name;
-		public override bool Equals(object o) => o is Scene s && s == this;
-		public override int GetHashCode() => m_name == null ? 0 : m_name.GetHashCode();
 	}
 
 	public static class SceneManager
@@ -68,10 +54,8 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static int sceneCount => s_loaded.Count;
-		public static int sceneCountInBuildSettings => s_names.Count;
 		public static Scene GetActiveScene() => Make(s_active);
 		public static Scene GetSceneAt(int index) => Make(s_loaded[index]);
-		public static Scene GetSceneByName(string name) => s_loaded.Contains(name) ? Make(name) : default;
 		public static bool SetActiveScene(Scene scene)
 		{
 			if (!scene.isLoaded) return false;
@@ -80,7 +64,7 @@ namespace UnityEngine.SceneManagement
 		}
 		internal static string Building { get; private set; }
 		internal static Scene Of(string name) => Make(name);
-		static Scene Make(string name) => name == null ? default : new Scene { m_name = name, m_index = s_names.IndexOf(name) };
+		static Scene Make(string name) => name == null ? default : new Scene { m_name = name };
 
 		public static void LoadScene(string name) { LoadScene(name, LoadSceneMode.Single); }
 		public static void LoadScene(int index) { LoadScene(s_names[index], LoadSceneMode.Single); }
@@ -95,17 +79,6 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(int index) => LoadSceneAsync(s_names[index], LoadSceneMode.Single);
 		public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode) => LoadSceneAsync(s_names[index], mode);
 		public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) => Queue(name, mode);
-
-		public static AsyncOperation UnloadSceneAsync(string name)
-		{
-			foreach (GameObject g in GameObject.s_all.ToArray()) if (g && g.transform.parent == null && g.m_scene == name) g.DoDestroy();
-			s_loaded.Remove(name);
-			if (s_active == name) s_active = s_loaded.Count > 0 ? s_loaded[0] : null;
-			AsyncOperation op = new AsyncOperation();
-			op.Finish();
-			return op;
-		}
-		public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene.m_name);
 
 		static AsyncOperation Queue(string name, LoadSceneMode mode)
 		{
@@ -137,7 +110,6 @@ namespace UnityEngine.SceneManagement
 					if (g && g.transform.parent == null && !g.m_dontDestroy) g.DoDestroy();
 				s_loaded.Clear();
 				s_active = name;
-				Time.LevelLoaded();
 			}
 			s_loaded.Add(name);
 			if (s_active == null) s_active = name;

@@ -18,7 +18,7 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && !(from is Component && !(from is MonoBehaviour))) continue;
 					object v = CopyValue(f.GetValue(from), map, 0);
 					if (v != Skip) f.SetValue(to, v);
@@ -48,7 +48,7 @@ namespace UnityEngine
 			}
 			bool own = t.Namespace == null || !t.Namespace.StartsWith("System");
 			if (t.IsValueType && !own) return v;
-			if (own && (t.IsValueType || t.IsSerializable && t.GetConstructor(Type.EmptyTypes) != null))
+			if (own && (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null))
 			{
 				object c = t.IsValueType ? v : Activator.CreateInstance(t);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))

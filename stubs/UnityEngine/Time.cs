@@ -5,28 +5,16 @@ namespace UnityEngine
 	public static class Time
 	{
 		const float DefaultStep = 1f / 30f;
-		static double s_time, s_unscaled, s_levelLoad;
+		static double s_time, s_unscaled;
 		static float s_delta;
 
 		public static float captureDeltaTime { get; set; } = DefaultStep;
-		public static int captureFramerate
-		{
-			get { return captureDeltaTime > 0f ? (int)System.Math.Round(1f / captureDeltaTime) : 0; }
-			set { captureDeltaTime = value > 0 ? 1f / value : DefaultStep; }
-		}
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static int frameCount { get; private set; }
 		public static float deltaTime => s_delta;
-		public static float smoothDeltaTime => s_delta;
-		public static float unscaledDeltaTime => frameCount > 0 ? captureDeltaTime : 0f;
-		public static float fixedUnscaledDeltaTime => fixedDeltaTime;
 		public static float time => (float)s_time;
-		public static float fixedTime => (float)s_time;
-		public static float unscaledTime => (float)s_unscaled;
 		public static float realtimeSinceStartup => (float)s_unscaled;
-		public static float timeSinceLevelLoad => (float)(s_time - s_levelLoad);
 
 		internal static void BeginFrame()
 		{
@@ -36,11 +24,9 @@ namespace UnityEngine
 			s_unscaled += captureDeltaTime;
 		}
 
-		internal static void LevelLoaded() { s_levelLoad = s_time; }
-
 		internal static void Reset()
 		{
-			s_time = s_unscaled = s_levelLoad = 0;
+			s_time = s_unscaled = 0;
 			s_delta = 0f;
 			frameCount = 0;
 			timeScale = 1f;
