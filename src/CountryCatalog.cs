@@ -31,7 +31,7 @@ public class CountryCatalog {
 		foreach( string[] row in TableManager.inst.GetRows( "country" ) ) {
 			Country country = new Country();
 			country.name = row[0];
-			country.flag = Resources.Load( "UI/Flag/ui_flag_" + m_listCountry.Count.ToString( "D3" ) ) as Texture2D;
+			country.flag = Resources.Load<Texture2D>( "UI/Flag/ui_flag_" + m_listCountry.Count.ToString( "D3" ) );
 			m_listCountry.Add( country );
 		}
 	}
