@@ -13,17 +13,25 @@ public static class GameRun
 
 	// What the game printed since Start (Debug.Log, Application.OpenURL).
 	public static StringWriter Output;
+	static readonly TextWriter s_console = Console.Out;
 
 	// A first start on a fresh device: the given settings, an empty saved-data folder, a fresh game server.
 	public static void Start(params string[] settings)
 	{
-		foreach (string name in s_settings) Environment.SetEnvironmentVariable(name, null);
-		s_settings.Clear();
+		End();
 		Set(settings);
 		Set("GAME_DATA_DIR=" + Directory.CreateTempSubdirectory("game").FullName);
 		DataServer.Restart();
 		Console.SetOut(Output = new StringWriter());
 		Program.Boot();
+	}
+
+	// Unsets the settings the run made and gives the console back (call it when the test ends).
+	public static void End()
+	{
+		foreach (string name in s_settings) Environment.SetEnvironmentVariable(name, null);
+		s_settings.Clear();
+		Console.SetOut(s_console);
 	}
 
 	// The app started again (saved data and the server as they are now).

@@ -3,8 +3,21 @@ using UnityEngine;
 using Xunit;
 
 // The Title screen's jobs, driven through the start's scenes with its typed commands.
-public class TitleTests
+public class TitleTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		GameRun.End();
+	}
+
+	// A guest's first start on this device, into the Lobby.
+	static void GuestIntoLobby()
+	{
+		Assert.True(GameRun.Until("Play As Guest"));
+		GameRun.Type("click \"Play As Guest\"", "click \"OK\"");
+		Assert.True(GameRun.UntilScene("Lobby"));
+	}
+
 	[Fact]
 	public void Boot_ShowsTheTitleMenu()
 	{
@@ -15,14 +28,79 @@ public class TitleTests
 	}
 
 	[Fact]
+	public void GuestFirstTime_SignsUpUnderTheGuestNameAndEntersTheLobby()
+	{
+		GameRun.Start("GAME_DEVICE_ID=phone-1234");
+		Assert.True(GameRun.Until("Play As Guest"));
+		GameRun.Type("click \"Play As Guest\"");
+		Assert.True(GameRun.Shows("Try as guset account?"));
+		GameRun.Type("click \"OK\"");
+		Assert.True(GameRun.UntilScene("Lobby"));
+		Assert.Equal("Guest1234", DataServer.inst.Find("phone-1234").Name);
+	}
+
+	[Fact]
+	public void GuestNextStart_LogsInAgainWithoutThePopup()
+	{
+		GameRun.Start("GAME_DEVICE_ID=device-0");
+		GuestIntoLobby();
+		GameRun.Restart();
+		Assert.True(GameRun.Until("Play Game"));
+		GameRun.Type("click \"Play Game\"");
+		Assert.False(GameRun.Shows("Try as guset account?"));
+		Assert.True(GameRun.UntilScene("Lobby"));
+	}
+
+	[Fact]
+	public void PlatformSignIn_WithTheSettingLogsInANewId()
+	{
+		GameRun.Start("GAME_PLATFORM_USER=alice");
+		Assert.True(GameRun.Until("Sign in with Google"));
+		GameRun.Type("click \"Sign in with Google\"");
+		Assert.True(GameRun.UntilScene("Lobby"));
+		Assert.NotNull(DataServer.inst.Find("Aalice"));
+	}
+
+	[Fact]
 	public void PlatformSignIn_WithoutTheSettingShowsLoginFailed()
 	{
-		GameRun.Start();
+		GameRun.Start("GAME_PLATFORM_USER=");
 		Assert.True(GameRun.Until("Sign in with Google"));
 		GameRun.Type("click \"Sign in with Google\"", "frames 1");
 		Assert.True(GameRun.Shows("Google Login failed"));
 		GameRun.Type("click \"OK\"", "frames 1");
 		Assert.True(GameRun.Shows("Sign in with Google"));
+	}
+
+	[Theory]
+	[InlineData("unknown", "Please check ID or Password!")]
+	[InlineData("password", "Password is wrong!")]
+	public void LoginRefused_PopupThenOkReturnsToANewTitle(string change, string popup)
+	{
+		GameRun.Start("GAME_DEVICE_ID=device-0");
+		GuestIntoLobby();
+		if (change == "unknown") DataServer.Restart();
+		else DataServer.inst.Find("device-0").Password = "other";
+		GameRun.Restart();
+		Assert.True(GameRun.Until("Play Game"));
+		GameRun.Type("click \"Play Game\"");
+		Assert.True(GameRun.Until(popup));
+		GameRun.Type("click \"OK\"");
+		Assert.True(GameRun.Until("Play As Guest"));
+	}
+
+	[Fact]
+	public void LoginRefused_BannedAccountKeepsTheMenuHidden()
+	{
+		GameRun.Start("GAME_DEVICE_ID=device-0");
+		GuestIntoLobby();
+		DataServer.inst.Find("device-0").Banned = true;
+		GameRun.Restart();
+		Assert.True(GameRun.Until("Play Game"));
+		GameRun.Type("click \"Play Game\"");
+		Assert.True(GameRun.Until("because you are identified as a negative user"));
+		GameRun.Type("click \"OK\"", "frames 5");
+		Assert.False(GameRun.Shows("Play Game") || GameRun.Shows("Play As Guest"));
 	}
 
 	[Fact]
@@ -49,6 +127,33 @@ public class TitleTests
 		GameRun.Start("GAME_SERVER_MAINTENANCE=1");
 		Assert.True(GameRun.Until("Maintenance in process"));
 		Assert.False(GameRun.Shows("Play As Guest"));
+	}
+
+	[Fact]
+	public void SeveralServers_ChoicePopupThenLoginGoesOnOnThePickedOne()
+	{
+		GameRun.Start("GAME_SERVER_LIST=Alpha=alpha.test,Beta=beta.test");
+		Assert.True(GameRun.Until("Play As Guest"));
+		GameRun.Type("click \"Play As Guest\"", "click \"OK\"");
+		Assert.True(GameRun.Until("Server List"));
+		GameRun.Type("click \"Beta\"", "click \"Select\"");
+		Assert.True(GameRun.UntilScene("Lobby"));
+		Assert.Equal("beta.test", MatchSession.inst.m_strAddress);
+	}
+
+	[Fact]
+	public void AccountUsedOnAnotherDevice_YesContinuesIntoTheLobby()
+	{
+		GameRun.Start("GAME_PLATFORM_USER=alice", "GAME_DEVICE_ID=phone-a");
+		Assert.True(GameRun.Until("Sign in with Google"));
+		GameRun.Type("click \"Sign in with Google\"");
+		Assert.True(GameRun.UntilScene("Lobby"));
+		GameRun.Restart("GAME_DEVICE_ID=phone-b", "GAME_DATA_DIR=" + System.IO.Directory.CreateTempSubdirectory("game").FullName);
+		Assert.True(GameRun.Until("Sign in with Google"));
+		GameRun.Type("click \"Sign in with Google\"");
+		Assert.True(GameRun.Until("Used on other devices"));
+		GameRun.Type("click \"OK\"");
+		Assert.True(GameRun.UntilScene("Lobby"));
 	}
 
 	[Fact]
