@@ -127,6 +127,7 @@ public class LobbyTests : IDisposable
 		LobbyManager lobby = GameObject.Find("LobbyManager").GetComponent<LobbyManager>();
 		Assert.True(lobby.m_listTank[1].GetComponent<Renderer>().enabled);
 		Assert.False(lobby.m_listTank[0].GetComponent<Renderer>().enabled);
+		Assert.Equal("prefM1Garand(Clone)", lobby.m_listTank[1].GetComponent<EquipNode>().GetBone(0).GetChild(0).name);
 		// The unowned soldier costs 5000 gold: refused with 1000, bought with 6000.
 		Click("Buy");
 		Assert.Null(DataServer.inst.GetCharacter(Me, 1));
@@ -146,7 +147,11 @@ public class LobbyTests : IDisposable
 	public void Loadout_RentEquipUnlockAndExpiry()
 	{
 		PastFirstRun();
-		Click("Loadout", "Secondary", "M1 Carbine", "7 Day");
+		Click("Loadout", "Secondary", "M1 Carbine");
+		// The chosen weapon is shown on the soldier's secondary bone.
+		Transform bone = GameObject.Find("Soldier0").GetComponent<EquipNode>().GetBone(1);
+		Assert.Equal("prefM1carbine(Clone)", bone.GetChild(0).name);
+		Click("7 Day");
 		Assert.True(GameRun.Shows("3200"));
 		Click("Buy");
 		Assert.Null(UserData.Instance.GetStatusEffect(0, 2));
