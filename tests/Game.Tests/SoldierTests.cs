@@ -1,0 +1,251 @@
+using System;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The soldier in a match: the local soldier is spawned as the Room does (NetworkClient.Instantiate of the
+// prefab the start registers) in a level that LevelManager sets up; a second client `b` in the same room
+// brings the enemy soldier, whose remote copy on this client is what the local soldier fights.
+public class SoldierTests : IDisposable
+{
+	readonly RoomServer server;
+	readonly NetworkingPeer a = new NetworkingPeer(), b = new NetworkingPeer();
+	PlayerNode me, enemy;
+
+	public SoldierTests()
+	{
+		EngineLoop.Reset();
+		server = RoomServerHelper.Start();
+		PhotonNetwork.networkingPeer = a;
+		PhotonNetwork.automaticallySyncScene = false;
+		PhotonNetwork.isMessageQueueRunning = true;
+		LobbyScenes.Register();		// the weapon models and the video boards
+		SoldierScenes.Register();
+		// The weapon table as the Title's login fills it.
+		if (GameData.Instance.GetWeaponInfoByOrderIndex(0) == null)
+			foreach (string[] r in TableManager.inst.GetRows("weapon"))
+				GameData.Instance.AddWeapon(int.Parse(r[0]), r[1], N(r[2]), N(r[3]), N(r[4]), N(r[5]), N(r[6]), N(r[7]), N(r[8]), N(r[9]), N(r[10]), N(r[11]), N(r[12]), N(r[13]), N(r[14]));
+
+		PhotonNetwork.playerName = "Alpha";
+		Connect(a);
+		As(b, () => PhotonNetwork.playerName = "Bravo");
+		Connect(b);
+		RoomOptions options = new RoomOptions();
+		options.MaxPlayers = 2;
+		NetworkClient.CreateRoom("war", options, null);
+		Until(() => NetworkClient.inRoom);
+		As(b, () => NetworkClient.JoinRoom("war"));
+		Until(() => a.Players.Count == 2);
+		TeamResolver.SetTeam(NetworkClient.player, PunTeams.Team.blue);
+		ItemUtil.SetEquipItem(NetworkClient.player, 1);		// M1 Garand
+		ItemUtil.SetShopItem(NetworkClient.player, 2);		// StG 44
+		As(b, () => TeamResolver.SetTeam(NetworkClient.player, PunTeams.Team.red));
+
+		// The Room level with its soldier camera; the RoomManager spawns this client's soldier.
+		GameObject level = new GameObject("LevelManager");
+		level.SetActive(false);
+		level.AddComponent<PhotonView>().viewID = 1;
+		level.AddComponent<LevelManager>().m_idxLevel = LevelManager.LEVELTYPE.ICE_01;
+		level.SetActive(true);
+		new GameObject("SoldierCamera").AddComponent<Camera>();
+		new GameObject("FXManager").AddComponent<FXManager>();
+		new GameObject("SoundLogic").AddComponent<SoundLogic>();
+		EngineLoop.Frame();
+		level.GetComponent<RoomManager>().enabled = false;	// no matching: the match is on
+		me = PlayerManager.inst.GetLocalNode();
+
+		GameObject theirs = null;
+		As(b, () => theirs = NetworkClient.Instantiate("soldier_1", Vector3.zero, Quaternion.identity, 0));
+		theirs.SetActive(false);
+		int id = theirs.GetComponent<PhotonView>().viewID;
+		Until(() => a.Views.ContainsKey(id) && b.Views.ContainsKey(me.photonView.viewID));
+		enemy = a.Views[id].GetComponent<PlayerNode>();
+		// b's copy of our soldier lives in b's own process in a real match; here it shares the world,
+		// so it goes and our soldier takes its place in the roster again.
+		UnityEngine.Object.Destroy(b.Views[me.photonView.viewID].gameObject);
+		PlayerManager.inst.RegisterPlayer(me.actorID, me);
+		Wait(1.5f);		// the master hands out the respawn slots
+	}
+
+	static int N(string s) { return int.Parse(s); }
+
+	public void Dispose()
+	{
+		a.Disconnect();
+		b.Disconnect();
+		EngineLoop.Frame();
+		server.Stop();
+	}
+
+	static void As(NetworkingPeer p, Action act)
+	{
+		NetworkingPeer keep = PhotonNetwork.networkingPeer;
+		PhotonNetwork.networkingPeer = p;
+		try { act(); } finally { PhotonNetwork.networkingPeer = keep; }
+	}
+
+	static void Connect(NetworkingPeer p)
+	{
+		As(p, () => Assert.True(NetworkClient.ConnectUsingSettings("0.9")));
+		Until(() => p.State == ClientState.ConnectedToMaster);
+	}
+
+	static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 1000 && !done(); i++)
+		{
+			EngineLoop.Frame();
+			Thread.Sleep(2);
+		}
+		Assert.True(done());
+	}
+
+	static void Wait(float seconds)
+	{
+		float end = Time.time + seconds;
+		while (Time.time < end)
+			EngineLoop.Frame();
+	}
+
+	// What the aim FSM (an asset, not rebuilt) writes each frame: the point and object under the sight.
+	void AimAt(GameObject target, float height)
+	{
+		me.FSM_Aim.FsmVariables.GetFsmGameObject("HitObject").Value = target;
+		if (target != null)
+			me.FSM_Aim.FsmVariables.GetFsmVector3("HitPoint").Value = target.transform.position + new Vector3(0f, height, 0f);
+		EngineLoop.Frame();
+	}
+
+	void FaceEnemyAt(float distance)
+	{
+		enemy.SetPosition(me.GetPosition() + me.transform.forward * distance);
+	}
+
+	// b's soldier shooting at ours: the RPC its owner sends, as it arrives here.
+	void EnemyShoots(float power, bool head)
+	{
+		PhotonView theirs = enemy.photonView;
+		float hp = me.m_fHP;
+		As(b, () => b.Views[theirs.viewID].RPC("OnShootRPC", PhotonTargets.Others, theirs.viewID, me.photonView.viewID, power, head, me.GetPosition()));
+		Until(() => me.m_fHP != hp);
+	}
+
+	[Fact]
+	public void SoldierSpawnsAtItsPointWithItsLoadout()
+	{
+		Assert.Same(me, PlayerManager.inst.GetLocalNode());
+		Assert.Equal(LevelManager.inst.GetTeamSpawnPoint(0), me.GetPosition());
+		Assert.Equal(0, me.GetCurrentGearInfo().ModelId);
+		Assert.Equal(GearManager.GEARTYPE.RIFLE, me.GetGearType());
+		Assert.NotNull(me.GetComponent<UX_Player>());
+		Assert.NotNull(me.m_VRCamera.GetComponent<CameraManager>());
+		Assert.True(me.m_bUser);
+		Assert.False(enemy.m_bUser);
+	}
+
+	[Fact]
+	public void FiringSpendsARoundAndReloadRefillsFromTheReserve()
+	{
+		GearManager.WeaponSlot gun = me.GetCurrentGearInfo();
+		gun.AmmoReserve = 60;
+		int full = gun.MagazineSize;
+		Assert.True(me.IsGearReady());
+		me.Shoot(true);
+		Assert.Equal(full - 1, gun.AmmoInMagazine);
+		Assert.False(me.IsGearReady());			// the cooldown after a shot
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<BulletNode>());
+
+		Wait(0.5f);
+		me.TriggerGearAction();
+		Assert.True(me.IsReloading());
+		Wait(2.1f);
+		Assert.False(me.IsReloading());
+		Assert.Equal(full, gun.AmmoInMagazine);
+		Assert.Equal(59, gun.AmmoReserve);
+	}
+
+	[Fact]
+	public void AnEmptyMagazineReloadsItselfAndAnEmptyGunCannotFire()
+	{
+		GearManager.WeaponSlot gun = me.GetCurrentGearInfo();
+		gun.AmmoInMagazine = 1;
+		gun.AmmoReserve = 0;
+		me.Shoot(true);
+		Assert.Equal(0, gun.AmmoInMagazine);
+		Wait(2.5f);
+		Assert.Equal(0, gun.AmmoInMagazine);		// nothing left to load
+		Assert.False(me.IsGearReady());
+	}
+
+	[Fact]
+	public void AHitThatLeavesLittleHealthKnocksDownAndAKillShowsTheKillerThenRespawns()
+	{
+		FaceEnemyAt(5f);
+		EnemyShoots(75f, false);
+		Assert.Equal(25f, me.m_fHP);
+		Assert.True(me.GetComponent<Animator>().GetBool("IsDown"));
+
+		EnemyShoots(30f, true);
+		Assert.True(me.IsDead());
+		Assert.Equal(5f, me.GetComponent<Animator>().GetFloat("DeathType"));	// killed while down
+		Assert.Equal(GameState.GAMESTATE.FAILED, GameState.Instance.GetState());
+		Assert.True(me.m_VRCamera.GetComponent<CameraFilterPack_Color_GrayScale>().enabled);
+		Wait(4.1f);				// the countdown shows the killer through his own camera, in grey
+		Assert.True(enemy.m_VRCamera.GetComponent<Camera>().enabled);
+		Assert.True(enemy.m_VRCamera.GetComponent<CameraFilterPack_Color_GrayScale>().enabled);
+
+		Wait(6f);
+		Assert.False(me.IsDead());
+		Assert.Equal(100f, me.m_fHP);
+		Assert.False(me.m_VRCamera.GetComponent<CameraFilterPack_Color_GrayScale>().enabled);
+		Assert.Equal(GameState.GAMESTATE.PLAYING, GameState.Instance.GetState());
+	}
+
+	[Fact]
+	public void ChangingGearHolstersThenSwapsPrimaryAndSecondary()
+	{
+		me.ChangeGear();
+		Wait(0.5f);
+		Assert.Equal(0, me.GetCurrentGearInfo().ModelId);	// still holstering
+		Wait(0.6f);
+		Assert.Equal(1, me.GetCurrentGearInfo().ModelId);
+		me.ChangeGear();
+		Wait(1.1f);
+		Assert.Equal(0, me.GetCurrentGearInfo().ModelId);
+	}
+
+	[Fact]
+	public void CoverIsTakenAtACoverNodeAndLeftOrVaulted()
+	{
+		GameObject box = new GameObject("CoverBox");
+		box.transform.position = me.GetPosition() + me.transform.forward * 2f;
+		box.transform.rotation = me.transform.rotation;
+		Mesh mesh = new Mesh();
+		mesh.bounds = new Bounds(new Vector3(0f, 0.5f, 0f), new Vector3(3f, 1f, 0.5f));
+		box.AddComponent<MeshFilter>().sharedMesh = mesh;
+		box.AddComponent<BoxCollider>().size = new Vector3(3f, 1f, 0.5f);
+		box.GetComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+		box.AddComponent<CoverNode>().m_bVault = true;
+		Wait(0.1f);
+
+		me.HandleMoveInput(true);
+		me.HandleMoveInput(false);
+		Assert.Contains("toCover", me.FSM_Move.SentEvents);
+		Assert.Equal(RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation, me.GetComponent<Rigidbody>().constraints);
+		Wait(1f);
+		Assert.True(Vector3.Distance(me.GetPosition(), box.transform.position) < 1f);
+
+		me.HandleMoveInput(true);					// the cover button again: out
+		Assert.Equal(RigidbodyConstraints.FreezeRotation, me.GetComponent<Rigidbody>().constraints);
+		Wait(1f);
+
+		me.HandleMoveInput(true);
+		me.HandleMoveInput(false);
+		Wait(1f);
+		me.SetMoveInput(new Vector2(0f, 1f), -90f);	// stick forward at a vault-capable cover
+		me.HandleMoveInput(true);
+		Assert.True(me.GetComponent<Animator>().GetBool("IsVault"));
+		Wait(2.1f);
+		Assert.False(me.GetComponent<Animator>().GetBool("IsVault"));
+	}
+}
