@@ -37,6 +37,8 @@ public class TitleTests : System.IDisposable
 		GameRun.Type("click \"OK\"");
 		Assert.True(GameRun.UntilScene("Lobby"));
 		Assert.Equal("Guest1234", DataServer.inst.Find("phone-1234").Name);
+		GameRun.Type("frames 120");
+		Assert.Equal(LoadingScreen.SCREENTYPE.NONE, LoadingScreen.Instance.GetState());
 	}
 
 	[Fact]
