@@ -23,7 +23,7 @@ public static class GameRun
 		Set("GAME_DATA_DIR=" + Directory.CreateTempSubdirectory("game").FullName);
 		DataServer.Restart();
 		Console.SetOut(Output = new StringWriter());
-		Program.Boot();
+		Restart();
 	}
 
 	// Unsets the settings the run made and gives the console back (call it when the test ends).
@@ -34,10 +34,12 @@ public static class GameRun
 		Console.SetOut(s_console);
 	}
 
-	// The app started again (saved data and the server as they are now).
+	// The app started again (saved data and the server as they are now). The game mode is a plain
+	// singleton that only a new process would clear, so a start puts it back to none.
 	public static void Restart(params string[] settings)
 	{
 		Set(settings);
+		GameModeManager.inst.SetGameMode(GameModeManager.GAMEMODE.NONE);
 		Program.Boot();
 	}
 
