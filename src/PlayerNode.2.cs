@@ -736,7 +736,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				}
 
 				PlayerInfo pUser = PlayerManager.inst.FindNetworkPlayer(pPlayer.actorNr);
-				if(pUser != null)
+				if(pUser != null && pPlayer.photonView.isMine)
 				{
                     int addPoint = (int)(fPower * 0.1f);
                     if (addPoint > 0)

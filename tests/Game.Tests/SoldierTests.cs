@@ -183,6 +183,7 @@ public class SoldierTests : IDisposable
 		FaceEnemyAt(5f);
 		EnemyShoots(75f, false);
 		Assert.Equal(25f, me.m_fHP);
+		Assert.Equal(0, ItemUtil.GetScore(PhotonPlayer.Find(b.LocalPlayer.ID)));	// the shooter's own client credits him
 		Assert.True(me.GetComponent<Animator>().GetBool("IsDown"));
 
 		EnemyShoots(30f, true);
