@@ -243,7 +243,8 @@ public class SoldierTests : IDisposable
 		me.HandleMoveInput(true);
 		me.HandleMoveInput(false);
 		Wait(1f);
-		me.SetMoveInput(new Vector2(0f, 1f), -90f);	// stick forward at a vault-capable cover
+		Input.SetAxis("Vertical", 1f);				// the stick forward at a vault-capable cover
+		EngineLoop.Frame();
 		me.HandleMoveInput(true);
 		Assert.True(me.GetComponent<Animator>().GetBool("IsVault"));
 		Wait(2.1f);
