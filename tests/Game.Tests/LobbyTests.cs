@@ -11,6 +11,7 @@ public class LobbyTests : IDisposable
 
 	public LobbyTests()
 	{
+		NewStart();
 		room = RoomServerHelper.Start();
 		GameRun.Start("GAME_PHOTON_SERVER=" + PhotonNetwork.PhotonServerSettings.ServerAddress);
 	}
@@ -36,7 +37,13 @@ public class LobbyTests : IDisposable
 		PhotonNetwork.Disconnect();
 		EngineLoop.Frame();
 		room.Stop();
-		// What a match and the soldier choice leave in the game's singletons, as a new start would have it.
+		NewStart();
+		GameRun.End();
+	}
+
+	// What a match and the soldier choice leave in the game's singletons, as a new start would have it.
+	static void NewStart()
+	{
 		GameModeManager.inst.SetGameMode(GameModeManager.GAMEMODE.NONE);
 		MatchSession.inst.SelectCharacter(0);
 	}
