@@ -183,6 +183,7 @@ public class SoldierTests : IDisposable
 		FaceEnemyAt(5f);
 		EnemyShoots(75f, false);
 		Assert.Equal(25f, me.m_fHP);
+		Assert.Equal(0, ItemUtil.GetScore(PhotonPlayer.Find(b.LocalPlayer.ID)));	// the shooter's own client credits him
 		Assert.True(me.GetComponent<Animator>().GetBool("IsDown"));
 
 		EnemyShoots(30f, true);
@@ -242,7 +243,8 @@ public class SoldierTests : IDisposable
 		me.HandleMoveInput(true);
 		me.HandleMoveInput(false);
 		Wait(1f);
-		me.SetMoveInput(new Vector2(0f, 1f), -90f);	// stick forward at a vault-capable cover
+		Input.SetAxis("Vertical", 1f);				// the stick forward at a vault-capable cover
+		EngineLoop.Frame();
 		me.HandleMoveInput(true);
 		Assert.True(me.GetComponent<Animator>().GetBool("IsVault"));
 		Wait(2.1f);
