@@ -10,6 +10,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		RoomServer.StartUnlessListening();
 		Boot();
 		string line;
 		while ((line = Console.ReadLine()) != null && Command(line))
