@@ -414,24 +414,20 @@ public partial class LobbyManager : MonoBehaviour
         DrawTintedBox( titleRT, Color.black);
         GUI.Label( titleRT, " Ranking", GameHolder.inst.GetGameSkin().GetStyle("Text18Italic"));
 
+        // One row a board entry under the title (the server sends a page at a time), then the own row.
         int count = RankService.inst.GetRankBoardSize();
-        float rowHeight = titleRT.height * 1.05f;
-        Rect listRT = new Rect( titleRT.x, titleRT.y + rowHeight, titleRT.width, rowHeight * 8f);
-        Rect contentRect = new Rect( 0, 0, titleRT.width, count * rowHeight);
-        scrollPosition = GUI.BeginScrollView( listRT, scrollPosition, contentRect, false, false
-            , GameHolder.inst.GetGameSkin().GetStyle("horizontalscrollbar2")
-            , GameHolder.inst.GetGameSkin().GetStyle("verticalscrollbar"));
+        Rect rowRT = titleRT;
         for ( int i = 0; i < count; i++ )
         {
             RankService.RankBoardData data = RankService.inst.GetRankBoardData(i);
             if ( data != null )
             {
-                DrawRankRow( new Rect( 0, i * rowHeight, titleRT.width, titleRT.height), data, new Color( 0f, 0f, 0f, 0.3f));
+                rowRT.y += rowRT.height * 1.05f;
+                DrawRankRow( rowRT, data, new Color( 0f, 0f, 0f, 0.3f));
             }
         }
-        GUI.EndScrollView();
-
-        DrawRankRow( new Rect( titleRT.x, listRT.yMax + rowHeight * 0.2f, titleRT.width, titleRT.height), RankService.inst.GetRankMySelfData(), new Color( 0.6f, 0.5f, 0.3f, 0.9f));
+        rowRT.y += rowRT.height * 1.25f;
+        DrawRankRow( rowRT, RankService.inst.GetRankMySelfData(), new Color( 0.6f, 0.5f, 0.3f, 0.9f));
 
         GUI.color = prevColor;
     }

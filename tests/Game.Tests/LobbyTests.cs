@@ -272,7 +272,6 @@ public class LobbyTests : IDisposable
 		PastFirstRun();
 		DataServer.inst.SignUp("other", "", "Rival", "", "elsewhere");
 		DataServer.inst.SetRank(DataServer.inst.Find("other"), 50, 3, 1, 9, 0, 0);
-		Click("Loadout");
 		GameRun.Type("click 166 557", "frames 5");
 		Assert.True(GameRun.Shows(" Ranking"));
 		Assert.True(GameRun.Shows("Rival") && GameRun.Shows("3/1"));
