@@ -10,6 +10,7 @@ public class SoldierTests : IDisposable
 {
 	readonly RoomServer server;
 	readonly NetworkingPeer a = new NetworkingPeer(), b = new NetworkingPeer();
+	readonly GameModeManager.GAMEMODE mode = GameModeManager.inst.GetGameMode();
 	PlayerNode me, enemy;
 
 	public SoldierTests()
@@ -75,6 +76,8 @@ public class SoldierTests : IDisposable
 		b.Disconnect();
 		EngineLoop.Frame();
 		server.Stop();
+		PhotonNetwork.networkingPeer = new NetworkingPeer();
+		GameModeManager.inst.SetGameMode(mode);
 	}
 
 	static void As(NetworkingPeer p, Action act)
