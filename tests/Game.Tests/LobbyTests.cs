@@ -11,6 +11,7 @@ public class LobbyTests : IDisposable
 
 	public LobbyTests()
 	{
+		NewStart();
 		room = RoomServerHelper.Start();
 		GameRun.Start("GAME_PHOTON_SERVER=" + PhotonNetwork.PhotonServerSettings.ServerAddress);
 	}
@@ -36,7 +37,13 @@ public class LobbyTests : IDisposable
 		PhotonNetwork.Disconnect();
 		EngineLoop.Frame();
 		room.Stop();
-		// What a match and the soldier choice leave in the game's singletons, as a new start would have it.
+		NewStart();
+		GameRun.End();
+	}
+
+	// What a match and the soldier choice leave in the game's singletons, as a new start would have it.
+	static void NewStart()
+	{
 		GameModeManager.inst.SetGameMode(GameModeManager.GAMEMODE.NONE);
 		MatchSession.inst.SelectCharacter(0);
 	}
@@ -265,7 +272,6 @@ public class LobbyTests : IDisposable
 		PastFirstRun();
 		DataServer.inst.SignUp("other", "", "Rival", "", "elsewhere");
 		DataServer.inst.SetRank(DataServer.inst.Find("other"), 50, 3, 1, 9, 0, 0);
-		Click("Loadout");
 		GameRun.Type("click 166 557", "frames 5");
 		Assert.True(GameRun.Shows(" Ranking"));
 		Assert.True(GameRun.Shows("Rival") && GameRun.Shows("3/1"));
