@@ -33,6 +33,7 @@ public class IapManager: MonoBehaviour, IStoreListener
 			if(instance == null)
 			{
 				instance			= new GameObject("IapManager").AddComponent<IapManager>();
+				DontDestroyOnLoad(instance.gameObject);
 				
 				if(instance == null)
 				{

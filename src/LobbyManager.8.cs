@@ -91,7 +91,7 @@ public partial class LobbyManager : MonoBehaviour
             if ( errorCode == 1 )
             {
                 isRankingVisible = false;
-                NetworkClient.ConnectUsingSettings("0.9");
+                NetworkClient.RestartTitle("0.9");
             }
             else
             {

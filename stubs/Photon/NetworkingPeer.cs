@@ -268,6 +268,7 @@ public class NetworkingPeer
 			return null;
 		}
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+		go.name = prefab.name;
 		PhotonView view = go.GetComponent<PhotonView>() ?? go.AddComponent<PhotonView>();
 		view.peer = this;
 		view.instantiated = true;

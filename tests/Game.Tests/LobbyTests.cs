@@ -228,7 +228,9 @@ public class LobbyTests : IDisposable
 		Assert.Equal(590, Gem);
 		// The store answers unpaid: no gems. A paid answer adds the product's gems.
 		Click("Gem", "Gem Pouch", "Buy", "OK");
+		Assert.True(Until(() => GameRun.Shows("In-app purchase Failed")));
 		Assert.Equal(590, Gem);
+		Click("OK");
 		UnityEngine.Purchasing.StandInStore.PayNextPurchase();
 		Click("Buy", "OK");
 		Assert.Equal(700, Gem);

@@ -1,6 +1,8 @@
 // Stand-in for the app store behind Unity IAP (not Unity's API). It holds the configured products and
-// answers every purchase unpaid (OnPurchaseFailed, PaymentDeclined). Only a test's own call to
-// PayNextPurchase() lets the next purchase through as paid (ProcessPurchase).
+// answers every purchase unpaid (OnPurchaseFailed, PaymentDeclined) on a later frame, as a store does.
+// Only a test's own call to PayNextPurchase() lets the next purchase through as paid (ProcessPurchase).
+using System.Collections;
+
 namespace UnityEngine.Purchasing
 {
 	public class StandInStore : IStoreController, IExtensionProvider, IAppleExtensions
@@ -12,6 +14,7 @@ namespace UnityEngine.Purchasing
 		public StandInStore(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			this.listener = listener;
+			payNext = false;
 			foreach (ProductDefinition d in builder.products)
 				collection.all.Add(new Product { definition = d, availableToPurchase = true });
 		}
@@ -24,6 +27,12 @@ namespace UnityEngine.Purchasing
 		{
 			bool paid = payNext;
 			payNext = false;
+			((MonoBehaviour)listener).StartCoroutine(Answer(product, paid));
+		}
+
+		IEnumerator Answer(Product product, bool paid)
+		{
+			yield return null;
 			if (paid)
 				listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
 			else
