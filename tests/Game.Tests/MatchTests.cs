@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Xunit;
+
+// The match with two copies of the game (two start processes) on the room server stand-in, each driven by
+// the start's typed commands: Title, Lobby, Start Battle, the Room, the map, the HUD, the result.
+public class MatchTests : IDisposable
+{
+	// One copy of the game: the start program in a process of its own, with its own data folder.
+	sealed class Copy : IDisposable
+	{
+		readonly Process process;
+		readonly List<string> output = new List<string>();
+		int marks;
+
+		public Copy(string name, string photon)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Start.dll") + "\"");
+			info.RedirectStandardInput = info.RedirectStandardOutput = true;
+			info.WorkingDirectory = Directory.CreateTempSubdirectory("match-" + name).FullName;
+			info.Environment["GAME_DATA_DIR"] = Path.Combine(info.WorkingDirectory, "data");
+			info.Environment["GAME_DEVICE_ID"] = name + Guid.NewGuid().ToString("N");
+			info.Environment["GAME_PHOTON_SERVER"] = photon;
+			process = Process.Start(info);
+			process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Add(e.Data); };
+			process.BeginOutputReadLine();
+		}
+
+		public string All { get { lock (output) return string.Join("\n", output); } }
+
+		// Runs the commands, then waits until the copy has read them all; returns what they printed.
+		public string Send(params string[] commands)
+		{
+			int from;
+			lock (output) from = output.Count;
+			string mark = "unknown command: mark" + ++marks;
+			foreach (string c in commands)
+				process.StandardInput.WriteLine(c);
+			process.StandardInput.WriteLine(mark.Substring(17));
+			for (int i = 0; i < 6000; i++)
+			{
+				lock (output)
+					if (output.Skip(from).Contains(mark))
+						return string.Join("\n", output.Skip(from).TakeWhile(l => l != mark));
+				Thread.Sleep(10);
+			}
+			throw new TimeoutException(mark);
+		}
+
+		// Runs frames, a few at a time with a pause for the network, until the copy has printed or drawn the text.
+		public string Until(string text, int steps = 500)
+		{
+			string seen = string.Empty;
+			for (int i = 0; i < steps; i++)
+			{
+				seen += Send("frames 3", "screen");
+				if (seen.Contains(text))
+					return seen;
+				Thread.Sleep(5);
+			}
+			throw new Exception("never printed " + text + "\n" + string.Join("\n", All.Split('\n').TakeLast(80)));
+		}
+
+		public string Screen() { return Send("screen"); }
+
+		public void Dispose()
+		{
+			try { process.StandardInput.WriteLine("quit"); process.WaitForExit(5000); } catch (Exception) { }
+			if (!process.HasExited) process.Kill();
+		}
+	}
+
+	readonly RoomServer server;
+	readonly string photon;
+	readonly List<Copy> copies = new List<Copy>();
+
+	public MatchTests()
+	{
+		server = RoomServerHelper.Start();
+		photon = PhotonNetwork.PhotonServerSettings.ServerAddress;
+		PhotonNetwork.PhotonServerSettings = new ServerSettings();
+	}
+
+	public void Dispose()
+	{
+		foreach (Copy c in copies)
+			c.Dispose();
+		server.Stop();
+	}
+
+	// A copy logged in as a guest and waiting in the Lobby.
+	Copy InLobby(string name)
+	{
+		Copy c = new Copy(name, photon);
+		copies.Add(c);
+		c.Send("frames 60", "click \"Play As Guest\"", "click \"OK\"");
+		c.Until("\"Select\"");
+		c.Send("click \"Select\"");
+		c.Until("\"CANCEL\"");
+		c.Send("click \"CANCEL\"");
+		c.Until("Start Battle");
+		return c;
+	}
+
+	// Start Battle on the first copy, then on the second once the first waits in the Room: both play.
+	void BothPlaying(out Copy a, out Copy b)
+	{
+		a = InLobby("a");
+		b = InLobby("b");
+		a.Send("click \"Start Battle\"");
+		a.Until("ROOM");
+		b.Send("click \"Start Battle\"");
+		b.Until("ROOM");
+		for (int i = 0; i < 300 && !(a.Send("frames 3", "screen").Contains("ui_play_score_green") & b.Send("frames 3", "screen").Contains("ui_play_score_green")); i++)
+			Thread.Sleep(5);
+	}
+
+	[Fact]
+	public void BothStartBattleMeetInOneRoomAndPlayTheSameMap()
+	{
+		Copy a, b;
+		BothPlaying(out a, out b);
+		Assert.Contains("SetRespawnByIndex User = blue", a.All);
+		Assert.Contains("SetRespawnByIndex User = red", b.All);
+		string map = a.All.Split('\n').Last(l => l.StartsWith("LevelManager::initialize = DARK"));
+		Assert.Equal(map, b.All.Split('\n').Last(l => l.StartsWith("LevelManager::initialize = DARK")));
+		a.Send("frames 30");
+		b.Send("frames 30");
+		foreach (Copy c in new[] { a, b })
+		{
+			string screen = c.Screen();
+			Assert.Contains("\"04:5", screen);
+			Assert.Contains("ui_play_score_green", screen);
+			Assert.Contains("ui_play_score_red", screen);
+		}
+	}
+
+	static bool OfferedAd(Copy c)
+	{
+		return c.All.Contains("Advertisement.IsReady") || c.All.Contains("AD is not ready");
+	}
+
+	[Fact]
+	public void PauseLeavesTheMatchForTheLobbyAndEverySecondLeaveOffersTheAd()
+	{
+		Copy a, b;
+		BothPlaying(out a, out b);
+		b.Send("click 1091 45", "frames 2");
+		Assert.Contains("Do you want to leave the game?", b.Screen());
+		b.Send("click \"OK\"");
+		b.Until("Start Battle");
+		Assert.False(OfferedAd(b));
+		b.Send("click \"Start Battle\"");
+		b.Until("ui_play_exit");
+		b.Send("frames 90", "click 1091 45");
+		b.Until("Start Battle");
+		Assert.True(OfferedAd(b));
+	}
+
+	[Fact]
+	public void AlonePlayerWaitsTimesOutAndTheLobbySaysMatchingFailed()
+	{
+		Copy a = InLobby("a");
+		a.Send("click \"Start Battle\"");
+		a.Until("ROOM");
+		a.Send("frames 1850");
+		a.Until("Matching failed");
+	}
+
+	[Fact]
+	public void TimerEndShowsTheResultAndGoToLobbyBringsTheRewards()
+	{
+		Copy a, b;
+		BothPlaying(out a, out b);
+		string sa = string.Empty, sb = string.Empty;
+		for (int i = 0; i < 120 && !(sa.Contains("Go to lobby") && sb.Contains("Go to lobby")); i++)
+		{
+			sa = a.Send("frames 100", "screen");
+			sb = b.Send("frames 100", "screen");
+		}
+		foreach (string screen in new[] { sa, sb })
+		{
+			Assert.Contains("D R A W", screen);
+			Assert.Contains("Red Team", screen);
+			Assert.Contains("\"GOLD\"", screen);
+		}
+		a.Send("click \"Go to lobby\"");
+		a.Until("\"1005\"");
+	}
+
+	[Fact]
+	public void HudButtonsReachTheSoldierAndTheMinimapShowsThePlayers()
+	{
+		Copy a, b;
+		BothPlaying(out a, out b);
+		string before = a.Send("frames 30", "screen");
+		Assert.Contains("OnShoot = True", a.Send("click 995 358", "frames 20"));
+		Assert.Contains("pNearPlayer", a.Send("click 886 358", "frames 20"));
+		string aimed = a.Send("click 1072 472", "frames 20", "screen");
+		Func<string, string> crosshair = screen => screen.Split('\n').First(l => l.EndsWith("\"ui_crosshair_hor\""));
+		Assert.NotEqual(crosshair(before), crosshair(aimed));
+		string map = a.Send("click 130 116", "frames 2", "screen");
+		Assert.Contains("\"Guest", map.Substring(map.IndexOf("ui_play_minimap_")));
+	}
+}
