@@ -206,4 +206,43 @@ public class MatchTests : IDisposable
 		string map = a.Send("click 130 116", "frames 2", "screen");
 		Assert.Contains("\"Guest", map.Substring(map.IndexOf("ui_play_minimap_")));
 	}
+
+	// The match objects of one copy in this process, with the local player and no room.
+	static PlayerManager Local(PunTeams.Team team)
+	{
+		UnityEngine.EngineLoop.Reset();
+		PhotonNetwork.networkingPeer = new NetworkingPeer();
+		UnityEngine.GameObject go = new UnityEngine.GameObject("LevelManager");
+		go.AddComponent<GameState>();
+		go.AddComponent<PlayerManager>();
+		GameModeManager.inst.SetGameMode(GameModeManager.GAMEMODE.TEAMBATTLE);
+		PlayerManager.inst.SetLocalPlayer(null, PhotonNetwork.player);
+		TeamResolver.SetTeam(PhotonNetwork.player, team);
+		return PlayerManager.inst;
+	}
+
+	[Theory]
+	[InlineData(PunTeams.Team.blue, 3, 1, UX_Result.RESULTTYPE.WIN)]
+	[InlineData(PunTeams.Team.red, 3, 1, UX_Result.RESULTTYPE.LOST)]
+	[InlineData(PunTeams.Team.red, 1, 3, UX_Result.RESULTTYPE.WIN)]
+	[InlineData(PunTeams.Team.blue, 2, 2, UX_Result.RESULTTYPE.DRAW)]
+	public void TheTeamWithMoreKillsWins(PunTeams.Team team, int blue, int red, UX_Result.RESULTTYPE result)
+	{
+		Local(team);
+		GameState.Instance.SetScore(blue, red);
+		Assert.Equal(result, GameState.Instance.GetResultType());
+	}
+
+	[Fact]
+	public void LoadProgressAndMatchStateAreReadWhereTheyAreWritten()
+	{
+		PlayerManager pm = Local(PunTeams.Team.blue);
+		ItemUtil.SetScore(PhotonNetwork.player, 40);
+		pm.SetLocalScore(100);
+		pm.SetLocalKillCount(3);
+		Assert.True(pm.IsLocalHighScore());
+		Assert.Equal(1, pm.GetLocalState());
+		Assert.Equal(40, ItemUtil.GetScore(PhotonNetwork.player));
+		Assert.Equal(0, ItemUtil.GetKillCount(PhotonNetwork.player));
+	}
 }
