@@ -90,6 +90,8 @@ public class MatchTests : IDisposable
 		foreach (Copy c in copies)
 			c.Dispose();
 		server.Stop();
+		GameModeManager.inst.SetGameMode(GameModeManager.GAMEMODE.NONE);
+		PhotonNetwork.networkingPeer = new NetworkingPeer();
 	}
 
 	// A copy logged in as a guest and waiting in the Lobby.
