@@ -331,7 +331,7 @@ public class RoomManager : Photon.MonoBehaviour
 			pUserNode.StartVideo();
 		}
 
-		// The local kill count serves as a status flag here. This screen writes 3 on entering a
+		// SetLocalKillCount writes the player's state flag. This screen writes 3 on entering a
 		// game, 1 when ready and 0 when not ready.
 		PlayerManager.inst.SetLocalKillCount(3);
 	}
@@ -617,7 +617,7 @@ public class RoomManager : Photon.MonoBehaviour
 			}
 			else
 			{
-				// A guest's ready state is mirrored into the kill count: 1 when ready, 0 when not.
+				// A guest's ready state is mirrored into the state flag: 1 when ready, 0 when not.
 				m_isWatingReady = !m_isWatingReady;
 				PlayerManager.inst.SetLocalKillCount(m_isWatingReady ? 1 : 0);
 
