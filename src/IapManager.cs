@@ -33,7 +33,6 @@ public class IapManager: MonoBehaviour, IStoreListener
 			if(instance == null)
 			{
 				instance			= new GameObject("IapManager").AddComponent<IapManager>();
-				DontDestroyOnLoad(instance.gameObject);
 				
 				if(instance == null)
 				{

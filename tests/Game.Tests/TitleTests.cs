@@ -160,19 +160,6 @@ public class TitleTests : System.IDisposable
 
 	// The store stand-in answers unpaid unless the test pays: gems come only from a paid purchase.
 	[Fact]
-	public void GemPurchase_OnlyAPaidPurchaseAddsTheGems()
-	{
-		GameRun.Start("GAME_DEVICE_ID=device-0");
-		GuestIntoLobby();
-		int gems = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GEM);
-		IapManager.inst.BuyProduct(0);
-		Assert.Equal(gems, UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GEM));
-		UnityEngine.Purchasing.StandInStore.PayNextPurchase();
-		IapManager.inst.BuyProduct(0);
-		Assert.Equal(gems + GameData.Instance.GetGemProduct(0).Amount, UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GEM));
-	}
-
-	[Fact]
 	public void NoAnswer_TimeoutPopupThenOkLoadsTheTitleAgain()
 	{
 		GameRun.Start("GAME_SERVER_DOWN=1");

@@ -1,8 +1,6 @@
 // Stand-in for the app store behind Unity IAP (not Unity's API). It holds the configured products and
 // answers every purchase unpaid (OnPurchaseFailed, PaymentDeclined) on a later frame, as a store does.
 // Only a test's own call to PayNextPurchase() lets the next purchase through as paid (ProcessPurchase).
-using System.Collections;
-
 namespace UnityEngine.Purchasing
 {
 	public class StandInStore : IStoreController, IExtensionProvider, IAppleExtensions
@@ -27,16 +25,25 @@ namespace UnityEngine.Purchasing
 		{
 			bool paid = payNext;
 			payNext = false;
-			((MonoBehaviour)listener).StartCoroutine(Answer(product, paid));
+			new GameObject("StandInStore").AddComponent<Answer>().answer = () =>
+			{
+				if (paid)
+					listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
+				else
+					listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+			};
 		}
 
-		IEnumerator Answer(Product product, bool paid)
+		// The store's answer, given on the next frame.
+		class Answer : MonoBehaviour
 		{
-			yield return null;
-			if (paid)
-				listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
-			else
-				listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+			public System.Action answer;
+
+			void Update()
+			{
+				answer();
+				Destroy(gameObject);
+			}
 		}
 
 		public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
