@@ -253,4 +253,42 @@ public class SoldierTests : IDisposable
 		Wait(2.1f);
 		Assert.False(me.GetComponent<Animator>().GetBool("IsVault"));
 	}
+
+	[Fact]
+	public void AHitLowersTheTargetsHealthAndAHeadHitCountsHalfAgain()
+	{
+		GearManager.WeaponSlot gun = me.GetCurrentGearInfo();
+		gun.BaseAccuracy = gun.CurrentAccuracy = 100f;
+		FaceEnemyAt(5f);
+		AimAt(enemy.gameObject, 1.0f);
+		Assert.True(me.HasAimAssist());
+		Assert.Equal(UX_Player.GAMEBUTTON.FIRE, me.GetComponent<UX_Player>().GetActiveButton());	// auto-fire
+		me.Shoot(true);
+		Assert.Equal(100f - gun.FireInterval, enemy.m_fHP, 3);
+		Assert.Equal((int)(gun.FireInterval * 0.1f), ItemUtil.GetScore(NetworkClient.player));
+
+		AimAt(null, 0f);
+		Assert.NotEqual(UX_Player.GAMEBUTTON.FIRE, me.GetComponent<UX_Player>().GetActiveButton());
+		enemy.SetHealth(100f);
+		me.GetComponent<GearManager>().ResetBurstState();
+		Wait(0.5f);
+		AimAt(enemy.gameObject, 1.9f);
+		me.Shoot(true);
+		Assert.Equal(100f - gun.FireInterval * 1.5f, enemy.m_fHP, 3);
+	}
+
+	[Fact]
+	public void TheOneGrenadeIsThrownAndBlastsTheSoldiersNearIt()
+	{
+		FaceEnemyAt(3f);
+		Assert.Equal(1, me.GetOwnerActorId());		// grenades left
+		me.Shoot(true, true);
+		Assert.Equal(0, me.GetOwnerActorId());
+		Assert.True(me.IsFalling());				// the throw
+		Wait(4f);
+		Assert.Equal(-400f, enemy.m_fHP);
+		Assert.Equal(100f, me.m_fHP);
+		me.Shoot(true, true);
+		Assert.Equal(0, me.GetOwnerActorId());
+	}
 }
