@@ -4,13 +4,18 @@ using UnityEngine;
 using Xunit;
 
 // GameData, GameSettings, GameModeManager, UserData and MatchSession as the Title and Lobby use them.
-public class CoreDataTests
+public class CoreDataTests : IDisposable
 {
 	public CoreDataTests()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "core-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		GameRun.Set("GAME_DATA_DIR=" + dir);
 		EngineLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		GameRun.End();
 	}
 
 	[Fact]

@@ -6,17 +6,21 @@ using Xunit;
 
 // Each request path of NetworkCoroutines against the game server stand-in, driven by the Title as
 // the game runs it.
-public class NetworkTests
+public class NetworkTests : IDisposable
 {
 	public NetworkTests()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "net-" + Guid.NewGuid().ToString("N")));
-		Environment.SetEnvironmentVariable("GAME_PLATFORM_USER", "alice");
+		GameRun.Set("GAME_DATA_DIR=" + Path.Combine(Path.GetTempPath(), "net-" + Guid.NewGuid().ToString("N")), "GAME_PLATFORM_USER=alice");
 		EngineLoop.Reset();
 		DataServer.Restart();
 		GameData.Instance.ClearCollections();
 		UserData.Instance.Reset();
 		RankService.inst.ResetState();
+	}
+
+	public void Dispose()
+	{
+		GameRun.End();
 	}
 
 	// A run of the Title screen: boots, then the player signs in with the platform account.
