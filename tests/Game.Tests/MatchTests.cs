@@ -108,6 +108,61 @@ public class MatchTests : IDisposable
 		return c;
 	}
 
+	// Start Battle on the first copy, then on the second once the first waits in the Room: both play.
+	void BothPlaying(out Copy a, out Copy b)
+	{
+		a = InLobby("a");
+		b = InLobby("b");
+		a.Send("click \"Start Battle\"");
+		a.Until("ROOM");
+		b.Send("click \"Start Battle\"");
+		b.Until("ROOM");
+		for (int i = 0; i < 300 && !(a.Send("frames 3", "screen").Contains("ui_play_score_green") & b.Send("frames 3", "screen").Contains("ui_play_score_green")); i++)
+			Thread.Sleep(5);
+	}
+
+	[Fact]
+	public void BothStartBattleMeetInOneRoomAndPlayTheSameMap()
+	{
+		Copy a, b;
+		BothPlaying(out a, out b);
+		Assert.Contains("SetRespawnByIndex User = blue", a.All);
+		Assert.Contains("SetRespawnByIndex User = red", b.All);
+		string map = a.All.Split('\n').Last(l => l.StartsWith("LevelManager::initialize = DARK"));
+		Assert.Equal(map, b.All.Split('\n').Last(l => l.StartsWith("LevelManager::initialize = DARK")));
+		a.Send("frames 30");
+		b.Send("frames 30");
+		foreach (Copy c in new[] { a, b })
+		{
+			string screen = c.Screen();
+			Assert.Matches("\"0[34]:[0-5][0-9]\"", screen);
+			Assert.Contains("ui_play_score_green", screen);
+			Assert.Contains("ui_play_score_red", screen);
+		}
+	}
+
+	static bool OfferedAd(Copy c)
+	{
+		return c.All.Contains("Advertisement.IsReady") || c.All.Contains("AD is not ready");
+	}
+
+	[Fact]
+	public void PauseLeavesTheMatchForTheLobbyAndEverySecondLeaveOffersTheAd()
+	{
+		Copy a, b;
+		BothPlaying(out a, out b);
+		b.Send("click 1091 45", "frames 2");
+		Assert.Contains("Do you want to leave the game?", b.Screen());
+		b.Send("click \"OK\"");
+		b.Until("Start Battle");
+		Assert.False(OfferedAd(b));
+		b.Send("click \"Start Battle\"");
+		b.Until("ui_play_exit");
+		b.Send("frames 90", "click 1091 45");
+		b.Until("Start Battle");
+		Assert.True(OfferedAd(b));
+	}
+
 	[Fact]
 	public void AlonePlayerWaitsTimesOutAndTheLobbySaysMatchingFailed()
 	{
@@ -116,6 +171,42 @@ public class MatchTests : IDisposable
 		a.Until("ROOM");
 		a.Send("frames 1850");
 		a.Until("Matching failed");
+	}
+
+	[Fact]
+	public void TimerEndShowsTheResultAndGoToLobbyBringsTheRewards()
+	{
+		Copy a, b;
+		BothPlaying(out a, out b);
+		string sa = string.Empty, sb = string.Empty;
+		for (int i = 0; i < 120 && !(sa.Contains("Go to lobby") && sb.Contains("Go to lobby")); i++)
+		{
+			sa = a.Send("frames 100", "screen");
+			sb = b.Send("frames 100", "screen");
+		}
+		foreach (string screen in new[] { sa, sb })
+		{
+			Assert.Contains("D R A W", screen);
+			Assert.Contains("Red Team", screen);
+			Assert.Contains("\"GOLD\"", screen);
+		}
+		a.Send("click \"Go to lobby\"");
+		a.Until("\"1005\"");
+	}
+
+	[Fact]
+	public void HudButtonsReachTheSoldierAndTheMinimapShowsThePlayers()
+	{
+		Copy a, b;
+		BothPlaying(out a, out b);
+		string before = a.Send("frames 30", "screen");
+		Assert.Contains("OnShoot = True", a.Send("click 995 358", "frames 20"));
+		Assert.Contains("pNearPlayer", a.Send("click 886 358", "frames 20"));
+		string aimed = a.Send("click 1072 472", "frames 20", "screen");
+		Func<string, string> crosshair = screen => screen.Split('\n').First(l => l.EndsWith("\"ui_crosshair_hor\""));
+		Assert.NotEqual(crosshair(before), crosshair(aimed));
+		string map = a.Send("click 130 116", "frames 2", "screen");
+		Assert.Contains("\"Guest", map.Substring(map.IndexOf("ui_play_minimap_")));
 	}
 
 	// The match objects of one copy in this process, with the local player and no room.
