@@ -296,16 +296,7 @@ public class NetworkingPeer
 		if (stream == null)
 			return;
 		EnsureHandler();
-		MemoryStream ms = new MemoryStream();
-		BinaryWriter w = new BinaryWriter(ms);
-		w.Write(op);
-		body(w);
-		w.Flush();
-		try
-		{
-			RoomProtocol.WriteFrame(stream, ms);
-		}
-		catch (IOException) { }
+		RoomProtocol.Send(stream, op, body);
 	}
 
 	void Handle(byte[] frame)

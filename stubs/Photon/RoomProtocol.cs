@@ -40,12 +40,22 @@ internal static class RoomProtocol
 		port = int.Parse(address.Substring(i + 1));
 	}
 
-	public static void WriteFrame(Stream s, MemoryStream payload)
+	/// <summary>One frame: the operation code, then what the body writes; a closed stream is let be.</summary>
+	public static void Send(Stream s, byte op, Action<BinaryWriter> body)
 	{
-		byte[] len = BitConverter.GetBytes((int)payload.Length);
-		s.Write(len, 0, 4);
-		payload.WriteTo(s);
-		s.Flush();
+		MemoryStream payload = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(payload);
+		w.Write(op);
+		body(w);
+		w.Flush();
+		try
+		{
+			byte[] len = BitConverter.GetBytes((int)payload.Length);
+			s.Write(len, 0, 4);
+			payload.WriteTo(s);
+			s.Flush();
+		}
+		catch (IOException) { }
 	}
 
 	/// <summary>One whole frame, or null when the other side has closed.</summary>

@@ -344,16 +344,10 @@ public class RoomServer
 
 	static void Send(Client c, byte op, Action<BinaryWriter> body)
 	{
-		MemoryStream ms = new MemoryStream();
-		BinaryWriter w = new BinaryWriter(ms);
-		w.Write(op);
-		body(w);
-		w.Flush();
 		try
 		{
-			RoomProtocol.WriteFrame(c.stream, ms);
+			RoomProtocol.Send(c.stream, op, body);
 		}
-		catch (IOException) { }
 		catch (ObjectDisposedException) { }
 	}
 }
