@@ -5,6 +5,7 @@ using ExitGames.Client.Photon;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static RoomServerHelper;
 
 // Two clients meet on the room server stand-in: `a` is the game's own connection, `b` a second one in the
 // same process (PhotonNetwork.networkingPeer is swapped to act as b; the frame loop pumps both).
@@ -57,34 +58,11 @@ public class PhotonTests : IDisposable
 		PhotonNetwork.automaticallySyncScene = false;
 	}
 
-	static void As(NetworkingPeer p, Action act)
-	{
-		NetworkingPeer keep = PhotonNetwork.networkingPeer;
-		PhotonNetwork.networkingPeer = p;
-		try { act(); } finally { PhotonNetwork.networkingPeer = keep; }
-	}
-
 	static PhotonView FindOn(NetworkingPeer p, int id)
 	{
 		PhotonView v = null;
 		As(p, () => v = PhotonView.Find(id));
 		return v;
-	}
-
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			EngineLoop.Frame();
-			Thread.Sleep(2);
-		}
-		Assert.True(done());
-	}
-
-	static void Connect(NetworkingPeer p)
-	{
-		As(p, () => Assert.True(NetworkClient.ConnectUsingSettings("0.9")));
-		Until(() => p.State == ClientState.ConnectedToMaster);
 	}
 
 	void Create(bool open)

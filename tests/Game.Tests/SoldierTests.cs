@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static RoomServerHelper;
 
 // The soldier in a match: the local soldier is spawned as the Room does (NetworkClient.Instantiate of the
 // prefab the start registers) in a level that LevelManager sets up; a second client `b` in the same room
@@ -78,29 +79,6 @@ public class SoldierTests : IDisposable
 		server.Stop();
 		PhotonNetwork.networkingPeer = new NetworkingPeer();
 		GameModeManager.inst.SetGameMode(mode);
-	}
-
-	static void As(NetworkingPeer p, Action act)
-	{
-		NetworkingPeer keep = PhotonNetwork.networkingPeer;
-		PhotonNetwork.networkingPeer = p;
-		try { act(); } finally { PhotonNetwork.networkingPeer = keep; }
-	}
-
-	static void Connect(NetworkingPeer p)
-	{
-		As(p, () => Assert.True(NetworkClient.ConnectUsingSettings("0.9")));
-		Until(() => p.State == ClientState.ConnectedToMaster);
-	}
-
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			EngineLoop.Frame();
-			Thread.Sleep(2);
-		}
-		Assert.True(done());
 	}
 
 	static void Wait(float seconds)
