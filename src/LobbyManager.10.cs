@@ -209,7 +209,7 @@ public partial class LobbyManager : MonoBehaviour
         }
 
         SceneNameGame = "Room";
-        LoadingScreen.Instance.LoadScene(SceneNameGame);
+        NetworkClient.LoadLevel(SceneNameGame);
     }
 
     //called after Disconnection from Photon when the virtual room is exited
