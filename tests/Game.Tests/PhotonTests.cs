@@ -49,13 +49,7 @@ public class PhotonTests : IDisposable
 
 	public void Dispose()
 	{
-		a.Disconnect();
-		b.Disconnect();
-		EngineLoop.Frame();
-		server.Stop();
-		PhotonNetwork.networkingPeer = new NetworkingPeer();
-		PhotonNetwork.PhotonServerSettings = new ServerSettings();
-		PhotonNetwork.automaticallySyncScene = false;
+		Stop(server, a, b);
 	}
 
 	static PhotonView FindOn(NetworkingPeer p, int id)

@@ -41,4 +41,15 @@ public static class RoomServerHelper
 		}
 		Assert.True(done());
 	}
+
+	// Ends the clients and the server, and gives the game a fresh client and settings.
+	public static void Stop(RoomServer server, params NetworkingPeer[] peers)
+	{
+		foreach (NetworkingPeer p in peers) p.Disconnect();
+		EngineLoop.Frame();
+		server.Stop();
+		PhotonNetwork.networkingPeer = new NetworkingPeer();
+		PhotonNetwork.PhotonServerSettings = new ServerSettings();
+		PhotonNetwork.automaticallySyncScene = false;
+	}
 }

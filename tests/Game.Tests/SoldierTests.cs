@@ -73,11 +73,7 @@ public class SoldierTests : IDisposable
 
 	public void Dispose()
 	{
-		a.Disconnect();
-		b.Disconnect();
-		EngineLoop.Frame();
-		server.Stop();
-		PhotonNetwork.networkingPeer = new NetworkingPeer();
+		Stop(server, a, b);
 		GameModeManager.inst.SetGameMode(mode);
 	}
 
