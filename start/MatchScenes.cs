@@ -3,8 +3,9 @@ using UnityEngine.SceneManagement;
 
 // Registers the Match scenes for the start (Unity's part: objects and their components): the Room,
 // whose root carries the scene's PhotonView and the LevelManager of the waiting room (ICE_01, the
-// level that adds the RoomManager), and the maps WorldWar_01..04, loaded on top of it, whose
-// WorldManager object tells the loading screen that the map is in. The art is blank.
+// level that adds the RoomManager), with the effect and sound managers that the soldiers play through;
+// and the maps WorldWar_01..04, loaded on top of it, whose WorldManager object tells the loading screen
+// that the map is in. The art is blank.
 public static class MatchScenes
 {
 	public static void Register()
@@ -23,6 +24,8 @@ public static class MatchScenes
 		root.SetActive(true);
 
 		new GameObject("SoldierCamera").AddComponent<Camera>();
+		new GameObject("FXManager").AddComponent<FXManager>();
+		new GameObject("SoundLogic").AddComponent<SoundLogic>();
 		new GameObject("RoomLevel");
 		new GameObject("VideoManager").AddComponent<VideoManager>();
 	}
