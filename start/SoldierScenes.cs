@@ -48,6 +48,7 @@ public static class SoldierScenes
 	{
 		GameObject root = new GameObject("soldier_1");
 		root.AddComponent<PhotonView>();
+		root.AddComponent<PhotonTransformView>();
 		root.AddComponent<Animator>();
 		root.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
 		CapsuleCollider body = root.AddComponent<CapsuleCollider>();

@@ -277,6 +277,12 @@ public class NetworkingPeer
 		return go;
 	}
 
+	internal void SendTransform(PhotonView view)
+	{
+		if (CurrentRoom != null)
+			RaiseEvent(RoomProtocol.ToOthers, RoomProtocol.CacheNone, 0, new object[] { 3, view.viewID, view.transform.position, view.transform.rotation });
+	}
+
 	internal void NetworkDestroy(GameObject go)
 	{
 		PhotonView view = go.GetComponent<PhotonView>();
@@ -408,6 +414,14 @@ public class NetworkingPeer
 				case 0: ExecuteRpc((int)ev[1], (string)ev[2], (object[])ev[3]); break;
 				case 1: Spawn((string)ev[1], (Vector3)ev[2], (Quaternion)ev[3], sender, (int)ev[4]); break;
 				case 2: DestroyInstantiated(v => v.viewID == (int)ev[1]); break;
+				case 3:
+					PhotonView moved = FindView((int)ev[1]);
+					if (moved != null)
+					{
+						moved.transform.position = (Vector3)ev[2];
+						moved.transform.rotation = (Quaternion)ev[3];
+					}
+					break;
 				}
 			}
 			break;

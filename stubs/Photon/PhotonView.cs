@@ -9,7 +9,7 @@ public class PhotonView : MonoBehaviour
 	int id;
 	public int ownerId;
 
-	NetworkingPeer Peer { get { return peer ?? PhotonNetwork.networkingPeer; } }
+	internal NetworkingPeer Peer { get { return peer ?? PhotonNetwork.networkingPeer; } }
 
 	/// <summary>Setting the id registers the view with the current connection, so Find and RPCs reach it.</summary>
 	public int viewID
