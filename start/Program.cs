@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 
 // The start: does Unity's part and no more (see README). It registers the scenes and assets, loads
 // Title, then runs frames from the typed commands on standard input; each command but `frames`,
-// `screen` and `quit` runs one frame after it.
+// `screen` and `quit` runs one frame after it (`drag` presses, moves and releases over three).
 public static class Program
 {
 	public static int Main(string[] args)
@@ -63,6 +63,15 @@ public static class Program
 				string[] xy = rest.Split(' ');
 				IMGUIRecorder.QueueClick(Num(xy[0]), Num(xy[1]));
 			}
+			break;
+		case "drag":
+			string[] d = rest.Split(' ');
+			Input.SetMousePosition(new Vector3(Num(d[0]), Screen.height - Num(d[1]), 0f));
+			Input.SetMouseButton(0, true);
+			EngineLoop.Frame();
+			Input.SetMousePosition(new Vector3(Num(d[0]) + Num(d[2]), Screen.height - Num(d[1]) - Num(d[3]), 0f));
+			EngineLoop.Frame();
+			Input.SetMouseButton(0, false);
 			break;
 		case "type":
 			IMGUIRecorder.QueueText(rest);

@@ -43,7 +43,8 @@ public static class SoldierScenes
 	}
 
 	// The soldier: its body (collider named "soldier_1", which aim and hit tests look for), the camera rig
-	// that the look, aim and camera FSMs drive, the gun, two weapon bones and the red-team outfit.
+	// that the look, aim and camera FSMs drive (their graphs stood in for by SoldierGraphs), the gun, two
+// weapon bones and the red-team outfit.
 	static GameObject MakeSoldier()
 	{
 		GameObject root = new GameObject("soldier_1");
@@ -84,6 +85,7 @@ public static class SoldierScenes
 		camera.AddComponent<AudioListener>();
 		node.FSM_Camera = camera.AddComponent<PlayMakerFSM>();
 		node.m_VRCamera = camera.transform;
+		root.AddComponent<SoldierGraphs>();
 		return root;
 	}
 }

@@ -55,6 +55,7 @@ public class SoldierTests : IDisposable
 		EngineLoop.Frame();
 		level.GetComponent<RoomManager>().enabled = false;	// no matching: the match is on
 		me = PlayerManager.inst.GetLocalNode();
+		me.GetComponent<SoldierGraphs>().enabled = false;	// the tests aim for the aim graph (AimAt)
 
 		GameObject theirs = null;
 		As(b, () => theirs = NetworkClient.Instantiate("soldier_1", Vector3.zero, Quaternion.identity, 0));

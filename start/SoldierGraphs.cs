@@ -1,0 +1,30 @@
+using UnityEngine;
+
+// Stand-in for the soldier prefab's PlayMaker graphs (assets, not rebuilt), for the local soldier only:
+// the camera rig keeps a world rotation of its own, so the Look's angles are the world angles that
+// PlayerNode gives it (SetFacingAngle beside the body's yaw); the aim graph casts the ray through the
+// crosshair into the aim FSM's "HitPoint" and "HitObject"; the move graph walks the body along the
+// direction FSM's "InputVector" at "InputMagnitude" times a walking speed.
+public class SoldierGraphs : MonoBehaviour
+{
+	const float WalkSpeed = 3f;
+
+	void LateUpdate()
+	{
+		PlayerNode node = GetComponent<PlayerNode>();
+		node.m_transCameraBase.rotation = Quaternion.identity;
+		if (!node.photonView.isMine)
+			return;
+
+		Transform eye = Camera.main != null ? Camera.main.transform : node.FSM_Aim.transform;
+		RaycastHit hit;
+		bool found = Physics.Raycast(eye.position, eye.forward, out hit, 1000f);
+		node.FSM_Aim.FsmVariables.GetFsmVector3("HitPoint").Value = found ? hit.point : eye.position + eye.forward * 1000f;
+		node.FSM_Aim.FsmVariables.GetFsmGameObject("HitObject").Value = found ? hit.collider.gameObject : null;
+
+		Vector3 walk = node.FSM_Direction.FsmVariables.GetFsmVector3("InputVector").Value;
+		walk.y = 0f;
+		if (walk.sqrMagnitude > 0f)
+			transform.position += walk.normalized * node.FSM_Direction.FsmVariables.GetFsmFloat("InputMagnitude").Value * WalkSpeed * Time.deltaTime;
+	}
+}
