@@ -4,7 +4,9 @@ using ExitGames.Client.Photon;
 /// Get/set helpers over a player's custom properties, under the keys of TNetArguments.cs; a set reaches
 /// every client in the room, and a value never set reads 0. Several names read the same value: kill
 /// (GetKill, GetKillCount), death (GetDeath, GetDeathCount), state (GetState, GetStage), slot1 (the
-/// main weapon), slot2 (the sub weapon or grenade), country (also the icon id).
+/// main weapon), slot2 (the sub weapon or grenade), country (also the icon id). The kill and death
+/// counts that the scoreboard reads are written where a kill is scored: the killer's AddPlayExp (the kill
+/// bonus) counts a kill, the dying player's AddScore (PlayerNode.Die) a death.
 /// </summary>
 public static class ItemUtil
 {
@@ -13,7 +15,6 @@ public static class ItemUtil
 	private const string PlayerTitleProp = "title";
 	private const string PlayerUserIdProp = "userid";
 	private const string PlayerKillStreakProp = "killstreak";
-	private const string PlayerExpProp = "exp";
 
 	private static int Get(PlayerInfo player, string key)
 	{
@@ -43,7 +44,7 @@ public static class ItemUtil
 
 	public static void AddScore(PlayerInfo player, int score)
 	{
-		Add(player, PunPlayerScores.PlayerScoreProp, score);
+		Add(player, PunPlayerDeath.PlayerDeathProp, score);
 	}
 
 	public static void AddPoint(PlayerInfo player, int point)
@@ -204,6 +205,6 @@ public static class ItemUtil
 
 	public static void AddPlayExp(PlayerInfo player, int exp)
 	{
-		Add(player, PlayerExpProp, exp);
+		Add(player, PunPlayerKill.PlayerKillProp, exp);
 	}
 }
