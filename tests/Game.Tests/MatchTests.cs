@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -173,25 +174,85 @@ public class MatchTests : IDisposable
 		a.Until("Matching failed");
 	}
 
+	// The text of the last label drawn at that place (a pattern of its rect's start), e.g. "629,499" for the
+	// ammo count ("8/56"), "45\\d,\\d+,51" for the blue team's score, "880,-?\\d+" for the Lobby's gold.
+	static string Label(string screen, string at)
+	{
+		return Regex.Matches(screen, "Label \\[" + at + "[,\\d]*\\] \"([^\"]*)\"").Last().Groups[1].Value;
+	}
+
+	// The first copy's soldier walks toward the middle of the map, where it faces, then turns its view in
+	// small drags around where it looks (a square spiral, 0.3 degrees a step across and 0.9 up and down)
+	// until auto-fire takes a shot at the enemy, as the ammo count shows; again until the blue team scores
+	// the kill. Nothing is rendered, so the ammo count is what tells that the sight was on it. The second
+	// copy's player looks away first, so that its own auto-fire does not shoot back.
+	static void Kill(Copy a, Copy b)
+	{
+		b.Send("drag 900 300 600 0");
+		a.Send("axis Vertical 1", "frames 300", "axis Vertical 0");
+		for (int shot = 0; shot < 30; shot++)
+		{
+			b.Send("frames 5");
+			Thread.Sleep(20);
+			if (Label(a.Send("frames 5", "screen"), "45\\d,\\d+,51") != "0")
+				return;
+			string ammo = Label(a.Screen(), "629,499");
+			if (ammo.StartsWith("0/"))
+				ammo = Label(a.Send("click 867 585", "frames 90", "screen"), "629,499");
+			int dx = 1, dy = 0, leg = 1, done = 0;
+			for (int step = 0; step < 900 && Label(a.Send("drag 900 300 " + 2 * dx + " " + 6 * dy, "screen"), "629,499") == ammo; step++)
+			{
+				if (++done < leg)
+					continue;
+				done = 0;
+				int turn = dx;
+				dx = -dy;
+				dy = turn;
+				if (dy == 0)
+					leg++;
+			}
+		}
+	}
+
 	[Fact]
-	public void TimerEndShowsTheResultAndGoToLobbyBringsTheRewards()
+	public void FiringUntilTheOtherSoldierDiesScoresForTheTeamAndItRespawns()
 	{
 		Copy a, b;
 		BothPlaying(out a, out b);
+		Kill(a, b);
+		string dead = b.Until("KILLED BY");
+		Assert.Contains("Waiting For Respawn", dead);
+		string killer = dead.Substring(dead.LastIndexOf("KILLED BY")).Split('"')[2];
+		foreach (Copy c in new[] { a, b })
+		{
+			string screen = c.Screen();
+			Assert.Matches("Label \\[35,\\d+,\\d+,30\\] \"" + killer + "\"", screen);	// the kill feed
+			Assert.Equal("1", Label(screen, "45\\d,\\d+,51"));		// the blue team's score
+		}
+		for (int i = 0; i < 100 && b.Send("frames 30", "screen").Contains("Waiting For Respawn"); i++)
+			a.Send("frames 30");
+		Assert.Contains("ui_button_fire_auto", b.Screen());
+		a.Until("OnRespwanRPC");		// the respawn reaches the other copy
+	}
+
+	[Fact]
+	public void TimerEndShowsVictoryAndDefeatAndGoToLobbyBringsTheRewards()
+	{
+		Copy a, b;
+		BothPlaying(out a, out b);
+		int gold = int.Parse(Label(a.All, "880,-?\\d+"));
+		Kill(a, b);
 		string sa = string.Empty, sb = string.Empty;
 		for (int i = 0; i < 120 && !(sa.Contains("Go to lobby") && sb.Contains("Go to lobby")); i++)
 		{
 			sa = a.Send("frames 100", "screen");
 			sb = b.Send("frames 100", "screen");
 		}
-		foreach (string screen in new[] { sa, sb })
-		{
-			Assert.Contains("D R A W", screen);
-			Assert.Contains("Red Team", screen);
-			Assert.Contains("\"GOLD\"", screen);
-		}
+		Assert.Contains("V I C T O R Y", sa);
+		Assert.Contains("D E F E A T", sb);
+		Assert.Equal("1", Label(sa, "373,192"));		// the blue killer's Kill column
 		a.Send("click \"Go to lobby\"");
-		a.Until("\"1005\"");
+		a.Until("\"" + (gold + int.Parse(Label(sa, "744,342"))) + "\"");	// the GOLD reward
 	}
 
 	[Fact]
