@@ -1,10 +1,10 @@
 using UnityEngine;
 
-// Stand-in for the soldier prefab's PlayMaker graphs (assets, not rebuilt), for the local soldier only:
-// the camera rig keeps a world rotation of its own, so the Look's angles are the world angles that
-// PlayerNode gives it (SetFacingAngle beside the body's yaw); the aim graph casts the ray through the
-// crosshair into the aim FSM's "HitPoint" and "HitObject"; the move graph walks the body along the
-// direction FSM's "InputVector" at "InputMagnitude" times a walking speed.
+// Stand-in for the soldier prefab's PlayMaker graphs (assets, not rebuilt). On every soldier the camera
+// rig keeps a world rotation of its own, so the Look's angles are the world angles that PlayerNode gives
+// it (SetFacingAngle beside the body's yaw). For the local soldier, while it lives, the aim graph casts
+// the ray through the crosshair into the aim FSM's "HitPoint" and "HitObject", and the move graph walks
+// the body along the direction FSM's "InputVector" at "InputMagnitude" times a walking speed.
 public class SoldierGraphs : MonoBehaviour
 {
 	const float WalkSpeed = 3f;
@@ -13,7 +13,7 @@ public class SoldierGraphs : MonoBehaviour
 	{
 		PlayerNode node = GetComponent<PlayerNode>();
 		node.m_transCameraBase.rotation = Quaternion.identity;
-		if (!node.photonView.isMine)
+		if (!node.photonView.isMine || node.IsDead())
 			return;
 
 		Transform eye = Camera.main != null ? Camera.main.transform : node.FSM_Aim.transform;
