@@ -266,6 +266,8 @@ public class MatchTests : IDisposable
 		string aimed = a.Send("click 1072 472", "frames 20", "screen");
 		Func<string, string> crosshair = screen => screen.Split('\n').First(l => l.EndsWith("\"ui_crosshair_hor\""));
 		Assert.NotEqual(crosshair(before), crosshair(aimed));
+		a.Send("click 758 585", "frames 20");
+		b.Until("OnGearChageRPC");		// the gear change reaches the other copy
 		string map = a.Send("click 130 116", "frames 2", "screen");
 		Assert.Contains("\"Guest", map.Substring(map.IndexOf("ui_play_minimap_")));
 	}
