@@ -43,17 +43,11 @@ public class SoldierTests : IDisposable
 		ItemUtil.SetShopItem(NetworkClient.player, 2);		// StG 44
 		As(b, () => TeamResolver.SetTeam(NetworkClient.player, PunTeams.Team.red));
 
-		// The Room level with its soldier camera; the RoomManager spawns this client's soldier.
-		GameObject level = new GameObject("LevelManager");
-		level.SetActive(false);
-		level.AddComponent<PhotonView>().viewID = 1;
-		level.AddComponent<LevelManager>().m_idxLevel = LevelManager.LEVELTYPE.ICE_01;
-		level.SetActive(true);
-		new GameObject("SoldierCamera").AddComponent<Camera>();
-		new GameObject("FXManager").AddComponent<FXManager>();
-		new GameObject("SoundLogic").AddComponent<SoundLogic>();
+		// The Room scene as the start registers it; its RoomManager spawns this client's soldier.
+		MatchScenes.Register();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Room");
 		EngineLoop.Frame();
-		level.GetComponent<RoomManager>().enabled = false;	// no matching: the match is on
+		GameObject.Find("LevelManager").GetComponent<RoomManager>().enabled = false;	// no matching: the match is on
 		me = PlayerManager.inst.GetLocalNode();
 		me.GetComponent<SoldierGraphs>().enabled = false;	// the tests aim for the aim graph (AimAt)
 
