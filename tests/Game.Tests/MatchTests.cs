@@ -194,9 +194,10 @@ public class MatchTests : IDisposable
 		{
 			b.Send("frames 5");
 			Thread.Sleep(20);
-			if (Label(a.Send("frames 5", "screen"), "45\\d,\\d+,51") != "0")
+			string screen = a.Send("frames 5", "screen");
+			if (Label(screen, "45\\d,\\d+,51") != "0")
 				return;
-			string ammo = Label(a.Screen(), "629,499");
+			string ammo = Label(screen, "629,499");
 			if (ammo.StartsWith("0/"))
 				ammo = Label(a.Send("click 867 585", "frames 90", "screen"), "629,499");
 			int dx = 1, dy = 0, leg = 1, done = 0;
