@@ -489,6 +489,7 @@ public class TitleManager : MonoBehaviour {
 		Debug.Log ( "OnCheckServerACK = " + m_strVersion + "/" + _strRE );		
 		if ( OnCheckServerVersion ( _strVersion ) ) {
 			m_strDownloadURL = "http://" + _strRE;
+			m_strDownloadURL = "http://play.google.com/store/apps/details?id=com.example.game";
 			Debug.Log ( "m_strDownloadURL = " + m_strDownloadURL );
 			SetPopUp( POPUPTYPE.OK, "Not latest version!", "Please update to latest version!" );
 			m_ePopUp = POPUPSTATE.NOTVERSION;
@@ -646,6 +647,8 @@ public class TitleManager : MonoBehaviour {
 		if ( m_strID.Length < 4 ) {
 			SetPopUp( POPUPTYPE.OK, "Be at least 4 characters!", string.Empty );
 			m_ePopUp = POPUPSTATE.ERROR;
+			ON_LOGINPROCCESS = false;
+			m_LOGINSTATE = TitleManager.LOGINSTATE.SERVERLIST_LISTEN;
 			return;
 		}
 		StartCoroutine ( NetworkCoroutines.inst.OnCheckID ( m_strID ) );

@@ -63,13 +63,14 @@ public class TitleTests : System.IDisposable
 		Assert.NotNull(DataServer.inst.Find("Aalice"));
 	}
 
-	[Fact]
-	public void PlatformSignIn_WithoutTheSettingShowsLoginFailed()
+	[Theory]
+	[InlineData("", "Google Login failed")]
+	[InlineData("ab", "Be at least 4 characters!")]
+	public void PlatformSignIn_RefusedThenOkShowsTheMenuAgain(string user, string popup)
 	{
-		GameRun.Start("GAME_PLATFORM_USER=");
-		Assert.True(GameRun.Until("Sign in with Google"));
-		GameRun.Type("click \"Sign in with Google\"", "frames 1");
-		Assert.True(GameRun.Shows("Google Login failed"));
+		GameRun.Start("GAME_PLATFORM_USER=" + user);
+		GameRun.Type("frames 60", "click \"Sign in with Google\"", "frames 1");
+		Assert.True(GameRun.Until(popup));
 		GameRun.Type("click \"OK\"", "frames 1");
 		Assert.True(GameRun.Shows("Sign in with Google"));
 	}
@@ -108,10 +109,10 @@ public class TitleTests : System.IDisposable
 	[Fact]
 	public void NewerServerVersion_PopupOkOpensTheDownloadAddress()
 	{
-		GameRun.Start("GAME_SERVER_VERSION=0.1.0", "GAME_SERVER_DOWNLOAD=download.test/game");
+		GameRun.Start("GAME_SERVER_VERSION=0.1.0");
 		Assert.True(GameRun.Until("Not latest version!"));
 		GameRun.Type("click \"OK\"");
-		Assert.Contains("OpenURL: http://download.test/game", GameRun.Output.ToString());
+		Assert.Contains("OpenURL: http://play.google.com/store/apps/details?id=com.example.game", GameRun.Output.ToString());
 	}
 
 	[Fact]
