@@ -50,7 +50,7 @@ public class NetworkCoroutines {
 		if( !m_listWait.Remove( req ) ) {
 			yield break;
 		}
-		_answer();
+		Server.Request( _answer );
 	}
 
 	// Called by the Title every frame: a request left unanswered too long ends them all in a timeout.

@@ -1,13 +1,17 @@
 // Stand-in for the game's own login/data server, which is not rebuilt here. It runs in-process,
-// keeps accounts, characters, inventory, currencies, ranks, ad times and notices in memory and
-// answers the client's NetworkCoroutines from them. Its settings are plain values, each read from
-// an environment variable: GAME_SERVER_VERSION, GAME_SERVER_DOWNLOAD, GAME_SERVER_MAINTENANCE (1 =
+// keeps accounts, characters, inventory, currencies, ranks, ad times and notices and answers the
+// client's NetworkCoroutines from them. The accounts live in one file, GAME_SERVER_DATA (default
+// gameserver.json in the working folder): read when a request comes, written back after a request
+// that changed them, so copies of the game started from one folder share one server. Its settings
+// are plain values, each read from an environment variable: GAME_SERVER_VERSION, GAME_SERVER_DOWNLOAD, GAME_SERVER_MAINTENANCE (1 =
 // in maintenance), GAME_SERVER_DOWN (1 = no answers at all), GAME_SERVER_LIST ("name=address,...",
 // default one server at GAME_SERVER_HOST, else GAME_PHOTON_SERVER, else localhost: the address the
 // lobby hands to Photon), GAME_SERVER_AD_COOLDOWN (seconds),
 // GAME_SERVER_NOTICE.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 
 namespace GameServer
 {
@@ -42,10 +46,13 @@ namespace GameServer
 		public string ServerList = Setting("GAME_SERVER_LIST", "Server 1=" + Setting("GAME_SERVER_HOST", Setting("GAME_PHOTON_SERVER", "localhost")));
 		public int AdCooldown = int.Parse(Setting("GAME_SERVER_AD_COOLDOWN", "600"));
 		public List<string> Notices = new List<string>(Setting("GAME_SERVER_NOTICE", "").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries));
+		public string DataFile = Setting("GAME_SERVER_DATA", "gameserver.json");
 		public int StartGold = 1000;
 		public const int RANK_PAGE = 10;
 
 		Dictionary<string, Account> accounts = new Dictionary<string, Account>();
+		string stored = null;
+		static readonly JsonSerializerOptions json = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
 
 		static DataServer instance = null;
 		public static DataServer inst { get { if (instance == null) instance = new DataServer(); return instance; } }
@@ -57,6 +64,24 @@ namespace GameServer
 		{
 			string value = Environment.GetEnvironmentVariable(name);
 			return string.IsNullOrEmpty(value) ? defaultValue : value;
+		}
+
+		// One request: the accounts read again if the file changed since, then written back if the answer changed them.
+		public void Request(Action answer)
+		{
+			string text = File.Exists(DataFile) ? File.ReadAllText(DataFile) : null;
+			if (text != null && text != stored)
+			{
+				accounts = JsonSerializer.Deserialize<Dictionary<string, Account>>(text, json);
+				stored = text;
+			}
+			answer();
+			text = JsonSerializer.Serialize(accounts, json);
+			if (text == stored) return;
+			string temp = DataFile + "." + Environment.ProcessId + ".tmp";
+			File.WriteAllText(temp, text);
+			File.Move(temp, DataFile, true);
+			stored = text;
 		}
 
 		public Account Find(string id)

@@ -15,13 +15,13 @@ public static class GameRun
 	public static StringWriter Output;
 	static readonly TextWriter s_console = Console.Out;
 
-	// A first start on a fresh device: the given settings, an empty saved-data folder, a fresh game server.
+	// A first start on a fresh device: the given settings, an empty saved-data folder, a game server with a file of its own.
 	public static void Start(params string[] settings)
 	{
 		End();
 		Set(settings);
 		Set("GAME_DATA_DIR=" + Directory.CreateTempSubdirectory("game").FullName);
-		DataServer.Restart();
+		Set("GAME_SERVER_DATA=" + Path.Combine(Directory.CreateTempSubdirectory("server").FullName, "gameserver.json"));
 		Console.SetOut(Output = new StringWriter());
 		Restart();
 	}
@@ -34,11 +34,12 @@ public static class GameRun
 		Console.SetOut(s_console);
 	}
 
-	// The app started again (saved data and the server as they are now). The game mode is a plain
+	// The app started again (saved data and the server's file as they are now). The game mode is a plain
 	// singleton that only a new process would clear, so a start puts it back to none.
 	public static void Restart(params string[] settings)
 	{
 		Set(settings);
+		DataServer.Restart();
 		GameModeManager.inst.SetGameMode(GameModeManager.GAMEMODE.NONE);
 		Program.Boot();
 	}

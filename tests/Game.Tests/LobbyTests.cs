@@ -98,11 +98,13 @@ public class LobbyTests : IDisposable
 		Assert.True(Until(() => Me.Country == 164));
 		Assert.True(GameRun.Shows("Do you want to change nickname?"));
 		string wanted = (MatchSession.inst.GetNickname() + "XY").Substring(0, 8);
-		DataServer.inst.SignUp("other", "", wanted, "", "elsewhere");
+		// Another copy of the game, on the same server file, signs up a player with that name.
+		DataServer other = new DataServer();
+		other.Request(() => other.SignUp("other", "", wanted, "", "elsewhere"));
 		GameRun.Type("type XY");
 		Click("CHANGE");
 		Assert.True(Until(() => GameRun.Shows("Nickname Already In use!")));
-		DataServer.inst.Find("other").Nickname = "someone";
+		other.Request(() => other.ChangeNickname(other.Find("other"), "someone"));
 		Click("CHANGE");
 		Assert.True(Until(() => Me.Nickname == wanted));
 		Assert.Equal(wanted, MatchSession.inst.GetNickname());
@@ -284,7 +286,8 @@ public class LobbyTests : IDisposable
 	public void AccountUsedElsewhere_PopupThenTitle()
 	{
 		PastFirstRun();
-		Me.Device = "another-phone";
+		DataServer other = new DataServer();
+		other.Request(() => other.Login(MatchSession.inst.m_strAccessID, "1234", "another-phone"));
 		Click("Loadout");
 		Assert.True(Until(() => GameRun.Shows("Connected to other device")));
 		Click("OK");

@@ -10,7 +10,8 @@ public class NetworkTests : IDisposable
 {
 	public NetworkTests()
 	{
-		GameRun.Set("GAME_DATA_DIR=" + Path.Combine(Path.GetTempPath(), "net-" + Guid.NewGuid().ToString("N")), "GAME_PLATFORM_USER=alice");
+		string dir = Path.Combine(Path.GetTempPath(), "net-" + Guid.NewGuid().ToString("N"));
+		GameRun.Set("GAME_DATA_DIR=" + dir, "GAME_SERVER_DATA=" + dir + ".json", "GAME_PLATFORM_USER=alice");
 		EngineLoop.Reset();
 		DataServer.Restart();
 		GameData.Instance.ClearCollections();

@@ -41,6 +41,7 @@ public class TitleTests : System.IDisposable
 		Assert.Equal(LoadingScreen.SCREENTYPE.NONE, LoadingScreen.Instance.GetState());
 	}
 
+	// The server keeps the account in its file: the next start logs in with the saved id.
 	[Fact]
 	public void GuestNextStart_LogsInAgainWithoutThePopup()
 	{
@@ -82,8 +83,9 @@ public class TitleTests : System.IDisposable
 	{
 		GameRun.Start("GAME_DEVICE_ID=device-0");
 		GuestIntoLobby();
-		if (change == "unknown") DataServer.Restart();
+		if (change == "unknown") GameRun.Set("GAME_SERVER_DATA=" + System.IO.Path.GetTempFileName() + ".json");
 		else DataServer.inst.Find("device-0").Password = "other";
+		DataServer.inst.Request(() => { });
 		GameRun.Restart();
 		Assert.True(GameRun.Until("Play Game"));
 		GameRun.Type("click \"Play Game\"");
@@ -98,6 +100,7 @@ public class TitleTests : System.IDisposable
 		GameRun.Start("GAME_DEVICE_ID=device-0");
 		GuestIntoLobby();
 		DataServer.inst.Find("device-0").Banned = true;
+		DataServer.inst.Request(() => { });
 		GameRun.Restart();
 		Assert.True(GameRun.Until("Play Game"));
 		GameRun.Type("click \"Play Game\"");
