@@ -109,11 +109,12 @@ namespace GameServer
 
 		public int CheckId(string id) { return Find(id) != null ? 0 : -1; }
 
-		// 0 created (with the first soldier and its rifle), -1 the id is in use.
+		// 0 created (with the first soldier and its rifle) or, for an id that exists, the same password; else -1.
 		public int SignUp(string id, string password, string name, string email, string device)
 		{
-			if (Find(id) != null) return -1;
-			Account a = new Account();
+			Account a = Find(id);
+			if (a != null) return a.Password == password ? 0 : -1;
+			a = new Account();
 			a.Id = id; a.Password = password; a.Name = name; a.Nickname = name; a.Email = email; a.Device = device;
 			a.Gold = StartGold;
 			Character c = Unlock(a, 0);

@@ -52,6 +52,24 @@ public class TitleTests : System.IDisposable
 		GameRun.Type("click \"Play Game\"");
 		Assert.False(GameRun.Shows("Try as guset account?"));
 		Assert.True(GameRun.UntilScene("Lobby"));
+		Assert.Equal("Guestce-0", MatchSession.inst.GetNickname());
+		Assert.Equal(1000, UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GOLD));
+	}
+
+	// A guest sign on an id the server holds goes on as a login with the same password; another is refused.
+	[Fact]
+	public void GuestSignOnAnExistingId_LogsInWithTheSamePasswordOnly()
+	{
+		GameRun.Start("GAME_DEVICE_ID=device-0");
+		GuestIntoLobby();
+		GameRun.Restart("GAME_DATA_DIR=" + System.IO.Directory.CreateTempSubdirectory("game").FullName);
+		GuestIntoLobby();
+		DataServer.inst.Find("device-0").Password = "other";
+		DataServer.inst.Request(() => { });
+		GameRun.Restart("GAME_DATA_DIR=" + System.IO.Directory.CreateTempSubdirectory("game").FullName);
+		Assert.True(GameRun.Until("Play As Guest"));
+		GameRun.Type("click \"Play As Guest\"", "click \"OK\"");
+		Assert.True(GameRun.Until("Please check ID or Password!"));
 	}
 
 	[Fact]
