@@ -303,7 +303,10 @@ public class NetworkCoroutines {
 	}
 
 	public IEnumerator SendDynamicAdKind () {
-		return AccountRequest( a => Debug.Log( "AdTime = " + Server.AdTimeLeft( a ) ) );
+		return AccountRequest( a => {
+			SaveAccount( a );
+			Debug.Log( "AdTime = " + Server.AdTimeLeft( a ) );
+		} );
 	}
 
 	public IEnumerator SendADSFail () {

@@ -249,6 +249,11 @@ public class LobbyTests : IDisposable
 		Assert.Equal(1000 + reward, Gold);
 		Assert.True(Until(() => GameRun.Shows("00h:09m:5")));
 		Assert.False(GameRun.Shows("Free Reward"));
+		GameRun.Restart();
+		Assert.True(GameRun.Until("Play Game"));
+		GameRun.Type("click \"Play Game\"");
+		Assert.True(GameRun.UntilScene("Lobby"));
+		Assert.Equal(1000 + reward, Gold);
 	}
 
 	[Fact]
