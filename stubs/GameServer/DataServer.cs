@@ -265,11 +265,17 @@ namespace GameServer
 
 		public int AdTimeLeft(Account a) { return Remaining(a.AdTime.AddSeconds(AdCooldown)); }
 
-		// The board ordered by rank score (then kills): one page of rows, ranks from 1.
-		public List<RankRow> RankBoard(int page)
+		// The board ordered by rank score, then kills, then id: one page of rows, ranks from 1.
+		List<Account> Board()
 		{
 			List<Account> sorted = new List<Account>(accounts.Values);
-			sorted.Sort((x, y) => x.RankScore != y.RankScore ? y.RankScore.CompareTo(x.RankScore) : y.Kill.CompareTo(x.Kill));
+			sorted.Sort((x, y) => x.RankScore != y.RankScore ? y.RankScore.CompareTo(x.RankScore) : x.Kill != y.Kill ? y.Kill.CompareTo(x.Kill) : string.CompareOrdinal(x.Id, y.Id));
+			return sorted;
+		}
+
+		public List<RankRow> RankBoard(int page)
+		{
+			List<Account> sorted = Board();
 			List<RankRow> rows = new List<RankRow>();
 			for (int i = page * RANK_PAGE; i < sorted.Count && i < (page + 1) * RANK_PAGE; i++)
 				rows.Add(Row(sorted[i], i + 1));
@@ -278,10 +284,7 @@ namespace GameServer
 
 		public RankRow MyRank(Account a)
 		{
-			int rank = 1;
-			foreach (Account other in accounts.Values)
-				if (other.RankScore > a.RankScore || (other.RankScore == a.RankScore && other.Kill > a.Kill)) rank++;
-			return Row(a, rank);
+			return Row(a, Board().IndexOf(a) + 1);
 		}
 
 		RankRow Row(Account a, int rank)

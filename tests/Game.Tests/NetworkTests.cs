@@ -87,18 +87,18 @@ public class NetworkTests : IDisposable
 	[Fact]
 	public void RankBoardAndOwnRow()
 	{
-		DataServer.inst.SignUp("Abob", "1234", "bob", "", "phone-2");
-		DataServer.inst.SetRank(DataServer.inst.Find("Abob"), 90, 3, 1, 20, 4, 0);
+		DataServer.inst.SignUp("Aadam", "1234", "adam", "", "phone-2");
+		DataServer.inst.SetRank(DataServer.inst.Find("Aadam"), 90, 3, 1, 20, 4, 0);
 		TitleManager title = SignIn();
-		DataServer.inst.SetRank(DataServer.inst.Find("Aalice"), 120, 5, 2, 30, 6, 1);
+		// A tie on score and kills: the own row has the rank the board gives it.
+		DataServer.inst.SetRank(DataServer.inst.Find("Aalice"), 90, 5, 2, 20, 6, 1);
 		RankService.inst.ResetState();
 		title.StartCoroutine(NetworkCoroutines.inst.RequestRankList(0));
 		title.StartCoroutine(NetworkCoroutines.inst.RequestMyRank(MatchSession.inst.GetUserId(), 0));
 		EngineLoop.Run(2);
 		Assert.Equal(2, RankService.inst.GetRankBoardSize());
-		Assert.Equal("bob", RankService.inst.GetRankBoardData(1).name);
 		RankService.RankBoardData me = RankService.inst.GetRankMySelfData();
-		Assert.Equal(1, me.rank);
+		Assert.Equal("alice", RankService.inst.GetRankBoardData(me.rank - 1).name);
 		Assert.Equal(5, me.attacker);
 		Assert.Equal(6, me.fly);
 	}
