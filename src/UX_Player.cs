@@ -491,6 +491,7 @@ public class UX_Player : Photon.MonoBehaviour
 	private void LeaveGame()
 	{
 		MatchSession.inst.SetPhase(1);
+		GameState.Instance.SetState(GameState.GAMESTATE.LOBBY);
 		PlayerManager.inst.ClearRoomState();
 		NetworkClient.LeaveRoom();
 		MatchSession.inst.SetLeaveCount(MatchSession.inst.GetLeaveCount() + 1);

@@ -148,14 +148,17 @@ public class MatchTests : IDisposable
 	}
 
 	[Fact]
-	public void PauseLeavesTheMatchForTheLobbyAndEverySecondLeaveOffersTheAd()
+	public void PauseLeavesTheMatchUnscoredForTheLobbyAndEverySecondLeaveOffersTheAd()
 	{
 		Copy a, b;
 		BothPlaying(out a, out b);
+		string gold = Label(b.All, "880,-?\\d+");
 		b.Send("click 1091 45", "frames 2");
 		Assert.Contains("Do you want to leave the game?", b.Screen());
-		b.Send("click \"OK\"");
-		b.Until("Start Battle");
+		string left = b.Send("click \"OK\"") + b.Until("Start Battle");
+		Assert.DoesNotContain("OnResult", left);
+		Assert.DoesNotContain("Exception", left);
+		Assert.Equal(gold, Label(left, "880,-?\\d+"));
 		Assert.False(OfferedAd(b));
 		b.Send("click \"Start Battle\"");
 		b.Until("ui_play_exit");
