@@ -387,6 +387,10 @@ public class PlayerManager : MonoBehaviour
 		}
 	}
 
+	void OnPhotonPlayerDisconnected(PlayerInfo pPlayer) {
+		UnregisterPlayer (pPlayer.ID);
+	}
+
 	//--------------------------------------------------------------------------
 	public void ResetLocalNode() {
 		if(m_PlayerNode != null)

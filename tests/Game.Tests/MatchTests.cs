@@ -148,7 +148,7 @@ public class MatchTests : IDisposable
 	}
 
 	[Fact]
-	public void PauseLeavesTheMatchUnscoredForTheLobbyAndEverySecondLeaveOffersTheAd()
+	public void PauseLeavesTheMatchUnscoredTheOtherSeesTheLeaveAndItsResultAndEverySecondLeaveOffersTheAd()
 	{
 		Copy a, b;
 		BothPlaying(out a, out b);
@@ -159,6 +159,7 @@ public class MatchTests : IDisposable
 		Assert.DoesNotContain("OnResult", left);
 		Assert.DoesNotContain("Exception", left);
 		Assert.Equal(gold, Label(left, "880,-?\\d+"));
+		Assert.Contains("D R A W", a.Until("has left the game!"));	// the other copy's result, at once
 		Assert.False(OfferedAd(b));
 		b.Send("click \"Start Battle\"");
 		b.Until("ui_play_exit");
