@@ -175,6 +175,23 @@ public class SoldierTests : IDisposable
 	}
 
 	[Fact]
+	public void AKnockedDownSoldierHealsGetsUpAndFiresAgain()
+	{
+		me.GetComponent<SoldierGraphs>().enabled = true;	// the animator's way through the knock-down
+		enemy.SetPosition(me.GetPosition() + me.transform.right * 5f);	// out of the sight
+		EnemyShoots(75f, false);
+		GearManager.WeaponSlot gun = me.GetCurrentGearInfo();
+		int rounds = gun.AmmoInMagazine;
+		me.Shoot(true);
+		Assert.Equal(rounds, gun.AmmoInMagazine);		// no shot while down
+		Wait(5f);
+		Assert.Equal(30f, me.m_fHP);				// healed lying down, then up
+		Assert.False(me.GetComponent<Animator>().GetBool("IsDown"));
+		me.Shoot(true);
+		Assert.Equal(rounds - 1, gun.AmmoInMagazine);
+	}
+
+	[Fact]
 	public void ChangingGearHolstersThenSwapsPrimaryAndSecondary()
 	{
 		me.ChangeGear();
@@ -247,9 +264,10 @@ public class SoldierTests : IDisposable
 	}
 
 	[Fact]
-	public void TheOneGrenadeIsThrownAndBlastsTheSoldiersNearIt()
+	public void TheOneGrenadeIsThrownAndBlastsTheSoldiersNearItAndTheSoldierFiresOn()
 	{
-		FaceEnemyAt(3f);
+		me.GetComponent<SoldierGraphs>().enabled = true;	// the animator's way out of the throw
+		enemy.SetPosition(me.GetPosition() + me.transform.right * 3f);	// near, out of the sight
 		Assert.Equal(1, me.GetOwnerActorId());		// grenades left
 		me.Shoot(true, true);
 		Assert.Equal(0, me.GetOwnerActorId());
@@ -259,5 +277,8 @@ public class SoldierTests : IDisposable
 		Assert.Equal(100f, me.m_fHP);
 		me.Shoot(true, true);
 		Assert.Equal(0, me.GetOwnerActorId());
+		int rounds = me.GetCurrentGearInfo().AmmoInMagazine;
+		me.Shoot(true);
+		Assert.Equal(rounds - 1, me.GetCurrentGearInfo().AmmoInMagazine);
 	}
 }
