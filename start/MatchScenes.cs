@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 // whose root carries the scene's PhotonView and the LevelManager of the waiting room (ICE_01, the
 // level that adds the RoomManager), with the effect and sound managers that the soldiers play through;
 // and the maps WorldWar_01..04, loaded on top of it, whose WorldManager object tells the loading screen
-// that the map is in. The art is blank.
+// that the map is in, with the minimap's "prefRadar" that follows the player. The art is blank.
 public static class MatchScenes
 {
 	public static void Register()
@@ -33,5 +33,6 @@ public static class MatchScenes
 	static void BuildMap()
 	{
 		new GameObject("WorldManager");
+		new GameObject("prefRadar");
 	}
 }

@@ -269,12 +269,14 @@ public class MatchTests : IDisposable
 		Assert.Contains("OnShoot = True", a.Send("click 995 358", "frames 20"));
 		Assert.Contains("pNearPlayer", a.Send("click 886 358", "frames 20"));
 		string aimed = a.Send("click 1072 472", "frames 20", "screen");
-		Func<string, string> crosshair = screen => screen.Split('\n').First(l => l.EndsWith("\"ui_crosshair_hor\""));
-		Assert.NotEqual(crosshair(before), crosshair(aimed));
+		Func<string, string, string> drawn = (screen, texture) => screen.Split('\n').First(l => l.EndsWith("\"" + texture + "\""));
+		Assert.NotEqual(drawn(before, "ui_crosshair_hor"), drawn(aimed, "ui_crosshair_hor"));
 		a.Send("click 758 585", "frames 20");
 		b.Until("OnGearChageRPC");		// the gear change reaches the other copy
 		string map = a.Send("click 130 116", "frames 2", "screen");
 		Assert.Contains("\"Guest", map.Substring(map.IndexOf("ui_play_minimap_")));
+		string walked = a.Send("axis Vertical 1", "frames 30", "screen");	// the soldier walks on after its grenade
+		Assert.NotEqual(drawn(map, "ui_play_radar_point_ally"), drawn(walked, "ui_play_radar_point_ally"));
 	}
 
 	// The match objects of one copy in this process, with the local player and no room.
