@@ -140,6 +140,7 @@ public class MatchTests : IDisposable
 			Assert.Contains("ui_play_score_green", screen);
 			Assert.Contains("ui_play_score_red", screen);
 		}
+		Assert.DoesNotContain("Cannot play video", a.All + b.All);		// each map has its intro clip
 	}
 
 	static bool OfferedAd(Copy c)
