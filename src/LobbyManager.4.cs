@@ -90,10 +90,12 @@ public partial class LobbyManager : MonoBehaviour
 				Rect stateRect = new Rect(countRect.x, cellRect.y + cellRect.height * 0.5f, unit * 5f, cellRect.height * 0.5f);
 				int playerCount = room.PlayerCount;
 				// Rooms with no players are skipped inside the visibility check, but their slot is
-				// still counted below. They leave a blank gap in the list, and their row index can
-				// still be selected.
+				// still counted, as for rows outside it. They leave a blank gap in the list, and their
+				// row index can still be selected.
 				if (playerCount <= 0)
 				{
+					rowRect.y += rowSize.y;
+					row++;
 					continue;
 				}
 				int roomState = 0;
