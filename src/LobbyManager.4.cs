@@ -72,9 +72,10 @@ public partial class LobbyManager : MonoBehaviour
 		RoomEntry selectedRoom = null;
 		foreach (RoomEntry room in NetworkClient.GetRoomList())
 		{
-			// Only rows that overlap the visible scroll window are drawn. Rows outside it still
-			// advance rowRect and row, so row indices keep matching positions in the room list.
-			if (rowRect.yMax >= scrollPosition.y && rowRect.yMin <= scrollPosition.y + viewRect.height)
+			// Only rows that overlap the visible scroll window, and the selected row, are drawn
+			// (the scroll view clips it). Rows outside it still advance rowRect and row, so row
+			// indices keep matching positions in the room list.
+			if (row == SelectedRow || rowRect.yMax >= scrollPosition.y && rowRect.yMin <= scrollPosition.y + viewRect.height)
 			{
 				Rect cellRect = rowRect;
 				GUI.color = ((row == SelectedRow) ? new Color(0.6f, 0.5f, 0.3f, 0.9f) : new Color(0f, 0f, 0f, 0.3f));
@@ -111,9 +112,8 @@ public partial class LobbyManager : MonoBehaviour
 				{
 					mapType = int.Parse(room.customProperties["MapType"].ToString());
 				}
-				// The selected row's state, map type and room are captured only while that row is
-				// visible. If it is scrolled out of view, DrawRoomInfo receives a null room and
-				// defaults of 0.
+				// The selected row's state, map type and room are captured here, also while that
+				// row is scrolled out of view.
 				if (row == SelectedRow)
 				{
 					selectedRoomState = roomState;
