@@ -335,8 +335,8 @@ public partial class LobbyManager : MonoBehaviour
 				mapType
 			}
 		};
-		// Unlike QuickJoin, this path does not set IsWaiting, so character selection stays
-		// clickable.
+		// As in QuickJoin, IsWaiting keeps the character from changing during matchmaking.
+		this.IsWaiting = true;
 		NetworkClient.JoinRandomRoom(expectedProperties, 0);
 	}
 
