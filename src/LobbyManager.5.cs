@@ -297,10 +297,11 @@ public partial class LobbyManager : MonoBehaviour
             }
 
             GameData.WeaponInfo pntInfo = GameData.Instance.GetWeaponInfoByOrderIndex(i);
-            // A null weapon skips the rest of the loop body, including the rowRect.y advance, so
-            // the next row is drawn in this row's place.
+            // A null weapon skips the rest of the loop body but still advances rowRect.y, so it
+            // leaves an empty row, as rows outside the scroll window do.
             if (pntInfo == null)
             {
+                rowRect.y += rowSize.y;
                 continue;
             }
 
