@@ -51,13 +51,13 @@ public partial class LobbyManager : MonoBehaviour {
 		data_area.height	= gui_work_area.height * 0.08f;
 
 		GUI.color = new Color( 1.0f, 1.0f, 1.0f, 0.9f );
-		GUI.Label( data_area, strText, GameHolder.inst.GetSkin().GetStyle( "Text16" ) );
 
-		// The camera's target texture is drawn after the name label, so it covers the top of the
-		// panel; without a render camera only the name shows.
+		// The camera's target texture is drawn before the name label, so the name shows on top
+		// of it; without a render camera only the name shows.
 		if( m_RenderCamera != null ) {			
 			GUI.DrawTexture( new Rect( gui_work_area.x, gui_work_area.y + gui_work_area.height * 0.02f, gui_work_area.width, gui_work_area.height * 0.8f ), m_RenderCamera.targetTexture );			
 		}
+		GUI.Label( data_area, strText, GameHolder.inst.GetSkin().GetStyle( "Text16" ) );
 	
 		Rect	table_area = new Rect( gui_work_area.x + gui_work_area.width * 0.18f, gui_work_area.y + gui_work_area.height * 0.47f, gui_work_area.width * 0.8f, gui_work_area.height * 0.08f );
 		
