@@ -378,7 +378,6 @@ public partial class LobbyManager : MonoBehaviour
         case 2:
             break;
         }
-        GUI.DrawTexture( iconRT, icon);
 
         // For currency 2 the price keeps the centred icon base position instead of the offset
         // column.

@@ -44,8 +44,6 @@ public partial class LobbyManager : MonoBehaviour {
 		case 2: 
 			break;
 		}
-		
-		GUI.DrawTexture(new Rect(drawPosX+areaRect.height*0.5f, areaRect.y+areaRect.height*0.25f, areaRect.height*0.6f, areaRect.height*0.6f), img);		
 
 		if( goldKind != 2)
 		{
@@ -104,8 +102,6 @@ public partial class LobbyManager : MonoBehaviour {
 		case 2: 
 			break;
 		}
-		
-		GUI.DrawTexture(new Rect(drawPosX+areaRect.height*0.5f, areaRect.y+areaRect.height*0.25f, areaRect.height*0.6f, areaRect.height*0.6f), img);		
 
 		if( goldKind != 2 )
 		{
