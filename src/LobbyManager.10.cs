@@ -335,7 +335,7 @@ public partial class LobbyManager : MonoBehaviour
     /// <summary>
     /// The touch y is flipped from bottom-up to top-down, offset by the scroll and divided by the
     /// row height. For example, screen 1000, touch y 700, scroll 100 and row 80 give (300+100)/80 =
-    /// row 5. The result is capped at numRows.
+    /// row 5. The result is capped at the last row, numRows - 1.
     /// </summary>
     private int CalculateRowFromTouchPosition(Vector2 pos)
     {
@@ -348,7 +348,7 @@ public partial class LobbyManager : MonoBehaviour
         int row = (int)(yPos / rowSize.y);
 
         // cap rows at maximum row index
-        row = Mathf.Min(row, numRows);
+        row = Mathf.Min(row, numRows - 1);
 
         return row;
     }
