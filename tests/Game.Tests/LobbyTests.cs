@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using GameServer;
 using UnityEngine;
@@ -69,6 +70,13 @@ public class LobbyTests : IDisposable
 			Assert.True(GameRun.Shows(text), text);
 			GameRun.Type("click \"" + text + "\"", "frames 3");
 		}
+	}
+
+	// Each price row draws its currency icon once.
+	static void IconsOnce()
+	{
+		List<string> icons = IMGUIRecorder.Dump().FindAll(l => l.Contains("\"ui_lobby_g"));
+		Assert.Equal(icons.Count, new HashSet<string>(icons).Count);
 	}
 
 	// The first-run country popup closed with its default country, and its nickname popup cancelled.
@@ -162,6 +170,7 @@ public class LobbyTests : IDisposable
 		Assert.Equal("prefM1carbine(Clone)", bone.GetChild(0).name);
 		Click("7 Day");
 		Assert.True(GameRun.Shows("3200"));
+		IconsOnce();
 		Click("Buy");
 		Assert.Null(UserData.Instance.GetStatusEffect(0, 2));
 		Click("1 Day", "Buy");
@@ -199,9 +208,11 @@ public class LobbyTests : IDisposable
 		// A rental length picked in the Loadout does not change the training price.
 		Click("Loadout", "M1 Carbine", "7 Day", "Training");
 		Assert.True(Until(() => UserData.Instance.GetItemEffect(0, 0) != null));
+		IconsOnce();
 		Click("500");
 		Assert.Equal(1500, Gold);
 		Assert.True(Until(() => UserData.Instance.GetItemEffect(0, 0).state == 1));
+		IconsOnce();
 		Click("Finish");
 		Assert.Equal(590, Gem);
 		Assert.Equal(1, UserData.Instance.GetItemEffect(0, 0).Source);
