@@ -301,8 +301,8 @@ public partial class LoadingScreen {
 					m_bEffFlag = false;
 					Alpha = 1f;
 					// Every async mode holds activation until READY enables it. SYNC loads
-					// immediately and sets no asyncOperation, which UpdateLoading reads while in
-					// LOADING.
+					// immediately and sets no asyncOperation, which UpdateLoading reads in LOADING
+					// and READY, so it goes straight on to the fade-out.
 					CurrentState = ScreenState.LOADING;
 					switch( PendingLoadMode)
 					{
@@ -320,6 +320,7 @@ public partial class LoadingScreen {
                             break;
 						case LoadMode.SYNC:
                             SceneManager.LoadScene(sceneName);
+                            Instance.SetState(ScreenState.FADEOUT);
 							break;
 					}
 				}

@@ -397,9 +397,10 @@ public partial class LoadingScreen
 						asyncOp.allowSceneActivation = false;
 						break;
 					case LOADTYPE.SYNC:
-						// A SYNC load never assigns asyncOp, yet the state is still LOADING, and
-						// UpdateState reads asyncOp in that state.
+						// A SYNC load assigns no asyncOp, which LOADING and READY read, so it goes
+						// straight on to the fade-out.
 						SceneManager.LoadScene(sceneName);
+						Instance.SetState(SCREENTYPE.FADEOUT);
 						break;
 					}
 

@@ -195,4 +195,15 @@ public class TitleTests : System.IDisposable
 		GameRun.Type("frames 10");
 		Assert.Equal("back.test", MatchSession.inst.m_strAddress);
 	}
+
+	// A plain (not async) load through the loading screen ends with the screen cleared.
+	[Fact]
+	public void SyncLoad_EndsWithTheLoadingScreenCleared()
+	{
+		GameRun.Start();
+		GuestIntoLobby();
+		LoadingScreen.Instance.LoadSceneSync("Lobby");
+		GameRun.Type("frames 120");
+		Assert.Equal(LoadingScreen.SCREENTYPE.NONE, LoadingScreen.Instance.GetState());
+	}
 }
