@@ -466,8 +466,9 @@ public partial class LoadingScreen {
                 string sub = msg.Substring(substringStart, substringLength - substringStart);
                 _vecSub.Add(sub);
 
-                // The next line starts one past the cut, which skips the space at the break.
-                substringStart = substringLength + 1;
+                // The next line starts one past the cut, which skips the space at the break; a cut
+                // with no space skips nothing.
+                substringStart = (_lastValidSpace > 0) ? substringLength + 1 : substringLength;
                 string temp = msg.Substring(substringStart, msg.Length - substringStart);
 
                 _vecCalc = _gsStyle.CalcSize(new GUIContent(temp));
@@ -489,6 +490,11 @@ public partial class LoadingScreen {
                 _lastValidSpace = i;
             }
         }
+
+        // The loop never measures the last character, so a remainder too wide only by it ends the
+        // loop unadded.
+        if (i >= msg.Length)
+            _vecSub.Add(msg.Substring(substringStart, msg.Length - substringStart));
 
         // Each line, the last one included, is followed by a newline.
         l = string.Empty;

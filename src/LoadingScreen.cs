@@ -559,8 +559,9 @@ public partial class LoadingScreen
 				string line = source.Substring(start, breakPos - start);
 				lines.Add(line);
 				
-				// 개행문자가 추가 될꺼니까 + 1
-				start = breakPos + 1;
+				// 개행문자가 추가 될꺼니까 + 1: the newline takes the place of the space at the break;
+				// a break with no space skips nothing.
+				start = (lastSpace > 0) ? breakPos + 1 : breakPos;
 
 				// 남은 문구의 가로 사이즈 길이를 체크해서 출력 가능할 경우 넘어가고, 아니라면 문구를 계속 확장한다.
 				string rest = source.Substring(start, source.Length - start);
@@ -585,6 +586,11 @@ public partial class LoadingScreen
 				lastSpace = index;
 			}
 		}
+
+		// The loop never measures the last character, so a tail left too wide only by it ends the
+		// loop unadded.
+		if (index >= source.Length)
+			lines.Add(source.Substring(start, source.Length - start));
 
 		// Every line, the last one included, ends with a newline.
 		result = string.Empty;

@@ -206,4 +206,16 @@ public class TitleTests : System.IDisposable
 		GameRun.Type("frames 120");
 		Assert.Equal(LoadingScreen.SCREENTYPE.NONE, LoadingScreen.Instance.GetState());
 	}
+
+	// The loading screen's scaled label breaks at a space, else where the width runs out, and keeps every letter.
+	[Fact]
+	public void ScaledLabel_WrapsWithoutLosingLetters()
+	{
+		GUIStyle style = new GUIStyle { fontSize = 10, wordWrap = true };	// 5 px a letter, drawn at 20/10: 10 px
+		IMGUIRecorder.BeginFrame();
+		foreach (string text in new[] { "abcdefghij", "abcdef", "one two three" })
+			LoadingScreen.Instance.DrawScaledLabel(text, new Rect(0, 0, 50, 20), 20, 10, style);
+		IMGUIRecorder.EndFrame();
+		Assert.Equal(new[] { "abcdef\nghij\n", "abcdef\n", "one\ntwo\nthree\n" }, IMGUIRecorder.Controls.ConvertAll(c => c.text));
+	}
 }
