@@ -301,8 +301,8 @@ public partial class LoadingScreen {
 					m_bEffFlag = false;
 					Alpha = 1f;
 					// Every async mode holds activation until READY enables it. SYNC loads
-					// immediately and sets no asyncOperation, which UpdateLoading reads while in
-					// LOADING.
+					// immediately and sets no asyncOperation, which UpdateLoading reads in LOADING
+					// and READY, so it goes straight on to the fade-out.
 					CurrentState = ScreenState.LOADING;
 					switch( PendingLoadMode)
 					{
@@ -320,6 +320,7 @@ public partial class LoadingScreen {
                             break;
 						case LoadMode.SYNC:
                             SceneManager.LoadScene(sceneName);
+                            Instance.SetState(ScreenState.FADEOUT);
 							break;
 					}
 				}
@@ -465,8 +466,9 @@ public partial class LoadingScreen {
                 string sub = msg.Substring(substringStart, substringLength - substringStart);
                 _vecSub.Add(sub);
 
-                // The next line starts one past the cut, which skips the space at the break.
-                substringStart = substringLength + 1;
+                // The next line starts one past the cut, which skips the space at the break; a cut
+                // with no space skips nothing.
+                substringStart = (_lastValidSpace > 0) ? substringLength + 1 : substringLength;
                 string temp = msg.Substring(substringStart, msg.Length - substringStart);
 
                 _vecCalc = _gsStyle.CalcSize(new GUIContent(temp));
@@ -488,6 +490,11 @@ public partial class LoadingScreen {
                 _lastValidSpace = i;
             }
         }
+
+        // The loop never measures the last character, so a remainder too wide only by it ends the
+        // loop unadded.
+        if (i >= msg.Length)
+            _vecSub.Add(msg.Substring(substringStart, msg.Length - substringStart));
 
         // Each line, the last one included, is followed by a newline.
         l = string.Empty;
