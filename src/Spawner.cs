@@ -3,10 +3,10 @@ using UnityEngine;
 public class Spawner : MonoBehaviour
 {
 	public int radian;
-	Transform prefab;
+	public Transform prefab;
 	float timer = 0;
 	int spawnInterval;
-	float maxCount = 0;
+	public float maxCount = 0;
 	// Use this for initialization
 	void Start ()
 	{
