@@ -226,6 +226,8 @@ public class PivotFollow : MonoBehaviour
 
     private void RotateTarget()
     {
+        if (!target)
+            return;
         target.eulerAngles = new Vector3(
             target.eulerAngles.x,
             target.eulerAngles.y + joyTouch.x * Time.deltaTime,
