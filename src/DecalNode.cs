@@ -24,7 +24,7 @@ public class DecalNode : MonoBehaviour {
 		RaycastHit hit;
 		if( Physics.Raycast( cPos + base.transform.position, -Vector3.up, out hit ) ){
 			// 0.1 above the hit keeps the decal off the ground surface.
-			cPos.y = hit.point.y + 0.1f;
+			cPos.y = hit.point.y - base.transform.position.y + 0.1f;
 		}
 
 		return cPos;
@@ -41,8 +41,8 @@ public class DecalNode : MonoBehaviour {
 			base.gameObject.GetComponent<Renderer>().material.color = Color.white;
 		}
 
-		// The MeshFilter was just added, so this mesh comes from it as filled in by Unity.
-		Mesh mesh = base.gameObject.GetComponent<MeshFilter>().sharedMesh;
+		// The MeshFilter was just added with no mesh, so mesh gives it a new one to fill in.
+		Mesh mesh = base.gameObject.GetComponent<MeshFilter>().mesh;
 
 		int xCount = 10;
 		int zCount = 10;
