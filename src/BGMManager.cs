@@ -8,9 +8,10 @@ public class BGMManager : MonoBehaviour {
 		if(mAudioSrc != null)
 		{
 			// The copy spawns at the world origin and is parented here, so it is destroyed with
-			// this object.
+			// this object; it takes the prefab's place, so PlaySound plays the copy in the scene.
 			GameObject AudioSrc = (GameObject)Instantiate (mAudioSrc, Vector3.zero, Quaternion.identity);
 			AudioSrc.transform.parent = transform;
+			mAudioSrc = AudioSrc;
 		}
 		PlaySound();
 	}
