@@ -172,8 +172,8 @@ public class GameButton : MonoBehaviour {
     }
 
     /// <summary>
-    /// OnGUI can run several times per frame, once per GUI event, so each handler may run more than
-    /// once a frame.
+    /// OnGUI can run several times per frame, once per GUI event. The mouse is handled by its event;
+    /// touches are read from Input, which holds one state a frame, so only on the repaint event.
     /// </summary>
     void OnGUI()
     {
@@ -185,7 +185,8 @@ public class GameButton : MonoBehaviour {
 
          if ((Application.platform == RuntimePlatform.Android) || (Application.platform == RuntimePlatform.IPhonePlayer))
          {
-            HandleTouches();       // 안드로이드(폰/태블릿) 스크린 패드
+            if (Event.current.type == EventType.Repaint)
+                HandleTouches();       // 안드로이드(폰/태블릿) 스크린 패드
          }
          else
          {
