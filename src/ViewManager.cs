@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Same orbit as ViewLogic but with an unclamped angle, input polled in FixedUpdate, and no
-/// reaction when no LobbyManager is assigned.
+/// Same orbit as ViewLogic but with an unclamped angle and no reaction when no LobbyManager is
+/// assigned.
 /// </summary>
 public class ViewManager : MonoBehaviour {
 	public Vector3 center;
@@ -75,9 +75,6 @@ public class ViewManager : MonoBehaviour {
 	}
 
 	void FixedUpdate () {
-		// Input is read at the physics rate, so the mouse button state can be missed on frames
-		// without a fixed step.
-		Inputs ();
 	}
 	
 	void wheelUpdate()
@@ -110,6 +107,8 @@ public class ViewManager : MonoBehaviour {
 			// near.
 			center = Vector3.Lerp(center, centerTransform.position,Time.deltaTime * Vector3.Distance(center, centerTransform.position) * 0.1f);
 		}
+		
+		Inputs ();
 		
 		float upAnim = up.Evaluate (transform.position.y);
 		
