@@ -158,7 +158,7 @@ public class ViewLogic : MonoBehaviour {
 
 		transform.Translate (moveVector * Time.deltaTime);
 		// Only the height survives the translation; X and Z are always reset to the orbit point.
-		transform.position = new Vector3 (position.x, Mathf.Clamp (transform.position.y, minHeight, maxHeight), position.y);
+		transform.position = new Vector3 (center.x + position.x, Mathf.Clamp (transform.position.y, minHeight, maxHeight), center.z + position.y);
 
 		transform.LookAt (center);
 	}

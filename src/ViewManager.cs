@@ -134,8 +134,8 @@ public class ViewManager : MonoBehaviour {
 		}
 		
 		transform.Translate (moveVector * Time.deltaTime);
-		// Position is rebuilt around the world origin, not center; only the LookAt uses center.
-		transform.position = new Vector3 (position.x, Mathf.Clamp (transform.position.y, minHeight, maxHeight), position.y);
+		// Position is rebuilt around center each frame; only the height survives the translation.
+		transform.position = new Vector3 (center.x + position.x, Mathf.Clamp (transform.position.y, minHeight, maxHeight), center.z + position.y);
 		
 		transform.LookAt (center);
 
