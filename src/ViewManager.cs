@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Same orbit as ViewLogic but with an unclamped angle, input polled in FixedUpdate, and no
-/// reaction when no LobbyManager is assigned.
+/// Same orbit as ViewLogic but with an unclamped angle and no reaction when no LobbyManager is
+/// assigned.
 /// </summary>
 public class ViewManager : MonoBehaviour {
 	public Vector3 center;
@@ -75,9 +75,6 @@ public class ViewManager : MonoBehaviour {
 	}
 
 	void FixedUpdate () {
-		// Input is read at the physics rate, so the mouse button state can be missed on frames
-		// without a fixed step.
-		Inputs ();
 	}
 	
 	void wheelUpdate()
@@ -111,6 +108,8 @@ public class ViewManager : MonoBehaviour {
 			center = Vector3.Lerp(center, centerTransform.position,Time.deltaTime * Vector3.Distance(center, centerTransform.position) * 0.1f);
 		}
 		
+		Inputs ();
+		
 		float upAnim = up.Evaluate (transform.position.y);
 		
 		// Drag speed decays toward zero, giving the orbit momentum after release.
@@ -135,8 +134,8 @@ public class ViewManager : MonoBehaviour {
 		}
 		
 		transform.Translate (moveVector * Time.deltaTime);
-		// Position is rebuilt around the world origin, not center; only the LookAt uses center.
-		transform.position = new Vector3 (position.x, Mathf.Clamp (transform.position.y, minHeight, maxHeight), position.y);
+		// Position is rebuilt around center each frame; only the height survives the translation.
+		transform.position = new Vector3 (center.x + position.x, Mathf.Clamp (transform.position.y, minHeight, maxHeight), center.z + position.y);
 		
 		transform.LookAt (center);
 
