@@ -545,9 +545,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
             if (m_idxMotion == 395189384)
             {
                 m_fHP += Time.deltaTime * 4.0f;
+                if (m_fHP >= 30.0f)
+                    m_fHP = 30.0f;
                 if (m_fHP >= 30.0f && isBlockingAim && isJumping2)
                 {
-                    m_fHP = 30.0f;
                     SetDown(false, false);
                     LogHealth();
                 }
