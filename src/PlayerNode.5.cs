@@ -382,7 +382,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				FXManager.Instance.PlayEffect (FXManager.FXTYPE.FX_BUBBLE, this.transform.position + this.transform.forward * 0.2f, null, 0.0f, 0.0f, 0.0f);
 
 				if (waterState == WATERSTATE.WATER) {
-					Vector3 posWater = new Vector3 (this.transform.position.x, 0.0f, this.transform.position.z);
+					Vector3 posWater = new Vector3 (this.transform.position.x, WATER_Y, this.transform.position.z);
 					if (bSwim) {
 						posWater += this.transform.forward;
 						FXManager.Instance.PlayEffect (FXManager.FXTYPE.FX_WATER_SWIM, posWater, null, 0.0f, 0.0f, 0.0f);
