@@ -486,9 +486,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		float radian = Mathf.Atan2(dy, dx);
 		
 		float angle = radian * 57.29578f - 135f;
-		if (angle >= 360f)
+		if (angle < 0f)
 		{
-			angle -= 360f;
+			angle += 360f;
 		}
 		
 		return angle;
