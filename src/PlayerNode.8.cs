@@ -356,6 +356,9 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				forceVector.y += 0.2f;
 				forceVector *= 10000;	
 			}
+			Rigidbody body = GetComponent<Rigidbody>();
+			if( body != null )
+				body.AddForce( forceVector );
 			m_bRagdoll = true;
 		}else{
 			if (animator != null)
