@@ -862,6 +862,9 @@ public class GearManager : MonoBehaviour
     /// </summary>
     public bool IsReloading()
     {
+        if (m_idxUseGear >= m_listGear.Count)
+            return false;
+
         if(m_listGear[m_idxUseGear].AmmoInMagazine > 0)
         {
             return m_listGear[m_idxUseGear].IsReloading;
