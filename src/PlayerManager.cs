@@ -1252,15 +1252,17 @@ public class PlayerManager : MonoBehaviour
 				// magnitude of 800 for type 1 (20 × 40) and 1600 otherwise (40 × 40).
 				RotationAxis = RotationAxis * another_scale;
 				mListProcess [index].body.GetComponent<Rigidbody> ().AddForce (RotationAxis * 40f);
+			} else {
+				// The effect failed to spawn: with no body to blow up, the grenade is dropped.
+				mListProcess.RemoveAt(index);
+				return;
 			}
-			// detonated is set even when the effect failed to spawn and body is null. In that case
-			// the fuse phase still runs and later reads body.transform.
 			mListProcess[index].detonated = true;
 			return;
 		}
 		
-		// The fuse phase reads body.transform for the blast centre and the explosion effects, so
-		// it relies on the first phase having produced a body.
+		// The fuse phase reads body.transform for the blast centre and the explosion effects; only
+		// a grenade whose body was spawned gets this far.
 		mListProcess[index].fuseTime += Time.deltaTime;
 		if (mListProcess [index].fuseTime >= 3f) {
 			PhotonView tview = PhotonView.Find(mListProcess[index].viewId);
