@@ -161,8 +161,7 @@ public class PlayerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Both item slots are written through the same setter, so when both exist the second count
-	/// replaces the first.
+	/// Slot 0's count is published as the equip item and slot 1's as the shop item.
 	/// </summary>
 	void OnPlayerNetworkSlot() {
 		UserData.ItemSlotEntry index1 = UserData.Instance.ItemSlotInfo (MatchSession.inst.GetCharacterId(), 0);
@@ -173,7 +172,7 @@ public class PlayerManager : MonoBehaviour
 		UserData.ItemSlotEntry index2 = UserData.Instance.ItemSlotInfo (MatchSession.inst.GetCharacterId(), 1);
 		if (index2 != null) {
 			Debug.Log ("OnPlayerNetworkSlot2 ="+index2.Count);
-			ItemUtil.SetSlot(NetworkClient.player, index2.Count);
+			ItemUtil.SetShopItem(NetworkClient.player, index2.Count);
 		}
 	}
 
