@@ -232,9 +232,8 @@ public class PlayerStatus : MonoBehaviour
         float tmp = value;
         float len = statusValue*tmp;
         hpStatus.transform.localScale = new Vector3(len , hpStatus.transform.localScale.y, hpStatus.transform.localScale.z);
-        // Shifting by half the new width moves the fill along the bar's local x axis as it
-        // shrinks.
-        hpStatus.transform.localPosition = new Vector3(-(len / 2),hpStatus.transform.localPosition.y, hpStatus.transform.localPosition.z);
+        // Shifting by half the missing width keeps one end of the fill where it is at full health.
+        hpStatus.transform.localPosition = new Vector3(-((statusValue - len) / 2),hpStatus.transform.localPosition.y, hpStatus.transform.localPosition.z);
     }
 
     // Update is called once per frame
