@@ -208,7 +208,7 @@ public class PlayerStatus : MonoBehaviour
     {
         GameObject obj = GameObject.CreatePrimitive(PrimitiveType.Cube);
         obj.name = "TankStatus";
-        obj.transform.position = (transform.position + new Vector3(0f, 4f, 0f));
+        obj.transform.position = pos;
         BoxCollider collider = obj.GetComponent("BoxCollider") as BoxCollider;
         if (collider != null)
         {
