@@ -40,12 +40,12 @@ public class AILook : MonoBehaviour
 		}
 		else
 		{
+			float fs = int.MaxValue;
 			for(int i=0;i<TargetTag.Length;i++)
 			{
 				if(GameObject.FindGameObjectsWithTag(TargetTag[i]).Length>0)
 				{
 					GameObject[] gos = GameObject.FindGameObjectsWithTag(TargetTag[i]);
-					float fs = int.MaxValue;
 					for(int j=0;j<gos.Length;j++)
 					{
 						float f = Vector3.Distance(gos[j].transform.position,transform.position);
