@@ -239,8 +239,10 @@ public class WeaponManager : MonoBehaviour {
 
 	public void UpdateWeaponAll()
 	{
-		// Hides every pooled model first, so only the weapons in the current slots end up visible.
+		// Hides every pooled model and destroys the separate copy first, so only the weapons in
+		// the current slots end up visible.
 		ResetAllModels();
+		DetachWeapon();
 
 		for(int slot = 0; slot < _curr_weapon.Count; slot++) 
 		{

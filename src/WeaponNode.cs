@@ -219,6 +219,7 @@ public class WeaponNode : MonoBehaviour {
 	public void UpdateWeaponAll()
 	{
 		ResetAllModels();
+		DetachWeapon();
 		
 		for(int slot = 0; slot < _curr_weapon.Count; slot++) 
 		{

@@ -156,9 +156,15 @@ public class LobbyTests : IDisposable
 	public void Loadout_RentEquipUnlockAndExpiry()
 	{
 		PastFirstRun();
+		Click("Loadout", "Secondary");
+		// The primary's weapon picked as secondary too gets a copy of its own, gone with the Loadout.
+		GameRun.Type("click 417 168", "frames 3");	// the M1 Garand row
+		Transform bone = GameObject.Find("Soldier0").GetComponent<EquipNode>().GetBone(1);
+		Assert.Equal(1, bone.childCount);
+		Click("Soldier");
+		Assert.Equal(0, bone.childCount);
 		Click("Loadout", "Secondary", "M1 Carbine");
 		// The chosen weapon is shown on the soldier's secondary bone.
-		Transform bone = GameObject.Find("Soldier0").GetComponent<EquipNode>().GetBone(1);
 		Assert.Equal("prefM1carbine(Clone)", bone.GetChild(0).name);
 		Click("7 Day");
 		Assert.True(GameRun.Shows("3200"));
