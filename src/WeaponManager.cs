@@ -269,6 +269,11 @@ public class WeaponManager : MonoBehaviour {
 				// is already placed earlier in the loop.
 				if(_curr_weapon[0] == _curr_weapon[slot])
 				{
+					// As in AttachWeapon, without an EquipNode no copy is made or placed.
+					if(_equip_node == null)
+					{
+						continue;
+					}
 					MakeWeapon(index);
 					SetTransformBySniper(_weapon, 1, index);
 				}

@@ -245,6 +245,11 @@ public class WeaponNode : MonoBehaviour {
 				// one is already on slot 0's bone.
 				if(_curr_weapon[0] == _curr_weapon[slot])
 				{
+					// As in AttachWeapon, without an EquipNode no copy is made or placed.
+					if(m_EquipNode == null)
+					{
+						continue;
+					}
 					MakeWeapon(index);
 					SetTransformBySniper(_weapon, 1, index);
 				}
