@@ -161,8 +161,7 @@ public class PlayerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Both item slots are written through the same setter, so when both exist the second count
-	/// replaces the first.
+	/// Slot 0's count is published as the equip item and slot 1's as the shop item.
 	/// </summary>
 	void OnPlayerNetworkSlot() {
 		UserData.ItemSlotEntry index1 = UserData.Instance.ItemSlotInfo (MatchSession.inst.GetCharacterId(), 0);
@@ -173,7 +172,7 @@ public class PlayerManager : MonoBehaviour
 		UserData.ItemSlotEntry index2 = UserData.Instance.ItemSlotInfo (MatchSession.inst.GetCharacterId(), 1);
 		if (index2 != null) {
 			Debug.Log ("OnPlayerNetworkSlot2 ="+index2.Count);
-			ItemUtil.SetSlot(NetworkClient.player, index2.Count);
+			ItemUtil.SetShopItem(NetworkClient.player, index2.Count);
 		}
 	}
 
@@ -1252,15 +1251,17 @@ public class PlayerManager : MonoBehaviour
 				// magnitude of 800 for type 1 (20 × 40) and 1600 otherwise (40 × 40).
 				RotationAxis = RotationAxis * another_scale;
 				mListProcess [index].body.GetComponent<Rigidbody> ().AddForce (RotationAxis * 40f);
+			} else {
+				// The effect failed to spawn: with no body to blow up, the grenade is dropped.
+				mListProcess.RemoveAt(index);
+				return;
 			}
-			// detonated is set even when the effect failed to spawn and body is null. In that case
-			// the fuse phase still runs and later reads body.transform.
 			mListProcess[index].detonated = true;
 			return;
 		}
 		
-		// The fuse phase reads body.transform for the blast centre and the explosion effects, so
-		// it relies on the first phase having produced a body.
+		// The fuse phase reads body.transform for the blast centre and the explosion effects; only
+		// a grenade whose body was spawned gets this far.
 		mListProcess[index].fuseTime += Time.deltaTime;
 		if (mListProcess [index].fuseTime >= 3f) {
 			PhotonView tview = PhotonView.Find(mListProcess[index].viewId);

@@ -239,8 +239,10 @@ public class WeaponManager : MonoBehaviour {
 
 	public void UpdateWeaponAll()
 	{
-		// Hides every pooled model first, so only the weapons in the current slots end up visible.
+		// Hides every pooled model and destroys the separate copy first, so only the weapons in
+		// the current slots end up visible.
 		ResetAllModels();
+		DetachWeapon();
 
 		for(int slot = 0; slot < _curr_weapon.Count; slot++) 
 		{
@@ -267,6 +269,11 @@ public class WeaponManager : MonoBehaviour {
 				// is already placed earlier in the loop.
 				if(_curr_weapon[0] == _curr_weapon[slot])
 				{
+					// As in AttachWeapon, without an EquipNode no copy is made or placed.
+					if(_equip_node == null)
+					{
+						continue;
+					}
 					MakeWeapon(index);
 					SetTransformBySniper(_weapon, 1, index);
 				}
