@@ -286,9 +286,11 @@ public class TitleManager : MonoBehaviour {
 		case TitleManager.POPUPSTATE.GUESTSIGN:
 			m_strID = m_strDeviceID;
 			m_strLoginName = ( m_strDeviceID.Length >= 4 ) ? "Guest" + m_strDeviceID.Substring( m_strDeviceID.Length - 4 ) : "Guest" + m_strDeviceID;
-			m_strPW = "1234";
+			m_strPW = Guid.NewGuid().ToString( "N" );
 			MatchSession.inst.m_strAccessID = m_strID;
 			MatchSession.inst.m_strLoginName = m_strID;
+			MatchSession.inst.m_strPassword = m_strPW;
+			MatchSession.inst.SaveLoginType( (int)m_loginType );
 			BeginLogin ();
 			m_MENUTYPE = MENUTYPE.LOGIN;
 			break;

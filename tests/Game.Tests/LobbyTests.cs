@@ -292,7 +292,7 @@ public class LobbyTests : IDisposable
 	{
 		PastFirstRun();
 		DataServer other = new DataServer();
-		other.Request(() => other.Login(MatchSession.inst.m_strAccessID, "1234", "another-phone"));
+		other.Request(() => other.Login(MatchSession.inst.m_strAccessID, MatchSession.inst.m_strPassword, "another-phone"));
 		Click("Loadout");
 		Assert.True(Until(() => GameRun.Shows("Connected to other device")));
 		Click("OK");

@@ -56,16 +56,26 @@ public class TitleTests : System.IDisposable
 		Assert.Equal(1000, UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GOLD));
 	}
 
-	// A guest sign on an id the server holds goes on as a login with the same password; another is refused.
+	// A first start left while loading: the next start logs in with the login its sign-up saved.
 	[Fact]
-	public void GuestSignOnAnExistingId_LogsInWithTheSamePasswordOnly()
+	public void GuestFirstStartLeftWhileLoading_NextStartLogsIn()
+	{
+		GameRun.Start("GAME_DEVICE_ID=device-0");
+		Assert.True(GameRun.Until("Play As Guest"));
+		GameRun.Type("click \"Play As Guest\"", "click \"OK\"");
+		Assert.True(GameRun.Until("Loading.."));
+		GameRun.Restart();
+		Assert.True(GameRun.Until("Play Game"));
+		GameRun.Type("click \"Play Game\"");
+		Assert.True(GameRun.UntilScene("Lobby"));
+	}
+
+	// A guest sign on an id the server holds (its saved login cleared) is refused: the password is the saved one.
+	[Fact]
+	public void GuestSignOnAnExistingId_IsRefused()
 	{
 		GameRun.Start("GAME_DEVICE_ID=device-0");
 		GuestIntoLobby();
-		GameRun.Restart("GAME_DATA_DIR=" + System.IO.Directory.CreateTempSubdirectory("game").FullName);
-		GuestIntoLobby();
-		DataServer.inst.Find("device-0").Password = "other";
-		DataServer.inst.Request(() => { });
 		GameRun.Restart("GAME_DATA_DIR=" + System.IO.Directory.CreateTempSubdirectory("game").FullName);
 		Assert.True(GameRun.Until("Play As Guest"));
 		GameRun.Type("click \"Play As Guest\"", "click \"OK\"");
