@@ -288,7 +288,7 @@ public class TitleManager : MonoBehaviour {
 			m_strLoginName = ( m_strDeviceID.Length >= 4 ) ? "Guest" + m_strDeviceID.Substring( m_strDeviceID.Length - 4 ) : "Guest" + m_strDeviceID;
 			m_strPW = Guid.NewGuid().ToString( "N" );
 			MatchSession.inst.m_strAccessID = m_strID;
-			MatchSession.inst.m_strLoginName = m_strID;
+			MatchSession.inst.m_strLoginName = m_strLoginName;
 			MatchSession.inst.m_strPassword = m_strPW;
 			MatchSession.inst.SaveLoginType( (int)m_loginType );
 			BeginLogin ();
