@@ -255,14 +255,14 @@ public class GameData
 	public int FindStepIndex(int value)
 	{
 		// This returns the position of the first threshold strictly greater than value. A value at
-		// or past the last threshold falls back to 0.
+		// or past the last threshold returns the list count (11), which GetStepProgress treats as full.
 		for (int i = 0; i < m_listExpStage.Count; ++i) 
 		{
 			if(value < m_listExpStage[i])
 				return i;
 		}
 		
-		return 0;
+		return m_listExpStage.Count;
 	}
 
 	public int GetNextStep(int value)
@@ -288,8 +288,7 @@ public class GameData
 		int begin_exp = exp;
 		int end_exp = m_listExpStage[0];
 		
-		// Below the first threshold the ratio is exp/100. At or past 3850 FindStepIndex also
-		// returns 0, so the result goes above 1.
+		// Below the first threshold the ratio is exp/100.
 		if(index == 0)
 		{
 			

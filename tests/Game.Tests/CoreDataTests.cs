@@ -31,6 +31,7 @@ public class CoreDataTests : IDisposable
 		Assert.Equal(800f / 1500f, data.GetExpProgress(2000), 3);
 		Assert.Equal(1f, data.GetExpProgress(70000));
 		Assert.Equal(3, data.GetTierForLevel(data.FindExpIndex(61100)));
+		Assert.Equal(1f, data.GetStepProgress(4000));
 	}
 
 	[Fact]
