@@ -296,12 +296,12 @@ public class GameData
 		else
 		{
 			begin_exp -= m_listExpStage[index - 1];
-			// From index 9 on, the span is fixed at 3250-2700=550. Index 10 covers 3250..3849 and
-			// reports exactly 1.0.
-			if(index >= 9)
+			// The last band, index 10 (3250..3849), measures against 3850-3250=600. Index 11
+			// reports 1.0.
+			if(index >= 10)
 			{
-				end_exp = m_listExpStage[9] - m_listExpStage[8];
-				if(index >= 10)
+				end_exp = m_listExpStage[10] - m_listExpStage[9];
+				if(index >= 11)
 					begin_exp = end_exp;
 			}
 			else
