@@ -32,6 +32,7 @@ public class CoreDataTests : IDisposable
 		Assert.Equal(1f, data.GetExpProgress(70000));
 		Assert.Equal(3, data.GetTierForLevel(data.FindExpIndex(61100)));
 		Assert.Equal(1f, data.GetStepProgress(4000));
+		Assert.Equal(0.5f, data.GetStepProgress(3550));
 	}
 
 	[Fact]
