@@ -75,11 +75,11 @@ public class SoundLogic : MonoBehaviour
         mListSpawnedAudioSrc.Clear();
 		for (int i = 0; i < mAudioSrc.Length; i++)
 		{
+		    // A slot whose prefab failed to load stays empty, so the list index stays the slot number.
+		    mListSpawnedAudioSrc.Add(null);
 		    if (mAudioSrc[i] != null)
 		    {
-		        mListSpawnedAudioSrc.Add(Instantiate(mAudioSrc[i], new Vector3(i * 2, 0.0f, 0.0f), Quaternion.identity) as GameObject);
-				// List index equals slot number only if every earlier prefab loaded; one missing
-				// asset shifts all later sounds.
+		        mListSpawnedAudioSrc[i] = Instantiate(mAudioSrc[i], new Vector3(i * 2, 0.0f, 0.0f), Quaternion.identity) as GameObject;
 				mListSpawnedAudioSrc[i].transform.parent = transform;
 		    }
 		}
@@ -100,7 +100,7 @@ public class SoundLogic : MonoBehaviour
 		if(bSOUND_ACTIVE == false)
 		return;
 		
-        if (sndIdx >= mListSpawnedAudioSrc.Count)
+        if (sndIdx >= mListSpawnedAudioSrc.Count || mListSpawnedAudioSrc[sndIdx] == null)
         {
             return;
         }
@@ -117,7 +117,7 @@ public class SoundLogic : MonoBehaviour
 		if(bSOUND_ACTIVE == false)
 			return;
 		
-		if( sndIdx >= mListSpawnedAudioSrc.Count )
+		if( sndIdx >= mListSpawnedAudioSrc.Count || mListSpawnedAudioSrc[sndIdx] == null )
 		{
 			return;
 		}
@@ -163,7 +163,7 @@ public class SoundLogic : MonoBehaviour
 		if(bSOUND_ACTIVE == false)
 			return;
 		
-		if( sndIdx >= mListSpawnedAudioSrc.Count )
+		if( sndIdx >= mListSpawnedAudioSrc.Count || mListSpawnedAudioSrc[sndIdx] == null )
 		{
 			return;
 		}

@@ -318,4 +318,17 @@ public class MatchTests : IDisposable
 		Assert.Equal(40, ItemUtil.GetScore(PhotonNetwork.player));
 		Assert.Equal(0, ItemUtil.GetKillCount(PhotonNetwork.player));
 	}
+
+	[Fact]
+	public void ASoundThatFailsToLoadLeavesTheOthersInTheirSlots()
+	{
+		UnityEngine.EngineLoop.Reset();
+		SoldierScenes.Register();		// a source for each sound
+		UnityEngine.Resources.Register("Sound/prefSoundCannon", new UnityEngine.Texture2D(1, 1));	// slot 1 is no prefab
+		SoundLogic sound = new UnityEngine.GameObject("SoundLogic").AddComponent<SoundLogic>();
+		sound.PlaySound(1);
+		sound.PlaySound(2, 0.5f);
+		Assert.Equal(0.5f, sound.transform.Find("prefSoundExplosion(Clone)").GetComponent<UnityEngine.AudioSource>().volume);
+		Assert.Equal(24, sound.transform.childCount);
+	}
 }
