@@ -662,9 +662,10 @@ public class UX_Minimap : Photon.MonoBehaviour
 			return;
 		}
 
-		if (eeZoneState == ZONESTATE.NONE) 
+		if (eeZoneState == ZONESTATE.NONE && PlayerManager.inst.IsLocalMaster ()) 
 		{
-			// The first zone appears after about 33 seconds (1 / 0.03).
+			// The master starts the first zone after about 33 seconds (1 / 0.03). The other clients
+			// follow through ApplyZoneSetup.
 			efTimeOut += Time.deltaTime * 0.03f;
 			
 			if (efTimeOut >= 1.0f) 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -280,5 +281,19 @@ public class SoldierTests : IDisposable
 		int rounds = me.GetCurrentGearInfo().AmmoInMagazine;
 		me.Shoot(true);
 		Assert.Equal(rounds - 1, me.GetCurrentGearInfo().AmmoInMagazine);
+	}
+
+	[Fact]
+	public void ASurvivalZoneStartsOnlyOnTheMaster()
+	{
+		GameModeManager.inst.SetGameMode(GameModeManager.GAMEMODE.SURVIVAL);
+		Resources.Register("Models/FX/prefRadarCircle", new GameObject("prefRadarCircle"));	// the zone's circles
+		Resources.Register("Models/FX/prefFXSphere", new GameObject("prefFXSphere"));
+		me.AddMinimap();
+		EngineLoop.Frame();
+		a.MasterId = b.LocalPlayer.ID;		// the other client is the master, as after the first one left
+		Wait(35f);				// past the first zone's 33 seconds, with no zone sent
+		float[] radii = Array.ConvertAll(Array.FindAll(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "prefRadarCircle(Clone)"), t => t.localScale.x);
+		Assert.Equal(new[] { 30f, 50f }, radii.OrderBy(r => r));	// blue and white as they started
 	}
 }
