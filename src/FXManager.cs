@@ -315,7 +315,7 @@ public class FXManager : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{	
-		for ( int i = 0; i < m_FXTimeList.Count; i++ )
+		for ( int i = m_FXTimeList.Count - 1; i >= 0; i-- )
 		{
 			// Update FX Time
 			_updateFXTime( i );

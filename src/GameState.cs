@@ -928,17 +928,17 @@ public class GameState : Photon.MonoBehaviour
 		
 		UpdateKilledInformation();
 		
-		for(int i=0; i < m_listKilledInfo.Count; i ++)
+		for(int i=m_listKilledInfo.Count - 1; i >= 0; i --)
 		{
 			UpdateKilledText(i);
 		}
 		
-		for(int i=0; i < m_listFloatingScore.Count; i ++)
+		for(int i=m_listFloatingScore.Count - 1; i >= 0; i --)
 		{
 			UpdateFloatingScore(i);
 		}
 		
-		for(int i=0; i < m_listZoneInfo.Count; i ++)
+		for(int i=m_listZoneInfo.Count - 1; i >= 0; i --)
 		{
 			UpdateChatText(i);
 		}

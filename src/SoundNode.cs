@@ -195,7 +195,7 @@ public class SoundNode : MonoBehaviour
             }
             return;
         }
-        for (int i = 0; i < mCmdStack.Count; i++)
+        for (int i = mCmdStack.Count - 1; i >= 0; i--)
         {
             PlayWaterStream(i);
         }
