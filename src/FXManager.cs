@@ -308,8 +308,9 @@ public class FXManager : MonoBehaviour
         lineRenderer.material.shader = this.m_Shader;
         lineRenderer.material.mainTexture = m_imgList[0];
 
-        // Lines are short flashes, removed 0.2 seconds after creation.
+        // Lines are short flashes, removed 0.2 seconds after creation with their own material.
         Destroy(lineObj, 0.2f);
+        Destroy(lineRenderer.material, 0.2f);
 	}
 
 	// Update is called once per frame
