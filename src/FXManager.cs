@@ -308,14 +308,15 @@ public class FXManager : MonoBehaviour
         lineRenderer.material.shader = this.m_Shader;
         lineRenderer.material.mainTexture = m_imgList[0];
 
-        // Lines are short flashes, removed 0.2 seconds after creation.
+        // Lines are short flashes, removed 0.2 seconds after creation with their own material.
         Destroy(lineObj, 0.2f);
+        Destroy(lineRenderer.material, 0.2f);
 	}
 
 	// Update is called once per frame
 	void Update () 
 	{	
-		for ( int i = 0; i < m_FXTimeList.Count; i++ )
+		for ( int i = m_FXTimeList.Count - 1; i >= 0; i-- )
 		{
 			// Update FX Time
 			_updateFXTime( i );
