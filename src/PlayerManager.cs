@@ -1193,9 +1193,8 @@ public class PlayerManager : MonoBehaviour
 	}
 	
 	public void UpdateGrenades() {
-		// mListProcess.Count is re-read on every pass because UpdateGrenade can remove the current
-		// entry.
-		for (int i=0; i<mListProcess.Count; i++) {
+		// The list is walked from its end because UpdateGrenade can remove the current entry.
+		for (int i=mListProcess.Count - 1; i>=0; i--) {
 			if (mListProcess [i] != null)
 				UpdateGrenade (i);
 		}
@@ -1300,9 +1299,7 @@ public class PlayerManager : MonoBehaviour
 
 			SoundLogic.inst.PlaySound ( 2, 1f);
 			Destroy(mListProcess[index].body);
-			// Removing the item at this index shifts later grenades down by one. The loop in
-			// UpdateGrenades still advances i, so the grenade that moves into this slot is skipped
-			// until the next frame.
+			// Removing the item at this index shifts only the grenades UpdateGrenades has already run.
 			mListProcess.RemoveAt(index);
 		}
 	}
