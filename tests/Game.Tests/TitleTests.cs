@@ -190,7 +190,7 @@ public class TitleTests : System.IDisposable
 		Assert.True(GameRun.UntilScene("Lobby"));
 	}
 
-	// The store stand-in answers unpaid unless the test pays: gems come only from a paid purchase.
+	// With the game server down, the timeout popup shows, and its OK loads the Title again.
 	[Fact]
 	public void NoAnswer_TimeoutPopupThenOkLoadsTheTitleAgain()
 	{
