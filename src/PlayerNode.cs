@@ -428,7 +428,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 			if( photonView.isMine == true )
 			{
-				photonView.AAAAAAAAAAAAAAAAAAjd( "OnRespwanRPC", PhotonTargets.Others, new object[]{photonView.viewID} );
+				photonView.RPC( "OnRespwanRPC", PhotonTargets.Others, new object[]{photonView.viewID} );
 			}
 		}
 
@@ -443,7 +443,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		
 		Debug.Log("OnRespwanRPC = " + viewID);
 		
-		PhotonView PV = PhotonView.AAAAAAAAAAAAAAAAkg(viewID);
+		PhotonView PV = PhotonView.Find(viewID);
 		PlayerNode pPlayer = PV.gameObject.GetComponent<PlayerNode>();	
 		if( pPlayer == null )
 			return;
@@ -631,7 +631,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			// broad cast change gear.
 			if( photonView.isMine == true )
 			{				
-				photonView.AAAAAAAAAAAAAAAAAAjd("OnGearChageRPC", PhotonTargets.Others, new object[]{photonView.viewID, gearManager.GetCurrentIndex()} );
+				photonView.RPC("OnGearChageRPC", PhotonTargets.Others, new object[]{photonView.viewID, gearManager.GetCurrentIndex()} );
 			}
 		}
 		else
@@ -651,7 +651,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		
 		Debug.Log("OnGearChageRPC = " + viewID );
 		
-		PhotonView PV = PhotonView.AAAAAAAAAAAAAAAAkg(viewID);
+		PhotonView PV = PhotonView.Find(viewID);
 		PlayerNode pPlayer = PV.gameObject.GetComponent<PlayerNode>();	
 		if( pPlayer == null )
 			return;

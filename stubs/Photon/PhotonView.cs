@@ -35,19 +35,9 @@ public class PhotonView : MonoBehaviour
 		return PhotonNetwork.networkingPeer.FindView(viewID);
 	}
 
-	public static PhotonView AAAAAAAAAAAAAAAAkg(int viewID)
-	{
-		return Find(viewID);
-	}
-
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
 		Peer.Rpc(this, methodName, target, parameters);
-	}
-
-	public void AAAAAAAAAAAAAAAAAAjd(string methodName, PhotonTargets target, params object[] parameters)
-	{
-		RPC(methodName, target, parameters);
 	}
 }
 
