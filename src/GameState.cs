@@ -715,7 +715,7 @@ public class GameState : Photon.MonoBehaviour
 		}
 		
 		
-		PlayerInfo oPlayer = PlayerManager.inst.GetLocalPlayer();
+		PhotonPlayer oPlayer = PlayerManager.inst.GetLocalPlayer();
 		if(oPlayer != null)
 		{
 			Debug.Log("AddBonusPoint = " + nPoint);
@@ -805,7 +805,7 @@ public class GameState : Photon.MonoBehaviour
 			return UX_Result.RESULTTYPE.LOST;
 		}
 		
-		PlayerInfo oPlayer = PlayerManager.inst.GetLocalPlayer();
+		PhotonPlayer oPlayer = PlayerManager.inst.GetLocalPlayer();
 		if ( oPlayer == null )
 			return UX_Result.RESULTTYPE.DRAW;
 		

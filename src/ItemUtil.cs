@@ -16,194 +16,194 @@ public static class ItemUtil
 	private const string PlayerUserIdProp = "userid";
 	private const string PlayerKillStreakProp = "killstreak";
 
-	private static int Get(PlayerInfo player, string key)
+	private static int Get(PhotonPlayer player, string key)
 	{
 		object value = player.CustomProperties[key];
 		return value == null ? 0 : (int)value;
 	}
 
-	private static void Set(PlayerInfo player, string key, int value)
+	private static void Set(PhotonPlayer player, string key, int value)
 	{
 		player.SetCustomProperties(new Hashtable { { key, value } });
 	}
 
-	private static void Add(PlayerInfo player, string key, int value)
+	private static void Add(PhotonPlayer player, string key, int value)
 	{
 		Set(player, key, Get(player, key) + value);
 	}
 
-	public static int GetScore(PlayerInfo player)
+	public static int GetScore(PhotonPlayer player)
 	{
 		return Get(player, PunPlayerScores.PlayerScoreProp);
 	}
 
-	public static void SetScore(PlayerInfo player, int score)
+	public static void SetScore(PhotonPlayer player, int score)
 	{
 		Set(player, PunPlayerScores.PlayerScoreProp, score);
 	}
 
-	public static void AddScore(PlayerInfo player, int score)
+	public static void AddScore(PhotonPlayer player, int score)
 	{
 		Add(player, PunPlayerDeath.PlayerDeathProp, score);
 	}
 
-	public static void AddPoint(PlayerInfo player, int point)
+	public static void AddPoint(PhotonPlayer player, int point)
 	{
 		Add(player, PunPlayerScores.PlayerScoreProp, point);
 	}
 
-	public static void AddPlayScore(PlayerInfo player, int score)
+	public static void AddPlayScore(PhotonPlayer player, int score)
 	{
 		Add(player, PunPlayerScores.PlayerScoreProp, score);
 	}
 
-	public static int GetKillCount(PlayerInfo player)
+	public static int GetKillCount(PhotonPlayer player)
 	{
 		return Get(player, PunPlayerKill.PlayerKillProp);
 	}
 
-	public static int GetKill(PlayerInfo player)
+	public static int GetKill(PhotonPlayer player)
 	{
 		return GetKillCount(player);
 	}
 
-	public static void SetKill(PlayerInfo player, int kill)
+	public static void SetKill(PhotonPlayer player, int kill)
 	{
 		Set(player, PunPlayerKill.PlayerKillProp, kill);
 	}
 
-	public static int GetDeathCount(PlayerInfo player)
+	public static int GetDeathCount(PhotonPlayer player)
 	{
 		return Get(player, PunPlayerDeath.PlayerDeathProp);
 	}
 
-	public static int GetDeath(PlayerInfo player)
+	public static int GetDeath(PhotonPlayer player)
 	{
 		return GetDeathCount(player);
 	}
 
-	public static void SetDeath(PlayerInfo player, int death)
+	public static void SetDeath(PhotonPlayer player, int death)
 	{
 		Set(player, PunPlayerDeath.PlayerDeathProp, death);
 	}
 
-	public static void SetDeathCount(PlayerInfo player, int death)
+	public static void SetDeathCount(PhotonPlayer player, int death)
 	{
 		SetDeath(player, death);
 	}
 
 	/// <summary>The level-load progress in percent; 100 means loaded.</summary>
-	public static int GetGrade(PlayerInfo player)
+	public static int GetGrade(PhotonPlayer player)
 	{
 		return Get(player, PunPlayerProgress.PlayerProgressProp);
 	}
 
-	public static void SetGrade(PlayerInfo player, int progress)
+	public static void SetGrade(PhotonPlayer player, int progress)
 	{
 		Set(player, PunPlayerProgress.PlayerProgressProp, progress);
 	}
 
-	public static int GetState(PlayerInfo player)
+	public static int GetState(PhotonPlayer player)
 	{
 		return Get(player, PunPlayerState.PlayerStateProp);
 	}
 
-	public static int GetStage(PlayerInfo player)
+	public static int GetStage(PhotonPlayer player)
 	{
 		return GetState(player);
 	}
 
-	public static void SetStage(PlayerInfo player, int state)
+	public static void SetStage(PhotonPlayer player, int state)
 	{
 		Set(player, PunPlayerState.PlayerStateProp, state);
 	}
 
-	public static void SetEquipItem(PlayerInfo player, int item)
+	public static void SetEquipItem(PhotonPlayer player, int item)
 	{
 		Set(player, PunPlayerSlot1.PlayerSlot1Prop, item);
 	}
 
-	public static void SetSlot(PlayerInfo player, int item)
+	public static void SetSlot(PhotonPlayer player, int item)
 	{
 		SetEquipItem(player, item);
 	}
 
-	public static int GetMainWeapon(PlayerInfo player)
+	public static int GetMainWeapon(PhotonPlayer player)
 	{
 		return Get(player, PunPlayerSlot1.PlayerSlot1Prop);
 	}
 
-	public static int GetSelectedItem(PlayerInfo player)
+	public static int GetSelectedItem(PhotonPlayer player)
 	{
 		return GetMainWeapon(player);
 	}
 
-	public static void SetShopItem(PlayerInfo player, int item)
+	public static void SetShopItem(PhotonPlayer player, int item)
 	{
 		Set(player, PunPlayerSlot2.PlayerSlot2Prop, item);
 	}
 
-	public static int GetSubWeapon(PlayerInfo player)
+	public static int GetSubWeapon(PhotonPlayer player)
 	{
 		return Get(player, PunPlayerSlot2.PlayerSlot2Prop);
 	}
 
-	public static int GetGrenade(PlayerInfo player)
+	public static int GetGrenade(PhotonPlayer player)
 	{
 		return GetSubWeapon(player);
 	}
 
-	public static int GetCountry(PlayerInfo player)
+	public static int GetCountry(PhotonPlayer player)
 	{
 		return Get(player, PunPlayerCountry.PlayerCountryProp);
 	}
 
-	public static int GetIconId(PlayerInfo player)
+	public static int GetIconId(PhotonPlayer player)
 	{
 		return GetCountry(player);
 	}
 
-	public static void SetCountry(PlayerInfo player, int country)
+	public static void SetCountry(PhotonPlayer player, int country)
 	{
 		Set(player, PunPlayerCountry.PlayerCountryProp, country);
 	}
 
-	public static int GetLevel(PlayerInfo player)
+	public static int GetLevel(PhotonPlayer player)
 	{
 		return Get(player, PunPlayerLevel.PlayerLevelProp);
 	}
 
-	public static int GetRespawn(PlayerInfo player)
+	public static int GetRespawn(PhotonPlayer player)
 	{
 		return Get(player, PunPlayerRespawn.PlayerRespawnProp);
 	}
 
-	public static void SetRespawn(PlayerInfo player, int respawn)
+	public static void SetRespawn(PhotonPlayer player, int respawn)
 	{
 		Set(player, PunPlayerRespawn.PlayerRespawnProp, respawn);
 	}
 
-	public static void SetAssist(PlayerInfo player, int assist)
+	public static void SetAssist(PhotonPlayer player, int assist)
 	{
 		Set(player, PlayerAssistProp, assist);
 	}
 
-	public static void SetTitleItem(PlayerInfo player, int title)
+	public static void SetTitleItem(PhotonPlayer player, int title)
 	{
 		Set(player, PlayerTitleProp, title);
 	}
 
-	public static void SetUserId(PlayerInfo player, int userId)
+	public static void SetUserId(PhotonPlayer player, int userId)
 	{
 		Set(player, PlayerUserIdProp, userId);
 	}
 
-	public static void SetKillStreak(PlayerInfo player, int streak)
+	public static void SetKillStreak(PhotonPlayer player, int streak)
 	{
 		Set(player, PlayerKillStreakProp, streak);
 	}
 
-	public static void AddPlayExp(PlayerInfo player, int exp)
+	public static void AddPlayExp(PhotonPlayer player, int exp)
 	{
 		Add(player, PunPlayerKill.PlayerKillProp, exp);
 	}

@@ -224,7 +224,7 @@ public partial class LoadingScreen
 					{
 						if (GameState.Instance.GetState() == GameState.GAMESTATE.LOADLEVEL)
 						{
-							PlayerInfo _pLocalPlayer = PlayerManager.inst.GetLocalPlayer();
+							PhotonPlayer _pLocalPlayer = PlayerManager.inst.GetLocalPlayer();
 				
 							if (_pLocalPlayer != null)
 							{
@@ -289,7 +289,7 @@ public partial class LoadingScreen
 			break;
 		case SCREENTYPE.STANDBY:
 			{
-				PlayerInfo _pLocalPlayer = PlayerManager.inst.GetLocalPlayer();
+				PhotonPlayer _pLocalPlayer = PlayerManager.inst.GetLocalPlayer();
 
 				if (_pLocalPlayer != null)
 				{

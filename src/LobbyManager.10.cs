@@ -128,7 +128,7 @@ public partial class LobbyManager : MonoBehaviour
     private void SetNetworkInfo()
     {
         // Without a local player there is nothing to publish to, so no loadout or stats are set.
-        if( NetworkClient.player == null )
+        if( PhotonNetwork.player == null )
             return;
 
         // Slots 0 and 1 come from the same country code; slot 0's count is published as the equip
@@ -137,27 +137,27 @@ public partial class LobbyManager : MonoBehaviour
         if( pUsaNetworkSlot != null )
         {
             Debug.Log("OnPlayerNetworkSlot =" + pUsaNetworkSlot.Count);
-            ItemUtil.SetEquipItem(NetworkClient.player, pUsaNetworkSlot.Count);
+            ItemUtil.SetEquipItem(PhotonNetwork.player, pUsaNetworkSlot.Count);
         }
 
         UserData.ItemSlotEntry pRusNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 1);
         if( pRusNetworkSlot != null )
         {
-            ItemUtil.SetShopItem(NetworkClient.player, pRusNetworkSlot.Count);
+            ItemUtil.SetShopItem(PhotonNetwork.player, pRusNetworkSlot.Count);
         }
 
         // Team starts as none, and kill, death, score and assist are zeroed so each match begins
         // from zero for this player.
-        TeamResolver.SetTeam(NetworkClient.player, PunTeams.Team.none);
+        TeamResolver.SetTeam(PhotonNetwork.player, PunTeams.Team.none);
 
-        ItemUtil.SetKill(NetworkClient.player, 0);
-        ItemUtil.SetDeath(NetworkClient.player, 0);
-        ItemUtil.SetScore(NetworkClient.player, 0);
-        ItemUtil.SetAssist(NetworkClient.player, 0);
+        ItemUtil.SetKill(PhotonNetwork.player, 0);
+        ItemUtil.SetDeath(PhotonNetwork.player, 0);
+        ItemUtil.SetScore(PhotonNetwork.player, 0);
+        ItemUtil.SetAssist(PhotonNetwork.player, 0);
 
-        ItemUtil.SetCountry(NetworkClient.player, AAAAAAAAAAAAAAAAqq);
+        ItemUtil.SetCountry(PhotonNetwork.player, AAAAAAAAAAAAAAAAqq);
 
-        ItemUtil.SetTitleItem(NetworkClient.player, UserData.Instance.ReturnCurrentUsedTitle());
+        ItemUtil.SetTitleItem(PhotonNetwork.player, UserData.Instance.ReturnCurrentUsedTitle());
     }
     
     // A new room was created
@@ -209,7 +209,7 @@ public partial class LobbyManager : MonoBehaviour
         }
 
         SceneNameGame = "Room";
-        NetworkClient.LoadLevel(SceneNameGame);
+        PhotonNetwork.LoadLevel(SceneNameGame);
     }
 
     //called after Disconnection from Photon when the virtual room is exited
@@ -222,7 +222,7 @@ public partial class LobbyManager : MonoBehaviour
     public void OnFailedToConnectToPhoton(object parameters)
     {
         AAAAAAAAAAAAAAAAAAAgb = true;
-        Debug.Log("OnFailedToConnectToPhoton. StatusCode: " + parameters + " ServerAddress: " + NetworkClient.ServerAddress);
+        Debug.Log("OnFailedToConnectToPhoton. StatusCode: " + parameters + " ServerAddress: " + PhotonNetwork.ServerAddress);
     }
     
     // Called when connected to the master - Joins the lobby or if you don't want this - something else.
@@ -231,13 +231,13 @@ public partial class LobbyManager : MonoBehaviour
         Debug.Log("As OnConnectedToMaster() got called, the PhotonServerSetting.AutoJoinLobby must be off. Joining lobby by calling PhotonNetwork.JoinLobby().");
         // The log assumes AutoJoinLobby is off, so the lobby is joined here by hand after the
         // master connection.
-        NetworkClient.JoinLobby();
+        PhotonNetwork.JoinLobby();
     }
 
     // This is useful usually so that we can show how many players we have on the servers. You would call this a few times, unlike the initial value which we call only once when this game scene loads
     public void OnLobbyStatisticsUpdate()
     {
-        string logSrt = NetworkClient.countOfPlayers.ToString() + " Players Online";
+        string logSrt = PhotonNetwork.countOfPlayers.ToString() + " Players Online";
         Debug.Log(logSrt);
     }
 

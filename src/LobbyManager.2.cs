@@ -478,13 +478,13 @@ public partial class LobbyManager : MonoBehaviour
 		Debug.Log("OnMakeRoom = " + defaultRoomName);
 		MatchSession.inst.ResetMatch();
 		MatchSession.inst.SetMatchState(0);
-		NetworkClient.CreateRoom(defaultRoomName, options, null);
+		PhotonNetwork.CreateRoom(defaultRoomName, options, null);
 	}
 
 	private void JoinRoom(string roomName)
 	{
 		SetNetworkInfo();
-		NetworkClient.JoinRoom(roomName);
+		PhotonNetwork.JoinRoom(roomName);
 	}
 
 	private void ResetTankRotations()

@@ -472,7 +472,7 @@ public partial class LobbyManager : UnityEngine.MonoBehaviour
         DrawTintedBox(new UnityEngine.Rect(UnityEngine.Screen.width * 0.74f, popupheightsingle * 5f, 1
             , UnityEngine.Screen.height * 0.65f), new UnityEngine.Color(1, 1, 1, 0.1f));
 
-        foreach (var session in NetworkClient.GetRoomList())
+        foreach (var session in PhotonNetwork.GetRoomList())
         {
             if (cnt >= 10)
                 break;
@@ -559,7 +559,7 @@ public partial class LobbyManager : UnityEngine.MonoBehaviour
 
         // The empty message checks the raw room list length. If every room has zero players,
         // nothing is listed and this message does not appear either.
-        if (NetworkClient.GetRoomList().Length == 0)
+        if (PhotonNetwork.GetRoomList().Length == 0)
         {
             UnityEngine.GUI.color = new UnityEngine.Color(0, 0, 0, 0.5f);
             UnityEngine.GUI.DrawTexture(titleposition, m_imgList[1]);

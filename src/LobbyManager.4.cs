@@ -68,9 +68,9 @@ public partial class LobbyManager : MonoBehaviour
 		Rect rowRect = new Rect(0f, 0f, rowSize.x, rowSize.y);
 		// numRows is updated here after contentRect was already built from its old value, so the
 		// scroll height lags one frame behind a change in the room count.
-		numRows = NetworkClient.GetRoomList().Length;
-		RoomEntry selectedRoom = null;
-		foreach (RoomEntry room in NetworkClient.GetRoomList())
+		numRows = PhotonNetwork.GetRoomList().Length;
+		RoomInfo selectedRoom = null;
+		foreach (RoomInfo room in PhotonNetwork.GetRoomList())
 		{
 			// Only rows that overlap the visible scroll window, and the selected row, are drawn
 			// (the scroll view clips it). Rows outside it still advance rowRect and row, so row
@@ -154,7 +154,7 @@ public partial class LobbyManager : MonoBehaviour
 		GUI.EndScrollView();
 		// The empty-state message depends on the raw list length. A list that holds only rooms
 		// with zero players shows neither rows nor this message.
-		if (NetworkClient.GetRoomList().Length == 0)
+		if (PhotonNetwork.GetRoomList().Length == 0)
 		{
 			Rect emptyTitleRect = new Rect(tabRect.x + tabRect.width * 1.02f, tabRect.y, tabRect.width * 3.4f, tabRect.height * 0.6f);
 			GUI.color = new Color(0f, 0f, 0f, 0.5f);
@@ -171,7 +171,7 @@ public partial class LobbyManager : MonoBehaviour
 		DrawRoomInfo(selectedRoom, selectedRoomState, selectedMapType);
 	}
 
-	private void DrawRoomInfo(RoomEntry room, int roomState, int mapType)
+	private void DrawRoomInfo(RoomInfo room, int roomState, int mapType)
 	{
 		// Any mapType other than 1 or 2 shows the first name, including an out-of-range value.
 		string mapName = "Newyork";
@@ -306,7 +306,7 @@ public partial class LobbyManager : MonoBehaviour
 		// ignores clicks, so the character cannot change during matchmaking.
 		this.IsWaiting = true;
 		SetNetworkInfo();
-		NetworkClient.JoinRandomRoom();
+		PhotonNetwork.JoinRandomRoom();
 	}
 
 	private void QuickJoinByType(int matchType)
@@ -337,7 +337,7 @@ public partial class LobbyManager : MonoBehaviour
 		};
 		// As in QuickJoin, IsWaiting keeps the character from changing during matchmaking.
 		this.IsWaiting = true;
-		NetworkClient.JoinRandomRoom(expectedProperties, 0);
+		PhotonNetwork.JoinRandomRoom(expectedProperties, 0);
 	}
 
 	private void OnModeChanged(int mode)

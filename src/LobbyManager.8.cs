@@ -111,12 +111,12 @@ public partial class LobbyManager : MonoBehaviour
         // While the connection is down, only the error popup is drawn and the method returns
         // before any lobby UI. btnID 0 means no popup, 2 means the plain "lost" popup, and 1 means
         // the Retry popup.
-        if ( !NetworkClient.connected)
+        if ( !PhotonNetwork.connected)
         {
             int btnID = 0;
             // An attempt still in progress leaves btnID at 0, so no popup appears while
             // connecting.
-            if ( NetworkClient.connecting )
+            if ( PhotonNetwork.connecting )
             {
 
             }

@@ -434,7 +434,7 @@ public partial class LobbyManager : MonoBehaviour {
 			popupState = POPUPSTATE.NONE;
 			ShowPopup(POPUPTYPE.NONE, "");
 			MatchSession.inst.SetNickname(nickname);
-			NetworkClient.playerName = MatchSession.inst.GetNickname();
+			PhotonNetwork.playerName = MatchSession.inst.GetNickname();
 			break;
 		}
 	}

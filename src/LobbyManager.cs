@@ -111,18 +111,18 @@ public partial class LobbyManager:MonoBehaviour
 	void	Awake()
 	{
 		Debug.Log(MatchSession.inst.ServerIp);
-		NetworkClient.PhotonServerSettings.ServerAddress = MatchSession.inst.ServerIp;
-		NetworkClient.automaticallySyncScene = true;
+		PhotonNetwork.PhotonServerSettings.ServerAddress = MatchSession.inst.ServerIp;
+		PhotonNetwork.automaticallySyncScene = true;
 		// Connects only when the client has never connected; returning to the lobby with a live
 		// connection skips this call.
-		if (NetworkClient.connectionStateDetailed == ClientState.PeerCreated) {
-			NetworkClient.ConnectUsingSettings("0.9");
+		if (PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated) {
+			PhotonNetwork.ConnectUsingSettings("0.9");
 		}
 	  
 		// Gives a random "Guest" name in the range 1 to 9998 if none is set; Start later
 		// overwrites it with the character name.
-		if (String.IsNullOrEmpty(NetworkClient.playerName)) {
-			NetworkClient.playerName = "Guest" + UnityEngine.Random.Range(1, 9999);
+		if (String.IsNullOrEmpty(PhotonNetwork.playerName)) {
+			PhotonNetwork.playerName = "Guest" + UnityEngine.Random.Range(1, 9999);
 		}
 	}
 
@@ -233,7 +233,7 @@ public partial class LobbyManager:MonoBehaviour
 		
 		SetCameraView(CAMERATYPE.MAIN);
 		
-		NetworkClient.playerName = MatchSession.inst.GetCharName();
+		PhotonNetwork.playerName = MatchSession.inst.GetCharName();
 		nickname = MatchSession.inst.GetCharName();
 		
 		// These calls run in a fixed order; the slot, effect and tank refreshes below all depend

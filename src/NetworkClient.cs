@@ -1,12 +1,9 @@
-global using PlayerInfo = PhotonPlayer;
-global using RoomEntry = RoomInfo;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The game's name for PhotonNetwork (its calls go straight through), plus the two returns of its own.
-/// PlayerInfo and RoomEntry are the game's names for PhotonPlayer and RoomInfo.
+/// The game's own two returns over PhotonNetwork.
 /// </summary>
-public class NetworkClient : PhotonNetwork
+public static class NetworkClient
 {
 	/// <summary>
 	/// Retries the connection that failed with this game version; when it cannot be made, the game
@@ -14,9 +11,9 @@ public class NetworkClient : PhotonNetwork
 	/// </summary>
 	public static void RestartTitle(string version)
 	{
-		Disconnect();
-		ConnectUsingSettings(version);
-		if (!connected && !connecting)
+		PhotonNetwork.Disconnect();
+		PhotonNetwork.ConnectUsingSettings(version);
+		if (!PhotonNetwork.connected && !PhotonNetwork.connecting)
 			SceneManager.LoadScene("Title");
 	}
 
@@ -26,7 +23,7 @@ public class NetworkClient : PhotonNetwork
 	/// </summary>
 	public static void LoadLobby()
 	{
-		LeaveRoom();
+		PhotonNetwork.LeaveRoom();
 		SceneManager.LoadScene("Lobby");
 	}
 }

@@ -189,7 +189,7 @@ public class NetworkCoroutines {
 
 	#region LOBBY
 	public IEnumerator ConnectToPhoton () {
-		NetworkClient.ConnectUsingSettings( "0.9" );
+		PhotonNetwork.ConnectUsingSettings( "0.9" );
 		yield return null;
 	}
 

@@ -62,7 +62,7 @@ public class PlayerManager : MonoBehaviour
 	public Texture2D[] m_imgList;
 
 	PlayerNode m_PlayerNode;
-	PlayerInfo m_PhotonPlayer;
+	PhotonPlayer m_PhotonPlayer;
 
 	public void OnNoMatch() {
 		Debug.Log ("OnNoMatch!!");
@@ -138,14 +138,14 @@ public class PlayerManager : MonoBehaviour
 		}
 
 		Debug.Log ("mListBlue.Count = "+mListBlue.Count+" / mListRed.Count"+mListRed.Count+"="+pTeam);
-		TeamResolver.SetTeam(NetworkClient.player, pTeam);
+		TeamResolver.SetTeam(PhotonNetwork.player, pTeam);
 
 		UpdateRoomInfo ();
 	}
 
 	void UpdateRoomInfo() {
-		PlayerInfo[] otherPlayers = NetworkClient.otherPlayers;
-		foreach( PlayerInfo obj in otherPlayers ){
+		PhotonPlayer[] otherPlayers = PhotonNetwork.otherPlayers;
+		foreach( PhotonPlayer obj in otherPlayers ){
 			Debug.Log("  "+obj.NickName+" slot: "+ItemUtil.GetKillCount(obj)+"/"+ItemUtil.GetKillCount(obj));
 		}
 	}
@@ -157,7 +157,7 @@ public class PlayerManager : MonoBehaviour
 	public void ResetRoom() {
 		inst.ClearRoomState ();
 		
-		NetworkClient.LeaveRoom ();
+		PhotonNetwork.LeaveRoom ();
 	}
 
 	/// <summary>
@@ -167,12 +167,12 @@ public class PlayerManager : MonoBehaviour
 		UserData.ItemSlotEntry index1 = UserData.Instance.ItemSlotInfo (MatchSession.inst.GetCharacterId(), 0);
 		if (index1 != null) {
 			Debug.Log ("OnPlayerNetworkSlot1 ="+index1.Count);
-			ItemUtil.SetSlot(NetworkClient.player, index1.Count);
+			ItemUtil.SetSlot(PhotonNetwork.player, index1.Count);
 		}
 		UserData.ItemSlotEntry index2 = UserData.Instance.ItemSlotInfo (MatchSession.inst.GetCharacterId(), 1);
 		if (index2 != null) {
 			Debug.Log ("OnPlayerNetworkSlot2 ="+index2.Count);
-			ItemUtil.SetShopItem(NetworkClient.player, index2.Count);
+			ItemUtil.SetShopItem(PhotonNetwork.player, index2.Count);
 		}
 	}
 
@@ -188,14 +188,14 @@ public class PlayerManager : MonoBehaviour
 		mListRed.Clear();
 		mListBlue.Clear();
 		
-		ItemUtil.SetUserId(NetworkClient.player, 0);
-		ItemUtil.SetDeathCount(NetworkClient.player, 0);
-		ItemUtil.SetKillStreak(NetworkClient.player, 0);
+		ItemUtil.SetUserId(PhotonNetwork.player, 0);
+		ItemUtil.SetDeathCount(PhotonNetwork.player, 0);
+		ItemUtil.SetKillStreak(PhotonNetwork.player, 0);
 	}
 
 
 	
-	public void SetLocalPlayer(PlayerNode pPlayerNode, PlayerInfo pPlayer) {
+	public void SetLocalPlayer(PlayerNode pPlayerNode, PhotonPlayer pPlayer) {
 		m_PlayerNode = pPlayerNode;
 		m_PhotonPlayer = pPlayer;
 		
@@ -206,7 +206,7 @@ public class PlayerManager : MonoBehaviour
 		return m_PlayerNode;
 	}
 
-	public PlayerInfo GetLocalPlayer() {
+	public PhotonPlayer GetLocalPlayer() {
 		return m_PhotonPlayer;
 	}
 
@@ -253,11 +253,11 @@ public class PlayerManager : MonoBehaviour
 	}
 
 	public void SetRoomOpen(bool pOpenRoom) {
-		if (!NetworkClient.isMasterClient)
+		if (!PhotonNetwork.isMasterClient)
 			return;
 
 		Debug.Log ("SetMasterRoomOpen = "+pOpenRoom);
-		NetworkClient.room.IsOpen = pOpenRoom;
+		PhotonNetwork.room.IsOpen = pOpenRoom;
 	}
 
 	/// <summary>
@@ -265,14 +265,14 @@ public class PlayerManager : MonoBehaviour
 	/// It also reopens the room. Only the master client can do this.
 	/// </summary>
 	public void SetRoomState(int nState) {
-		if (!NetworkClient.isMasterClient)
+		if (!PhotonNetwork.isMasterClient)
 			return;
 
-		if (NetworkClient.room.CustomProperties.ContainsKey("RoomState")) {
+		if (PhotonNetwork.room.CustomProperties.ContainsKey("RoomState")) {
 			ExitGames.Client.Photon.Hashtable properties = new ExitGames.Client.Photon.Hashtable();
 
 			properties.Add("RoomState", nState.ToString());
-			NetworkClient.room.SetCustomProperties(properties, null, false);
+			PhotonNetwork.room.SetCustomProperties(properties, null, false);
 			inst.SetRoomOpen (true);
 		}
 	}
@@ -282,15 +282,15 @@ public class PlayerManager : MonoBehaviour
 	/// clients.
 	/// </summary>
 	public void SetMapType(int nMapType) {
-		if (!NetworkClient.isMasterClient)
+		if (!PhotonNetwork.isMasterClient)
 			return;
 
 		Debug.Log ("SetMasterMapType = "+nMapType);
-		if (NetworkClient.room.CustomProperties.ContainsKey("MapType")) {
+		if (PhotonNetwork.room.CustomProperties.ContainsKey("MapType")) {
 			ExitGames.Client.Photon.Hashtable properties = new ExitGames.Client.Photon.Hashtable();
 
 			properties.Add("MapType", nMapType.ToString());
-			NetworkClient.room.SetCustomProperties(properties, null, false);
+			PhotonNetwork.room.SetCustomProperties(properties, null, false);
 		}
 	}
 	
@@ -361,8 +361,8 @@ public class PlayerManager : MonoBehaviour
 		yield return new WaitForSeconds (1.0f);
 
 		if (m_PlayerNode != null && pNode != null) {
-			PlayerInfo pLocalPlayer = FindNetworkPlayer (m_PlayerNode.actorNr);
-			PlayerInfo photonPlayer = FindNetworkPlayer (pActorNr);
+			PhotonPlayer pLocalPlayer = FindNetworkPlayer (m_PlayerNode.actorNr);
+			PhotonPlayer photonPlayer = FindNetworkPlayer (pActorNr);
 			if (pLocalPlayer != null && photonPlayer != null) {
 				pNode.SetStatusFlag (TeamResolver.GetTeam (pLocalPlayer) == TeamResolver.GetTeam (photonPlayer) ? true : false);
 			}
@@ -386,7 +386,7 @@ public class PlayerManager : MonoBehaviour
 		}
 	}
 
-	void OnPhotonPlayerDisconnected(PlayerInfo pPlayer) {
+	void OnPhotonPlayerDisconnected(PhotonPlayer pPlayer) {
 		UnregisterPlayer (pPlayer.ID);
 	}
 
@@ -413,7 +413,7 @@ public class PlayerManager : MonoBehaviour
 			if (m_PlayerNode == node)
 				continue;
 			
-			PlayerInfo photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
 			if (photonPlayer == null)
 				continue;
 			
@@ -427,9 +427,9 @@ public class PlayerManager : MonoBehaviour
 	/// Copies each other player's network respawn slot into its node. pPlayer itself keeps its
 	/// current value.
 	/// </summary>
-	public void AssignRespawns(PlayerInfo pPlayer) {
+	public void AssignRespawns(PhotonPlayer pPlayer) {
 		foreach (int a in mUserList.Keys) {
-			PlayerInfo photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
 			if (photonPlayer == null)
 				continue;
 
@@ -445,7 +445,7 @@ public class PlayerManager : MonoBehaviour
 
 	public void ResetAllScores() {
 		foreach (int a in mUserList.Keys) {
-			PlayerInfo photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
 			if (photonPlayer == null)
 				continue;
 
@@ -457,7 +457,7 @@ public class PlayerManager : MonoBehaviour
 		if (m_PlayerNode == null)
 			return;
 		
-		PlayerInfo pLocalPlayer = FindNetworkPlayer (m_PlayerNode.actorNr);
+		PhotonPlayer pLocalPlayer = FindNetworkPlayer (m_PlayerNode.actorNr);
 		if (pLocalPlayer == null)
 			return;
 			
@@ -466,7 +466,7 @@ public class PlayerManager : MonoBehaviour
 				continue;
 
 			if (mUserList[a] != null) {
-				PlayerInfo photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+				PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
 				if (photonPlayer == null)
 					continue;
 
@@ -547,7 +547,7 @@ public class PlayerManager : MonoBehaviour
 		int ncnt = 0;
 		
 		foreach (int a in mUserList.Keys) {
-			PlayerInfo photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
 			if (photonPlayer == null)
 				continue;
 			
@@ -567,7 +567,7 @@ public class PlayerManager : MonoBehaviour
 	}
 
 	public bool IsLocalHighScore() {
-		PlayerInfo photonPlayer = inst.GetLocalPlayer ();
+		PhotonPlayer photonPlayer = inst.GetLocalPlayer ();
 		
 		if (photonPlayer == null)
 			return false;
@@ -589,7 +589,7 @@ public class PlayerManager : MonoBehaviour
 		int ncnt = 0;
 
 		foreach (int a in mUserList.Keys) {
-			PlayerInfo photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
 			if (photonPlayer == null)
 				continue;
 
@@ -611,7 +611,7 @@ public class PlayerManager : MonoBehaviour
 	}
 	
 	public int GetLocalState() {
-		PlayerInfo photonPlayer = inst.GetLocalPlayer ();
+		PhotonPlayer photonPlayer = inst.GetLocalPlayer ();
 		
 		if (photonPlayer == null)
 			return 0;
@@ -634,7 +634,7 @@ public class PlayerManager : MonoBehaviour
 		if (m_PlayerNode == null)
 			return true;
 
-		if (mUserList.Count <= NetworkClient.room.MaxPlayers)
+		if (mUserList.Count <= PhotonNetwork.room.MaxPlayers)
 			return false;
 		
 		int actorID = m_PlayerNode.actorID;
@@ -665,7 +665,7 @@ public class PlayerManager : MonoBehaviour
 			if (!mUserList.ContainsKey(a))
 				continue;
 
-			PlayerInfo photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
 			
 			if (photonPlayer != null) {
 				PunTeams.Team team = TeamResolver.GetTeam(photonPlayer);
@@ -722,11 +722,11 @@ public class PlayerManager : MonoBehaviour
 		if (pLocalNode == null)
 			return;
 		
-		PlayerInfo pLocalPlayer = FindNetworkPlayer (pLocalNode.actorNr);
+		PhotonPlayer pLocalPlayer = FindNetworkPlayer (pLocalNode.actorNr);
 		if (pLocalPlayer == null)
 			return;
 		
-		PlayerInfo item_photonPlayer = FindNetworkPlayer (item.actorNr);
+		PhotonPlayer item_photonPlayer = FindNetworkPlayer (item.actorNr);
 		if (item_photonPlayer == null)
 			return;
 		
@@ -754,7 +754,7 @@ public class PlayerManager : MonoBehaviour
 		if (pLocalNode == null)
 			return;
 		
-		PlayerInfo pLocalPlayer = FindNetworkPlayer (pLocalNode.actorNr);
+		PhotonPlayer pLocalPlayer = FindNetworkPlayer (pLocalNode.actorNr);
 		if (pLocalPlayer == null)
 			return;
 		
@@ -766,7 +766,7 @@ public class PlayerManager : MonoBehaviour
 			if (node.m_bHelp)
 				continue;
 
-			PlayerInfo item_photonPlayer = FindNetworkPlayer (node.actorNr);
+			PhotonPlayer item_photonPlayer = FindNetworkPlayer (node.actorNr);
 			if (item_photonPlayer == null)
 				continue;
 
@@ -800,7 +800,7 @@ public class PlayerManager : MonoBehaviour
 			return nRank;
 		
 		// pLocalPlayer is not null-checked before the score is read.
-		PlayerInfo pLocalPlayer = FindNetworkPlayer (pLocalNode.actorNr);
+		PhotonPlayer pLocalPlayer = FindNetworkPlayer (pLocalNode.actorNr);
 		
 		int local_score = ItemUtil.GetScore (pLocalPlayer);
 		
@@ -808,7 +808,7 @@ public class PlayerManager : MonoBehaviour
 			if (pLocalNode == mUserList[a])
 				continue;
 
-			PlayerInfo photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
 			if (photonPlayer == null)
 				continue;
 			
@@ -823,18 +823,18 @@ public class PlayerManager : MonoBehaviour
 	}
 
 	public void SwapLocalTeam() {
-		switch (TeamResolver.GetTeam(NetworkClient.player)) {
+		switch (TeamResolver.GetTeam(PhotonNetwork.player)) {
 			case PunTeams.Team.blue:
-				TeamResolver.SetTeam(NetworkClient.player, PunTeams.Team.red);
+				TeamResolver.SetTeam(PhotonNetwork.player, PunTeams.Team.red);
 				break;
 			case PunTeams.Team.red:
-				TeamResolver.SetTeam(NetworkClient.player, PunTeams.Team.blue);
+				TeamResolver.SetTeam(PhotonNetwork.player, PunTeams.Team.blue);
 				break;
 		}
 	}
 	
 	public void ClearLocalTeam() {
-		TeamResolver.SetTeam(NetworkClient.player, PunTeams.Team.none);
+		TeamResolver.SetTeam(PhotonNetwork.player, PunTeams.Team.none);
 	}
 	
 	public void SetRespawnByIndex(int uid, int respawn) {
@@ -1000,7 +1000,7 @@ public class PlayerManager : MonoBehaviour
 	}
 	
 	public void AwardTeamPoint(int pIndex) {
-		PlayerInfo photonPlayer = FindNetworkPlayer(pIndex);
+		PhotonPlayer photonPlayer = FindNetworkPlayer(pIndex);
 		if (photonPlayer == null)
 			return;
 		
@@ -1036,8 +1036,8 @@ public class PlayerManager : MonoBehaviour
 				continue;
 
 			if (bCheckTeam) {
-				PlayerInfo pLocalPlayer = FindNetworkPlayer (pMyself.actorNr);
-				PlayerInfo photonPlayer = FindNetworkPlayer(node.actorNr);
+				PhotonPlayer pLocalPlayer = FindNetworkPlayer (pMyself.actorNr);
+				PhotonPlayer photonPlayer = FindNetworkPlayer(node.actorNr);
 				
 				// When bCheckTeam is set, players on the same team are skipped, so only opponents
 				// are returned.
@@ -1055,7 +1055,7 @@ public class PlayerManager : MonoBehaviour
 	}
 
 	public bool IsBlueTeamActor(int actorID) {
-		PlayerInfo photonPlayer = FindNetworkPlayer(actorID);
+		PhotonPlayer photonPlayer = FindNetworkPlayer(actorID);
 		if (photonPlayer == null)
 			return false;
 		
@@ -1106,11 +1106,11 @@ public class PlayerManager : MonoBehaviour
 	/// </summary>
 	public bool CanDamageBetween(int uid, int pTarget) {
 
-		PlayerInfo pLocalPlayer = FindNetworkPlayer (uid);
+		PhotonPlayer pLocalPlayer = FindNetworkPlayer (uid);
 		if (pLocalPlayer == null)
 			return true;
 		
-		PlayerInfo photonPlayer = FindNetworkPlayer(pTarget);
+		PhotonPlayer photonPlayer = FindNetworkPlayer(pTarget);
 		if (photonPlayer == null)
 			return true;
 
@@ -1305,11 +1305,11 @@ public class PlayerManager : MonoBehaviour
 	}
 	
 	public PunTeams.Team GetTeamOfActor(int uid) {
-		return TeamResolver.GetTeam (PlayerInfo.Find (uid));
+		return TeamResolver.GetTeam (PhotonPlayer.Find (uid));
 	}
 	
-	public PlayerInfo FindNetworkPlayer(int actorID) {
-		return PlayerInfo.Find (actorID);
+	public PhotonPlayer FindNetworkPlayer(int actorID) {
+		return PhotonPlayer.Find (actorID);
 	}
 
 	public void SetShowTeams(bool pSet) {
@@ -1374,7 +1374,7 @@ public class PlayerManager : MonoBehaviour
 			bool master_btn = false;
 			bool readystate = false;
 			
-			PlayerInfo c = FindNetworkPlayer(node.actorNr);
+			PhotonPlayer c = FindNetworkPlayer(node.actorNr);
 			if (c != null) {
 				node.score 		= ItemUtil.GetScore(c);
 				node.killcount 	= ItemUtil.GetKillCount(c);
@@ -1497,7 +1497,7 @@ public class PlayerManager : MonoBehaviour
 			bool master_btn = false;
 			bool readystate = false;
 			
-			PlayerInfo c = FindNetworkPlayer(item.actorNr);
+			PhotonPlayer c = FindNetworkPlayer(item.actorNr);
 			if (c != null) {
 				item.score		= ItemUtil.GetScore(c);
 				item.killcount 	= ItemUtil.GetKillCount(c);
@@ -1578,7 +1578,7 @@ public class PlayerManager : MonoBehaviour
 			bool master_btn = false;
 			bool readystate = false;
 
-			PlayerInfo c = FindNetworkPlayer(item.actorNr);
+			PhotonPlayer c = FindNetworkPlayer(item.actorNr);
 			if (c != null) {
 				item.score		= ItemUtil.GetScore(c);
 				item.killcount 	= ItemUtil.GetKillCount(c);
@@ -1620,7 +1620,7 @@ public class PlayerManager : MonoBehaviour
 			DrawImageRect(new Rect(celarea_m.x, celarea_m.y, celarea_m.width, 2f), new Color(1f, 1f, 1f, 0.9f));
 			if (GUI.Button(celarea_m, "Continue", GameHolder.inst.GetSkin().GetStyle("Text16"))) {
 				inst.ClearRoomState ();
-				NetworkClient.LeaveRoom ();
+				PhotonNetwork.LeaveRoom ();
 			}
 		}
 
@@ -1700,7 +1700,7 @@ public class PlayerManager : MonoBehaviour
 				DrawImageRect(deco, new Color(0f, 0f, 0f, 0.3f));
 			}
 
-			PlayerInfo c = FindNetworkPlayer(item.actorNr);
+			PhotonPlayer c = FindNetworkPlayer(item.actorNr);
 			if (c != null) {
 				item.score		= ItemUtil.GetScore(c);
 				item.killcount 	= ItemUtil.GetKillCount(c);
@@ -1768,7 +1768,7 @@ public class PlayerManager : MonoBehaviour
 				DrawImageRect(deco, new Color(0f, 0f, 0f, 0.3f));
 			}
 
-			PlayerInfo c = FindNetworkPlayer(item.actorNr);
+			PhotonPlayer c = FindNetworkPlayer(item.actorNr);
 			if (c != null) {
 				item.score		= ItemUtil.GetScore(c);
 				item.killcount 	= ItemUtil.GetKillCount(c);
@@ -1860,7 +1860,7 @@ public class PlayerManager : MonoBehaviour
 				DrawImageRect(deco, new Color(0f, 0f, 0f, 0.3f));
 			}
 
-			PlayerInfo c = FindNetworkPlayer(item.actorNr);
+			PhotonPlayer c = FindNetworkPlayer(item.actorNr);
 			if (c != null) {
 				item.score		= ItemUtil.GetScore(c);
 				item.killcount 	= ItemUtil.GetKillCount(c);
@@ -1927,7 +1927,7 @@ public class PlayerManager : MonoBehaviour
 				DrawImageRect(deco, new Color(0f, 0f, 0f, 0.3f));
 			}
 
-			PlayerInfo c = FindNetworkPlayer(item.actorNr);
+			PhotonPlayer c = FindNetworkPlayer(item.actorNr);
 			if (c != null) {
 				item.score		= ItemUtil.GetScore(c);
 				item.killcount 	= ItemUtil.GetKillCount(c);
@@ -1979,11 +1979,11 @@ public class PlayerManager : MonoBehaviour
 	/// Nothing is drawn outside a room.
 	/// </summary>
 	public void OnGUI() {
-		if (!NetworkClient.inRoom)
+		if (!PhotonNetwork.inRoom)
 			return;
 
 		if (ShowScores) {
-			GUILayout.Label("Your Score: " + ItemUtil.GetScore(NetworkClient.player));
+			GUILayout.Label("Your Score: " + ItemUtil.GetScore(PhotonNetwork.player));
 		}
 
 		DrawScoreboard();

@@ -735,7 +735,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					SpawnBloodFx (pHurtPlayer);
 				}
 
-				PlayerInfo pUser = PlayerManager.inst.FindNetworkPlayer(pPlayer.actorNr);
+				PhotonPlayer pUser = PlayerManager.inst.FindNetworkPlayer(pPlayer.actorNr);
 				if(pUser != null && pPlayer.photonView.isMine)
 				{
                     int addPoint = (int)(fPower * 0.1f);

@@ -590,7 +590,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					{
 						// Prefers the network nickname of the view's owner over the node's own
 						// player name when one is found.
-						PlayerInfo p = PlayerInfo.Find( pv.ownerId );
+						PhotonPlayer p = PhotonPlayer.Find( pv.ownerId );
 						if( p!=null )
 						{
 							pendingAnimation = p.NickName;

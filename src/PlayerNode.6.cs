@@ -702,7 +702,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
         statsByName.Clear();
         GameState.Instance.SetLocalPlayer( this );
-        PlayerInfo pPlayer = PlayerManager.inst.FindNetworkPlayer( photonView.ownerId );
+        PhotonPlayer pPlayer = PlayerManager.inst.FindNetworkPlayer( photonView.ownerId );
         Debug.Log( "SetUser = " + pPlayer );
         // Registration with PlayerManager is skipped if no network player matches the photon
         // owner. actorID then keeps its previous value.

@@ -53,7 +53,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
         // Looks up the player who owns this photon view. The node is registered under that ID only
         // when the player is found.
-        PlayerInfo player = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
+        PhotonPlayer player = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
         Debug.Log("SetEnermy = " + player);
         if (player != null)
         {

@@ -148,7 +148,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				if( temp != null )
 					tempPlayerID = temp.viewID;
 				photonView.RPC ("OnDeathRPC", PhotonTargets.Others, photonView.viewID, tempPlayerID, nKillCount, (int)daType);
-				PlayerInfo info = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
+				PhotonPlayer info = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
 				if( info != null ){					
 					ItemUtil.AddScore( info, 1 );
 				}
@@ -301,9 +301,9 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		m_idxClass = idxClass;		
 		gearManager = gameObject.GetComponent<GearManager> ();
 		if (gearManager != null) {
-			PlayerInfo info = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
+			PhotonPlayer info = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
 			if( info != null ){
-				// The loadout is equipped only when the owner's PlayerInfo is found. Otherwise the
+				// The loadout is equipped only when the owner's PhotonPlayer is found. Otherwise the
 				// class is stored but no gear changes.
 				gearManager.EquipClassLoadout (m_idxClass, ItemUtil.GetSelectedItem( info ), ItemUtil.GetGrenade( info ) );		
 				gearManager.SetActiveGear (0);			

@@ -117,7 +117,7 @@ public class RoomManager : Photon.MonoBehaviour
 		
 		PlayerManager.inst.SetRoomState(1);
 
-		NetworkClient.Instantiate("soldier_1", Vector3.zero, Quaternion.identity, 0);
+		PhotonNetwork.Instantiate("soldier_1", Vector3.zero, Quaternion.identity, 0);
 		PlayerNode pUserNode = PlayerManager.inst.GetLocalNode();
 		if (pUserNode != null)
 		{
@@ -160,7 +160,7 @@ public class RoomManager : Photon.MonoBehaviour
 	
 	public bool IsRoomOpen()
 	{
-		return NetworkClient.room.IsOpen;
+		return PhotonNetwork.room.IsOpen;
 	}
 	
 	/// <summary>
@@ -186,13 +186,13 @@ public class RoomManager : Photon.MonoBehaviour
 		if (m_matching < MATCHTYPE.READY) return;
 		if (m_matching == MATCHTYPE.START) return;
 		if (m_isMatching) return;
-		if (NetworkClient.room == null) return;
+		if (PhotonNetwork.room == null) return;
 
-		if (NetworkClient.room.CustomProperties.ContainsKey("RoomState"))
+		if (PhotonNetwork.room.CustomProperties.ContainsKey("RoomState"))
 		{
 			// Throws if the property does not parse as an int. A value of 2 or more means the room
 			// has started.
-			int roomState = int.Parse(NetworkClient.room.customProperties["RoomState"].ToString());
+			int roomState = int.Parse(PhotonNetwork.room.customProperties["RoomState"].ToString());
 		    if (roomState >= 2)
 		    {
 				m_matching = MATCHTYPE.START;
@@ -246,7 +246,7 @@ public class RoomManager : Photon.MonoBehaviour
 		MatchSession.inst.SetPhase(2);
 
 		PlayerManager.inst.ClearRoomState();
-		NetworkClient.Disconnect();
+		PhotonNetwork.Disconnect();
 	}
 
 	public void StartMap()
@@ -354,9 +354,9 @@ public class RoomManager : Photon.MonoBehaviour
 			
 			// A guest takes the host's map from the room property "MapType". The value must parse
 			// as an int in 0..3, or it throws or breaks indexing.
-			if (NetworkClient.room != null && NetworkClient.room.CustomProperties.ContainsKey("MapType"))
+			if (PhotonNetwork.room != null && PhotonNetwork.room.CustomProperties.ContainsKey("MapType"))
 			{
-				int roomState = int.Parse(NetworkClient.room.customProperties["MapType"].ToString());
+				int roomState = int.Parse(PhotonNetwork.room.customProperties["MapType"].ToString());
 				m_idxRoom = roomState;
 			}
 		}
@@ -387,9 +387,9 @@ public class RoomManager : Photon.MonoBehaviour
 
 		// The map is read again just before starting, in case the host changed it after this guest
 		// joined.
-		if (NetworkClient.room != null && NetworkClient.room.CustomProperties.ContainsKey("MapType"))
+		if (PhotonNetwork.room != null && PhotonNetwork.room.CustomProperties.ContainsKey("MapType"))
 		{
-			int roomState = int.Parse(NetworkClient.room.customProperties["MapType"].ToString());
+			int roomState = int.Parse(PhotonNetwork.room.customProperties["MapType"].ToString());
 			m_idxRoom = roomState;
 		}
 		
@@ -477,7 +477,7 @@ public class RoomManager : Photon.MonoBehaviour
 		DrawRect(rcWeaponSlot, new Color(0f, 0f, 0f, 0.3f));
 		DrawRect(rcWeaponSlot2, new Color(0f, 0f, 0f, 0.3f));
 		
-		PlayerInfo pUser = PlayerManager.inst.GetLocalPlayer();
+		PhotonPlayer pUser = PlayerManager.inst.GetLocalPlayer();
 		if (pUser != null)
 		{
 			GUI.color = new Color(1f, 1f, 1f, 0.7f);

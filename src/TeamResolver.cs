@@ -6,13 +6,13 @@ using ExitGames.Client.Photon;
 /// </summary>
 public static class TeamResolver
 {
-	public static PunTeams.Team GetTeam(PlayerInfo player)
+	public static PunTeams.Team GetTeam(PhotonPlayer player)
 	{
 		object team = player.CustomProperties[PunTeams.TeamPlayerProp];
 		return team == null ? PunTeams.Team.none : (PunTeams.Team)(byte)team;
 	}
 
-	public static void SetTeam(PlayerInfo player, PunTeams.Team team)
+	public static void SetTeam(PhotonPlayer player, PunTeams.Team team)
 	{
 		player.SetCustomProperties(new Hashtable { { PunTeams.TeamPlayerProp, (byte)team } });
 	}

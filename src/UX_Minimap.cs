@@ -151,7 +151,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 
 	private void CreatePlayerInfo()
 	{
-		PlayerInfo temPlayer = PlayerManager.inst.GetLocalPlayer ();
+		PhotonPlayer temPlayer = PlayerManager.inst.GetLocalPlayer ();
 		if (temPlayer == null) 
 		{
 			return;

@@ -493,7 +493,7 @@ public class UX_Player : Photon.MonoBehaviour
 		MatchSession.inst.SetPhase(1);
 		GameState.Instance.SetState(GameState.GAMESTATE.LOBBY);
 		PlayerManager.inst.ClearRoomState();
-		NetworkClient.LeaveRoom();
+		PhotonNetwork.LeaveRoom();
 		MatchSession.inst.SetLeaveCount(MatchSession.inst.GetLeaveCount() + 1);
 		if (MatchSession.inst.GetLeaveCount() >= 2)
 		{

@@ -113,7 +113,7 @@ public class UX_Result : MonoBehaviour {
     // UpdatePlayerInfo
     void UpdatePlayerInfo( ) {        
         // 먼저 플레이어를 가지고온다.
-        PlayerInfo player = PlayerManager.inst.GetLocalPlayer();
+        PhotonPlayer player = PlayerManager.inst.GetLocalPlayer();
         if ( player == null ) {
             return;
         }
@@ -386,7 +386,7 @@ public class UX_Result : MonoBehaviour {
         GUI.color = Color.white;
         GUI.Label( m_mainRTPos, resultInfo, GameHolder.inst.GetResManager().GetStyle("Text64") );
 
-        PlayerInfo player = PlayerManager.inst.GetLocalPlayer();
+        PhotonPlayer player = PlayerManager.inst.GetLocalPlayer();
         if ( player != null ) {
             bool bSurvivalUser = false;
             if( m_resultType == RESULTTYPE.WIN && TeamResolver.GetTeam(player)==PunTeams.Team.red ) {

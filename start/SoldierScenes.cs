@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Registers the soldier prefab that NetworkClient.Instantiate("soldier_1", ...) loads, and the effect,
+// Registers the soldier prefab that PhotonNetwork.Instantiate("soldier_1", ...) loads, and the effect,
 // sound and cover-marker prefabs the soldier's code loads (Unity's part: objects and their components and
 // the public fields the code expects; blank art). The weapon models and the video boards are the Lobby's.
 public static class SoldierScenes

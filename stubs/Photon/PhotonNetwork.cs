@@ -6,7 +6,7 @@ using ExitGames.Client.Photon;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public class PhotonNetwork
+public static class PhotonNetwork
 {
 	/// <summary>The current connection. The stand-in keeps it swappable so a test can drive a second client in one process.</summary>
 	public static NetworkingPeer networkingPeer = new NetworkingPeer();

@@ -41,20 +41,20 @@ public class PhotonTests : IDisposable
 	{
 		RoomOptions options = new RoomOptions();
 		options.MaxPlayers = 2;
-		NetworkClient.CreateRoom("war", options, null);
-		Until(() => NetworkClient.inRoom);
-		As(b, () => NetworkClient.JoinRoom("war"));
+		PhotonNetwork.CreateRoom("war", options, null);
+		Until(() => PhotonNetwork.inRoom);
+		As(b, () => PhotonNetwork.JoinRoom("war"));
 		Until(() => b.CurrentRoom != null && a.Players.Count == 2);
 	}
 
 	[Fact]
 	public void PlayerPropertiesSetOnOneAreReadOnTheOther()
 	{
-		ItemUtil.SetScore(NetworkClient.player, 5);
+		ItemUtil.SetScore(PhotonNetwork.player, 5);
 		BothIn();
-		TeamResolver.SetTeam(NetworkClient.player, PunTeams.Team.red);
-		ItemUtil.AddPoint(NetworkClient.player, 2);
-		ItemUtil.SetStage(NetworkClient.player, 3);
+		TeamResolver.SetTeam(PhotonNetwork.player, PunTeams.Team.red);
+		ItemUtil.AddPoint(PhotonNetwork.player, 2);
+		ItemUtil.SetStage(PhotonNetwork.player, 3);
 
 		PhotonPlayer seen = null;
 		As(b, () => seen = PhotonPlayer.Find(a.LocalPlayer.ID));
@@ -81,7 +81,7 @@ public class PhotonTests : IDisposable
 		SceneManager.Register("Title", () => new GameObject("title"));
 		server.Stop();
 		NetworkClient.RestartTitle("0.9");
-		Assert.False(NetworkClient.connected);
+		Assert.False(PhotonNetwork.connected);
 		Until(() => Listener.Heard.Contains("OnFailedToConnectToPhoton"));
 		Assert.Equal("Title", SceneManager.GetActiveScene().name);
 	}

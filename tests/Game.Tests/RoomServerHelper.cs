@@ -27,7 +27,7 @@ public static class RoomServerHelper
 
 	public static void Connect(NetworkingPeer p)
 	{
-		As(p, () => Assert.True(NetworkClient.ConnectUsingSettings("0.9")));
+		As(p, () => Assert.True(PhotonNetwork.ConnectUsingSettings("0.9")));
 		Until(() => p.State == ClientState.ConnectedToMaster);
 	}
 

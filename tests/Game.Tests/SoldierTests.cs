@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static RoomServerHelper;
 
-// The soldier in a match: the local soldier is spawned as the Room does (NetworkClient.Instantiate of the
+// The soldier in a match: the local soldier is spawned as the Room does (PhotonNetwork.Instantiate of the
 // prefab the start registers) in a level that LevelManager sets up; a second client `b` in the same room
 // brings the enemy soldier, whose remote copy on this client is what the local soldier fights.
 public class SoldierTests : IDisposable
@@ -35,14 +35,14 @@ public class SoldierTests : IDisposable
 		Connect(b);
 		RoomOptions options = new RoomOptions();
 		options.MaxPlayers = 2;
-		NetworkClient.CreateRoom("war", options, null);
-		Until(() => NetworkClient.inRoom);
-		As(b, () => NetworkClient.JoinRoom("war"));
+		PhotonNetwork.CreateRoom("war", options, null);
+		Until(() => PhotonNetwork.inRoom);
+		As(b, () => PhotonNetwork.JoinRoom("war"));
 		Until(() => a.Players.Count == 2);
-		TeamResolver.SetTeam(NetworkClient.player, PunTeams.Team.blue);
-		ItemUtil.SetEquipItem(NetworkClient.player, 1);		// M1 Garand
-		ItemUtil.SetShopItem(NetworkClient.player, 2);		// StG 44
-		As(b, () => TeamResolver.SetTeam(NetworkClient.player, PunTeams.Team.red));
+		TeamResolver.SetTeam(PhotonNetwork.player, PunTeams.Team.blue);
+		ItemUtil.SetEquipItem(PhotonNetwork.player, 1);		// M1 Garand
+		ItemUtil.SetShopItem(PhotonNetwork.player, 2);		// StG 44
+		As(b, () => TeamResolver.SetTeam(PhotonNetwork.player, PunTeams.Team.red));
 
 		// The Room scene as the start registers it; its RoomManager spawns this client's soldier.
 		MatchScenes.Register();
@@ -53,7 +53,7 @@ public class SoldierTests : IDisposable
 		me.GetComponent<SoldierGraphs>().enabled = false;	// the tests aim for the aim graph (AimAt)
 
 		GameObject theirs = null;
-		As(b, () => theirs = NetworkClient.Instantiate("soldier_1", Vector3.zero, Quaternion.identity, 0));
+		As(b, () => theirs = PhotonNetwork.Instantiate("soldier_1", Vector3.zero, Quaternion.identity, 0));
 		theirs.SetActive(false);
 		int id = theirs.GetComponent<PhotonView>().viewID;
 		Until(() => a.Views.ContainsKey(id) && b.Views.ContainsKey(me.photonView.viewID));
@@ -252,7 +252,7 @@ public class SoldierTests : IDisposable
 		Assert.Equal(UX_Player.GAMEBUTTON.FIRE, me.GetComponent<UX_Player>().GetActiveButton());	// auto-fire
 		me.Shoot(true);
 		Assert.Equal(100f - gun.FireInterval, enemy.m_fHP, 3);
-		Assert.Equal((int)(gun.FireInterval * 0.1f), ItemUtil.GetScore(NetworkClient.player));
+		Assert.Equal((int)(gun.FireInterval * 0.1f), ItemUtil.GetScore(PhotonNetwork.player));
 
 		AimAt(null, 0f);
 		Assert.NotEqual(UX_Player.GAMEBUTTON.FIRE, me.GetComponent<UX_Player>().GetActiveButton());
