@@ -60,7 +60,7 @@ public class CameraManager : MonoBehaviour
 		m_bBroken = false;
 		m_transAdventure = null;
 		m_fAdventureTime = 0.0f;
-		AAAAAAAAAAAAAAAAAAAnb( false );
+		SetGrayScaleEnabled( false );
 	}
 
 	// The scope view stays steady: shakes are not applied while aiming.
@@ -102,7 +102,7 @@ public class CameraManager : MonoBehaviour
 	}
 
 	// PlayerNode.SetCameraEnabled: on at death and on the result screen, off at respawn.
-	public void AAAAAAAAAAAAAAAAAAAnb( bool enabled )
+	public void SetGrayScaleEnabled( bool enabled )
 	{
 		if( enabled && m_cfpGrayScale == null )
 			m_cfpGrayScale = gameObject.AddComponent<CameraFilterPack_Color_GrayScale>();
@@ -111,14 +111,14 @@ public class CameraManager : MonoBehaviour
 	}
 
 	// PlayerNode.SetCameraLock: the view keeps its rotation while locked.
-	public void AAAAAAAAAAAAAAna( bool locked )
+	public void SetCameraLock( bool locked )
 	{
 		m_bCameraLock = locked;
 		m_qLockRotation = transform.rotation;
 	}
 
 	// Die turns it on with the strength of the kill, RespawnPlayer turns it off.
-	public void AAAAAAAAAAAAAAAAAAAAoh( bool enable, BROKENTYPE type )
+	public void SetBroken( bool enable, BROKENTYPE type )
 	{
 		m_bBroken = enable;
 		m_eBroken = type;

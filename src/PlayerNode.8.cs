@@ -137,7 +137,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 					shaketype = CameraManager.BROKENTYPE.HIGH;
 					break;
 				}
-				cameraManager.AAAAAAAAAAAAAAAAAAAAoh(true, shaketype);
+				cameraManager.SetBroken(true, shaketype);
 			}
 			// Only the owning client broadcasts, and only to Others, so the receivers never send
 			// it again. An attacker without a PhotonView is sent as -1, which receivers drop

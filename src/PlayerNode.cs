@@ -389,7 +389,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	{
 		if( cameraManager != null )
 		{
-			cameraManager.AAAAAAAAAAAAAAAAAAAnb(enabled);
+			cameraManager.SetGrayScaleEnabled(enabled);
 		}
 	}
 			
@@ -397,7 +397,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	{
 		if( cameraManager != null )
 		{
-			cameraManager.AAAAAAAAAAAAAAna(locked);
+			cameraManager.SetCameraLock(locked);
 		}
 	}
 
@@ -414,7 +414,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			if( cameraManager != null )
 			{
-				cameraManager.AAAAAAAAAAAAAAAAAAAAoh(false, CameraManager.BROKENTYPE.MEDIUM);
+				cameraManager.SetBroken(false, CameraManager.BROKENTYPE.MEDIUM);
 			}
 
 			UnityEngine.Camera.main.fieldOfView = 50f;
