@@ -99,16 +99,16 @@ public partial class LobbyManager : MonoBehaviour
         public Texture2D            icon;
     }
 
-    private string AAAAAAAAAAAAAAqt;
-    private Texture2D AAAAAAAAAAAAAAAAAAAAApy;
-    private int AAAAAAAAAAAAAAAAqq;
-    private int AAAAAAAAAAAAAAAAAAAArd;
-    private bool AAAAAAAAAAAAAAAAAAAgb;
-    private int AAAAAAAAAAAAAAAcp;
-    private int AAAAAAAAAAAAAAAAAch;
-    private float AAAAAAAAAAAAAAAcq;
-    private Vector2 AAAAAAAAAAAAAAAcr;
-    private Vector2 AAAAAAAAAAAAAAAAcv;
+    private string purchaseFailedDetail;
+    private Texture2D purchaseFailedIcon;
+    private int countryId;
+    private int selectedMapIndex;
+    private bool connectFailed;
+    private int selectedRow;
+    private int scrollVelocity;
+    private float inertiaStartTime;
+    private Vector2 listWindowSize;
+    private Vector2 listWindowPosition;
 
     #endregion
 
@@ -120,8 +120,8 @@ public partial class LobbyManager : MonoBehaviour
     public void ShowPurchaseFailed()
     {
         ShowPopup(POPUPTYPE.OK, "In-app purchase Failed");
-        AAAAAAAAAAAAAAqt = "Please try again later";
-        AAAAAAAAAAAAAAAAAAAAApy = m_imgList[14];
+        purchaseFailedDetail = "Please try again later";
+        purchaseFailedIcon = m_imgList[14];
     }
 
     // 네트워크 그룹에 정보 셋팅
@@ -155,7 +155,7 @@ public partial class LobbyManager : MonoBehaviour
         ItemUtil.SetScore(PhotonNetwork.player, 0);
         ItemUtil.SetAssist(PhotonNetwork.player, 0);
 
-        ItemUtil.SetCountry(PhotonNetwork.player, AAAAAAAAAAAAAAAAqq);
+        ItemUtil.SetCountry(PhotonNetwork.player, countryId);
 
         ItemUtil.SetTitleItem(PhotonNetwork.player, UserData.Instance.ReturnCurrentUsedTitle());
     }
@@ -195,7 +195,7 @@ public partial class LobbyManager : MonoBehaviour
     public void OnCreatedRoom()
     {
         Debug.Log("OnCreatedRoom");
-        switch(AAAAAAAAAAAAAAAAAAAArd)
+        switch(selectedMapIndex)
         {
             case 0:
                 SceneNameGame = "WorldWar_01";
@@ -221,7 +221,7 @@ public partial class LobbyManager : MonoBehaviour
     // called when the connection to the photon master got established but failed afterwards.
     public void OnFailedToConnectToPhoton(object parameters)
     {
-        AAAAAAAAAAAAAAAAAAAgb = true;
+        connectFailed = true;
         Debug.Log("OnFailedToConnectToPhoton. StatusCode: " + parameters + " ServerAddress: " + PhotonNetwork.ServerAddress);
     }
     
@@ -262,25 +262,25 @@ public partial class LobbyManager : MonoBehaviour
         if (Input.touchCount != 1)
         {
             // -1 means no row is waiting to be selected.
-            AAAAAAAAAAAAAAAcp = -1;
-            if (AAAAAAAAAAAAAAAAAch != 0)
+            selectedRow = -1;
+            if (scrollVelocity != 0)
             {
                 // Compute how far along the inertia has progressed, as a proportional of max inertia
-                float t = (Time.time - AAAAAAAAAAAAAAAcq) / inertiaDuration;
+                float t = (Time.time - inertiaStartTime) / inertiaDuration;
 
                 // If we've gone too far past the background limits, reverse direction of speed
-                if (scrollPosition.y <= 0 || scrollPosition.y >= numRows * rowSize.y - AAAAAAAAAAAAAAAcr.y)
-                    AAAAAAAAAAAAAAAAAch = -AAAAAAAAAAAAAAAAAch;
+                if (scrollPosition.y <= 0 || scrollPosition.y >= numRows * rowSize.y - listWindowSize.y)
+                    scrollVelocity = -scrollVelocity;
 
                 // Lerp interpolates between 2 values, used here to make speed less as the removeal becomes more recent
-                float easedSpeed = Mathf.Lerp(AAAAAAAAAAAAAAAAAch, 0, t);
+                float easedSpeed = Mathf.Lerp(scrollVelocity, 0, t);
                 // The speed falls linearly with t, e.g. a flick of 800 at t = 0.5 moves 400 per
                 // second, and at t = 1 it stops.
                 scrollPosition.y += easedSpeed * Time.deltaTime;
 
                 // cancel inertial movement at end
                 if (t >= 1.0f)
-                    AAAAAAAAAAAAAAAAAch = 0;
+                    scrollVelocity = 0;
             }
         }
         else
@@ -290,19 +290,19 @@ public partial class LobbyManager : MonoBehaviour
             if (touch.phase == TouchPhase.Began && touchInWindow)
             {
                 // handle initial start only
-                AAAAAAAAAAAAAAAcp = CalculateRowFromTouchPosition(touch.position);
+                selectedRow = CalculateRowFromTouchPosition(touch.position);
                 // A new touch stops any running inertia.
-                AAAAAAAAAAAAAAAAAch = 0;
+                scrollVelocity = 0;
             }
             else if (touch.phase == TouchPhase.Canceled || !touchInWindow)
             {
                 // touch is no longer on display area, cancel any inertial panning
-                AAAAAAAAAAAAAAAcp = -1;
+                selectedRow = -1;
             }
             else if (touch.phase == TouchPhase.Moved && touchInWindow)
             {
                 // Any movement cancels the pending tap, so a drag never selects a row.
-                AAAAAAAAAAAAAAAcp = -1;
+                selectedRow = -1;
                 // handle manual touch movement
                 scrollPosition.y += touch.deltaPosition.y;
             }
@@ -310,17 +310,17 @@ public partial class LobbyManager : MonoBehaviour
             {
                 // Only a touch that began in the window and ended without moving still holds a
                 // row, and that counts as a selection.
-                if (AAAAAAAAAAAAAAAcp > -1 && touchInWindow)
-                    Debug.Log("Player selected row " + AAAAAAAAAAAAAAAcp);
+                if (selectedRow > -1 && touchInWindow)
+                    Debug.Log("Player selected row " + selectedRow);
                 else
                 {
                     // handle touch release
                     if (Mathf.Abs(touch.deltaPosition.y) >= 10)
-                        AAAAAAAAAAAAAAAAAch = (int)(touch.deltaPosition.y / touch.deltaTime);
+                        scrollVelocity = (int)(touch.deltaPosition.y / touch.deltaTime);
                     // The flick speed is pixels per second, e.g. 20 px in a 0.02 s frame gives
                     // 1000. A last-frame move under 10 px keeps the earlier speed, but the inertia
                     // clock restarts either way.
-                    AAAAAAAAAAAAAAAcq = Time.time;
+                    inertiaStartTime = Time.time;
                 }
             }
         }
@@ -357,7 +357,7 @@ public partial class LobbyManager : MonoBehaviour
     {
         // The y is flipped to a top-left origin to match the window rect.
         Vector2 correctedPoint = new Vector2(point.x, Screen.height - point.y);
-        Rect correctRect = new Rect(AAAAAAAAAAAAAAAAcv.x, AAAAAAAAAAAAAAAAcv.y, AAAAAAAAAAAAAAAcr.x, AAAAAAAAAAAAAAAcr.y);
+        Rect correctRect = new Rect(listWindowPosition.x, listWindowPosition.y, listWindowSize.x, listWindowSize.y);
         return correctRect.Contains(correctedPoint);
     }
 }
