@@ -28,7 +28,7 @@ public class AILook : MonoBehaviour
 			// A dot above 0.9 means the target is within about 26 degrees of forward.
 			if ( dot > 0.9f )
 			{
-				if(weapon)weapon.AAAAAAAAAAAAAAAh(weaponIndex);
+				if(weapon)weapon.LaunchWeapon(weaponIndex);
 			}
 			
 			// The target is dropped 3 seconds after it was picked, which forces a fresh nearest
