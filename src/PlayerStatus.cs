@@ -20,11 +20,11 @@ public class PlayerStatus : MonoBehaviour
         diffuseShader = Resources.Load("Shaders/3DText") as Shader;
         // This must run before SetHealthRatio, which dereferences hpStatus and relies on
         // statusValue being set here.
-        CreateHpStuats();
+        CreateHpStatus();
 
     }
 
-    private void CreateHpStuats()
+    private void CreateHpStatus()
     {
         //block
         hpStatusBG = CreateFont(transform.position + new Vector3(0f, 2f, 0f), Color.black);
@@ -95,8 +95,7 @@ public class PlayerStatus : MonoBehaviour
     /// </summary>
     public void SetHealthRatio(float value)
     {
-        float tmp = value;
-        float len = statusValue*tmp;
+        float len = statusValue*value;
         hpStatus.transform.localScale = new Vector3(len , hpStatus.transform.localScale.y, hpStatus.transform.localScale.z);
         // Shifting by half the missing width keeps one end of the fill where it is at full health.
         hpStatus.transform.localPosition = new Vector3(-((statusValue - len) / 2),hpStatus.transform.localPosition.y, hpStatus.transform.localPosition.z);
