@@ -17,17 +17,16 @@ public class BloodNode : MonoBehaviour
 	private void Update()
 	{
 		this.mScaleFactor += Time.deltaTime * 0.15f;
-		Vector3 a = this.mBaseScale * this.mScaleFactor;
-		base.transform.localScale = a;
+		base.transform.localScale = this.mBaseScale * this.mScaleFactor;
 		this.mLiveTime -= Time.deltaTime;
 		// Alpha is remaining life over 8, so the default 5 seconds starts at 0.625 opacity.
-		float num = this.mLiveTime / 8f;
-		if (num <= 0f)
+		float alpha = this.mLiveTime / 8f;
+		if (alpha <= 0f)
 		{
-			num = 0f;
+			alpha = 0f;
 			// Destroy waits until frame end, so the zero alpha below still gets set.
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
-		base.GetComponent<Renderer>().material.SetVector("_Color", new Vector4(0.7f, 0f, 0f, num));
+		base.GetComponent<Renderer>().material.SetVector("_Color", new Vector4(0.7f, 0f, 0f, alpha));
 	}
 }
