@@ -11,12 +11,10 @@ public class CoverFX : MonoBehaviour {
 	private CoverNode m_Cover;
 
 	void Start () {
-		GameObject objtmp = Resources.Load( "Models/FX/prefFXCover" ) as GameObject;
-		m_objFXCover = Instantiate( objtmp, Vector3.zero, Quaternion.identity ) as GameObject;
+		m_objFXCover = Instantiate( Resources.Load( "Models/FX/prefFXCover" ) as GameObject, Vector3.zero, Quaternion.identity );
 		m_objFXCover.transform.localScale = new Vector3( 0.6f, 0.8f, 1f );
 
-		GameObject objtmp2 = Resources.Load( "Models/FX/prefEndPoint" ) as GameObject;
-		m_objFXPoint = Instantiate( objtmp2, Vector3.zero, Quaternion.identity ) as GameObject;
+		m_objFXPoint = Instantiate( Resources.Load( "Models/FX/prefEndPoint" ) as GameObject, Vector3.zero, Quaternion.identity );
 	}
 	
 	/// <summary>
