@@ -40,7 +40,7 @@ public class AILook : MonoBehaviour
 		}
 		else
 		{
-			float fs = int.MaxValue;
+			float nearestDistance = int.MaxValue;
 			for(int i=0;i<TargetTag.Length;i++)
 			{
 				if(GameObject.FindGameObjectsWithTag(TargetTag[i]).Length>0)
@@ -48,10 +48,10 @@ public class AILook : MonoBehaviour
 					GameObject[] gos = GameObject.FindGameObjectsWithTag(TargetTag[i]);
 					for(int j=0;j<gos.Length;j++)
 					{
-						float f = Vector3.Distance(gos[j].transform.position,transform.position);
-						if(fs>f)
+						float distance = Vector3.Distance(gos[j].transform.position,transform.position);
+						if(nearestDistance>distance)
 						{
-							fs = f;
+							nearestDistance = distance;
 							target = gos[j];
 							// The weapon is re-rolled each time a closer candidate is found.
 							if(weapon )weaponIndex = Random.Range(0 ,weapon.WeaponLists.Length);

@@ -81,9 +81,9 @@ public class SwitchEquipment : MonoBehaviour {
 		}
 		foreach(Transform child in root)
 		{
-			var re = FindBone(boneName, child);
-			if(re!=null){
-				return re;
+			var found = FindBone(boneName, child);
+			if(found!=null){
+				return found;
 			}
 		}
 		return null;
