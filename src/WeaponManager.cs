@@ -113,10 +113,10 @@ public class WeaponManager : MonoBehaviour {
 	/// <summary>
 	/// Indexes outside 0 to 21 load the M1 Garand prefab, the same as index 0.
 	/// </summary>
-	string GetWeaponModelString(int MakeIndex)
+	string GetWeaponModelString(int weaponIndex)
 	{
 		string model_str = "Models/Gear/";
-		switch(MakeIndex)
+		switch(weaponIndex)
 		{
 		case 0:
 			model_str += "prefM1Garand";
@@ -220,9 +220,9 @@ public class WeaponManager : MonoBehaviour {
 		{
 			return;
 		}
-		Renderer[] o = _weapon_model[weaponIndex].GetComponentsInChildren<Renderer>();
+		Renderer[] renderers = _weapon_model[weaponIndex].GetComponentsInChildren<Renderer>();
 		
-		foreach(Renderer renderer in o)
+		foreach(Renderer renderer in renderers)
 		{
 			renderer.enabled = visible;
 		}
@@ -321,16 +321,14 @@ public class WeaponManager : MonoBehaviour {
 		
 		string model_str = GetWeaponModelString(weaponIndex);
 		
-		GameObject o = Instantiate(Resources.Load(model_str)) as GameObject;
-		_weapon = o;
+		_weapon = Instantiate(Resources.Load(model_str)) as GameObject;
 
 		Debug.Log ("MakeWeapon = " + _weapon.name);
 	}
 
 	void SetTransform(GameObject weapon, int slotIndex, int weaponIndex)
 	{
-		Transform PARENT = _equip_node.GetBone(slotIndex);
-		weapon.transform.parent = PARENT;
+		weapon.transform.parent = _equip_node.GetBone(slotIndex);
 
 		if(slotIndex != 1)//primary
 		{
@@ -358,8 +356,7 @@ public class WeaponManager : MonoBehaviour {
 	void SetTransformBySniper(GameObject weapon, int slotIndex, int weaponIndex)
 	{
 		Debug.Log("UpdateTransformBySniper = " + slotIndex);
-		Transform PARENT = _equip_node.GetBone(slotIndex);
-		weapon.transform.parent = PARENT;
+		weapon.transform.parent = _equip_node.GetBone(slotIndex);
 
 		if(slotIndex != 1)//primary
 		{

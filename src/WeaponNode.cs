@@ -89,10 +89,10 @@ public class WeaponNode : MonoBehaviour {
 		}
 	}
 	
-	string GetWeaponModelString(int MakeIndex)
+	string GetWeaponModelString(int weaponIndex)
 	{
 		string model_str = "Models/Gear/";
-		switch(MakeIndex)
+		switch(weaponIndex)
 		{
 		case 0:
 			model_str += "prefM1Garand";
@@ -196,9 +196,9 @@ public class WeaponNode : MonoBehaviour {
 		{
 			return;
 		}
-		Renderer[] o = _weapon_model[weaponIndex].GetComponentsInChildren<Renderer>();
+		Renderer[] renderers = _weapon_model[weaponIndex].GetComponentsInChildren<Renderer>();
 		
-		foreach(Renderer renderer in o)
+		foreach(Renderer renderer in renderers)
 		{
 			renderer.enabled = visible;
 			// Every renderer touched here, hidden or shown, is moved to the "UI" layer, so it is
@@ -288,16 +288,14 @@ public class WeaponNode : MonoBehaviour {
 		
 		// Unlike the pooled models, this copy is not moved to the UI layer here and gets its
 		// parent only in SetTransformBySniper.
-		GameObject o = Instantiate(Resources.Load(model_str)) as GameObject;
-		_weapon = o;
+		_weapon = Instantiate(Resources.Load(model_str)) as GameObject;
 		
 		Debug.Log ("MakeWeapon = " + _weapon.name);
 	}
 	
 	void SetTransform(GameObject weapon, int slotIndex, int weaponIndex)
 	{
-		Transform PARENT = m_EquipNode.GetBone(slotIndex);
-		weapon.transform.parent = PARENT;
+		weapon.transform.parent = m_EquipNode.GetBone(slotIndex);
 
 		if(slotIndex != 1)//primary
 		{
@@ -324,8 +322,7 @@ public class WeaponNode : MonoBehaviour {
 	void SetTransformBySniper(GameObject weapon, int slotIndex, int weaponIndex)
 	{
 		Debug.Log("UpdateTransformBySniper = " + slotIndex);
-		Transform PARENT = m_EquipNode.GetBone(slotIndex);
-		weapon.transform.parent = PARENT;
+		weapon.transform.parent = m_EquipNode.GetBone(slotIndex);
 
 		if(slotIndex != 1)//primary
 		{
