@@ -118,70 +118,70 @@ public class WeaponManager : MonoBehaviour {
 		string model_str = "Models/Gear/";
 		switch(weaponIndex)
 		{
-		case 0:
+		case (int)GearManager.GEARMODEL.M1GARAND:
 			model_str += "prefM1Garand";
 			break;
-		case 1:
+		case (int)GearManager.GEARMODEL.STG44:
 			model_str += "prefSTG44";
 			break;	
-		case 2:
+		case (int)GearManager.GEARMODEL.M1CARBINE:
 			model_str += "prefM1carbine";
 			break;
-		case 3:
+		case (int)GearManager.GEARMODEL.FG42:
 			model_str += "prefFG42";
 			break;	
-		case 4:
+		case (int)GearManager.GEARMODEL.BAR:
 			model_str += "prefBAR";
 			break;
-		case 5:
+		case (int)GearManager.GEARMODEL.SVT40:
 			model_str += "prefSVT40";
 			break;	
-		case 6:
+		case (int)GearManager.GEARMODEL.G43:
 			model_str += "prefG43";
 			break;
-		case 7:
+		case (int)GearManager.GEARMODEL.GREASEGUN:
 			model_str += "prefGreasegun";
 			break;	
-		case 8:
+		case (int)GearManager.GEARMODEL.PPSH41:
 			model_str += "prefPPSH41";
 			break;
-		case 9:
+		case (int)GearManager.GEARMODEL.TYPE100:
 			model_str += "prefType100";
 			break;	
-		case 10:
+		case (int)GearManager.GEARMODEL.THOMPSON:
 			model_str += "prefThompson";
 			break;
-		case 11:
+		case (int)GearManager.GEARMODEL.MP40:
 			model_str += "prefMP40";
 			break;	
-		case 12:
+		case (int)GearManager.GEARMODEL.STEN:
 			model_str += "prefSten";
 			break;
-		case 13:
+		case (int)GearManager.GEARMODEL.DP28:
 			model_str += "prefDP28";
 			break;	
-		case 14:
+		case (int)GearManager.GEARMODEL.CAL30:
 			model_str += "pref30Cal";
 			break;
-		case 15:
+		case (int)GearManager.GEARMODEL.BREN:
 			model_str += "prefBren";
 			break;	
-		case 16:
+		case (int)GearManager.GEARMODEL.MG42:
 			model_str += "prefMG42";
 			break;
-		case 17:
+		case (int)GearManager.GEARMODEL.SHOTGUN:
 			model_str += "prefShotgun";
 			break;	
-		case 18:
+		case (int)GearManager.GEARMODEL.MOSINNAGANT:
 			model_str += "prefMosinNagant";
 			break;
-		case 19:
+		case (int)GearManager.GEARMODEL.SPRINGFIELD:
 			model_str += "prefSpringfield";
 			break;	
-		case 20:
+		case (int)GearManager.GEARMODEL.KAR98K:
 			model_str += "pref98KScope";
 			break;
-		case 21:
+		case (int)GearManager.GEARMODEL.TYPE38:
 			model_str += "prefType38";
 			break;	
 		default:
@@ -339,7 +339,7 @@ public class WeaponManager : MonoBehaviour {
 		{
 			// Offsets are local to the bone. The Thompson sits 0.2 further along x (-0.458 against
 			// -0.658) and uses the same rotation.
-			if(weaponIndex == 10)//thompson
+			if(weaponIndex == (int)GearManager.GEARMODEL.THOMPSON)//thompson
 			{
 				weapon.transform.localPosition = new Vector3(-0.458f, -0.203f, -0.335f);
 				weapon.transform.localEulerAngles = new Vector3(-61.343f, 0.239f, 161.245f);
@@ -360,7 +360,7 @@ public class WeaponManager : MonoBehaviour {
 
 		if(slotIndex != 1)//primary
 		{
-			if(weaponIndex == 0)//m1garand
+			if(weaponIndex == (int)GearManager.GEARMODEL.M1GARAND)//m1garand
 			{
 				weapon.transform.localPosition = new Vector3(-0.029f, -0.017f, 0.012f);
 			}
