@@ -76,7 +76,7 @@ public class GearManager : MonoBehaviour
     bool m_flagAimMove = false;
     float m_valueAimMove = 0.0f;
 
-    bool m_flagThrustMode = true;
+    bool m_flagAmmoRequired = true;
 
 
     // Start is called before the first frame update
@@ -122,7 +122,7 @@ public class GearManager : MonoBehaviour
     /// </summary>
     public void SetAmmoRequired(bool flag)
     {
-        m_flagThrustMode = flag;
+        m_flagAmmoRequired = flag;
     }
 
     /// <summary>
@@ -151,44 +151,44 @@ public class GearManager : MonoBehaviour
     {
         Debug.Log("AddWeapon = " + idxGear);
 
-        WeaponSlot temp = new WeaponSlot();
+        WeaponSlot slot = new WeaponSlot();
 
-        temp.Type = eType;
-        temp.ModelId = idxGear;
-        temp.IsReady = true;
-        temp.IsPendingDelay = true;
-        temp.IsReloading = false;
-        temp.IsMuzzleFlashing = false;
-        temp.AmmoInMagazine = maxBullet;
-        temp.MagazineSize = maxBullet;
+        slot.Type = eType;
+        slot.ModelId = idxGear;
+        slot.IsReady = true;
+        slot.IsPendingDelay = true;
+        slot.IsReloading = false;
+        slot.IsMuzzleFlashing = false;
+        slot.AmmoInMagazine = maxBullet;
+        slot.MagazineSize = maxBullet;
         // hasBullet is the total carried including the first magazine. With 90 total and a 30
         // round magazine the reserve is 60. It goes negative if the total is less than the
         // magazine size.
-        temp.AmmoReserve = hasBullet - maxBullet;
+        slot.AmmoReserve = hasBullet - maxBullet;
         // The stored interval is 80 percent of the given value, so 0.5 becomes 0.4.
-        temp.FireInterval = fireInterval * 0.8f;
-        temp.BaseAccuracy = accuracy;
-        temp.CurrentAccuracy = accuracy;
-        temp.Range = range;
-        temp.ReloadTimer = 0f;
+        slot.FireInterval = fireInterval * 0.8f;
+        slot.BaseAccuracy = accuracy;
+        slot.CurrentAccuracy = accuracy;
+        slot.Range = range;
+        slot.ReloadTimer = 0f;
         // The delay is given in milliseconds and stored in seconds, so 1500 becomes 1.5.
-        temp.ReloadDelay = reloadDelay * 0.001f;
-        temp.Damage = damage;
-        temp.MuzzleFlashTimer = 0.0f;
-        temp.IsBurstReady = true;
-        temp.BurstId = -2;
-        temp.BurstCount = 0;
-        temp.BurstDamage = 0.0f;
+        slot.ReloadDelay = reloadDelay * 0.001f;
+        slot.Damage = damage;
+        slot.MuzzleFlashTimer = 0.0f;
+        slot.IsBurstReady = true;
+        slot.BurstId = -2;
+        slot.BurstCount = 0;
+        slot.BurstDamage = 0.0f;
 
-        string modelPath = GetModelPath(temp.ModelId);
-        temp.Instance = Instantiate(Resources.Load(modelPath)) as GameObject;
+        string modelPath = GetModelPath(slot.ModelId);
+        slot.Instance = Instantiate(Resources.Load(modelPath)) as GameObject;
 
         // The count is read before Add, so it is the new slot's index. The first weapon goes to
         // bone 0 and the second to bone 1.
-        UpdateTransform(m_listGear.Count, temp);
-        m_listGear.Add(temp);
+        UpdateTransform(m_listGear.Count, slot);
+        m_listGear.Add(slot);
 
-        return temp;
+        return slot;
     }
 
     /// <summary>
@@ -227,32 +227,32 @@ public class GearManager : MonoBehaviour
         GEARTYPE eType = GEARTYPE.RIFLE;
         switch (gear.Rarity)
         {
-            case 1:
+            case (int)GEARTYPE.SMG:
                 {
                     eType = GEARTYPE.SMG;
-                    float reloadAuto = gear.Attack;
+                    float accuracy = gear.Attack;
                     // Engineers get 5 extra base accuracy on SMGs, and Recon gets the same on
                     // snipers.
                     if (m_idxClass == PlayerNode.CLASSTYPE.ENGINEER)
                     {
-                        reloadAuto += 5.0f;
+                        accuracy += 5.0f;
                     }
-                    AddWeapon(eType, gear.Id, gear.Range, gear.Weight, gear.Power, reloadAuto, gear.Durability, 0.0f, gear.Speed);
+                    AddWeapon(eType, gear.Id, gear.Range, gear.Weight, gear.Power, accuracy, gear.Durability, 0.0f, gear.Speed);
                 }
                 break;
-            case 2:
+            case (int)GEARTYPE.SHOTGUN:
                 eType = GEARTYPE.SHOTGUN;
                 AddWeapon(eType, gear.Id, gear.Range, gear.Weight, gear.Power, gear.Attack, gear.Durability, 0.5f, gear.Speed);
                 break;
-            case 3:
+            case (int)GEARTYPE.SNIPER:
                 eType = GEARTYPE.SNIPER;
                 {
-                    float reloadAuto = gear.Attack;
+                    float accuracy = gear.Attack;
                     if (m_idxClass == PlayerNode.CLASSTYPE.RECON)
                     {
-                        reloadAuto += 5.0f;
+                        accuracy += 5.0f;
                     }
-                    AddWeapon(eType, gear.Id, gear.Range, gear.Weight, gear.Power, reloadAuto, gear.Durability, 0.5f, gear.Speed);
+                    AddWeapon(eType, gear.Id, gear.Range, gear.Weight, gear.Power, accuracy, gear.Durability, 0.5f, gear.Speed);
                 }
                 break;
             default:
@@ -558,7 +558,7 @@ public class GearManager : MonoBehaviour
     {
         if (m_idxUseGear >= m_listGear.Count)
             return false;
-        if(m_flagThrustMode)
+        if(m_flagAmmoRequired)
         {
             if (m_listGear[m_idxUseGear].AmmoInMagazine <= 0)
             {
@@ -575,7 +575,7 @@ public class GearManager : MonoBehaviour
     {
         if (m_idxUseGear >= m_listGear.Count)
             return false;
-        if(m_flagThrustMode)
+        if(m_flagAmmoRequired)
         {
             if (m_listGear[m_idxUseGear].AmmoInMagazine <= 0 &&
                 m_listGear[m_idxUseGear].AmmoReserve <= 0)
