@@ -537,7 +537,7 @@ public class GearManager : MonoBehaviour
     /// <summary>
     /// Switches the active weapon to the other of the first two slots.
     /// </summary>
-    public void SetReloading()
+    public void SwitchActiveGear()
     {
         int idx = m_idxUseGear;
         if (idx == 1)

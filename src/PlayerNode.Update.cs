@@ -34,13 +34,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
                 {
                     if (gearManager != null)
                     {
-                        gearManager.SetReloading();
+                        gearManager.SwitchActiveGear();
                     }
                     if (isInCover)
                     {
                         animator.speed = 2.0f;
                     }
-                    // SetReloading is called just before this check, so Reload runs only if the
+                    // SwitchActiveGear is called just before this check, so Reload runs only if the
                     // gear manager reports reloading afterwards.
                     if (gearManager != null && gearManager.IsReloading())
                     {
