@@ -405,15 +405,15 @@ public class PlayerManager : MonoBehaviour
 	/// Swaps gear for every remote red player. The local node is skipped.
 	/// </summary>
 	void SwitchRedTeamGear() {
-		foreach (int a in mUserList.Keys) {
-			PlayerNode node = mUserList [a];
+		foreach (int userId in mUserList.Keys) {
+			PlayerNode node = mUserList [userId];
 			if (node == null)
 				continue;
 
 			if (m_PlayerNode == node)
 				continue;
 			
-			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[userId].actorNr);
 			if (photonPlayer == null)
 				continue;
 			
@@ -428,8 +428,8 @@ public class PlayerManager : MonoBehaviour
 	/// current value.
 	/// </summary>
 	public void AssignRespawns(PhotonPlayer pPlayer) {
-		foreach (int a in mUserList.Keys) {
-			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+		foreach (int userId in mUserList.Keys) {
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[userId].actorNr);
 			if (photonPlayer == null)
 				continue;
 
@@ -437,15 +437,15 @@ public class PlayerManager : MonoBehaviour
 				continue;
 
 			int respawn = ItemUtil.GetRespawn (photonPlayer);
-			mUserList [a].respawn = respawn;
+			mUserList [userId].respawn = respawn;
 
-			Debug.Log ("nRespawn = "+a+"/"+respawn);
+			Debug.Log ("nRespawn = "+userId+"/"+respawn);
 		}
 	}
 
 	public void ResetAllScores() {
-		foreach (int a in mUserList.Keys) {
-			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+		foreach (int userId in mUserList.Keys) {
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[userId].actorNr);
 			if (photonPlayer == null)
 				continue;
 
@@ -461,16 +461,16 @@ public class PlayerManager : MonoBehaviour
 		if (pLocalPlayer == null)
 			return;
 			
-		foreach (int a in mUserList.Keys) {
-			if (m_PlayerNode == mUserList[a])
+		foreach (int userId in mUserList.Keys) {
+			if (m_PlayerNode == mUserList[userId])
 				continue;
 
-			if (mUserList[a] != null) {
-				PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+			if (mUserList[userId] != null) {
+				PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[userId].actorNr);
 				if (photonPlayer == null)
 					continue;
 
-				mUserList[a].SetStatusFlag(TeamResolver.GetTeam (pLocalPlayer) == TeamResolver.GetTeam (photonPlayer) ? true : false);
+				mUserList[userId].SetStatusFlag(TeamResolver.GetTeam (pLocalPlayer) == TeamResolver.GetTeam (photonPlayer) ? true : false);
 			}
 		}
 	}
@@ -484,12 +484,12 @@ public class PlayerManager : MonoBehaviour
 		if (mUserList.Count > 8) {
 			int actorID = m_PlayerNode.actorID;
 			bool bMatch = true;
-			foreach(int a in mUserList.Keys){
-				if (m_PlayerNode == mUserList[a])
+			foreach(int userId in mUserList.Keys){
+				if (m_PlayerNode == mUserList[userId])
 					continue;
 
-				if (mUserList[a] != null) {
-					if ( actorID < mUserList[a].actorID) {
+				if (mUserList[userId] != null) {
+					if ( actorID < mUserList[userId].actorID) {
 						bMatch = false;
 					}
 				}
@@ -546,8 +546,8 @@ public class PlayerManager : MonoBehaviour
 	public bool AllPlayersHighScore() {
 		int ncnt = 0;
 		
-		foreach (int a in mUserList.Keys) {
-			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+		foreach (int userId in mUserList.Keys) {
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[userId].actorNr);
 			if (photonPlayer == null)
 				continue;
 			
@@ -588,14 +588,14 @@ public class PlayerManager : MonoBehaviour
 	public int GetMatchState() {
 		int ncnt = 0;
 
-		foreach (int a in mUserList.Keys) {
-			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+		foreach (int userId in mUserList.Keys) {
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[userId].actorNr);
 			if (photonPlayer == null)
 				continue;
 
-			int grade = ItemUtil.GetState (photonPlayer);
+			int state = ItemUtil.GetState (photonPlayer);
 
-			if (grade >= 3) {
+			if (state >= 3) {
 				ncnt++;
 			}
 		}
@@ -616,8 +616,8 @@ public class PlayerManager : MonoBehaviour
 		if (photonPlayer == null)
 			return 0;
 
-		int nGrade = ItemUtil.GetState (photonPlayer);
-		if (nGrade >= 3) {
+		int nState = ItemUtil.GetState (photonPlayer);
+		if (nState >= 3) {
 			return 1;
 		}
 
@@ -638,10 +638,10 @@ public class PlayerManager : MonoBehaviour
 			return false;
 		
 		int actorID = m_PlayerNode.actorID;
-		foreach(int a in mUserList.Keys){
+		foreach(int userId in mUserList.Keys){
 			// This loop includes the local node itself, which is harmless because its id never
 			// exceeds itself.
-			if (mUserList[a].actorID > actorID) {
+			if (mUserList[userId].actorID > actorID) {
 				return false;
 			}
 		}
@@ -661,11 +661,11 @@ public class PlayerManager : MonoBehaviour
 		
 		// The loop walks over a copy of the keys because entries whose network player can no
 		// longer be found are removed from mUserList inside it.
-		foreach (int a in new List<int>(mUserList.Keys)) {
-			if (!mUserList.ContainsKey(a))
+		foreach (int userId in new List<int>(mUserList.Keys)) {
+			if (!mUserList.ContainsKey(userId))
 				continue;
 
-			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[userId].actorNr);
 			
 			if (photonPlayer != null) {
 				PunTeams.Team team = TeamResolver.GetTeam(photonPlayer);
@@ -674,21 +674,21 @@ public class PlayerManager : MonoBehaviour
 				// flag set below.
 				switch (team) {
 					case PunTeams.Team.red:
-						mListRed.Add (mUserList[a]);
+						mListRed.Add (mUserList[userId]);
 						break;
 						
 					case PunTeams.Team.blue:
-						mListBlue.Add (mUserList[a]);
+						mListBlue.Add (mUserList[userId]);
 						break;
 				}
 				
 				if (m_PhotonPlayer != null) {
 					// The status flag is true when this player is on the local player's team. The
 					// local player compares equal to itself, so it always gets true.
-					mUserList [a].SetStatusFlag (TeamResolver.GetTeam (m_PhotonPlayer) == team ? true : false);
+					mUserList [userId].SetStatusFlag (TeamResolver.GetTeam (m_PhotonPlayer) == team ? true : false);
 				}
 			} else {
-				mUserList.Remove(a);
+				mUserList.Remove(userId);
 			}
 		}
 	}
@@ -733,14 +733,14 @@ public class PlayerManager : MonoBehaviour
 		if (TeamResolver.GetTeam (pLocalPlayer) == TeamResolver.GetTeam (item_photonPlayer))
 		{
 			GameObject bubble = Resources.Load("Models/FX/prefRadarPoint") as GameObject;
-			GameObject go = (GameObject)Instantiate(bubble, item.GetPosition(), Quaternion.identity);
+			GameObject go = Instantiate(bubble, item.GetPosition(), Quaternion.identity);
 			if (go != null)
 			{
 				go.transform.parent = item.GetTransform();
 				// The point is placed at a fixed offset below the parent node.
 				go.transform.localPosition = new Vector3(0.0f, -529.0f, 0.0f);
 				
-				PositionNode point = go.AddComponent<PositionNode>();
+				go.AddComponent<PositionNode>();
 			}
 		}
 	}
@@ -758,8 +758,8 @@ public class PlayerManager : MonoBehaviour
 		if (pLocalPlayer == null)
 			return;
 		
-		foreach (int a in mUserList.Keys) {
-			PlayerNode node = mUserList[a];
+		foreach (int userId in mUserList.Keys) {
+			PlayerNode node = mUserList[userId];
 			if (pLocalNode == node)
 				continue;
 
@@ -773,13 +773,13 @@ public class PlayerManager : MonoBehaviour
 			if (TeamResolver.GetTeam (pLocalPlayer) == TeamResolver.GetTeam (item_photonPlayer))
 			{
 				GameObject bubble = Resources.Load("Models/FX/prefRadarPoint") as GameObject;
-				GameObject go = (GameObject)Instantiate(bubble, node.GetPosition(), Quaternion.identity);
+				GameObject go = Instantiate(bubble, node.GetPosition(), Quaternion.identity);
 				if (go != null)
 				{
 					go.transform.parent = node.GetTransform();
 					go.transform.localPosition = new Vector3(0.0f, -529.0f, 0.0f);
 					
-					PositionNode point = go.AddComponent<PositionNode>();
+					go.AddComponent<PositionNode>();
 				}
 				node.m_bHelp = true;
 			}
@@ -804,11 +804,11 @@ public class PlayerManager : MonoBehaviour
 		
 		int local_score = ItemUtil.GetScore (pLocalPlayer);
 		
-		foreach (int a in mUserList.Keys) {
-			if (pLocalNode == mUserList[a])
+		foreach (int userId in mUserList.Keys) {
+			if (pLocalNode == mUserList[userId])
 				continue;
 
-			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[a].actorNr);
+			PhotonPlayer photonPlayer = FindNetworkPlayer(mUserList[userId].actorNr);
 			if (photonPlayer == null)
 				continue;
 			
@@ -894,11 +894,11 @@ public class PlayerManager : MonoBehaviour
 	public int FindFreeRespawnIndex(int pUserID) {
 		Dictionary<int, PlayerNode> respawn_users = new Dictionary<int, PlayerNode>();
 		
-		foreach (int a in mUserList.Keys) {
-			if (pUserID == a)
+		foreach (int userId in mUserList.Keys) {
+			if (pUserID == userId)
 				continue;
 			
-			PlayerNode user = mUserList[a];
+			PlayerNode user = mUserList[userId];
 			if (user == null)
 				continue;
 			
@@ -927,14 +927,14 @@ public class PlayerManager : MonoBehaviour
 	/// only logged.
 	/// </summary>
 	public Vector3 GetSpawnPosition(int pRespawn, bool pMaster) {
-		bool info = true;
+		bool isTeamSpawn = true;
 		
 		switch (pRespawn) {
 		case 1:
 		case 3:
 		case 5:
 		case 7:
-			info = false;
+			isTeamSpawn = false;
 			break;
 		}
 		
@@ -954,9 +954,9 @@ public class PlayerManager : MonoBehaviour
 			break;
 		}
 		
-		Debug.Log ("GetPositionByIndex 0 = "+info+"/"+pos+"/"+pMaster);
+		Debug.Log ("GetPositionByIndex 0 = "+isTeamSpawn+"/"+pos+"/"+pMaster);
 		
-		return info ? LevelManager.inst.GetTeamSpawnPoint(pos) : LevelManager.inst.GetSecondarySpawnPoint(pos);
+		return isTeamSpawn ? LevelManager.inst.GetTeamSpawnPoint(pos) : LevelManager.inst.GetSecondarySpawnPoint(pos);
 	}
 	
 	public int GetPlayerCount() {
@@ -987,8 +987,8 @@ public class PlayerManager : MonoBehaviour
 
 	public int CountAlivePlayers() {
 		int nSuv = 0;
-		foreach (int a in mUserList.Keys) {
-			PlayerNode node = mUserList[a];
+		foreach (int userId in mUserList.Keys) {
+			PlayerNode node = mUserList[userId];
 			if (node == null)
 				continue;
 			if (!node.IsDead()) {
@@ -1023,12 +1023,12 @@ public class PlayerManager : MonoBehaviour
 			bCheckTeam = false;
 		}
 
-		foreach (int a in mUserList.Keys) {
+		foreach (int userId in mUserList.Keys) {
 			// Only nodes named "soldier_1" or "prefSoldier_ru" are considered.
-			if (mUserList[a].name != "soldier_1" && mUserList[a].name != "prefSoldier_ru")
+			if (mUserList[userId].name != "soldier_1" && mUserList[userId].name != "prefSoldier_ru")
 				continue;
 
-			PlayerNode node = mUserList[a];
+			PlayerNode node = mUserList[userId];
 			if (node == pMyself)
 				continue;
 			
@@ -1147,8 +1147,8 @@ public class PlayerManager : MonoBehaviour
 			if (item.IsDead())
 				continue;
 			
-			Vector3 ti = item.GetPosition ();
-			float dis = (new Vector3(pos.x, 0f, pos.z) - new Vector3(ti.x, 0f, ti.z)).magnitude;
+			Vector3 itemPos = item.GetPosition ();
+			float dis = (new Vector3(pos.x, 0f, pos.z) - new Vector3(itemPos.x, 0f, itemPos.z)).magnitude;
 			float limit = pRatio * 4.891f;
 
 			if (dis < limit) {
@@ -1164,8 +1164,8 @@ public class PlayerManager : MonoBehaviour
 			if (item.IsDead())
 				continue;
 			
-			Vector3 ti = item.GetPosition ();
-			float dis = (new Vector3(pos.x, 0f, pos.z) - new Vector3(ti.x, 0f, ti.z)).magnitude;
+			Vector3 itemPos = item.GetPosition ();
+			float dis = (new Vector3(pos.x, 0f, pos.z) - new Vector3(itemPos.x, 0f, itemPos.z)).magnitude;
 			float limit = pRatio * 4.891f;
 			
 			if (dis < limit) {
@@ -1238,18 +1238,18 @@ public class PlayerManager : MonoBehaviour
 			if (mListProcess [index].body != null) {
 				Transform glove = node.FSM_Gun.transform;
 				Vector3 EjectionPoint = glove.position;
-				Vector3 RotationAxis = node.GetHitPoint() - EjectionPoint;
-				RotationAxis = RotationAxis.normalized;
+				Vector3 throwDir = node.GetHitPoint() - EjectionPoint;
+				throwDir = throwDir.normalized;
 				
-				float another_scale = 20f;
+				float throwScale = 20f;
 				
 				if (up == true)
-					another_scale = 40f;
+					throwScale = 40f;
 
 				// The final force is direction × scale × 40. A unit aim vector gives a force
 				// magnitude of 800 for type 1 (20 × 40) and 1600 otherwise (40 × 40).
-				RotationAxis = RotationAxis * another_scale;
-				mListProcess [index].body.GetComponent<Rigidbody> ().AddForce (RotationAxis * 40f);
+				throwDir = throwDir * throwScale;
+				mListProcess [index].body.GetComponent<Rigidbody> ().AddForce (throwDir * 40f);
 			} else {
 				// The effect failed to spawn: with no body to blow up, the grenade is dropped.
 				mListProcess.RemoveAt(index);
@@ -1266,16 +1266,16 @@ public class PlayerManager : MonoBehaviour
 			PhotonView tview = PhotonView.Find(mListProcess[index].viewId);
 			if (tview != null) {
 
-				PlayerNode targetnode = tview.gameObject.GetComponent<PlayerNode>();
+				PlayerNode thrower = tview.gameObject.GetComponent<PlayerNode>();
 
 				// Only registered nodes whose object is named "soldier_1" can take blast damage.
 				// The thrower, dead players and anyone 7 units or more from the body are skipped.
-				foreach (int a in mUserList.Keys) {
-					if (mUserList[a].name != "soldier_1")
+				foreach (int userId in mUserList.Keys) {
+					if (mUserList[userId].name != "soldier_1")
 						continue;
 
-					PlayerNode item = mUserList[a];
-					if (item == targetnode)
+					PlayerNode item = mUserList[userId];
+					if (item == thrower)
 						continue;
 					
 					if (item.IsDead())
@@ -1287,8 +1287,8 @@ public class PlayerManager : MonoBehaviour
 						// Damage is credited to the thrower's node. If the thrower's view has no
 						// PlayerNode, nobody is damaged, but the explosion effects and sound still
 						// play.
-						if (targetnode != null)
-							item.TakeDamage (mListProcess [index].damage, targetnode, PlayerNode.DAMAGETYPE.GRENADE);
+						if (thrower != null)
+							item.TakeDamage (mListProcess [index].damage, thrower, PlayerNode.DAMAGETYPE.GRENADE);
 					}
 				}
 
