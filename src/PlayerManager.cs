@@ -1670,7 +1670,7 @@ public class PlayerManager : MonoBehaviour
 		GUI.color = new Color(1f, 1f, 1f, 0.9f);
 		GUI.Label(new Rect(celarea_s.x, celarea_s.y-celarea_s.height, celarea_s.width, celarea_s.height), "Blue Team", GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
 
-		Rect celareanick_s = new Rect(celarea_s.x+celarea_s.width*0.5f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
+		Rect celareascore_s = new Rect(celarea_s.x+celarea_s.width*0.5f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 		Rect celareakill_s = new Rect(celarea_s.x+celarea_s.width*0.62f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 		Rect celaredeath_s = new Rect(celarea_s.x+celarea_s.width*0.72f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 
@@ -1690,7 +1690,7 @@ public class PlayerManager : MonoBehaviour
 			Rect countryarea = new Rect(deco.x+deco.height, deco.y+deco.height*0.2f, deco.width*0.08f, deco.height*0.6f);
 			Rect nickname = new Rect(avater.x+deco.width*0.17f, deco.y, fcelh*10f, deco.height);
 
-			Rect celareanick = new Rect(celareanick_s.x, deco.y, fcelh*5, deco.height);
+			Rect celareascore = new Rect(celareascore_s.x, deco.y, fcelh*5, deco.height);
 			Rect celareakill = new Rect(celareakill_s.x, deco.y, fcelh*5, deco.height);
 			Rect celaredeath = new Rect(celaredeath_s.x, deco.y, fcelh*5, deco.height);
 
@@ -1723,7 +1723,7 @@ public class PlayerManager : MonoBehaviour
 			}
 
 			GUI.Label(nickname, item.GetPlayerName (), GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
-			GUI.Label(celareanick, item.score.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+			GUI.Label(celareascore, item.score.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 			GUI.Label(celareakill, item.killcount.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 			GUI.Label(celaredeath, item.deathcount.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 		}
@@ -1740,7 +1740,7 @@ public class PlayerManager : MonoBehaviour
 
 		DrawImageRect(new Rect(celarea_s.x, celarea_s.y - 3, celarea_s.width, 2f), new Color(1f, 1f, 1f, 0.9f));
 
-		celareanick_s = new Rect(celarea_s.x+celarea_s.width*0.5f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
+		celareascore_s = new Rect(celarea_s.x+celarea_s.width*0.5f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 		celareakill_s = new Rect(celarea_s.x+celarea_s.width*0.62f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 		celaredeath_s = new Rect(celarea_s.x+celarea_s.width*0.72f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 
@@ -1758,7 +1758,7 @@ public class PlayerManager : MonoBehaviour
 			Rect countryarea = new Rect(deco.x+deco.height, deco.y+deco.height*0.2f, deco.width*0.08f, deco.height*0.6f);
 			Rect nickname = new Rect(avater.x+deco.width*0.17f, deco.y, fcelh*10f, deco.height);
 
-			Rect celareanick = new Rect(celareanick_s.x, deco.y, fcelh*5, deco.height);
+			Rect celareascore = new Rect(celareascore_s.x, deco.y, fcelh*5, deco.height);
 			Rect celareakill = new Rect(celareakill_s.x, deco.y, fcelh*5, deco.height);
 			Rect celaredeath = new Rect(celaredeath_s.x, deco.y, fcelh*5, deco.height);
 
@@ -1791,7 +1791,7 @@ public class PlayerManager : MonoBehaviour
 			}
 
 			GUI.Label(nickname, item.GetPlayerName (), GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
-			GUI.Label(celareanick, item.score.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+			GUI.Label(celareascore, item.score.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 			GUI.Label(celareakill, item.killcount.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 			GUI.Label(celaredeath, item.deathcount.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 		}
@@ -1830,7 +1830,7 @@ public class PlayerManager : MonoBehaviour
 		GUI.color = new Color(1f, 1f, 1f, 0.9f);
 		GUI.Label(new Rect(celarea_s.x, celarea_s.y-celarea_s.height, celarea_s.width, celarea_s.height), bRedFirst ? "Red Team" : "Blue Team", GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
 
-		Rect celareanick_s = new Rect(celarea_s.x+celarea_s.width*0.5f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
+		Rect celareascore_s = new Rect(celarea_s.x+celarea_s.width*0.5f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 		Rect celareakill_s = new Rect(celarea_s.x+celarea_s.width*0.62f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 		Rect celaredeath_s = new Rect(celarea_s.x+celarea_s.width*0.72f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 
@@ -1850,7 +1850,7 @@ public class PlayerManager : MonoBehaviour
 			Rect countryarea = new Rect(deco.x+deco.height, deco.y+deco.height*0.2f, deco.width*0.08f, deco.height*0.6f);
 			Rect nickname = new Rect(avater.x+deco.width*0.17f, deco.y, fcelh*10f, deco.height);
 
-			Rect celareanick = new Rect(celareanick_s.x, deco.y, fcelh*5, deco.height);
+			Rect celareascore = new Rect(celareascore_s.x, deco.y, fcelh*5, deco.height);
 			Rect celareakill = new Rect(celareakill_s.x, deco.y, fcelh*5, deco.height);
 			Rect celaredeath = new Rect(celaredeath_s.x, deco.y, fcelh*5, deco.height);
 
@@ -1882,7 +1882,7 @@ public class PlayerManager : MonoBehaviour
 			}
 
 			GUI.Label(nickname, item.GetPlayerName (), GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
-			GUI.Label(celareanick, item.score.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+			GUI.Label(celareascore, item.score.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 			GUI.Label(celareakill, item.killcount.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 			GUI.Label(celaredeath, item.deathcount.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 		}
@@ -1899,7 +1899,7 @@ public class PlayerManager : MonoBehaviour
 
 		DrawImageRect(new Rect(celarea_s.x, celarea_s.y - 3, celarea_s.width, 2f), new Color(1f, 1f, 1f, 0.9f));
 
-		celareanick_s = new Rect(celarea_s.x+celarea_s.width*0.5f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
+		celareascore_s = new Rect(celarea_s.x+celarea_s.width*0.5f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 		celareakill_s = new Rect(celarea_s.x+celarea_s.width*0.62f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 		celaredeath_s = new Rect(celarea_s.x+celarea_s.width*0.72f, celarea_s.y-celarea_s.height, fcelh*5, celarea_s.height);
 
@@ -1917,7 +1917,7 @@ public class PlayerManager : MonoBehaviour
 			Rect countryarea = new Rect(deco.x+deco.height, deco.y+deco.height*0.2f, deco.width*0.08f, deco.height*0.6f);
 			Rect nickname = new Rect(avater.x+deco.width*0.17f, deco.y, fcelh*10f, deco.height);
 
-			Rect celareanick = new Rect(celareanick_s.x, deco.y, fcelh*5, deco.height);
+			Rect celareascore = new Rect(celareascore_s.x, deco.y, fcelh*5, deco.height);
 			Rect celareakill = new Rect(celareakill_s.x, deco.y, fcelh*5, deco.height);
 			Rect celaredeath = new Rect(celaredeath_s.x, deco.y, fcelh*5, deco.height);
 
@@ -1949,7 +1949,7 @@ public class PlayerManager : MonoBehaviour
 			}
 
 			GUI.Label(nickname, item.GetPlayerName (), GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
-			GUI.Label(celareanick, item.score.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+			GUI.Label(celareascore, item.score.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 			GUI.Label(celareakill, item.killcount.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 			GUI.Label(celaredeath, item.deathcount.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 		}
