@@ -314,7 +314,7 @@ public partial class LoadingScreen
 					// 매치 체크.
 					else if ( _count == 3)
 					{
-						if(PlayerManager.inst.IsLocalLowestInFullRoom() == true)
+						if(PlayerManager.inst.IsLocalHighestInFullRoom() == true)
 						{
 							Instance.SetState(SCREENTYPE.NOMATCH);
 						}

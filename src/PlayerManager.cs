@@ -478,9 +478,9 @@ public class PlayerManager : MonoBehaviour
 	/// <summary>
 	/// Only checks the actor ids when more than eight users are registered, and returns false
 	/// otherwise. Here the local id has to be greater than or equal to every other id, so the
-	/// highest actor id wins despite the method's name. Null entries are skipped.
+	/// highest actor id wins. Null entries are skipped.
 	/// </summary>
-	public bool IsLowestActorId() {
+	public bool IsHighestActorId() {
 		if (mUserList.Count > 8) {
 			int actorID = m_PlayerNode.actorID;
 			bool bMatch = true;
@@ -628,9 +628,9 @@ public class PlayerManager : MonoBehaviour
 	/// <summary>
 	/// Returns true when there is no local node. Otherwise it requires more users than the room's
 	/// maximum player count and no other user with a higher actor id. This is the same highest-id
-	/// test as in IsLowestActorId.
+	/// test as in IsHighestActorId.
 	/// </summary>
-	public bool IsLocalLowestInFullRoom() {
+	public bool IsLocalHighestInFullRoom() {
 		if (m_PlayerNode == null)
 			return true;
 

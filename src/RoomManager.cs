@@ -165,12 +165,12 @@ public class RoomManager : Photon.MonoBehaviour
 	
 	/// <summary>
 	/// The local player takes the same leave path as ClickStartMatching when
-	/// IsLocalLowestInFullRoom is true. Otherwise the player starts as a guest after the one-second
+	/// IsLocalHighestInFullRoom is true. Otherwise the player starts as a guest after the one-second
 	/// wait.
 	/// </summary>
 	public void HandleGuestStart()
 	{
-		if (PlayerManager.inst.IsLocalLowestInFullRoom())
+		if (PlayerManager.inst.IsLocalHighestInFullRoom())
 		{
 			ClickStartMatching();
 			return;
@@ -342,7 +342,7 @@ public class RoomManager : Photon.MonoBehaviour
 
 		if (PlayerManager.inst.IsLocalMaster() == false)
 		{
-			if (PlayerManager.inst.IsLocalLowestInFullRoom())
+			if (PlayerManager.inst.IsLocalHighestInFullRoom())
 			{
 				ClickStartMatching();
 			}
