@@ -237,7 +237,7 @@ public partial class LoadingScreen
 							// In an online level load, READY is entered only once this check
 							// passes; otherwise the state stays LOADING and the check repeats
 							// every frame.
-							bool isReady = PlayerManager.inst.IsLocalHighScore();
+							bool isReady = PlayerManager.inst.IsLocalLoaded();
 
 							if (isReady)
 								Instance.SetState(SCREENTYPE.READY);
@@ -359,7 +359,7 @@ public partial class LoadingScreen
 	{
 		if (GameState.Instance.GetState() == GameState.GAMESTATE.LOADLEVEL)
 		{
-			PlayerManager.inst.SetLocalScore(LoadPercent);
+			PlayerManager.inst.SetLocalLoadProgress(LoadPercent);
 		}
 	}
 

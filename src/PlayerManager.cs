@@ -223,18 +223,18 @@ public class PlayerManager : MonoBehaviour
 		Debug.Log ("OnRoomProperties!");
 	}
 	
-	public void SetLocalScore(int pScore) {
+	public void SetLocalLoadProgress(int pProgress) {
 		if (m_PhotonPlayer == null)
 			return;
 		
-		ItemUtil.SetGrade(m_PhotonPlayer, pScore);
+		ItemUtil.SetGrade(m_PhotonPlayer, pProgress);
 	}
 	
-	public void SetLocalKillCount(int pCount) {
+	public void SetLocalState(int pState) {
 		if (m_PhotonPlayer == null)
 			return;
 		
-		ItemUtil.SetStage(m_PhotonPlayer, pCount);
+		ItemUtil.SetStage(m_PhotonPlayer, pState);
 	}
 
 	public void SetLocalTeam(PunTeams.Team pTeam) {
@@ -543,7 +543,7 @@ public class PlayerManager : MonoBehaviour
 	/// Users whose network player is missing are not counted but still count toward the total, so
 	/// any such user makes the result false.
 	/// </summary>
-	public bool AllPlayersHighScore() {
+	public bool AllPlayersLoaded() {
 		int ncnt = 0;
 		
 		foreach (int userId in mUserList.Keys) {
@@ -566,7 +566,7 @@ public class PlayerManager : MonoBehaviour
 		return false;
 	}
 
-	public bool IsLocalHighScore() {
+	public bool IsLocalLoaded() {
 		PhotonPlayer photonPlayer = inst.GetLocalPlayer ();
 		
 		if (photonPlayer == null)

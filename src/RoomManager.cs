@@ -331,9 +331,9 @@ public class RoomManager : Photon.MonoBehaviour
 			pUserNode.StartVideo();
 		}
 
-		// SetLocalKillCount writes the player's state flag. This screen writes 3 on entering a
+		// SetLocalState writes the player's state flag. This screen writes 3 on entering a
 		// game, 1 when ready and 0 when not ready.
-		PlayerManager.inst.SetLocalKillCount(3);
+		PlayerManager.inst.SetLocalState(3);
 	}
 	
 	IEnumerator WaitInRoom()
@@ -348,7 +348,7 @@ public class RoomManager : Photon.MonoBehaviour
 			}
 			else
 			{
-				PlayerManager.inst.SetLocalKillCount(1);
+				PlayerManager.inst.SetLocalState(1);
 				m_isWatingReady = true;
 			}
 			
@@ -619,7 +619,7 @@ public class RoomManager : Photon.MonoBehaviour
 			{
 				// A guest's ready state is mirrored into the state flag: 1 when ready, 0 when not.
 				m_isWatingReady = !m_isWatingReady;
-				PlayerManager.inst.SetLocalKillCount(m_isWatingReady ? 1 : 0);
+				PlayerManager.inst.SetLocalState(m_isWatingReady ? 1 : 0);
 
 			}
 		}
@@ -691,7 +691,7 @@ public class RoomManager : Photon.MonoBehaviour
 		// Hides the match screen and stops UpdatePlayerMatching from starting the game.
 		m_isMatching = true;
 		PlayerManager.inst.ResetAllScores();
-		PlayerManager.inst.SetLocalKillCount(1);
+		PlayerManager.inst.SetLocalState(1);
 	}
 	
 	void OnGUI()

@@ -311,9 +311,9 @@ public class MatchTests : IDisposable
 	{
 		PlayerManager pm = Local(PunTeams.Team.blue);
 		ItemUtil.SetScore(PhotonNetwork.player, 40);
-		pm.SetLocalScore(100);
-		pm.SetLocalKillCount(3);
-		Assert.True(pm.IsLocalHighScore());
+		pm.SetLocalLoadProgress(100);
+		pm.SetLocalState(3);
+		Assert.True(pm.IsLocalLoaded());
 		Assert.Equal(1, pm.GetLocalState());
 		Assert.Equal(40, ItemUtil.GetScore(PhotonNetwork.player));
 		Assert.Equal(0, ItemUtil.GetKillCount(PhotonNetwork.player));
