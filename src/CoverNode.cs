@@ -170,7 +170,7 @@ public class CoverNode : MonoBehaviour {
 
 		SetOccupied( false );
 
-		float fTempAngle = 500f;
+		float fMinAngle = 500f;
 		
 		for( int cnt = 0; cnt < m_listCover.Count; cnt++ ){
 			if( IsCull( cnt ) ) continue;
@@ -184,8 +184,8 @@ public class CoverNode : MonoBehaviour {
 				if( fAngle >= 90 ){
 					continue;
 				}
-				if( fAngle < fTempAngle ){
-					fTempAngle = fAngle;
+				if( fAngle < fMinAngle ){
+					fMinAngle = fAngle;
 				} else {
 					continue;
 				}
@@ -215,7 +215,7 @@ public class CoverNode : MonoBehaviour {
 		}
 
 		// 500 is only a sentinel; any accepted edge has an angle under 90.
-		if( fTempAngle < 500f ){
+		if( fMinAngle < 500f ){
 			return true;
 		}
 
