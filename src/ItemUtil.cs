@@ -1,7 +1,7 @@
 using ExitGames.Client.Photon;
 
 /// <summary>
-/// Get/set helpers over a player's custom properties, under the keys of TNetArguments.cs; a set reaches
+/// Get/set helpers over a player's custom properties, under the keys of PlayerPropertyKeys.cs; a set reaches
 /// every client in the room, and a value never set reads 0. Several names read the same value: kill
 /// (GetKill, GetKillCount), death (GetDeath, GetDeathCount), state (GetState, GetStage), slot1 (the
 /// main weapon), slot2 (the sub weapon or grenade), country (also the icon id). The kill and death
@@ -10,7 +10,7 @@ using ExitGames.Client.Photon;
 /// </summary>
 public static class ItemUtil
 {
-	// Values that TNetArguments.cs holds no key for.
+	// Values that PlayerPropertyKeys.cs holds no key for.
 	private const string PlayerAssistProp = "assist";
 	private const string PlayerTitleProp = "title";
 	private const string PlayerUserIdProp = "userid";
