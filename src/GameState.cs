@@ -720,7 +720,7 @@ public class GameState : Photon.MonoBehaviour
 		{
 			Debug.Log("AddBonusPoint = " + nPoint);
 			
-			ItemUtil.AddPlayExp(oPlayer, 1);
+			ItemUtil.AddKill(oPlayer, 1);
 			ItemUtil.AddPlayScore(oPlayer, nPoint);
 		}
 	}

@@ -5,8 +5,8 @@ using ExitGames.Client.Photon;
 /// every client in the room, and a value never set reads 0. Several names read the same value: kill
 /// (GetKill, GetKillCount), death (GetDeath, GetDeathCount), state (GetState, GetStage), slot1 (the
 /// main weapon), slot2 (the sub weapon or grenade), country (also the icon id). The kill and death
-/// counts that the scoreboard reads are written where a kill is scored: the killer's AddPlayExp (the kill
-/// bonus) counts a kill, the dying player's AddScore (PlayerNode.Die) a death.
+/// counts that the scoreboard reads are written where a kill is scored: the killer's AddKill (in the kill
+/// bonus) counts a kill, the dying player's AddDeath (PlayerNode.Die) a death.
 /// </summary>
 public static class ItemUtil
 {
@@ -42,9 +42,9 @@ public static class ItemUtil
 		Set(player, PunPlayerScores.PlayerScoreProp, score);
 	}
 
-	public static void AddScore(PhotonPlayer player, int score)
+	public static void AddDeath(PhotonPlayer player, int death)
 	{
-		Add(player, PunPlayerDeath.PlayerDeathProp, score);
+		Add(player, PunPlayerDeath.PlayerDeathProp, death);
 	}
 
 	public static void AddPoint(PhotonPlayer player, int point)
@@ -93,12 +93,12 @@ public static class ItemUtil
 	}
 
 	/// <summary>The level-load progress in percent; 100 means loaded.</summary>
-	public static int GetGrade(PhotonPlayer player)
+	public static int GetProgress(PhotonPlayer player)
 	{
 		return Get(player, PunPlayerProgress.PlayerProgressProp);
 	}
 
-	public static void SetGrade(PhotonPlayer player, int progress)
+	public static void SetProgress(PhotonPlayer player, int progress)
 	{
 		Set(player, PunPlayerProgress.PlayerProgressProp, progress);
 	}
@@ -113,7 +113,7 @@ public static class ItemUtil
 		return GetState(player);
 	}
 
-	public static void SetStage(PhotonPlayer player, int state)
+	public static void SetState(PhotonPlayer player, int state)
 	{
 		Set(player, PunPlayerState.PlayerStateProp, state);
 	}
@@ -138,7 +138,7 @@ public static class ItemUtil
 		return GetMainWeapon(player);
 	}
 
-	public static void SetShopItem(PhotonPlayer player, int item)
+	public static void SetSubWeapon(PhotonPlayer player, int item)
 	{
 		Set(player, PunPlayerSlot2.PlayerSlot2Prop, item);
 	}
@@ -203,8 +203,8 @@ public static class ItemUtil
 		Set(player, PlayerKillStreakProp, streak);
 	}
 
-	public static void AddPlayExp(PhotonPlayer player, int exp)
+	public static void AddKill(PhotonPlayer player, int kill)
 	{
-		Add(player, PunPlayerKill.PlayerKillProp, exp);
+		Add(player, PunPlayerKill.PlayerKillProp, kill);
 	}
 }

@@ -230,7 +230,7 @@ public partial class LoadingScreen
 							{
 								if (ItemUtil.GetStage(_pLocalPlayer) == 1)
 								{
-									ItemUtil.SetStage(_pLocalPlayer, 2);
+									ItemUtil.SetState(_pLocalPlayer, 2);
 								}
 							}
 
@@ -303,7 +303,7 @@ public partial class LoadingScreen
 						{
 							if (RoomManager.inst.IsRoomOpen() == true)
 							{
-								ItemUtil.SetStage(_pLocalPlayer, 3);
+								ItemUtil.SetState(_pLocalPlayer, 3);
 							}
 							else
 							{

@@ -132,7 +132,7 @@ public partial class LobbyManager : MonoBehaviour
             return;
 
         // Slots 0 and 1 come from the same country code; slot 0's count is published as the equip
-        // item and slot 1's as the shop item.
+        // item and slot 1's as the sub weapon.
         UserData.ItemSlotEntry pUsaNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 0);
         if( pUsaNetworkSlot != null )
         {
@@ -143,7 +143,7 @@ public partial class LobbyManager : MonoBehaviour
         UserData.ItemSlotEntry pRusNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 1);
         if( pRusNetworkSlot != null )
         {
-            ItemUtil.SetShopItem(PhotonNetwork.player, pRusNetworkSlot.Count);
+            ItemUtil.SetSubWeapon(PhotonNetwork.player, pRusNetworkSlot.Count);
         }
 
         // Team starts as none, and kill, death, score and assist are zeroed so each match begins

@@ -161,7 +161,7 @@ public class PlayerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Slot 0's count is published as the equip item and slot 1's as the shop item.
+	/// Slot 0's count is published as the equip item and slot 1's as the sub weapon.
 	/// </summary>
 	void OnPlayerNetworkSlot() {
 		UserData.ItemSlotEntry index1 = UserData.Instance.ItemSlotInfo (MatchSession.inst.GetCharacterId(), 0);
@@ -172,7 +172,7 @@ public class PlayerManager : MonoBehaviour
 		UserData.ItemSlotEntry index2 = UserData.Instance.ItemSlotInfo (MatchSession.inst.GetCharacterId(), 1);
 		if (index2 != null) {
 			Debug.Log ("OnPlayerNetworkSlot2 ="+index2.Count);
-			ItemUtil.SetShopItem(PhotonNetwork.player, index2.Count);
+			ItemUtil.SetSubWeapon(PhotonNetwork.player, index2.Count);
 		}
 	}
 
@@ -227,14 +227,14 @@ public class PlayerManager : MonoBehaviour
 		if (m_PhotonPlayer == null)
 			return;
 		
-		ItemUtil.SetGrade(m_PhotonPlayer, pScore);
+		ItemUtil.SetProgress(m_PhotonPlayer, pScore);
 	}
 	
 	public void SetLocalKillCount(int pCount) {
 		if (m_PhotonPlayer == null)
 			return;
 		
-		ItemUtil.SetStage(m_PhotonPlayer, pCount);
+		ItemUtil.SetState(m_PhotonPlayer, pCount);
 	}
 
 	public void SetLocalTeam(PunTeams.Team pTeam) {
@@ -551,7 +551,7 @@ public class PlayerManager : MonoBehaviour
 			if (photonPlayer == null)
 				continue;
 			
-			int grade = ItemUtil.GetGrade (photonPlayer);
+			int grade = ItemUtil.GetProgress (photonPlayer);
 			
 			if (grade >= 100) {
 				ncnt++;
@@ -572,7 +572,7 @@ public class PlayerManager : MonoBehaviour
 		if (photonPlayer == null)
 			return false;
 
-		int nGrade = ItemUtil.GetGrade (photonPlayer);
+		int nGrade = ItemUtil.GetProgress (photonPlayer);
 		if (nGrade >= 100) {
 			return true;
 		}

@@ -150,7 +150,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				photonView.RPC ("OnDeathRPC", PhotonTargets.Others, photonView.viewID, tempPlayerID, nKillCount, (int)daType);
 				PhotonPlayer info = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
 				if( info != null ){					
-					ItemUtil.AddScore( info, 1 );
+					ItemUtil.AddDeath( info, 1 );
 				}
 			}
 			Debug.Log("SendDeathRPC = " + photonView.viewID );

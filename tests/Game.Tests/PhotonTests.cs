@@ -54,7 +54,7 @@ public class PhotonTests : IDisposable
 		BothIn();
 		TeamResolver.SetTeam(PhotonNetwork.player, PunTeams.Team.red);
 		ItemUtil.AddPoint(PhotonNetwork.player, 2);
-		ItemUtil.SetStage(PhotonNetwork.player, 3);
+		ItemUtil.SetState(PhotonNetwork.player, 3);
 
 		PhotonPlayer seen = null;
 		As(b, () => seen = PhotonPlayer.Find(a.LocalPlayer.ID));

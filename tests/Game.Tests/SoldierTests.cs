@@ -41,7 +41,7 @@ public class SoldierTests : IDisposable
 		Until(() => a.Players.Count == 2);
 		TeamResolver.SetTeam(PhotonNetwork.player, PunTeams.Team.blue);
 		ItemUtil.SetEquipItem(PhotonNetwork.player, 1);		// M1 Garand
-		ItemUtil.SetShopItem(PhotonNetwork.player, 2);		// StG 44
+		ItemUtil.SetSubWeapon(PhotonNetwork.player, 2);		// StG 44
 		As(b, () => TeamResolver.SetTeam(PhotonNetwork.player, PunTeams.Team.red));
 
 		// The Room scene as the start registers it; its RoomManager spawns this client's soldier.
