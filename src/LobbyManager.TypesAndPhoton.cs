@@ -131,16 +131,16 @@ public partial class LobbyManager : MonoBehaviour
         if( PhotonNetwork.player == null )
             return;
 
-        // Slots 0 and 1 come from the same country code; slot 0's count is published as the equip
+        // Slots 0 and 1 come from the same selected character; slot 0's count is published as the equip
         // item and slot 1's as the sub weapon.
-        UserData.ItemSlotEntry pUsaNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 0);
+        UserData.ItemSlotEntry pUsaNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetSelectedCharacter(), 0);
         if( pUsaNetworkSlot != null )
         {
             Debug.Log("OnPlayerNetworkSlot =" + pUsaNetworkSlot.Count);
             ItemUtil.SetEquipItem(PhotonNetwork.player, pUsaNetworkSlot.Count);
         }
 
-        UserData.ItemSlotEntry pRusNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 1);
+        UserData.ItemSlotEntry pRusNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetSelectedCharacter(), 1);
         if( pRusNetworkSlot != null )
         {
             ItemUtil.SetSubWeapon(PhotonNetwork.player, pRusNetworkSlot.Count);

@@ -81,9 +81,9 @@ public class MatchSession {
 	public int GetPlayerId () { return m_nSlot; }
 	public int GetUserKey () { return m_nSlot; }
 	public int GetCharacterId () { return m_nSlot; }
-	public int GetCurrWeapon () { return m_nSlot; }
-	public int GetCountryCode () { return m_nSlot; }
-	public int GetJoinMapIndex () { return m_nSlot; }
+	public int GetCurrentCharacter () { return m_nSlot; }
+	public int GetSelectedCharacter () { return m_nSlot; }
+	public int GetCharacterSlot () { return m_nSlot; }
 
 	public void SetNickname ( string _strName ) { m_strNickname = _strName; }
 	public string GetNickname () { return m_strNickname; }

@@ -202,9 +202,9 @@ public class UX_Result : MonoBehaviour {
         // DB Update
         UserData.Instance.SetUserProperty( UserData.USERPROPERTY.GOLD, goldVal );
 
-        UserData.Player pLVInfo = UserData.Instance.GetPlayer( MatchSession.inst.GetJoinMapIndex() );
+        UserData.Player pLVInfo = UserData.Instance.GetPlayer( MatchSession.inst.GetCharacterSlot() );
 
-        UserData.Instance.AddScore( MatchSession.inst.GetJoinMapIndex(), m_addExpVal );
+        UserData.Instance.AddScore( MatchSession.inst.GetCharacterSlot(), m_addExpVal );
  
         // massive data
         pLVInfo.kill += m_killVal;
@@ -260,13 +260,13 @@ public class UX_Result : MonoBehaviour {
     //------------------------------------------------------------------
     // 레벨 정보 서버 전송
     void NetworkUpdateCurrentInfo() {
-        UserData.Player pLVInfo = UserData.Instance.GetPlayer( MatchSession.inst.GetJoinMapIndex() );
+        UserData.Player pLVInfo = UserData.Instance.GetPlayer( MatchSession.inst.GetCharacterSlot() );
         if( pLVInfo == null ) {
             return;
         }
 
         StartCoroutine( NetworkCoroutines.inst.SendPlayerResult( 
-                                                    MatchSession.inst.GetJoinMapIndex(),
+                                                    MatchSession.inst.GetCharacterSlot(),
                                                     pLVInfo.Score,
                                                     pLVInfo.Level,
                                                     pLVInfo.Group,
@@ -287,7 +287,7 @@ public class UX_Result : MonoBehaviour {
         }
 
         StartCoroutine( NetworkCoroutines.inst.SendRankResult( 
-                                                    MatchSession.inst.GetJoinMapIndex(),
+                                                    MatchSession.inst.GetCharacterSlot(),
                                                     pUserRank.score,
                                                     pUserRank.attacker,
                                                     pUserRank.defender,
@@ -489,13 +489,13 @@ public class UX_Result : MonoBehaviour {
         matchTitleRT.x = titleRT.x+titleRT.width*0.5f;
         Rect exrt = new Rect( matchTitleRT.x, matchTitleRT.y+matchTitleRT.height*0.7f, 
                             matchTitleRT.width*0.8f, 2f );       
-        float ratio = GameData.Instance.GetExpProgress( UserData.Instance.GetScore( MatchSession.inst.GetJoinMapIndex() ) );
+        float ratio = GameData.Instance.GetExpProgress( UserData.Instance.GetScore( MatchSession.inst.GetCharacterSlot() ) );
         OnMenuRect(exrt, Color.white );
         GUI.BeginGroup( new Rect(exrt.x, exrt.y, exrt.width*ratio, exrt.height) );
         OnMenuRect(new Rect(0f, 0f, exrt.width, exrt.height), new Color( 1f, 0.5f, 0f, 0.8f) );
         GUI.EndGroup();
 
-        int cur_lv = GameData.Instance.FindExpIndex( UserData.Instance.GetScore( MatchSession.inst.GetJoinMapIndex() ) );
+        int cur_lv = GameData.Instance.FindExpIndex( UserData.Instance.GetScore( MatchSession.inst.GetCharacterSlot() ) );
         Rect lvRT = new Rect( matchTitleRT.x, matchTitleRT.y+matchTitleRT.height*0.4f, matchTitleRT.width*0.8f, titleRT.height*0.2f );    
         GUI.Label( lvRT, "Lv "+(cur_lv+1).ToString(), GameHolder.inst.GetResManager().GetStyle("Text8") );
 

@@ -54,7 +54,7 @@ public class WeaponManager : MonoBehaviour {
 
 	public void ResetWeapons()
 	{
-		UserData.ItemSlotEntry slot1 = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCurrWeapon(), 0);
+		UserData.ItemSlotEntry slot1 = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCurrentCharacter(), 0);
 		Debug.Log ("slot1 == " + slot1);
 		int curr_weapon_size = 0;
 		if(slot1 != null && slot1.Count > 0)
@@ -65,7 +65,7 @@ public class WeaponManager : MonoBehaviour {
 			curr_weapon_size++;
 		}
 		
-		UserData.ItemSlotEntry slot2 = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCurrWeapon(), 1);
+		UserData.ItemSlotEntry slot2 = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCurrentCharacter(), 1);
 		Debug.Log ("slot2 == " + slot2);
 		if(slot2 != null)
 		{

@@ -36,8 +36,8 @@ public class WeaponNode : MonoBehaviour {
 
 	public void ResetWeapons()
 	{
-		Debug.Log ("ResetSlot !! " + MatchSession.inst.GetCurrWeapon());
-		UserData.ItemSlotEntry slot1 = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCurrWeapon(), 0);
+		Debug.Log ("ResetSlot !! " + MatchSession.inst.GetCurrentCharacter());
+		UserData.ItemSlotEntry slot1 = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCurrentCharacter(), 0);
 		int curr_weapon_size = 0;
 		if(slot1 != null && slot1.Count > 0)
 		{
@@ -46,7 +46,7 @@ public class WeaponNode : MonoBehaviour {
 			curr_weapon_size++;
 		}
 
-		UserData.ItemSlotEntry slot2 = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCurrWeapon(), 1);
+		UserData.ItemSlotEntry slot2 = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCurrentCharacter(), 1);
 		// When the slot data is null, slot 1 keeps its current value, which is 100 right after
 		// ResetSlot.
 		if(slot2 != null)

@@ -113,7 +113,7 @@ public class CoreDataTests : IDisposable
 		MatchSession.inst.SetMatchState(0);
 		Assert.Equal(0, MatchSession.inst.GetMatchingResult());
 		MatchSession.inst.SelectCharacter(2);
-		Assert.Equal(2, MatchSession.inst.GetJoinMapIndex());
+		Assert.Equal(2, MatchSession.inst.GetCharacterSlot());
 		Assert.Equal(2, MatchSession.inst.GetCharacterId());
 		MatchSession.inst.RECV_Reset();
 		Assert.Equal(0, MatchSession.inst.GetCurrentSlot());
