@@ -12,20 +12,20 @@ public class VideoNode : MonoBehaviour {
 	private bool m_bTintColor = false;
 	private float m_fTintTime;
 	private float m_fTintAlpha;
-	private float m_fTintRate;
+	private float m_fTintDuration;
 
 	/// <summary>
 	/// Starts true so the SetVideoEnabled(false) in Awake is not skipped by the early return.
 	/// </summary>
-	private bool m_bFlickActive = true;
+	private bool m_bVideoEnabled = true;
 
 	// Use this for initialization
 	void Awake () {
-		GameObject objTmp = Resources.Load("Models/FX/prefFXVideo") as GameObject;
-		m_objectBillboard = (GameObject)Instantiate(objTmp, Vector3.zero, Quaternion.identity);
+		GameObject billboardPrefab = Resources.Load("Models/FX/prefFXVideo") as GameObject;
+		m_objectBillboard = Instantiate(billboardPrefab, Vector3.zero, Quaternion.identity);
 
-		GameObject objTmp2 = Resources.Load("Models/FX/prefFXVideoBox") as GameObject;
-		m_objectBoard = (GameObject)Instantiate(objTmp2, Vector3.zero, Quaternion.identity);
+		GameObject boxPrefab = Resources.Load("Models/FX/prefFXVideoBox") as GameObject;
+		m_objectBoard = Instantiate(boxPrefab, Vector3.zero, Quaternion.identity);
 
 		SetVideoEnabled( false );
 		SetBoxEnabled(false);
@@ -39,14 +39,14 @@ public class VideoNode : MonoBehaviour {
 	{
 		// Skips work when the state is unchanged; the flag only updates if a Renderer exists, so a
 		// missing renderer retries each call.
-		if (m_bFlickActive == bActive)
+		if (m_bVideoEnabled == bActive)
 			return;
 
-		Renderer rendererTmp = m_objectBillboard.GetComponent<Renderer> ();
+		Renderer billboardRenderer = m_objectBillboard.GetComponent<Renderer> ();
 
-		if (rendererTmp != null) {
-			rendererTmp.enabled = bActive;
-			m_bFlickActive = bActive;
+		if (billboardRenderer != null) {
+			billboardRenderer.enabled = bActive;
+			m_bVideoEnabled = bActive;
 		}
 
 	}
@@ -56,10 +56,10 @@ public class VideoNode : MonoBehaviour {
 		if (m_objectBoard == null)
 			return;
 
-		Renderer rendererTmp = m_objectBoard.GetComponent<Renderer> ();
+		Renderer boxRenderer = m_objectBoard.GetComponent<Renderer> ();
 
-		if (rendererTmp != null) {
-			rendererTmp.enabled = bActive;
+		if (boxRenderer != null) {
+			boxRenderer.enabled = bActive;
 		}
 	}
 
@@ -68,11 +68,11 @@ public class VideoNode : MonoBehaviour {
 		if (m_objectBoard == null)
 			return;
 
-		Renderer rendererTmp = m_objectBoard.GetComponent<Renderer> ();
+		Renderer boxRenderer = m_objectBoard.GetComponent<Renderer> ();
 
-		if (rendererTmp != null) {
+		if (boxRenderer != null) {
 			// The fixed dark grey tint means only the alpha changes during a flash.
-			rendererTmp.material.SetColor( "_TintColor", new Color(0.2f, 0.2f, 0.2f, fAlpha) );
+			boxRenderer.material.SetColor( "_TintColor", new Color(0.2f, 0.2f, 0.2f, fAlpha) );
 		}
 	}
 
@@ -81,11 +81,11 @@ public class VideoNode : MonoBehaviour {
 		if (m_objectBoard == null)
 			return;
 
-		Renderer rendererTmp = m_objectBoard.GetComponent<Renderer> ();
+		Renderer boxRenderer = m_objectBoard.GetComponent<Renderer> ();
 
-		if (rendererTmp != null)
+		if (boxRenderer != null)
 		{ 
-			rendererTmp.material.SetColor ("_TintColor", _color);
+			boxRenderer.material.SetColor ("_TintColor", _color);
 		}
 	}
 
@@ -128,7 +128,7 @@ public class VideoNode : MonoBehaviour {
 		m_bTintColor = true;
 		m_fTintTime = 0;
 		m_fTintAlpha = 0;
-		m_fTintRate = fTime;
+		m_fTintDuration = fTime;
 		SetBoxEnabled (m_bTintColor);
 	}
 
@@ -162,14 +162,14 @@ public class VideoNode : MonoBehaviour {
 			m_fTintTime += Time.deltaTime;
 
 			// 색상 지우기
-			if ( m_fTintTime >= m_fTintRate ) {
+			if ( m_fTintTime >= m_fTintDuration ) {
 				m_bTintColor = false;
 				SetBoxEnabled (m_bTintColor);
 				m_fTintTime = 0;
 				m_fTintAlpha = 0;
 			}
 
-			if (m_fTintTime <= (m_fTintRate / 2) ) {
+			if (m_fTintTime <= (m_fTintDuration / 2) ) {
 				// Rises at 0.13 per second, so the 0.7 cap needs about 5.4 seconds of rising half.
 				m_fTintAlpha += Time.deltaTime * 0.13f;
 				if (m_fTintAlpha >= 0.7f )
