@@ -65,7 +65,7 @@ public class SoundLobby : MonoBehaviour
 		    if (mAudioSrc[i] != null)
 		    {
 		        // Spawned sources become children so they are destroyed along with this object.
-		        mListSpawnedAudioSrc.Add(Instantiate(mAudioSrc[i], new Vector3(i * 2, 0.0f, 0.0f), Quaternion.identity) as GameObject);
+		        mListSpawnedAudioSrc.Add(Instantiate(mAudioSrc[i], new Vector3(i * 2, 0.0f, 0.0f), Quaternion.identity));
 				// Indexing by i only matches while every earlier prefab loaded; a null prefab
 				// shifts later entries down one slot.
 				mListSpawnedAudioSrc[i].transform.parent = transform;
@@ -94,7 +94,7 @@ public class SoundLobby : MonoBehaviour
             {
                 // Index 1 and later index 2 are past the one-entry list, so these calls return
                 // without sound; the music ducking to 0.6 still happens.
-                PlaySound(1);
+                PlaySound((int)SOUNDFX.START);
                 SetVolume((int)SOUNDFX.IDLE, 0.6f);
             }
             // Each qualifying swipe resets the one-second timer, so repeated swipes keep music
@@ -115,7 +115,7 @@ public class SoundLobby : MonoBehaviour
                 // After a second with no further swipe, music drops to 0.3, not back to its prefab
                 // volume.
                 SetVolume((int)SOUNDFX.IDLE, 0.3f);
-                PlaySound(2);
+                PlaySound((int)SOUNDFX.STOP);
 
                 m_fStart = 0.0f;
                 m_bStart = false;
