@@ -115,8 +115,7 @@ public class AdsManager
         GameObject lobbyManagerGO = GameObject.Find("LobbyManager");
         if (lobbyManagerGO != null)
         {
-            LobbyManager lobbyManager = lobbyManagerGO.GetComponent<LobbyManager>();
-            return lobbyManager;
+            return lobbyManagerGO.GetComponent<LobbyManager>();
         }
 
         return null;

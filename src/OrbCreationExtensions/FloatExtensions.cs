@@ -18,8 +18,8 @@ namespace OrbCreationExtensions
                 return "" + Mathf.RoundToInt(val);
             }
             else {
-                string tmp = "{0:F" + decimals + "}";
-                return string.Format(tmp, val);
+                string format = "{0:F" + decimals + "}";
+                return string.Format(format, val);
             }
         }
 
