@@ -33,9 +33,9 @@ public static class Program
 	// Runs one typed command; false for `quit`.
 	public static bool Command(string line)
 	{
-		string[] w = line.Trim().Split(' ', 2);
-		string rest = w.Length > 1 ? w[1].Trim() : string.Empty;
-		switch (w[0])
+		string[] parts = line.Trim().Split(' ', 2);
+		string rest = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+		switch (parts[0])
 		{
 		case "":
 			return true;
