@@ -267,7 +267,7 @@ public class NetworkingPeer
 			Debug.LogError("PhotonNetwork.Instantiate: no prefab at Resources path " + prefabName);
 			return null;
 		}
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+		GameObject go = UnityEngine.Object.Instantiate(prefab, position, rotation);
 		go.name = prefab.name;
 		PhotonView view = go.GetComponent<PhotonView>() ?? go.AddComponent<PhotonView>();
 		view.peer = this;
