@@ -131,19 +131,19 @@ public partial class LobbyManager : MonoBehaviour
         if( PhotonNetwork.player == null )
             return;
 
-        // Slots 0 and 1 come from the same country code; slot 0's count is published as the equip
-        // item and slot 1's as the shop item.
-        UserData.ItemSlotEntry pUsaNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 0);
+        // Slots 0 and 1 come from the same selected character; slot 0's count is published as the equip
+        // item and slot 1's as the sub weapon.
+        UserData.ItemSlotEntry pUsaNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetSelectedCharacter(), 0);
         if( pUsaNetworkSlot != null )
         {
             Debug.Log("OnPlayerNetworkSlot =" + pUsaNetworkSlot.Count);
             ItemUtil.SetEquipItem(PhotonNetwork.player, pUsaNetworkSlot.Count);
         }
 
-        UserData.ItemSlotEntry pRusNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 1);
+        UserData.ItemSlotEntry pRusNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetSelectedCharacter(), 1);
         if( pRusNetworkSlot != null )
         {
-            ItemUtil.SetShopItem(PhotonNetwork.player, pRusNetworkSlot.Count);
+            ItemUtil.SetSubWeapon(PhotonNetwork.player, pRusNetworkSlot.Count);
         }
 
         // Team starts as none, and kill, death, score and assist are zeroed so each match begins
