@@ -38,17 +38,17 @@ public class SoundNode : MonoBehaviour
     private float mResetCounter;
     private float mIdleSoundCounter;
     private float mIdleSoundCounter2;
-    private bool mIsType1;
+    private bool mIsLocalUser;
 
     private List<PendingEvent> mCmdStack = new List<PendingEvent>();
 
     void Start()
     {
-        AddCmdStack();
+        ClearCmdStack();
         mIsEnabled = true;
     }
 
-    void AddCmdStack()
+    void ClearCmdStack()
     {
         mCmdStack.Clear();
     }
@@ -59,8 +59,8 @@ public class SoundNode : MonoBehaviour
     /// </summary>
     public void SetAudible(bool _val)
     {
-        mIsType1 = _val;
-        if (mIsType1)
+        mIsLocalUser = _val;
+        if (mIsLocalUser)
         {
             //Load Assets
             SetupWaterStreamSound();
@@ -90,12 +90,12 @@ public class SoundNode : MonoBehaviour
     /// The third argument is stored as the event's volume and passed to PlaySound when the delay
     /// runs out.
     /// </summary>
-    public void QueueEvent(int _func_idx, float _startTime, float _endtTime = 1.0f)
+    public void QueueEvent(int _func_idx, float _startTime, float _volume = 1.0f)
     {
         PendingEvent Cmd = new PendingEvent();
         Cmd.EventId = _func_idx;
         Cmd.TimeLeft = _startTime;
-        Cmd.Volume = _endtTime;
+        Cmd.Volume = _volume;
 
         mCmdStack.Add(Cmd);
     }
@@ -115,7 +115,7 @@ public class SoundNode : MonoBehaviour
                     QueueEvent(1, 0.1f);
                     // Random.Range with ints excludes the upper bound, so this yields 0–9 and the
                     // extra sound plays about 30% of the time.
-                    if (mIsType1 && (UnityEngine.Random.Range(0, 10) > 6) )
+                    if (mIsLocalUser && (Random.Range(0, 10) > 6) )
                     {
                         QueueEvent(4, 0.2f);
                     }
@@ -123,7 +123,7 @@ public class SoundNode : MonoBehaviour
                 case 701453134:
                 case 1273720945:
                     QueueEvent(1, 0.0f);
-                    if (mIsType1 && (UnityEngine.Random.Range(0, 10) > 6))
+                    if (mIsLocalUser && (Random.Range(0, 10) > 6))
                     {
                         QueueEvent(4, 0.1f);
                     }
@@ -134,7 +134,7 @@ public class SoundNode : MonoBehaviour
                 case 2110663009:
                     PlaySound(2, 1.0f);
                     // Values 6–9 pass, so this plays about 40% of the time.
-                    if (mIsType1 && (UnityEngine.Random.Range(0, 10) > 5))
+                    if (mIsLocalUser && (Random.Range(0, 10) > 5))
                     {
                         PlaySound(5, 1.0f);
                     }
@@ -151,7 +151,7 @@ public class SoundNode : MonoBehaviour
                     break;
                 case -1129257368:
                 case -1039032703:
-                    if (!mIsType1)
+                    if (!mIsLocalUser)
                     {
                         PlaySound(7, 1.0f, false);
                     }
@@ -171,7 +171,7 @@ public class SoundNode : MonoBehaviour
     /// <summary>
     /// Counts down one pending event and, once it expires, plays it and removes it from the list.
     /// </summary>
-    private void PlayWaterStream(int _index)
+    private void UpdatePendingEvent(int _index)
     {
         mCmdStack[_index].TimeLeft -= Time.deltaTime;
         if (mCmdStack[_index].TimeLeft <= 0.0f)
@@ -197,7 +197,7 @@ public class SoundNode : MonoBehaviour
         }
         for (int i = mCmdStack.Count - 1; i >= 0; i--)
         {
-            PlayWaterStream(i);
+            UpdatePendingEvent(i);
         }
 
         switch (mSoundTag)
@@ -219,7 +219,7 @@ public class SoundNode : MonoBehaviour
                     mWaterSoundCounter = 0.0f;
                     PlaySound(6);
                 }
-                if (mIsType1)
+                if (mIsLocalUser)
                 {
                     mIdleSoundCounter += Time.deltaTime;
                     if (mIdleSoundCounter >= 0.9f)
@@ -264,7 +264,7 @@ public class SoundNode : MonoBehaviour
     /// </summary>
     private float GetDistanceFactor(float maxdistance = 35.0f)
     {
-        if (mIsType1) return 1.0f;
+        if (mIsLocalUser) return 1.0f;
 
         float fctr = 0.0f;
         float dist = Vector3.Distance(transform.position, PlayerManager.inst.GetLocalNode().GetPosition());
@@ -278,11 +278,11 @@ public class SoundNode : MonoBehaviour
 
     /// <summary>
     /// Volumes of 1 or more leave the distance factor unchanged, so _vol can only make a sound
-    /// quieter. _mindist is used as the falloff distance. Out of range, the call is skipped.
+    /// quieter. _maxdist is used as the falloff distance. Out of range, the call is skipped.
     /// </summary>
-    public void PlaySound(int _index, float _vol = 1.0f, bool _isTriggered = false, float _mindist = 35.0f)
+    public void PlaySound(int _index, float _vol = 1.0f, bool _isTriggered = false, float _maxdist = 35.0f)
     {
-        float fctrDist = GetDistanceFactor(_mindist);
+        float fctrDist = GetDistanceFactor(_maxdist);
         if (_vol < 1.0f) fctrDist *= _vol;
         if (fctrDist <= 0.0f) return;
         SoundLogic.inst.PlaySound(_isTriggered ? _index : _index + 15, fctrDist);
