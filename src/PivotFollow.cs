@@ -35,7 +35,7 @@ public class PivotFollow : MonoBehaviour
 
     // 캐릭터 진동
     private bool        m_bShake = false;
-    private Vector3     m_bShakePos = Vector3.zero;
+    private Vector3     m_vShakePos = Vector3.zero;
 	#endregion
     #region 전역 프로퍼티.
     /// <summary>
@@ -92,7 +92,7 @@ public class PivotFollow : MonoBehaviour
     /// </summary>
     public void StartShake(float amount = 0.3f)
     {
-        m_bShakePos = Vector3.zero;
+        m_vShakePos = Vector3.zero;
         shake = 0.12f;
         shakeAmount = amount;
         m_bShake = true;
@@ -101,7 +101,7 @@ public class PivotFollow : MonoBehaviour
     private void Camearshake_reset()
     {
         shake = 0.0f;
-        m_bShakePos = Vector3.zero;
+        m_vShakePos = Vector3.zero;
         m_bShake = true;
     }
     
@@ -136,7 +136,7 @@ public class PivotFollow : MonoBehaviour
         
         // The look-at point is raised by the accumulated ChangeHeight value and jittered by the
         // shake offset.
-        Vector3 targetPos = target.transform.position + new Vector3(0, m_fModifyHeight, 0) + m_bShakePos;
+        Vector3 targetPos = target.transform.position + new Vector3(0, m_fModifyHeight, 0) + m_vShakePos;
         transform.LookAt(targetPos);
     }
 
@@ -151,7 +151,7 @@ public class PivotFollow : MonoBehaviour
 
         if (shake > 0)
         {
-            m_bShakePos = Random.insideUnitSphere * shakeAmount;
+            m_vShakePos = Random.insideUnitSphere * shakeAmount;
             shake -= Time.deltaTime * decreaseFactor;
             if (shake <= 0)
             {
@@ -210,8 +210,7 @@ public class PivotFollow : MonoBehaviour
         } 
 
         // speed 는 2차원 벡터값이며
-        Vector2 tempVector =  new Vector2(speed.x * joystickAxis.x, speed.y * joystickAxis.y);
-        joystickValue =  tempVector;
+        joystickValue =  new Vector2(speed.x * joystickAxis.x, speed.y * joystickAxis.y);
 
         // Rotation uses the raw joyTouch.x, not joystickAxis, as degrees per second, so a 50 px
         // offset turns 50°/s.
@@ -269,7 +268,7 @@ public class PivotFollow : MonoBehaviour
                         continue;
                     }
                     
-                    if ( touch.position.x < UnityEngine.Screen.width / 2 ) {
+                    if ( touch.position.x < Screen.width / 2 ) {
                         _joystickCenter = touch.position;
                         
                         if ( _joystickCenter.x <= zoneRadius ) {
