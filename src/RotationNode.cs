@@ -22,12 +22,12 @@ public class RotationNode : MonoBehaviour {
 		
 		// Lerp factor is one per second, so each frame closes deltaTime of the remaining gap; at
 		// 60 fps about 1.7% per frame, easing in and never quite arriving.
-		float _degrees = (Time.deltaTime * 1.0f);
+		float _lerpFactor = (Time.deltaTime * 1.0f);
 				
 		// LerpAngle takes the short way round the 360 wrap, so 350 toward 10 turns through 0
 		// rather than back through 180. Only the local yaw moves; pitch and roll are copied back
 		// unchanged.
-		Vector3 _rot = new Vector3(m_Trans.localEulerAngles.x, Mathf.LerpAngle(m_Trans.localEulerAngles.y, m_fTurretAngle, _degrees), m_Trans.localEulerAngles.z);
+		Vector3 _rot = new Vector3(m_Trans.localEulerAngles.x, Mathf.LerpAngle(m_Trans.localEulerAngles.y, m_fTurretAngle, _lerpFactor), m_Trans.localEulerAngles.z);
 		
 		m_Trans.localEulerAngles = _rot;
 	}
