@@ -33,8 +33,7 @@ public class ShaderManager : MonoBehaviour
                     }
                     else
                     {
-                        string pstrShaderPathName = "Standard (Specular setup)";
-                        mShaderList.Add(Shader.Find(pstrShaderPathName));
+                        mShaderList.Add(Shader.Find("Standard (Specular setup)"));
                     }
                     break;
                 case SHADERTYPE.RIM:
@@ -70,7 +69,7 @@ public class ShaderManager : MonoBehaviour
     }
 
     //---------------------------------------------------------------------------------------------
-    public void ApplyShader(SHADERTYPE nType, bool bNString = false)
+    public void ApplyShader(SHADERTYPE nType, bool bAllRenderers = false)
     {
         Debug.Log(this + " = " + mShaderList.Count);
 
@@ -92,7 +91,7 @@ public class ShaderManager : MonoBehaviour
             bool bSet = false;
             switch(render.name)
             {
-                // Only renderers with this exact name are swapped unless bNString forces every
+                // Only renderers with this exact name are swapped unless bAllRenderers forces every
                 // child renderer.
                 case "soldier_1":
 					bSet = true;
@@ -102,7 +101,7 @@ public class ShaderManager : MonoBehaviour
                     break;
             }
 
-            if (bNString)
+            if (bAllRenderers)
                 bSet = true;
 
             if (bSet == false)
