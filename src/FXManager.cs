@@ -265,7 +265,7 @@ public class FXManager : MonoBehaviour
 	{
         // The cube only carries the LineRenderer. Its collider is removed so the line does not
         // collide, and its mesh renderer is disabled so only the line shows.
-        GameObject lineObj = GameObject.CreatePrimitive(PrimitiveType.Cube) as GameObject;
+        GameObject lineObj = GameObject.CreatePrimitive(PrimitiveType.Cube);
         
         // Error
         if (lineObj == null)
