@@ -239,10 +239,10 @@ public class SoundLogic : MonoBehaviour
         switch (nRand)
         {
             case 0:
-                SoundLogic.inst.PlaySound(18, 1.0f);
+                inst.PlaySound(18, 1.0f);
                 break;
             case 1:
-                SoundLogic.inst.PlaySound(17, 1.0f);
+                inst.PlaySound(17, 1.0f);
                 break;
             default:
                 break;
