@@ -22,27 +22,27 @@ public class DecalNode : MonoBehaviour {
 		cPos.y = 20.0f;
 
 		RaycastHit hit;
-		if( Physics.Raycast( cPos + base.transform.position, -Vector3.up, out hit ) ){
+		if( Physics.Raycast( cPos + transform.position, -Vector3.up, out hit ) ){
 			// 0.1 above the hit keeps the decal off the ground surface.
-			cPos.y = hit.point.y - base.transform.position.y + 0.1f;
+			cPos.y = hit.point.y - transform.position.y + 0.1f;
 		}
 
 		return cPos;
 	}
 
 	void Exec(){
-		MeshFilter filter	= (MeshFilter)base.gameObject.AddComponent( typeof( MeshFilter ) );
-		MeshRenderer mr		= (MeshRenderer)base.gameObject.AddComponent( typeof( MeshRenderer ) );
+		MeshFilter filter	= (MeshFilter)gameObject.AddComponent( typeof( MeshFilter ) );
+		MeshRenderer mr		= (MeshRenderer)gameObject.AddComponent( typeof( MeshRenderer ) );
 
 		if ( material ) {
-			base.gameObject.GetComponent<Renderer>().material = material;
+			gameObject.GetComponent<Renderer>().material = material;
 		}
 		else {
-			base.gameObject.GetComponent<Renderer>().material.color = Color.white;
+			gameObject.GetComponent<Renderer>().material.color = Color.white;
 		}
 
 		// The MeshFilter was just added with no mesh, so mesh gives it a new one to fill in.
-		Mesh mesh = base.gameObject.GetComponent<MeshFilter>().mesh;
+		Mesh mesh = gameObject.GetComponent<MeshFilter>().mesh;
 
 		int xCount = 10;
 		int zCount = 10;
@@ -60,14 +60,14 @@ public class DecalNode : MonoBehaviour {
 		for( z = 0; z < zCount; ++z ) {
 			for( x = 0; x < xCount; ++x ) {
 				float adjust	= 1.0f;
-				Vector3 vpos	= new Vector3( (float)x, adjust, (float)z );
+				Vector3 vpos	= new Vector3( x, adjust, z );
 				Vector3 pos		= OverGround( Vector3.Scale(sizeScale, vpos) );
 
 				vertices[ z * xCount + x ]	= pos;
-				uv[ z * xCount + x ]		= Vector2.Scale( new Vector2( (float)x, (float)z ), uvScale );
+				uv[ z * xCount + x ]		= Vector2.Scale( new Vector2( x, z ), uvScale );
 
-				Vector3 p0 = new Vector3( (float)(x-1), 1, (float)( z ) );
-				Vector3 p1 = new Vector3( (float)(x+1), 1, (float)( z ) );
+				Vector3 p0 = new Vector3( x-1, 1, z );
+				Vector3 p1 = new Vector3( x+1, 1, z );
 
 				Vector3 tangent = Vector3.Scale( sizeScale, p1 - p0 ).normalized;
 
