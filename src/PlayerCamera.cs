@@ -13,11 +13,11 @@ public class PlayerCamera : MonoBehaviour
         SetGrayScaleEnabled(false);
     }
 
-    public void SetGrayScaleEnabled(bool bIsTrue)
+    public void SetGrayScaleEnabled(bool bEnabled)
     {
         // The null check lets this be called before Start has run.
         if (m_cfpGrayScale != null)
-            m_cfpGrayScale.enabled = bIsTrue;
+            m_cfpGrayScale.enabled = bEnabled;
     }
 
     /// <summary>
