@@ -8,11 +8,11 @@ public partial class LobbyManager : MonoBehaviour
 	{
 		// unit is one tenth of the screen height and is the base measure for layout. For example,
 		// a 1080-pixel-tall screen gives unit = 108.
-		float unit = (float)Screen.height * 0.1f;
-		Rect tabRect = new Rect((float)Screen.width * 0.05f, unit * 2.3f, (float)Screen.width * 0.15f, unit * 1.1f);
+		float unit = Screen.height * 0.1f;
+		Rect tabRect = new Rect(Screen.width * 0.05f, unit * 2.3f, Screen.width * 0.15f, unit * 1.1f);
 		if (GameHolder.inst.IsWideScreen())
 		{
-			tabRect.x = (float)Screen.width * 0.07f;
+			tabRect.x = Screen.width * 0.07f;
 		}
 		Rect headerRect = new Rect(tabRect.x, tabRect.y, tabRect.width, tabRect.height * 0.6f);
 		DrawTintedBox(headerRect, Color.black);
@@ -23,7 +23,7 @@ public partial class LobbyManager : MonoBehaviour
 		// it is 0.
 		for (int i = 0; i < 1; i++)
 		{
-			Rect tabButtonRect = new Rect(tabRect.x, tabRect.y + (float)i * 1.05f * tabRect.height, tabRect.width, tabRect.height);
+			Rect tabButtonRect = new Rect(tabRect.x, tabRect.y + i * 1.05f * tabRect.height, tabRect.width, tabRect.height);
 			// The tab button is moved below the header strip, which takes up 0.6 of tabRect's
 			// height.
 			tabButtonRect.y += tabRect.height * 0.6f;
@@ -62,7 +62,7 @@ public partial class LobbyManager : MonoBehaviour
 		Rect viewRect = new Rect(ListRect.x, ListRect.y, ListContentSize.x, ListContentSize.y);
 		// The content height is numRows × rowSize.y. For example, 15 rooms with a 40-pixel row
 		// give 600 pixels of scrollable content.
-		Rect contentRect = new Rect(0f, 0f, rowSize.x, (float)numRows * rowSize.y);
+		Rect contentRect = new Rect(0f, 0f, rowSize.x, numRows * rowSize.y);
 		GUI.skin.verticalScrollbarThumb = GameHolder.inst.GetSkin().GetStyle("verticalScrollbarThumb");
 		scrollPosition = GUI.BeginScrollView(viewRect, scrollPosition, contentRect, false, false, GameHolder.inst.GetSkin().GetStyle("horizontalscrollbar2"), GameHolder.inst.GetSkin().GetStyle("verticalscrollbar"));
 		Rect rowRect = new Rect(0f, 0f, rowSize.x, rowSize.y);
@@ -79,7 +79,7 @@ public partial class LobbyManager : MonoBehaviour
 			{
 				Rect cellRect = rowRect;
 				GUI.color = ((row == SelectedRow) ? new Color(0.6f, 0.5f, 0.3f, 0.9f) : new Color(0f, 0f, 0f, 0.3f));
-				GUI.DrawTexture(cellRect, this.m_imgList[1]);
+				GUI.DrawTexture(cellRect, m_imgList[1]);
 				if (row == SelectedRow)
 				{
 					GUI.color = new Color(0f, 0f, 0f, 1f);
@@ -143,7 +143,7 @@ public partial class LobbyManager : MonoBehaviour
 				GUI.Label(stateRect, stateText, GameHolder.inst.GetSkin().GetStyle("Text8"));
 				// Row clicks are ignored while any popup is open, so a popup cannot be bypassed by
 				// clicking through to the list.
-				if (popupState == LobbyManager.POPUPSTATE.NONE && GUI.Button(rowRect, string.Empty, GameHolder.inst.GetSkin().GetStyle("Text16")))
+				if (popupState == POPUPSTATE.NONE && GUI.Button(rowRect, string.Empty, GameHolder.inst.GetSkin().GetStyle("Text16")))
 				{
 					SelectedRow = row;
 				}
@@ -158,9 +158,9 @@ public partial class LobbyManager : MonoBehaviour
 		{
 			Rect emptyTitleRect = new Rect(tabRect.x + tabRect.width * 1.02f, tabRect.y, tabRect.width * 3.4f, tabRect.height * 0.6f);
 			GUI.color = new Color(0f, 0f, 0f, 0.5f);
-			GUI.DrawTexture(emptyTitleRect, this.m_imgList[1]);
+			GUI.DrawTexture(emptyTitleRect, m_imgList[1]);
 			Rect emptyHintRect = new Rect(emptyTitleRect.x, emptyTitleRect.y + emptyTitleRect.height * 1.05f, emptyTitleRect.width, emptyTitleRect.height);
-			GUI.DrawTexture(emptyHintRect, this.m_imgList[1]);
+			GUI.DrawTexture(emptyHintRect, m_imgList[1]);
 			GUI.color = new Color(1f, 1f, 1f, 1f);
 			GUI.Label(emptyTitleRect, " Currently no games are available.", GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
 			GUI.Label(emptyHintRect, " Rooms will be listed here, when they become available.", GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
@@ -184,8 +184,8 @@ public partial class LobbyManager : MonoBehaviour
 			mapName = "Busan";
 		}
 		Color savedColor = GUI.color;
-		float unit = (float)Screen.height * 0.1f;
-		Rect panelArea = new Rect((float)Screen.width * 0.73f, unit * 2.8f, (float)Screen.width * 0.2f, unit * 4.8f);
+		float unit = Screen.height * 0.1f;
+		Rect panelArea = new Rect(Screen.width * 0.73f, unit * 2.8f, Screen.width * 0.2f, unit * 4.8f);
 		// The header is placed directly above panelArea by shifting it up by its own height, 12%
 		// of the panel.
 		Rect headerRect = new Rect(panelArea.x, panelArea.y - panelArea.height * 0.12f, panelArea.width, panelArea.height * 0.12f);
@@ -193,7 +193,7 @@ public partial class LobbyManager : MonoBehaviour
 		GUI.Label(headerRect, " Info", GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
 		Rect mapNameRect = new Rect(panelArea.x, panelArea.y + panelArea.height * 0.4f, panelArea.width, panelArea.height * 0.12f);
 		GUI.color = new Color(1f, 1f, 1f, 1f);
-		GUI.DrawTexture(mapNameRect, this.m_imgList[1]);
+		GUI.DrawTexture(mapNameRect, m_imgList[1]);
 		GUI.color = new Color(0.1f, 0.1f, 0.1f, 0.9f);
 		GUI.Label(mapNameRect, mapName, GameHolder.inst.GetSkin().GetStyle("Text16"));
 		GUI.color = new Color(1f, 1f, 1f, 1f);
@@ -211,13 +211,13 @@ public partial class LobbyManager : MonoBehaviour
 		Rect joinRect = new Rect(panelArea.x + panelArea.width * 0.05f, panelArea.y + panelArea.height * 0.6f, panelArea.width * 0.9f, panelArea.height * 0.12f);
 		// The popup check and canJoin are tested again after the button returns, so a disabled or
 		// blocked button can never start a join.
-		if (DrawLabeledButton(joinRect, "Join", Color.white, canJoin) && popupState == LobbyManager.POPUPSTATE.NONE && canJoin)
+		if (DrawLabeledButton(joinRect, "Join", Color.white, canJoin) && popupState == POPUPSTATE.NONE && canJoin)
 		{
 			// A full room shows a popup instead of joining. Rooms with 8 or more players are never
 			// joined through this button, even when MaxPlayers is higher.
 			if (room.PlayerCount >= room.MaxPlayers)
 			{
-				ShowPopup(LobbyManager.POPUPTYPE.OK, "Enough players for match!");
+				ShowPopup(POPUPTYPE.OK, "Enough players for match!");
 				inputText = "Retry new match";
 			}
 			else if (room.PlayerCount < 8)
@@ -228,7 +228,7 @@ public partial class LobbyManager : MonoBehaviour
 		Rect quickJoinRect = new Rect(panelArea.x, panelArea.y + panelArea.height * 0.88f, panelArea.width, panelArea.height * 0.13f);
 		if (DrawLabeledButton(quickJoinRect, "QuickJoin", Color.white, true))
 		{
-			this.QuickJoin();
+			QuickJoin();
 		}
 		Rect makeRoomRect = new Rect(panelArea.x, panelArea.y + panelArea.height * 1.06f, panelArea.width, panelArea.height * 0.13f);
 		if (DrawLabeledButton(makeRoomRect, "MakeRoom", Color.white, true))
@@ -241,8 +241,8 @@ public partial class LobbyManager : MonoBehaviour
 	private void DrawQuickMatchPanel()
 	{
 		Color savedColor = GUI.color;
-		float unit = (float)Screen.height * 0.1f;
-		Rect allRect = new Rect((float)Screen.width * 0.09f, unit * 2.4f, (float)Screen.width * 0.2f, unit * 2.4f);
+		float unit = Screen.height * 0.1f;
+		Rect allRect = new Rect(Screen.width * 0.09f, unit * 2.4f, Screen.width * 0.2f, unit * 2.4f);
 		Rect allInfoRect = new Rect(allRect.x, allRect.y + allRect.height, allRect.width, allRect.height);
 		Rect allTitleRect = new Rect(allInfoRect.x, allInfoRect.y, allInfoRect.width, allInfoRect.height * 0.25f);
 		Rect allHintRect = new Rect(allInfoRect.x, allTitleRect.y + allTitleRect.height, allInfoRect.width, allInfoRect.height * 0.1f);
@@ -255,18 +255,18 @@ public partial class LobbyManager : MonoBehaviour
 		GUI.Label(allHintRect, "YOU CAN JOIN IN ANY MATCH MODE", GameHolder.inst.GetSkin().GetStyle("Text8Middle"));
 		if (GUI.Button(allRect, string.Empty, GameHolder.inst.GetSkin().GetStyle("Text16")))
 		{
-			this.QuickJoin();
+			QuickJoin();
 		}
 		if (GUI.Button(allInfoRect, string.Empty, GameHolder.inst.GetSkin().GetStyle("Text16")))
 		{
-			this.QuickJoin();
+			QuickJoin();
 		}
 		for (int i = 0; i < mapList.Count; i++)
 		{
 			int column = i + 1;
 			// Column 0 holds the ALL tile, so each map tile starts one column to the right. Tiles
 			// are spaced at 1.04 widths to leave a small gap.
-			Rect mapRect = new Rect(allRect.x + (float)column * allRect.width * 1.04f, allRect.y, allRect.width, allRect.height);
+			Rect mapRect = new Rect(allRect.x + column * allRect.width * 1.04f, allRect.y, allRect.width, allRect.height);
 			Rect mapInfoRect = new Rect(mapRect.x, mapRect.y + mapRect.height, mapRect.width, mapRect.height);
 			Rect mapTitleRect = new Rect(mapInfoRect.x, mapInfoRect.y, mapInfoRect.width, mapInfoRect.height * 0.25f);
 			GUI.DrawTexture(mapRect, mapList[i].icon);
@@ -304,7 +304,7 @@ public partial class LobbyManager : MonoBehaviour
 	{
 		// IsWaiting is set before the network call. While it is set, the character selection loop
 		// ignores clicks, so the character cannot change during matchmaking.
-		this.IsWaiting = true;
+		IsWaiting = true;
 		SetNetworkInfo();
 		PhotonNetwork.JoinRandomRoom();
 	}
@@ -336,7 +336,7 @@ public partial class LobbyManager : MonoBehaviour
 			}
 		};
 		// As in QuickJoin, IsWaiting keeps the character from changing during matchmaking.
-		this.IsWaiting = true;
+		IsWaiting = true;
 		PhotonNetwork.JoinRandomRoom(expectedProperties, 0);
 	}
 
@@ -346,12 +346,12 @@ public partial class LobbyManager : MonoBehaviour
 
 	private void DrawLevelBar()
 	{
-		float unit = (float)Screen.height * 0.1f;
-		Rect nameRect = new Rect((float)Screen.width * 0.0753f, unit * 0.12f, (float)Screen.width * 0.133f, unit * 0.4f);
+		float unit = Screen.height * 0.1f;
+		Rect nameRect = new Rect(Screen.width * 0.0753f, unit * 0.12f, Screen.width * 0.133f, unit * 0.4f);
 		Rect iconRect = new Rect(0f, 0f, unit * 1.4f, unit * 1.4f);
 		if (GameHolder.inst.IsWideScreen())
 		{
-			float offset = (float)Screen.width * 0.053f;
+			float offset = Screen.width * 0.053f;
 			iconRect.x += offset;
 			nameRect.x += offset;
 		}
@@ -381,21 +381,21 @@ public partial class LobbyManager : MonoBehaviour
 	private void DrawCurrencyBar()
 	{
 		Color savedColor = GUI.color;
-		Rect barRect = this.panelRect;
+		Rect barRect = panelRect;
 		// Only the height is taken from panelRect. The bar is always anchored to the right quarter
 		// of the screen.
-		barRect = new Rect((float)Screen.width * 0.75f, 0f, (float)Screen.width * 0.25f, barRect.height * 0.55f);
+		barRect = new Rect(Screen.width * 0.75f, 0f, Screen.width * 0.25f, barRect.height * 0.55f);
 		GUI.color = new Color(0f, 0f, 0f, 0.8f);
 		GUI.color = Color.black;
-		GUI.DrawTexture(barRect, this.m_imgList[1]);
+		GUI.DrawTexture(barRect, m_imgList[1]);
 		GUI.color = Color.white;
 		int gold = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GOLD);
 		int gem = UserData.Instance.GetUserProperty(UserData.USERPROPERTY.GEM);
 		Rect itemRect = new Rect(barRect.x, barRect.y, barRect.width * 0.5f, barRect.height);
-		GUI.DrawTexture(new Rect(itemRect.x, itemRect.y, itemRect.height, itemRect.height), this.m_imgList[21]);
+		GUI.DrawTexture(new Rect(itemRect.x, itemRect.y, itemRect.height, itemRect.height), m_imgList[21]);
 		GUI.Label(new Rect(itemRect.x + itemRect.width * 0.2f, itemRect.y - itemRect.height * 0.1f, itemRect.height, itemRect.height), gold.ToString(), GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
 		itemRect.x += barRect.width * 0.5f;
-		GUI.DrawTexture(new Rect(itemRect.x, itemRect.y, itemRect.height, itemRect.height), this.m_imgList[23]);
+		GUI.DrawTexture(new Rect(itemRect.x, itemRect.y, itemRect.height, itemRect.height), m_imgList[23]);
 		GUI.Label(new Rect(itemRect.x + itemRect.width * 0.2f, itemRect.y - itemRect.height * 0.1f, itemRect.height, itemRect.height), gem.ToString(), GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
 		Rect rewardRect = new Rect(barRect.x + barRect.width * 0.4f, barRect.y + barRect.height * 1.8f, barRect.width * 0.5f, barRect.height);
 		if (GameHolder.inst.IsWideScreen())
@@ -407,7 +407,7 @@ public partial class LobbyManager : MonoBehaviour
 		// be claimed only once it reaches 0.
 		if (adRemainingTime > 0f)
 		{
-			string remainingText = this.FormatDuration(adRemainingTime);
+			string remainingText = FormatDuration(adRemainingTime);
 			DrawLabeledButton(rewardRect, remainingText, Color.white, false);
 		}
 		else
@@ -436,11 +436,11 @@ public partial class LobbyManager : MonoBehaviour
 		{
 			return;
 		}
-		float unit = (float)Screen.height * 0.1f;
-		Rect listRect = new Rect((float)Screen.width * 0.05f, unit * 3f, unit * 4.5f, unit * 0.8f);
+		float unit = Screen.height * 0.1f;
+		Rect listRect = new Rect(Screen.width * 0.05f, unit * 3f, unit * 4.5f, unit * 0.8f);
 		if (GameHolder.inst.IsWideScreen())
 		{
-			listRect.x = (float)Screen.width * 0.07f;
+			listRect.x = Screen.width * 0.07f;
 		}
 		Color savedColor = GUI.color;
 		Rect headerRect = new Rect(listRect.x, listRect.y - listRect.height * 0.8f, listRect.width, listRect.height * 0.8f);
@@ -451,14 +451,14 @@ public partial class LobbyManager : MonoBehaviour
 		{
 			GameData.MissionInfo mission = GameData.Instance.GetMission(i);
 			string title = mission.Title;
-			Rect itemRect = new Rect(listRect.x, listRect.y + (float)i * 1.05f * listRect.height, listRect.width, listRect.height);
+			Rect itemRect = new Rect(listRect.x, listRect.y + i * 1.05f * listRect.height, listRect.width, listRect.height);
 			GUI.color = ((i == CurrentSlot) ? new Color(1f, 1f, 1f, 1f) : new Color(0f, 0f, 0f, 0.3f));
-			GUI.DrawTexture(itemRect, this.m_imgList[1]);
+			GUI.DrawTexture(itemRect, m_imgList[1]);
 			GUI.color = ((i == CurrentSlot) ? new Color(0.1f, 0.1f, 0.1f, 0.9f) : new Color(1f, 1f, 1f, 0.8f));
 			GUI.Label(itemRect, title, GameHolder.inst.GetSkin().GetStyle("Text16"));
 			if (GUI.Button(itemRect, string.Empty, GameHolder.inst.GetSkin().GetStyle("Text16")))
 			{
-				if (this.IsWaiting)
+				if (IsWaiting)
 				{
 					// When matchmaking is in progress, the break ends the loop, so later slots are
 					// not drawn in this frame.
@@ -471,7 +471,7 @@ public partial class LobbyManager : MonoBehaviour
 				MatchSession.inst.SelectCharacter(CurrentSlot);
 				RefreshSlotCooldowns();
 				UpdateSlotCounts();
-				WeaponManager.Instance.MakeWeaponNode(this.m_listTank[CurrentSlot + tankOffset]);
+				WeaponManager.Instance.MakeWeaponNode(m_listTank[CurrentSlot + tankOffset]);
 				WeaponManager.Instance.ResetWeapons();
 				VideoManager.Instance.PlayVideo(i);
 			}
@@ -480,8 +480,8 @@ public partial class LobbyManager : MonoBehaviour
 		pulseColor.a = 0.3f + Mathf.PingPong(Time.time * 1f, 0.5f);
 		GUI.color = pulseColor;
 		float toggleSize = unit * 1.6f;
-		Rect toggleRect = new Rect((float)Screen.width / 2f + toggleSize * 1f, headerRect.y, toggleSize, toggleSize);
-		GUI.DrawTexture(toggleRect, this.m_imgList[38]);
+		Rect toggleRect = new Rect(Screen.width / 2f + toggleSize * 1f, headerRect.y, toggleSize, toggleSize);
+		GUI.DrawTexture(toggleRect, m_imgList[38]);
 		if (GUI.Button(toggleRect, string.Empty, GameHolder.inst.GetSkin().GetStyle("Text16")))
 		{
 			// tankOffset switches between 0 and 3, choosing which set of three tanks in m_listTank
@@ -495,7 +495,7 @@ public partial class LobbyManager : MonoBehaviour
 				tankOffset = 0;
 			}
 			ShowTank(CurrentSlot, true);
-			WeaponManager.Instance.MakeWeaponNode(this.m_listTank[CurrentSlot + tankOffset]);
+			WeaponManager.Instance.MakeWeaponNode(m_listTank[CurrentSlot + tankOffset]);
 			WeaponManager.Instance.ResetWeapons();
 		}
 		GUI.color = savedColor;
