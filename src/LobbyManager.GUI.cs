@@ -109,12 +109,12 @@ public partial class LobbyManager : MonoBehaviour
     void OnGUI()
     {
         // While the connection is down, only the error popup is drawn and the method returns
-        // before any lobby UI. btnID 0 means no popup, 2 means the plain "lost" popup, and 1 means
-        // the Retry popup.
+        // before any lobby UI. errorCode 0 means no popup, 2 means the plain "lost" popup, and 1
+        // means the Retry popup.
         if ( !PhotonNetwork.connected)
         {
-            int btnID = 0;
-            // An attempt still in progress leaves btnID at 0, so no popup appears while
+            int errorCode = 0;
+            // An attempt still in progress leaves errorCode at 0, so no popup appears while
             // connecting.
             if ( PhotonNetwork.connecting )
             {
@@ -122,18 +122,18 @@ public partial class LobbyManager : MonoBehaviour
             }
             else
             {
-                btnID = 2;
+                errorCode = 2;
             }
             // Visible ranking overrides the connecting state and always selects the Retry popup
             // (code 1).
             if ( isRankingVisible )
             {
-                btnID = 1;
+                errorCode = 1;
             }
 
-            if ( btnID > 0 )
+            if ( errorCode > 0 )
             {
-                DrawErrorPopup(btnID);
+                DrawErrorPopup(errorCode);
             }
 
             return;
@@ -165,7 +165,7 @@ public partial class LobbyManager : MonoBehaviour
         }
 
 		// 상단 선 표시
-		DrawTintedBox( new Rect( 0, Screen.height * 0.13f, (float)Screen.width, 1 ), new Color( 1, 1, 1, 0.1f));		
+		DrawTintedBox( new Rect( 0, Screen.height * 0.13f, Screen.width, 1 ), new Color( 1, 1, 1, 0.1f));		
 		Rect baseRT = panelRect;
 		// Tabs run from GARAGE to BATTLES by enum value. Each tab sits id * width * 1.06 from
 		// panelRect, leaving a 6% gap; with width 100, tab 3 starts 318 to the right.
@@ -182,9 +182,9 @@ public partial class LobbyManager : MonoBehaviour
                     break;
                 }
 
-                // This compares against the enum's zero value. Leaving that tab for any other tab
-                // first makes sure a valid character slot is selected.
-                if ( currentMenu == 0 && i != 0 )
+                // Leaving GARAGE for any other tab first makes sure a valid character slot is
+                // selected.
+                if ( currentMenu == MAINMENU.GARAGE && i != MAINMENU.GARAGE )
                 {
                     EnsureCharacter();
                 }
@@ -213,8 +213,8 @@ public partial class LobbyManager : MonoBehaviour
 		// The underline uses the same spacing formula as the tabs, so it lines up with the active
 		// tab.
 		baseRT.x += (int)currentMenu * baseRT.width * 1.06f;
-		// Only menus with an index below 5 get an underline in their own slot.
-		if ( (int)currentMenu < 5 )
+		// Only menus before SETTING get an underline in their own slot.
+		if ( currentMenu < MAINMENU.SETTING )
 		{
 			DrawTintedBox( new Rect( baseRT.x, Screen.height * 0.13f, baseRT.width, 2), new Color( 1f, 0.5f, 0f, 1f));
 		}
