@@ -413,7 +413,7 @@ public partial class LobbyManager : MonoBehaviour {
 	}
 	#endregion
 
-	private void StartAdCountdown(UserData.ItemEffect effect)
+	private void CompleteTraining(UserData.ItemEffect effect)
 	{
 		effect.state = 0;
 		effect.Source++;
@@ -448,7 +448,7 @@ public partial class LobbyManager : MonoBehaviour {
 		}
 	}
 
-	public void OnAdTimeUpdate(int slotIdx, int itemIdx, int remainTime)
+	public void OnTrainingTimeUpdate(int slotIdx, int itemIdx, int remainTime)
 	{
 		UserData.ItemEffect effect = UserData.Instance.GetItemEffect(slotIdx, itemIdx);
 		if( effect != null )
@@ -456,7 +456,7 @@ public partial class LobbyManager : MonoBehaviour {
 			effect.Duration = remainTime;
 			if( effect.state == 1 && effect.Duration <= 0f )
 			{
-				StartAdCountdown(effect);
+				CompleteTraining(effect);
 			}
 		}
 	}

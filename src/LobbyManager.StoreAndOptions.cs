@@ -192,7 +192,7 @@ public partial class LobbyManager : MonoBehaviour {
 
 					if( DrawFinishButton( btn_ok_area, iCompleteCost.ToString(), 1, Color.white, bEnable ) == true ) {
 						SpendCurrency( 1, iCompleteCost );
-						StartAdCountdown( _itemEffect );
+						CompleteTraining( _itemEffect );
 						ReloadLobby();
 					}
 				}

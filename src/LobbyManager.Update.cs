@@ -51,10 +51,10 @@ public partial class LobbyManager : UnityEngine.MonoBehaviour
 
     /// <summary>
     /// Counts down the item effects of the current slot. Unlike UpdateRoomTimers, it leaves state
-    /// unchanged on expiry, so an expired effect stays in state 1 and calls StartAdCountdown again
+    /// unchanged on expiry, so an expired effect stays in state 1 and calls CompleteTraining again
     /// every frame while Duration sits at 0.
     /// </summary>
-    void UpdateRoomWaitTimers()
+    void UpdateTrainingTimers()
     {
         var effects = UserData.Instance.GetItemEffects(CurrentSlot);
         if (effects == null)
@@ -71,7 +71,7 @@ public partial class LobbyManager : UnityEngine.MonoBehaviour
                 effects[key].Duration = 0;
                 // State is always 1 here because of the filter above, so this check always passes.
                 if (effects[key].state > 0)
-                    StartAdCountdown(effects[key]);
+                    CompleteTraining(effects[key]);
             }
         }
 
@@ -124,7 +124,7 @@ public partial class LobbyManager : UnityEngine.MonoBehaviour
         PollGameButtons();
 
         UpdateRoomTimers();
-        UpdateRoomWaitTimers();
+        UpdateTrainingTimers();
         UpdateMessageTimer();
         UpdateCountdown();
         LoadingScreen.Instance.Update();

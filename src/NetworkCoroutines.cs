@@ -384,7 +384,7 @@ public class NetworkCoroutines {
 		int nRemain = DataServer.Remaining( t.Until );
 		UserData.Instance.ModifyItemEffect( _nSlot, _nStageId, t.State, t.Source, nRemain );
 		LobbyManager lobby = GetLobby();
-		if( lobby != null ) lobby.OnAdTimeUpdate( _nSlot, _nStageId, nRemain );
+		if( lobby != null ) lobby.OnTrainingTimeUpdate( _nSlot, _nStageId, nRemain );
 	}
 
 	void ApplyRankBoard ( int _nPage ) {
