@@ -162,17 +162,17 @@ public partial class LobbyManager : UnityEngine.MonoBehaviour
 
         for (int i = 0; i < m_listTank.Length; ++i)
         {
-            UnityEngine.Renderer[] r = m_listTank[i].GetComponentsInChildren<UnityEngine.Renderer>();
+            UnityEngine.Renderer[] renderers = m_listTank[i].GetComponentsInChildren<UnityEngine.Renderer>();
 
-            foreach (UnityEngine.Renderer rtarget in r)
+            foreach (UnityEngine.Renderer tankRenderer in renderers)
             {
-                if (rtarget.materials == null)
+                if (tankRenderer.materials == null)
                     continue;
 
                 if (i == index)
-                    rtarget.enabled = visible;
+                    tankRenderer.enabled = visible;
                 else
-                    rtarget.enabled = !visible;
+                    tankRenderer.enabled = !visible;
             }
         }
 
@@ -194,15 +194,15 @@ public partial class LobbyManager : UnityEngine.MonoBehaviour
         if (index >= m_listTank.Length)
             return;
 
-        RotationNode rnode = m_listTank[index].GetComponent<RotationNode>();
-        if (rnode != null)
+        RotationNode rotationNode = m_listTank[index].GetComponent<RotationNode>();
+        if (rotationNode != null)
         {
             // Models at index 3 and up get an extra half turn before the angle is applied to the
             // turret.
             if (index >= 3)
                 angle += 180.0f;
 
-            rnode.SetTurretAngle(angle);
+            rotationNode.SetTurretAngle(angle);
         }
     }
 
@@ -241,36 +241,36 @@ public partial class LobbyManager : UnityEngine.MonoBehaviour
             , GameHolder.inst.GetSkin().GetStyle("horizontalscrollbar2")
             , GameHolder.inst.GetSkin().GetStyle("verticalscrollbar"));
 
-        UnityEngine.Rect ssbc = new UnityEngine.Rect(0, 0, rowSize.x, rowSize.y);
+        UnityEngine.Rect rowRect = new UnityEngine.Rect(0, 0, rowSize.x, rowSize.y);
         numRows = CountryCatalog.inst.GetCount();
 
         for (int i = 0; i < numRows; i++)
         {
             // Only rows that overlap the visible scroll window are drawn and can be clicked.
-            // ssbc.y still advances for every row, so positions stay correct.
-            if (ssbc.yMax >= scrollPosition.y && ssbc.yMin <= scrollPosition.y + viewRect.height)
+            // rowRect.y still advances for every row, so positions stay correct.
+            if (rowRect.yMax >= scrollPosition.y && rowRect.yMin <= scrollPosition.y + viewRect.height)
             {
-                UnityEngine.Rect imgrt = new UnityEngine.Rect(ssbc.x + ssbc.width * 0.15f, ssbc.y, ssbc.width * 0.15f, ssbc.height);
-                UnityEngine.Rect NationNamert = new UnityEngine.Rect(ssbc.x + ssbc.width * 0.35f, ssbc.y, ssbc.width * 0.6f, ssbc.height);
-                CountryCatalog.Country countrydata = CountryCatalog.inst.GetCountry(i);
-                if (countrydata != null)
+                UnityEngine.Rect flagRect = new UnityEngine.Rect(rowRect.x + rowRect.width * 0.15f, rowRect.y, rowRect.width * 0.15f, rowRect.height);
+                UnityEngine.Rect nameRect = new UnityEngine.Rect(rowRect.x + rowRect.width * 0.35f, rowRect.y, rowRect.width * 0.6f, rowRect.height);
+                CountryCatalog.Country country = CountryCatalog.inst.GetCountry(i);
+                if (country != null)
                 {
                     UnityEngine.GUI.color = (i == selectedCountryIndex) ? new UnityEngine.Color(0.6f, 0.5f, 0.3f, 0.9f) : new UnityEngine.Color(0, 0, 0, 0.3f);
-                    UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(ssbc.x + ssbc.width * 0.12f, ssbc.y, ssbc.width * 0.9f, ssbc.height), m_imgList[1]);
+                    UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(rowRect.x + rowRect.width * 0.12f, rowRect.y, rowRect.width * 0.9f, rowRect.height), m_imgList[1]);
                     UnityEngine.GUI.color = UnityEngine.Color.white;
 
-                    UnityEngine.GUI.DrawTexture(imgrt, countrydata.flag);
-                    UnityEngine.GUI.Label(NationNamert, countrydata.name, GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
+                    UnityEngine.GUI.DrawTexture(flagRect, country.flag);
+                    UnityEngine.GUI.Label(nameRect, country.name, GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
                 }
 
                 // An invisible button covers the whole row, so a click anywhere on it selects that
                 // country.
-                if (UnityEngine.GUI.Button(ssbc, string.Empty, GameHolder.inst.GetSkin().GetStyle("Text16")))
+                if (UnityEngine.GUI.Button(rowRect, string.Empty, GameHolder.inst.GetSkin().GetStyle("Text16")))
                 {
                     selectedCountryIndex = i;
                 }
             }
-            ssbc.y += rowSize.y;
+            rowRect.y += rowSize.y;
         }
 
         UnityEngine.GUI.EndScrollView();
@@ -479,11 +479,11 @@ public partial class LobbyManager : UnityEngine.MonoBehaviour
 
             UnityEngine.Rect btn = new UnityEngine.Rect(titleposition.x, titleposition.y + cnt * titleposition.height * 1.1f, titleposition.width, titleposition.height);
 
-            UnityEngine.Rect rt1 = new UnityEngine.Rect(btn.x + popupheightsingle * 1, btn.y, popupheightsingle * 2, btn.height);
-            UnityEngine.Rect rt2 = new UnityEngine.Rect(rt1.x + popupheightsingle * 2.5f, btn.y, popupheightsingle * 10, btn.height);
-            UnityEngine.Rect rt3 = new UnityEngine.Rect(rt2.x + popupheightsingle * 9, btn.y, popupheightsingle * 5, btn.height);
-            UnityEngine.Rect rt4 = new UnityEngine.Rect(rt3.x + popupheightsingle * 3, btn.y, popupheightsingle * 5, btn.height);
-            UnityEngine.Rect rt5 = new UnityEngine.Rect(rt4.x + popupheightsingle * 2, btn.y, popupheightsingle * 5, btn.height);
+            UnityEngine.Rect mapIconRect = new UnityEngine.Rect(btn.x + popupheightsingle * 1, btn.y, popupheightsingle * 2, btn.height);
+            UnityEngine.Rect nameRect = new UnityEngine.Rect(mapIconRect.x + popupheightsingle * 2.5f, btn.y, popupheightsingle * 10, btn.height);
+            UnityEngine.Rect modeRect = new UnityEngine.Rect(nameRect.x + popupheightsingle * 9, btn.y, popupheightsingle * 5, btn.height);
+            UnityEngine.Rect countRect = new UnityEngine.Rect(modeRect.x + popupheightsingle * 3, btn.y, popupheightsingle * 5, btn.height);
+            UnityEngine.Rect stateRect = new UnityEngine.Rect(countRect.x + popupheightsingle * 2, btn.y, popupheightsingle * 5, btn.height);
 
             
 
@@ -530,12 +530,12 @@ public partial class LobbyManager : UnityEngine.MonoBehaviour
             // The map icon is drawn only when the room's map index exists in mapList, so an
             // unknown map leaves the icon cell empty.
             if (mapType < mapList.Count)
-                UnityEngine.GUI.DrawTexture(rt1, mapList[mapType].icon);
+                UnityEngine.GUI.DrawTexture(mapIconRect, mapList[mapType].icon);
 
-            UnityEngine.GUI.Label(rt2, roomName, GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
-            UnityEngine.GUI.Label(rt3, (eMode == GameModeManager.GAMEMODE.TEAMBATTLE) ? "Team" : "Survival", GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
-            UnityEngine.GUI.Label(rt4, playerCount.ToString() + "/" + session.MaxPlayers.ToString(), GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
-            UnityEngine.GUI.Label(rt5, stateText, GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
+            UnityEngine.GUI.Label(nameRect, roomName, GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
+            UnityEngine.GUI.Label(modeRect, (eMode == GameModeManager.GAMEMODE.TEAMBATTLE) ? "Team" : "Survival", GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
+            UnityEngine.GUI.Label(countRect, playerCount.ToString() + "/" + session.MaxPlayers.ToString(), GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
+            UnityEngine.GUI.Label(stateRect, stateText, GameHolder.inst.GetSkin().GetStyle("Text18Italic"));
 
 
             // Clicks are ignored while any popup state is active, so a room cannot be joined
