@@ -24,7 +24,6 @@ public partial class LobbyManager : MonoBehaviour
 		GUI.color = new Color(0, 0, 0, 0.3f);
 		GUI.DrawTexture(new Rect(detailRt.x, detailRt.y, detailRt.width, detailRt.height * 0.78f), m_imgList[1]);
 
-		string name = pntInfo.Title;
 		Rect nameRt = new Rect(detailRt.x, detailRt.y + detailRt.height *0.07f, detailRt.width, detailRt.height * 0.08f);
 
 		GUI.color = new Color(1, 1, 1, 0.9f);
@@ -44,8 +43,7 @@ public partial class LobbyManager : MonoBehaviour
 			int nSurvive= userBtl.Flags;
 
 			for (int i=0; i<3; i++) {
-				int nValue = nWin;
-				string nValueStr = nValue.ToString ();
+				string nValueStr = nWin.ToString ();
 
 				switch (i) {
 				case 1:
@@ -90,8 +88,7 @@ public partial class LobbyManager : MonoBehaviour
 			}
 
 			for (int i=0; i<3; i++) {
-				int nValue = nKill;
-				string nValueStr = nValue.ToString ();
+				string nValueStr = nKill.ToString ();
 
 				switch (i) {
 				case 1:
@@ -244,11 +241,11 @@ public partial class LobbyManager : MonoBehaviour
 				int nLv = weaponInfo.Count-1;
 				GUI.Label(weaponSizeRt, weaponInfo.Count.ToString(), GameHolder.inst.GetGUIStyle().GetStyle("Text18Italic"));
 
-				UserData.StatusEffect	nonWeaponInfo = UserData.Instance.GetStatusEffect(CurrentSlot, nLv);
-				nonWeaponInfo = UserData.Instance.GetStatusEffect(CurrentSlot, nLv);
-				if(nonWeaponInfo != null)
+				UserData.StatusEffect	effect = UserData.Instance.GetStatusEffect(CurrentSlot, nLv);
+				effect = UserData.Instance.GetStatusEffect(CurrentSlot, nLv);
+				if(effect != null)
 				{
-					GameData.WeaponInfo	weaponData = GameData.Instance.GetWeaponInfoByOrderIndex(nonWeaponInfo.Id);
+					GameData.WeaponInfo	weaponData = GameData.Instance.GetWeaponInfoByOrderIndex(effect.Id);
 					Texture2D   weaponTexture	= weaponData.Icon;
 					Rect weaponImgRt = new Rect(weaponSizeRt.x + weaponSizeRt.width*0.1f, weaponSizeRt.y, weaponSizeRt.width*0.8f, weaponSizeRt.height);
 					GUI.DrawTexture(weaponImgRt, weaponTexture);
@@ -327,15 +324,15 @@ public partial class LobbyManager : MonoBehaviour
             GUI.Label(new Rect(rowRect.x + rowRect.width * 0.35f, rowRect.y, rowRect.width, rowRect.height), pntInfo.Name, GameHolder.inst.GetGUIStyle().GetStyle("Text8"));
 
             Rect lockRt = new Rect(rowRect.x + rowRect.width * 0.65f, rowRect.y, rowRect.height, rowRect.height);
-            UserData.StatusEffect userBtl = UserData.Instance.GetStatusEffect(CurrentSlot, i);
+            UserData.StatusEffect effect = UserData.Instance.GetStatusEffect(CurrentSlot, i);
 
             // Any StatusEffect for this index overwrites SelectedUpgrade, so after the loop it
             // holds the one from the last visible row that had an effect.
-            if (userBtl != null)
+            if (effect != null)
             {
-                SelectedUpgrade = userBtl;
+                SelectedUpgrade = effect;
 
-                if (userBtl.Amount > 0)
+                if (effect.Amount > 0)
                 {
                     GUI.DrawTexture(new Rect(lockRt.x + lockRt.width * 0.3f, lockRt.y + lockRt.height * 0.2f, lockRt.width * 0.6f, lockRt.height * 0.6f), m_imgList[32]);
                 }
@@ -359,20 +356,19 @@ public partial class LobbyManager : MonoBehaviour
                 }
             }
 
-            bool b_Lock = false;
+            bool clicked = false;
 
-            string strLabelButtonText = "Row Number " + i;
             if (i == HighlightedRow)
             {
-                b_Lock = GUI.Button(rowRect, string.Empty, GameHolder.inst.GetGUIStyle().GetStyle("Text16"));
+                clicked = GUI.Button(rowRect, string.Empty, GameHolder.inst.GetGUIStyle().GetStyle("Text16"));
             }
 
             else
             {
-                b_Lock = GUI.Button(rowRect, string.Empty, GameHolder.inst.GetGUIStyle().GetStyle("Text16"));
+                clicked = GUI.Button(rowRect, string.Empty, GameHolder.inst.GetGUIStyle().GetStyle("Text16"));
             }
 
-            if (b_Lock)
+            if (clicked)
             {
                 SelectedRow = i;
                 SelectSlot(i);
@@ -389,8 +385,8 @@ public partial class LobbyManager : MonoBehaviour
 		if (SelectedItem != null) {
 			if (!b_RedUnlockButton) {
 				
-				UserData.StatusEffect userBtl = UserData.Instance.GetStatusEffect (CurrentSlot, SelectedItem.Id);
-				if (userBtl == null)
+				UserData.StatusEffect effect = UserData.Instance.GetStatusEffect (CurrentSlot, SelectedItem.Id);
+				if (effect == null)
 				{
 					
 					int	nHighAbleLevel = UserData.Instance.GetExpIndex();
