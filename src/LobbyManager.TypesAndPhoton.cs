@@ -104,7 +104,7 @@ public partial class LobbyManager : MonoBehaviour
     private int countryId;
     private int selectedMapIndex;
     private bool connectFailed;
-    private int selectedRow;
+    private int touchedRow;
     private int scrollVelocity;
     private float inertiaStartTime;
     private Vector2 listWindowSize;
@@ -133,17 +133,17 @@ public partial class LobbyManager : MonoBehaviour
 
         // Slots 0 and 1 come from the same country code; slot 0's count is published as the equip
         // item and slot 1's as the shop item.
-        UserData.ItemSlotEntry pUsaNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 0);
-        if( pUsaNetworkSlot != null )
+        UserData.ItemSlotEntry primarySlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 0);
+        if( primarySlot != null )
         {
-            Debug.Log("OnPlayerNetworkSlot =" + pUsaNetworkSlot.Count);
-            ItemUtil.SetEquipItem(PhotonNetwork.player, pUsaNetworkSlot.Count);
+            Debug.Log("OnPlayerNetworkSlot =" + primarySlot.Count);
+            ItemUtil.SetEquipItem(PhotonNetwork.player, primarySlot.Count);
         }
 
-        UserData.ItemSlotEntry pRusNetworkSlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 1);
-        if( pRusNetworkSlot != null )
+        UserData.ItemSlotEntry secondarySlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 1);
+        if( secondarySlot != null )
         {
-            ItemUtil.SetShopItem(PhotonNetwork.player, pRusNetworkSlot.Count);
+            ItemUtil.SetShopItem(PhotonNetwork.player, secondarySlot.Count);
         }
 
         // Team starts as none, and kill, death, score and assist are zeroed so each match begins
@@ -237,8 +237,7 @@ public partial class LobbyManager : MonoBehaviour
     // This is useful usually so that we can show how many players we have on the servers. You would call this a few times, unlike the initial value which we call only once when this game scene loads
     public void OnLobbyStatisticsUpdate()
     {
-        string logSrt = PhotonNetwork.countOfPlayers.ToString() + " Players Online";
-        Debug.Log(logSrt);
+        Debug.Log(PhotonNetwork.countOfPlayers.ToString() + " Players Online");
     }
 
     void OnApplicationQuit()
@@ -262,7 +261,7 @@ public partial class LobbyManager : MonoBehaviour
         if (Input.touchCount != 1)
         {
             // -1 means no row is waiting to be selected.
-            selectedRow = -1;
+            touchedRow = -1;
             if (scrollVelocity != 0)
             {
                 // Compute how far along the inertia has progressed, as a proportional of max inertia
@@ -290,19 +289,19 @@ public partial class LobbyManager : MonoBehaviour
             if (touch.phase == TouchPhase.Began && touchInWindow)
             {
                 // handle initial start only
-                selectedRow = CalculateRowFromTouchPosition(touch.position);
+                touchedRow = CalculateRowFromTouchPosition(touch.position);
                 // A new touch stops any running inertia.
                 scrollVelocity = 0;
             }
             else if (touch.phase == TouchPhase.Canceled || !touchInWindow)
             {
                 // touch is no longer on display area, cancel any inertial panning
-                selectedRow = -1;
+                touchedRow = -1;
             }
             else if (touch.phase == TouchPhase.Moved && touchInWindow)
             {
                 // Any movement cancels the pending tap, so a drag never selects a row.
-                selectedRow = -1;
+                touchedRow = -1;
                 // handle manual touch movement
                 scrollPosition.y += touch.deltaPosition.y;
             }
@@ -310,8 +309,8 @@ public partial class LobbyManager : MonoBehaviour
             {
                 // Only a touch that began in the window and ended without moving still holds a
                 // row, and that counts as a selection.
-                if (selectedRow > -1 && touchInWindow)
-                    Debug.Log("Player selected row " + selectedRow);
+                if (touchedRow > -1 && touchInWindow)
+                    Debug.Log("Player selected row " + touchedRow);
                 else
                 {
                     // handle touch release

@@ -436,7 +436,7 @@ public partial class LobbyManager:MonoBehaviour
 	/// </summary>
 	private void SetupWeaponManager()
 	{		
-		WeaponManager WpManager = gameObject.AddComponent(typeof(WeaponManager)) as WeaponManager;
+		gameObject.AddComponent(typeof(WeaponManager));
 		
 		WeaponManager.Instance.MakeWeaponNode(m_listTank[CurrentSlot+tankOffset]);
 	  
