@@ -249,15 +249,15 @@ public partial class LobbyManager : MonoBehaviour {
 
 	}
 	
-	void SetCurrentPage(int tankKind)
+	void SetCurrentPage(int countryIndex)
 	{
-		selectedCountryIndex = tankKind;
+		selectedCountryIndex = countryIndex;
 
 		int countryCount = CountryCatalog.inst.GetCountryCount();
 
 		int startIdx = 0;
 
-		if( tankKind > 4 )
+		if( countryIndex > 4 )
 		{
 			startIdx = selectedCountryIndex - 3;
 		}
@@ -374,13 +374,13 @@ public partial class LobbyManager : MonoBehaviour {
 	}
 
 	#region 충전 구매 관련 함수
-	void OnGetDayPass(GameData.WeaponInfo frontUIResult)
+	void OnGetDayPass(GameData.WeaponInfo weapon)
 	{
 		ShowPopup(POPUPTYPE.OK, "Get 1 Day Pass!");
 		
-		inputText = frontUIResult.Name;
+		inputText = weapon.Name;
 		
-		popupImage = frontUIResult.Icon;
+		popupImage = weapon.Icon;
 		
 		popupState = POPUPSTATE.UNLOCK;
 		

@@ -55,7 +55,7 @@ public partial class LobbyManager : MonoBehaviour
 	{
 	}
 
-	private void InitButtonStates()
+	private void InitTankOptions()
 	{
 		// Each row lists the option ids marked on the lobby item with the same index.
 		// MarkTankOption skips rows past lobbyItems.Count, so this must run after the menu tabs

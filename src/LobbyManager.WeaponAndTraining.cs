@@ -413,13 +413,13 @@ public partial class LobbyManager : MonoBehaviour
         }
 
         bool isLocked = false;
-        UserData.ItemEffect nodeAt = null;
+        UserData.ItemEffect selectedEffect = null;
         // Stage rows are placed by index h, so a null stage leaves an empty slot instead of
         // closing the gap.
         for (int h = 0; h < GameData.Instance.GetStageCount(); h++)
         {
-            var act = GameData.Instance.GetStage(h);
-            if (act == null)
+            var stage = GameData.Instance.GetStage(h);
+            if (stage == null)
                 continue;
 
             Rect rowRect = new Rect(panel.x + panel.width * 1f,
@@ -433,7 +433,7 @@ public partial class LobbyManager : MonoBehaviour
                 // SelectedSkill is assigned during drawing, so it follows SelectedRow even before
                 // any click. If SelectedRow points to a missing or null stage, it keeps its
                 // previous value.
-                SelectedSkill = act;
+                SelectedSkill = stage;
             }
 
             GUI.color = (h == SelectedRow) ? new Color(1f, 1f, 1f, 1f) : new Color(1f, 1f, 1f, 0.8f);
@@ -441,7 +441,7 @@ public partial class LobbyManager : MonoBehaviour
             GUI.DrawTexture(new Rect(rowRect.x + rowRect.width * 0.1f, rowRect.y,
                 rowRect.width * 0.15f, rowRect.height * 1f), m_imgCustom[0]);
 
-            string stageName = act.Name;
+            string stageName = stage.Name;
             GUI.Label(new Rect(rowRect.x + rowRect.width * 0.3f, rowRect.y, rowRect.width, rowRect.height),
                 stageName, GameHolder.inst.GetSkin().GetStyle("Text8"));
 
@@ -462,7 +462,7 @@ public partial class LobbyManager : MonoBehaviour
             {
                 if (h == SelectedRow)
                 {
-                    nodeAt = effect;
+                    selectedEffect = effect;
                 }
             }
             else
@@ -471,7 +471,7 @@ public partial class LobbyManager : MonoBehaviour
                 // A stage unlocks one level early. It is locked only while userLevel + 1 is below
                 // the stage level. For example, a user at level 4 can open a level 5 stage but not
                 // a level 6 one.
-                if (userLevel + 1 < act.level)
+                if (userLevel + 1 < stage.level)
                 {
                     if (h == SelectedRow)
                     {
@@ -485,8 +485,8 @@ public partial class LobbyManager : MonoBehaviour
         }
 
         GUI.color = prevColor;
-        // nodeAt and isLocked are set only for the selected row. Both stay null and false when
-        // that row is owned or out of range.
-        DrawUpgradePanel(SelectedSkill, nodeAt, isLocked);
+        // selectedEffect and isLocked are set only for the selected row. Both stay null and false
+        // when that row is owned or out of range.
+        DrawUpgradePanel(SelectedSkill, selectedEffect, isLocked);
     }
 }

@@ -241,7 +241,7 @@ public partial class LobbyManager:MonoBehaviour
 		UpdateCharacterSlots();
 		OnSceneStartPlaceholder();
 		OnEnablePlaceholder();
-		InitButtonStates();
+		InitTankOptions();
 		OnDestroyPlaceholder();
 		LayoutMainButtons();
 		LayoutSubMenu();
