@@ -133,14 +133,14 @@ public partial class LobbyManager : MonoBehaviour
 
         // Slots 0 and 1 come from the same country code; slot 0's count is published as the equip
         // item and slot 1's as the shop item.
-        UserData.ItemSlotEntry primarySlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 0);
+        UserData.ItemSlotEntry primarySlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), (int)UserData.ITEMSLOT.PRIMARY);
         if( primarySlot != null )
         {
             Debug.Log("OnPlayerNetworkSlot =" + primarySlot.Count);
             ItemUtil.SetEquipItem(PhotonNetwork.player, primarySlot.Count);
         }
 
-        UserData.ItemSlotEntry secondarySlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), 1);
+        UserData.ItemSlotEntry secondarySlot = UserData.Instance.ItemSlotInfo(MatchSession.inst.GetCountryCode(), (int)UserData.ITEMSLOT.SECONDARY);
         if( secondarySlot != null )
         {
             ItemUtil.SetShopItem(PhotonNetwork.player, secondarySlot.Count);

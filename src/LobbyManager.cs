@@ -416,14 +416,14 @@ public partial class LobbyManager:MonoBehaviour
 				break;
 			}
 		}
-		UserData.ItemSlotEntry firstSlot = UserData.Instance.ItemSlotInfo(CurrentSlot, 0);
+		UserData.ItemSlotEntry firstSlot = UserData.Instance.ItemSlotInfo(CurrentSlot, (int)UserData.ITEMSLOT.PRIMARY);
 		if(firstSlot != null)
 		{
 			// Both slots are always written, so a slot with no matching effect is cleared back to
 			// 0.
 			firstSlot.Count = firstCount;
 		}
-		UserData.ItemSlotEntry secondSlot = UserData.Instance.ItemSlotInfo(CurrentSlot, 1);
+		UserData.ItemSlotEntry secondSlot = UserData.Instance.ItemSlotInfo(CurrentSlot, (int)UserData.ITEMSLOT.SECONDARY);
 		if(secondSlot != null)
 		{
 			secondSlot.Count = secondCount;
