@@ -42,7 +42,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		if( IsDead() )
 			return;
-		if( bAim && m_idxMotion==912428772 )
+		if( bAim && m_idxMotion==(int)MOTION.Slide )
 			return;
 
 		// With bByPass, the state guards below are skipped. The user, gear, water, death and
@@ -59,7 +59,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			if( isFiring )
 				return;
 
-			if( m_idxMotion==785781886 )
+			if( m_idxMotion==(int)MOTION.Rifle_SprintLoop )
 				return;
 		}
 
@@ -661,7 +661,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	{
 		switch( m_idxMotion )
 		{
-		case 233574272:
+		case (int)MOTION.Rifle_RunFwdLoop:
 			if( gearManager!=null )
 			{
 				// Entering this motion adds 400 heat to the current gear in one step.

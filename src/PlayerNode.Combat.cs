@@ -11,7 +11,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		if (isBlockingAim)
 			return;
 
-		if (m_idxMotion == -825361010)
+		if (m_idxMotion == (int)MOTION.Rifle_Melee_Hard)
 			return;
 
 		if(m_bUser && isInCover)
@@ -409,40 +409,40 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		bool isIdxClass = false;
 
 		switch (pNearPlayer.m_idxMotion) {
-		case 376746856:
-		case 430282409:
-		case 523314404:
-		case 556969549:
-		case 599598952:
-		case 621765631:
-		case 773171826:
-		case 1205243816:
-		case 1273720945:
-		case 1278189245:
-		case 1412923178:
-		case 1503169043:
-		case 1697808197:
-		case 1766529538:
-		case 1956344807:
-		case 1981086402:
-		case 1986972818:
-		case -1913355470:
-		case -1880959035:
-		case -1750051707:
-		case -1666886493:
-		case -1591678912:
-		case -1578053275:
-		case -1439307674:
-		case -1410997927:
-		case -1334755375:
-		case -910048666:
-		case -703806490:
-		case -591720413:
-		case -556828657:
-		case -515986240:
-		case -352328124:
-		case -343310587:
-		case 120178035:
+		case (int)MOTION.CoverLo_CoverL2CoverR:
+		case (int)MOTION.CoverHi_CoverR:
+		case (int)MOTION.CoverLo_WalkL:
+		case (int)MOTION.CoverHi_AimL:
+		case (int)MOTION.CoverLo_AimL:
+		case (int)MOTION.CoverHi_CoverL:
+		case (int)MOTION.CoverLo_CoverR2AimU:
+		case (int)MOTION.CoverLo_AimU2:
+		case (int)MOTION.CoverHi_Idle2CoverR:
+		case (int)MOTION.CoverLo_WalkR:
+		case (int)MOTION.CoverHi_WalkL:
+		case (int)MOTION.CoverLo_CoverL:
+		case (int)MOTION.CoverLo_CoverR:
+		case (int)MOTION.CoverLo_CoverR2CoverL:
+		case (int)MOTION.CoverLo_AimR:
+		case (int)MOTION.CoverHi_AimR:
+		case (int)MOTION.CoverLo_Idle2CoverR:
+		case (int)MOTION.CoverHi_CoverR2AimR:
+		case (int)MOTION.CoverLo_CoverL2AimU:
+		case (int)MOTION.CoverHi_AimL2CoverL:
+		case (int)MOTION.CoverHi_AimR2CoverR:
+		case (int)MOTION.CoverLo_AimR2CoverR:
+		case (int)MOTION.CoverHi_CoverL2CoverR:
+		case (int)MOTION.CoverLo_AimL2CoverL:
+		case (int)MOTION.CoverLo_AimU2CoverR:
+		case (int)MOTION.CoverLo_CoverR2AimR:
+		case (int)MOTION.CoverLo_AimU2CoverL:
+		case (int)MOTION.CoverHi_CoverL2AimL:
+		case (int)MOTION.CoverLo_CoverR2Idle:
+		case (int)MOTION.CoverHi_CoverR2CoverL:
+		case (int)MOTION.CoverHi_CoverR2Idle:
+		case (int)MOTION.CoverLo_AimU:
+		case (int)MOTION.CoverLo_CoverL2AimL:
+		case (int)MOTION.CoverHi_WalkR:
 			isIdxClass = true;			
 			break;
 		}
@@ -521,16 +521,16 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		
 		switch (m_idxMotion) {
-			case 395189384:
-			case 912428772:
-			case 1872303695:
-			case 1980390644:
-			case 2110663009:
-			case 2112801704:
-			case -2142500783:
-			case -1340002297:
-			case -1281596672:
-			case -825361010:
+			case (int)MOTION.Monster_Down_Idle:
+			case (int)MOTION.Slide:
+			case (int)MOTION.Monster_Down_To_Stand:
+			case (int)MOTION.Monster_Hit_To_Down:
+			case (int)MOTION.Rolling:
+			case (int)MOTION.Rifle_Grenade_Throw_Single3:
+			case (int)MOTION.Rifle_Grenade_Throw_Single:
+			case (int)MOTION.Climb2m:
+			case (int)MOTION.Rifle_Grenade_Throw_Single2:
+			case (int)MOTION.Rifle_Melee_Hard:
 			return;
 		}
 

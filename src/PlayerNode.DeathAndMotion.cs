@@ -111,7 +111,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			bKillCam = true;
 		}		
 		switch( m_idxMotion ){
-		case 395189384:
+		case (int)MOTION.Monster_Down_Idle:
 			bKillCam = true;
 			break;
 		}
@@ -220,10 +220,10 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		if( isClimbing )
 			return;	
 		switch( m_idxMotion ){
-		case 395189384:
-		case 598914836:
-		case 1872303695:
-		case 1980390644:
+		case (int)MOTION.Monster_Down_Idle:
+		case (int)MOTION.Rifle_Vault_1m:
+		case (int)MOTION.Monster_Down_To_Stand:
+		case (int)MOTION.Monster_Hit_To_Down:
 			return;
 		}
 		isCrouched = !isCrouched;
@@ -269,7 +269,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		return canRagdoll;
 	}
 	public bool IsPlayingSpecialMotion(){
-		if( m_idxMotion == -1546996312 )
+		if( m_idxMotion == (int)MOTION.KB_HighKO_R )
 			return true;
 		return false;
 	}
@@ -380,68 +380,68 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		if (idxMotionHash == m_idxMotion)
 			return;		
 		switch( idxMotionHash ){
-		case 2110663009:
+		case (int)MOTION.Rolling:
 			animator.speed = 0.9f;
 			break;
-		case 1770588933:
+		case (int)MOTION.Rifle_Idle:
 			animator.speed = 1.0f;
 			break;
-		case 340455341:
-		case 701453134:
-		case 1086968183:
-		case 1273720945:
-		case 1986972818:
-		case -591720413:
-		case -515986240:
+		case (int)MOTION.CoverLo_Idle2CoverL:
+		case (int)MOTION.CoverHi_Idle2CoverL:
+		case (int)MOTION.CoverHi_CoverL2Idle:
+		case (int)MOTION.CoverHi_Idle2CoverR:
+		case (int)MOTION.CoverLo_Idle2CoverR:
+		case (int)MOTION.CoverLo_CoverR2Idle:
+		case (int)MOTION.CoverHi_CoverR2Idle:
 			animator.speed = 2.5f;
 			break;
-		case 1013790884:
-		case 1342919513:
-		case -1985223332:
-		case -472322134:
+		case (int)MOTION.CoverHi_CoverL2Idle_Left:
+		case (int)MOTION.CoverLo_CoverR2Idle_Right:
+		case (int)MOTION.CoverLo_CoverL2Idle_Left:
+		case (int)MOTION.CoverHi_CoverR2Idle_Right:
 			animator.speed = 2;
 			break;
-		case 120178035:
-		case 376746856:
-		case 430282409:
-		case 523314404:
-		case 556969549:
-		case 599598952:
-		case 621765631:
-		case 773171826:
-		case 1205243816:
-		case 1278189245:
-		case 1412923178:
-		case 1503169043:
-		case 1697808197:
-		case 1766529538:
-		case 1956344807:
-		case 1981086402:
-		case -1913355470:
-		case -1880959035:
-		case -1750051707:
-		case -1666886493:
-		case -1591678912:
-		case -1578053275:
-		case -1439307674:
-		case -1410997927:
-		case -1334755375:
-		case -910048666:
-		case -703806490:
-		case -556828657:
-		case -352328124:
-		case -343310587:
+		case (int)MOTION.CoverHi_WalkR:
+		case (int)MOTION.CoverLo_CoverL2CoverR:
+		case (int)MOTION.CoverHi_CoverR:
+		case (int)MOTION.CoverLo_WalkL:
+		case (int)MOTION.CoverHi_AimL:
+		case (int)MOTION.CoverLo_AimL:
+		case (int)MOTION.CoverHi_CoverL:
+		case (int)MOTION.CoverLo_CoverR2AimU:
+		case (int)MOTION.CoverLo_AimU2:
+		case (int)MOTION.CoverLo_WalkR:
+		case (int)MOTION.CoverHi_WalkL:
+		case (int)MOTION.CoverLo_CoverL:
+		case (int)MOTION.CoverLo_CoverR:
+		case (int)MOTION.CoverLo_CoverR2CoverL:
+		case (int)MOTION.CoverLo_AimR:
+		case (int)MOTION.CoverHi_AimR:
+		case (int)MOTION.CoverHi_CoverR2AimR:
+		case (int)MOTION.CoverLo_CoverL2AimU:
+		case (int)MOTION.CoverHi_AimL2CoverL:
+		case (int)MOTION.CoverHi_AimR2CoverR:
+		case (int)MOTION.CoverLo_AimR2CoverR:
+		case (int)MOTION.CoverHi_CoverL2CoverR:
+		case (int)MOTION.CoverLo_AimL2CoverL:
+		case (int)MOTION.CoverLo_AimU2CoverR:
+		case (int)MOTION.CoverLo_CoverR2AimR:
+		case (int)MOTION.CoverLo_AimU2CoverL:
+		case (int)MOTION.CoverHi_CoverL2AimL:
+		case (int)MOTION.CoverHi_CoverR2CoverL:
+		case (int)MOTION.CoverLo_AimU:
+		case (int)MOTION.CoverLo_CoverL2AimL:
 			animator.speed = 2;
 			break;
-		case 395189384:
-		case 1872303695:
-		case 1980390644:
+		case (int)MOTION.Monster_Down_Idle:
+		case (int)MOTION.Monster_Down_To_Stand:
+		case (int)MOTION.Monster_Hit_To_Down:
 			animator.speed = 2.0f;
 			break;
-		case -1340002297:
+		case (int)MOTION.Climb2m:
 			animator.speed = 1.2f;
 			break;
-		case 912428772:
+		case (int)MOTION.Slide:
 			animator.speed = 1.5f;
 			break;			
 		default:
@@ -465,8 +465,8 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		AnimatorStateInfo currentInfo = animator.GetCurrentAnimatorStateInfo(0);
 		int idxMotionHash = currentInfo.nameHash;
 		switch( idxMotionHash ){
-		case -1629106433:
-		case 1189482105:
+		case (int)MOTION.Water_Idle:
+		case (int)MOTION.Water_Swim_Fwd:
 			// Bubbles and surface ripples fire at most once per second while in these states. y =
 			// 0 is used as the water surface height.
 			bubbleTimer += Time.deltaTime;
@@ -474,7 +474,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				bubbleTimer = 0;
 				FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BUBBLE, transform.position + (transform.forward * 0.2f), null, 0, 0, 0);
 				Vector3 surface = new Vector3(transform.position.x, 0, transform.position.z);
-				if( idxMotionHash == 1189482105 ){
+				if( idxMotionHash == (int)MOTION.Water_Swim_Fwd ){
 					surface += transform.forward;
 					FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_WATER_SWIM, surface, null, 0, 0, 0);
 				}else{
@@ -482,7 +482,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				}
 			}
 			break;
-		case -446167121:
+		case (int)MOTION.Underwater_Swim_Fwd:
 			bubbleTimer += Time.deltaTime;
 			if( bubbleTimer >= 1.0f ){
 				bubbleTimer = 0;
@@ -495,44 +495,44 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		if( m_idxMotion == idxMotionHash )
 			return;
 		switch( idxMotionHash ){
-		case 395189384:
-		case 395853582:
-		case 523314404:
-		case 912428772:
-		case 1278189245:
-		case 1424423967:
-		case 1503169043:
-		case 1697808197:
-		case 1732263669:
-		case 1766529538:
-		case 1986972818:
-		case 2110663009:
-		case -1410997927:
-		case -910048666:
-		case 376746856:
+		case (int)MOTION.Monster_Down_Idle:
+		case (int)MOTION.Rifle_Idle2Crouch:
+		case (int)MOTION.CoverLo_WalkL:
+		case (int)MOTION.Slide:
+		case (int)MOTION.CoverLo_WalkR:
+		case (int)MOTION.Rifle_CrouchLoop:
+		case (int)MOTION.CoverLo_CoverL:
+		case (int)MOTION.CoverLo_CoverR:
+		case (int)MOTION.Rifle_Crouch_WalkFwd:
+		case (int)MOTION.CoverLo_CoverR2CoverL:
+		case (int)MOTION.CoverLo_Idle2CoverR:
+		case (int)MOTION.Rolling:
+		case (int)MOTION.CoverLo_AimU2CoverR:
+		case (int)MOTION.CoverLo_AimU2CoverL:
+		case (int)MOTION.CoverLo_CoverL2CoverR:
 			SetStandingCollider(false);
 			SetCrouchCollider(false);
 			break;
-		case 1914514016:
-		case -1629106433:
-		case -1129257368:
+		case (int)MOTION.Fall:
+		case (int)MOTION.Water_Idle:
+		case (int)MOTION.Fall_ToWater_InPlace:
 			SetGravity(false);
 			SetSwimCollider(false);
 			SetCrouchCollider(false);
 			break;
-		case -1039032703:
-		case -446167121:
+		case (int)MOTION.Underwater_ToWater_Fwd:
+		case (int)MOTION.Underwater_Swim_Fwd:
 			SetGravity(false);
 			SetSwimCollider(true);
 			SetCrouchCollider(false);
 			break;
-		case 233574272:
-		case 1770588933:
+		case (int)MOTION.Rifle_RunFwdLoop:
+		case (int)MOTION.Rifle_Idle:
 			SetGravity(true);
 			SetStandingCollider(true);
 			SetCrouchCollider(false);
 			break;
-		case 1189482105:
+		case (int)MOTION.Water_Swim_Fwd:
 			SetCrouchCollider(true);
 			break;
 		default:
@@ -542,8 +542,8 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		}
 		// Entering these states plays a splash at the surface, once per entry.
 		switch( idxMotionHash ){
-		case -1129257368:
-		case -1039032703:
+		case (int)MOTION.Fall_ToWater_InPlace:
+		case (int)MOTION.Underwater_ToWater_Fwd:
 			FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_WATER_IMPACT, new Vector3(transform.position.x, 0, transform.position.z), null, 0, 0, 0);
 			break;
 		}
@@ -599,7 +599,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			}
 
 			// The shot sound is skipped while the shooter is in this motion state.
-			if (pShooter.m_idxMotion != -825361010) {
+			if (pShooter.m_idxMotion != (int)MOTION.Rifle_Melee_Hard) {
 				int idxFire = 1;
 				// Active model ids from 7 upward use sound 24 instead of 1.
 				if (gearManager != null && gearManager.GetActiveModelId () >= 7) {
@@ -644,7 +644,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 					}
 				}
 			}
-			if( pShooter.m_idxMotion != -825361010 && soundNode != null ){
+			if( pShooter.m_idxMotion != (int)MOTION.Rifle_Melee_Hard && soundNode != null ){
 				soundNode.PlaySound(13, 1.0f, true, 80);
 			}
 			break;
@@ -658,7 +658,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				}	
 			}
 			FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BIMPACT_01, targetPos, null, 0, 0, 0 );
-			if( pShooter.m_idxMotion != -825361010 && soundNode != null ){
+			if( pShooter.m_idxMotion != (int)MOTION.Rifle_Melee_Hard && soundNode != null ){
 				soundNode.PlaySound(12, 1.0f, true, 80);
 			}
 			break;

@@ -15,21 +15,21 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		// whatever values they last held.
 		switch(m_idxMotion)
 		{
-		case 450971808:
-		case 930347570:
-		case 1011289024:
-		case 1189054464:
-		case 1205243816:
-		case 1355833154:
-		case 2110663009:
-		case 2112801704:
-		case -2142500783:
-		case -1410997927:
-		case -1340002297:
-		case -1322934451:
-		case -1281596672:
-		case -910048666:
-		case -352328124:
+		case (int)MOTION.R_Rolling_Front:
+		case (int)MOTION.R_Rolling_Back_02:
+		case (int)MOTION.R_Rolling_Left_02:
+		case (int)MOTION.Rifle_Jump_Platformer_Land:
+		case (int)MOTION.CoverLo_AimU2:
+		case (int)MOTION.R_Rolling_Right:
+		case (int)MOTION.Rolling:
+		case (int)MOTION.Rifle_Grenade_Throw_Single3:
+		case (int)MOTION.Rifle_Grenade_Throw_Single:
+		case (int)MOTION.CoverLo_AimU2CoverR:
+		case (int)MOTION.Climb2m:
+		case (int)MOTION.Rifle_FallingLoop:
+		case (int)MOTION.Rifle_Grenade_Throw_Single2:
+		case (int)MOTION.CoverLo_AimU2CoverL:
+		case (int)MOTION.CoverLo_AimU:
 			return;
 		}
 
@@ -167,7 +167,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		{
 			// Entering this motion starts a 0.8 s hide window with the body collider shrunk to
 			// 0.1; afterwards the radius goes back to 0.25.
-			if(m_idxMotion == -1322934451)
+			if(m_idxMotion == (int)MOTION.Rifle_FallingLoop)
 			{
 				isHiding = true;
 				freezeTimer = 0.0f;
@@ -192,7 +192,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			}
 		}
 		bool bDetect = false;
-		if(m_idxMotion == -1340002297 || isDetected == true)
+		if(m_idxMotion == (int)MOTION.Climb2m || isDetected == true)
 			bDetect = true;
 
 		FsmBool fBool = FSM_Move.FsmVariables.GetFsmBool ("IsDetect");

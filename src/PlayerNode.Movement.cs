@@ -20,13 +20,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		// into a slide. All other states fall through to the cover, vault and roll handling.
 		switch (this.m_idxMotion)
 		{
-		case 395189384:
-		case 598914836:
-		case 912428772:
-		case 1872303695:
-		case 1980390644:
+		case (int)MOTION.Monster_Down_Idle:
+		case (int)MOTION.Rifle_Vault_1m:
+		case (int)MOTION.Slide:
+		case (int)MOTION.Monster_Down_To_Stand:
+		case (int)MOTION.Monster_Hit_To_Down:
 			break;
-		case 785781886:
+		case (int)MOTION.Rifle_SprintLoop:
 			if (pressed)
 			{
 				this.Slide2(false);
@@ -90,7 +90,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				}
 				this.isJumping = false;
 				this.spreadAngle = 0f;
-				if (this.m_idxMotion != 2110663009)
+				if (this.m_idxMotion != (int)MOTION.Rolling)
 				{
 					this.animator.SetBool("IsRoll", true);
 					this.isBusy = true;
@@ -165,7 +165,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		// A local call only works in the slide-ready motion state. Remote calls skip that check
 		// and the camera setup, and they never send an RPC again, which stops echo loops.
-		if (!remote && this.m_idxMotion != 785781886)
+		if (!remote && this.m_idxMotion != (int)MOTION.Rifle_SprintLoop)
 		{
 			return;
 		}
@@ -282,7 +282,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			this.animator.speed = 1.2f;
 			return;
 		}
-		if (this.m_idxMotion == -1340002297)
+		if (this.m_idxMotion == (int)MOTION.Climb2m)
 		{
 			return;
 		}
@@ -680,10 +680,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	{
 		switch (this.m_idxMotion)
 		{
-		case 340455341:
-		case 701453134:
-		case 1273720945:
-		case 1986972818:
+		case (int)MOTION.CoverLo_Idle2CoverL:
+		case (int)MOTION.CoverHi_Idle2CoverL:
+		case (int)MOTION.CoverHi_Idle2CoverR:
+		case (int)MOTION.CoverLo_Idle2CoverR:
 			return;
 		}
 		if (this.isAiming || this.aimDirty)
@@ -708,8 +708,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				{
 					switch (this.m_idxMotion)
 					{
-					case 1766529538:
-					case 376746856:
+					case (int)MOTION.CoverLo_CoverR2CoverL:
+					case (int)MOTION.CoverLo_CoverL2CoverR:
 						this.animator.SetBool("IsWalk", false);
 						break;
 					default:
@@ -727,8 +727,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		this.animator.SetBool("IsWalk", false);
 		switch (this.m_idxMotion)
 		{
-		case 1766529538:
-		case 376746856:
+		case (int)MOTION.CoverLo_CoverR2CoverL:
+		case (int)MOTION.CoverLo_CoverL2CoverR:
 			break;
 		default:
 		{

@@ -172,13 +172,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 		// Speed is chosen before either switch. One state gets 150 and every other state,
 		// including unknown ones, gets 120.
-		speed = iState == 785781886 ? 150.0f : 120f;
+		speed = iState == (int)MOTION.Rifle_SprintLoop ? 150.0f : 120f;
 		bool isJump = false;
         // This first switch sets only animator playback speed and root motion. Any state not
         // listed falls to the default of speed 1 with root motion off.
         switch (iState)
         {
-		case 2110663009:
+		case (int)MOTION.Rolling:
             {
 				animator.applyRootMotion = true;
 				animator.speed = 0.9f;
@@ -186,63 +186,63 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				isJump = true;
 		    }
 			break;
-		case 1770588933:
+		case (int)MOTION.Rifle_Idle:
 			{
 				animator.speed = 1.0f;
 			}
 			break;
-		case 120178035:
-		case 376746856:
-		case 430282409:
-		case 523314404:
-		case 556969549:
-		case 599598952:
-		case 621765631:
-		case 773171826:
-		case 1205243816:
-		case 1273720945:
-		case 1278189245:
-		case 1412923178:
-		case 1503169043:
-		case 1697808197:
-		case 1766529538:
-		case 1956344807:
-		case 1981086402:
-		case 1986972818:
-		case -1913355470:
-		case -1880959035:
-		case -1750051707:
-		case -1666886493:
-		case -1591678912:
-		case -1578053275:
-		case -1439307674:
-		case -1410997927:
-		case -1334755375:
-		case -910048666:
-		case -703806490:
-		case -591720413:
-		case -556828657:
-		case -515986240:
-		case -352328124:
-		case -343310587:
+		case (int)MOTION.CoverHi_WalkR:
+		case (int)MOTION.CoverLo_CoverL2CoverR:
+		case (int)MOTION.CoverHi_CoverR:
+		case (int)MOTION.CoverLo_WalkL:
+		case (int)MOTION.CoverHi_AimL:
+		case (int)MOTION.CoverLo_AimL:
+		case (int)MOTION.CoverHi_CoverL:
+		case (int)MOTION.CoverLo_CoverR2AimU:
+		case (int)MOTION.CoverLo_AimU2:
+		case (int)MOTION.CoverHi_Idle2CoverR:
+		case (int)MOTION.CoverLo_WalkR:
+		case (int)MOTION.CoverHi_WalkL:
+		case (int)MOTION.CoverLo_CoverL:
+		case (int)MOTION.CoverLo_CoverR:
+		case (int)MOTION.CoverLo_CoverR2CoverL:
+		case (int)MOTION.CoverLo_AimR:
+		case (int)MOTION.CoverHi_AimR:
+		case (int)MOTION.CoverLo_Idle2CoverR:
+		case (int)MOTION.CoverHi_CoverR2AimR:
+		case (int)MOTION.CoverLo_CoverL2AimU:
+		case (int)MOTION.CoverHi_AimL2CoverL:
+		case (int)MOTION.CoverHi_AimR2CoverR:
+		case (int)MOTION.CoverLo_AimR2CoverR:
+		case (int)MOTION.CoverHi_CoverL2CoverR:
+		case (int)MOTION.CoverLo_AimL2CoverL:
+		case (int)MOTION.CoverLo_AimU2CoverR:
+		case (int)MOTION.CoverLo_CoverR2AimR:
+		case (int)MOTION.CoverLo_AimU2CoverL:
+		case (int)MOTION.CoverHi_CoverL2AimL:
+		case (int)MOTION.CoverLo_CoverR2Idle:
+		case (int)MOTION.CoverHi_CoverR2CoverL:
+		case (int)MOTION.CoverHi_CoverR2Idle:
+		case (int)MOTION.CoverLo_AimU:
+		case (int)MOTION.CoverLo_CoverL2AimL:
 			{
 				animator.applyRootMotion = false;
 	            animator.speed = 2f;
 			}
             break;
-        case 395189384:
-        case 1872303695:
-        case 1980390644:
+        case (int)MOTION.Monster_Down_Idle:
+        case (int)MOTION.Monster_Down_To_Stand:
+        case (int)MOTION.Monster_Hit_To_Down:
             {
                 animator.speed = 2f;
             }
             break;
-		case -1340002297:
+		case (int)MOTION.Climb2m:
 			{
 				animator.speed = 1.2f;
 			}
 			break;
-		case 912428772:
+		case (int)MOTION.Slide:
 			{
 				animator.speed = 1.5f;
 			}
@@ -260,29 +260,29 @@ public partial class PlayerNode : Photon.MonoBehaviour
         // default speed.
         switch ( iState )
         {
-		case 598914836:
+		case (int)MOTION.Rifle_Vault_1m:
 			{
 				Vault (false);
 				isAimLocked2 = true;
 			}
 			break;
-		case -1340002297:
+		case (int)MOTION.Climb2m:
 			{
 				isAimLocked2 = true;
 			}
 			break;
-		case 912428772:
+		case (int)MOTION.Slide:
 			{
 				SetStandingCollider (false);
 			}
 			break;
-		case 785781886:
+		case (int)MOTION.Rifle_SprintLoop:
 			{
 				animator.SetBool ("IsStopRU", false);
 				animator.SetBool ("IsStopLU", false);
 			}
             break;
-		case 233574272:
+		case (int)MOTION.Rifle_RunFwdLoop:
 			{
 				animator.SetBool ("IsStopRU", false);
 				animator.SetBool ("IsStopLU", false);
@@ -290,7 +290,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					SetRagdoll (false, Vector3.zero, 1);
 			}
 			break;
-		case 395853582:
+		case (int)MOTION.Rifle_Idle2Crouch:
 			{
 				animator.SetBool ("IsCrouch", true);
 				animator.SetLayerWeight (1, 0f);
@@ -300,7 +300,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				canMove = true;
 			}
 			break;
-		case 1424423967:
+		case (int)MOTION.Rifle_CrouchLoop:
 			{
 				animator.SetBool ("IsCrouch", true);
 				animator.SetLayerWeight (1, 0f);
@@ -309,7 +309,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				animator.SetFloat ("InputMagnitude", 0f);
 			}
 			break;
-		case 1732263669:
+		case (int)MOTION.Rifle_Crouch_WalkFwd:
 			{
 				animator.SetBool ("IsCrouch", true);
 				animator.SetLayerWeight (1, 0f);
@@ -318,7 +318,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				animator.SetFloat ("InputMagnitude", 1f);
 			}
 			break;
-		case 1260359075:
+		case (int)MOTION.Rifle_Crouch2Idle:
 			{
 				animator.SetBool ("IsCrouch", false);
 				animator.SetLayerWeight (1, 1f);
@@ -328,22 +328,22 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				canMove = true;
 			}
 			break;
-		case 1980390644:
+		case (int)MOTION.Monster_Hit_To_Down:
 			{
 				animator.SetBool ("IsDown", true);
 			}
 			break;
-		case 395189384:
+		case (int)MOTION.Monster_Down_Idle:
 			{
 				isBlockingAim = true;
 			}
 			break;
-		case 1872303695:
+		case (int)MOTION.Monster_Down_To_Stand:
 			{
 				animator.SetBool ("IsDown", false);
 			}
 			break;
-		case 1986972818:
+		case (int)MOTION.CoverLo_Idle2CoverR:
 			{
 				BeginAimTransition (true);
 				animator.SetBool("IsLoR", true);
@@ -355,7 +355,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				}
 			}
 			break;
-		case 1273720945:
+		case (int)MOTION.CoverHi_Idle2CoverR:
 			{
 				BeginAimTransition (true);
 				animator.SetBool("IsHiR", true);
@@ -366,7 +366,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				}
 			}
 			break;
-		case 1697808197:
+		case (int)MOTION.CoverLo_CoverR:
 			{
 				animator.SetLayerWeight (1, 0f);
 				animator.SetLayerWeight (6, 1f);
@@ -377,7 +377,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				isInCover = true;
 			}
 			break;
-		case 430282409:
+		case (int)MOTION.CoverHi_CoverR:
 			{
 				animator.SetLayerWeight (1, 0f);
 				animator.SetLayerWeight (6, 1f);
@@ -388,7 +388,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				isInCover = true;
 			}
 			break;
-		case 1503169043:
+		case (int)MOTION.CoverLo_CoverL:
 			{
 				animator.SetLayerWeight (1, 0f);
 				animator.SetLayerWeight (6, 1f);
@@ -399,7 +399,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				isInCover = true;
 			}
 			break;
-		case 621765631:
+		case (int)MOTION.CoverHi_CoverL:
 			{
 				animator.SetLayerWeight (1, 0f);
 				animator.SetLayerWeight (6, 1f);
@@ -410,63 +410,63 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				isInCover = true;
 			}
 			break;
-		case -591720413:
+		case (int)MOTION.CoverLo_CoverR2Idle:
 			{
 				BeginAimTransition (false);
 				animator.SetBool ("IsLoR", false);
 				SetStandingCollider (true);
 			}
 			break;
-		case -515986240:
+		case (int)MOTION.CoverHi_CoverR2Idle:
 			{
 				BeginAimTransition (false);
 				animator.SetBool ("IsHiR", false);
 				SetStandingCollider (true);
 			}
 			break;
-		case 120178035:
-		case 523314404:
-		case 1278189245:
-		case 1412923178:
+		case (int)MOTION.CoverHi_WalkR:
+		case (int)MOTION.CoverLo_WalkL:
+		case (int)MOTION.CoverLo_WalkR:
+		case (int)MOTION.CoverHi_WalkL:
 			{
 				animator.SetBool ("IsWalk", true);
 				isInCover = true;
 			}
 			break;
-       case 1766529538:
+       case (int)MOTION.CoverLo_CoverR2CoverL:
 			{
 				animator.SetBool ("IsLoR", false);
 				animator.SetBool ("IsLoL", true);
 			}
 			break;
-		case -556828657:
+		case (int)MOTION.CoverHi_CoverR2CoverL:
 			{
 				animator.SetBool("IsHiR", false);
 				animator.SetBool("IsHiL", true);
 			}
 			break;
-		case 376746856:
+		case (int)MOTION.CoverLo_CoverL2CoverR:
 			{
 				animator.SetBool("IsLoR", true);
 				animator.SetBool("IsLoL", false);
 			}
 			break;
-        case -1578053275:
+        case (int)MOTION.CoverHi_CoverL2CoverR:
             {
 				animator.SetBool("IsHiR", true);
 				animator.SetBool("IsHiL", false);
             }
             break;
 
-        case 773171826:
-        case -1880959035:
+        case (int)MOTION.CoverLo_CoverR2AimU:
+        case (int)MOTION.CoverLo_CoverL2AimU:
             {
 				animator.SetBool("IsAimTop", true);
 				BeginAimTransition (false);
             }
             break;
-        case 1205243816:
-        case -352328124:
+        case (int)MOTION.CoverLo_AimU2:
+        case (int)MOTION.CoverLo_AimU:
             {
 				animator.SetLayerWeight (1, 1.0f);
 				animator.SetLayerWeight (6, 0.0f);
@@ -475,8 +475,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
             }
             break;
-        case -1410997927:
-        case -910048666:
+        case (int)MOTION.CoverLo_AimU2CoverR:
+        case (int)MOTION.CoverLo_AimU2CoverL:
             {
                 SetStandingCollider(false);
 				animator.SetBool ("IsAimTop", false);
@@ -484,38 +484,38 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }
             break;
 
-        case 599598952:
-        case 1956344807:
-        case -1913355470:
-        case -1334755375:
-        case -703806490:
-		case -343310587:
+        case (int)MOTION.CoverLo_AimL:
+        case (int)MOTION.CoverLo_AimR:
+        case (int)MOTION.CoverHi_CoverR2AimR:
+        case (int)MOTION.CoverLo_CoverR2AimR:
+        case (int)MOTION.CoverHi_CoverL2AimL:
+		case (int)MOTION.CoverLo_CoverL2AimL:
             {
 				animator.SetBool ("IsAim", true);
             }
             break;
-        case 1981086402:
+        case (int)MOTION.CoverHi_AimR:
 			{
 				hitPos.x = 0.5f;
 				animator.SetBool("IsAim", true);
 			}
             break;
-        case 556969549:
+        case (int)MOTION.CoverHi_AimL:
 		{
 				hitPos.x = -1f;
 				animator.SetBool("IsAim", true);
 		}
             break;
-        case -1750051707:
-        case -1666886493:
-        case -1591678912:
-        case -1439307674:
+        case (int)MOTION.CoverHi_AimL2CoverL:
+        case (int)MOTION.CoverHi_AimR2CoverR:
+        case (int)MOTION.CoverLo_AimR2CoverR:
+        case (int)MOTION.CoverLo_AimL2CoverL:
             {
 				hitPos.x = 0f;
 				animator.SetBool("IsAim", false);
             }
             break;
-		case 1770588933:
+		case (int)MOTION.Rifle_Idle:
 			{
 				// This state resets cover, aim blocking, busy, crouch and the rigidbody lock
 				// together, and leaves ragdoll if it was on. It works as the return-to-normal

@@ -542,7 +542,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
             // The block applies only when m_idxMotion matches this exact value. m_fHP rises 4 per
             // second and is capped at 30, so from 0 it takes 7.5 seconds. SetDown is reached only
             // while the blocking-aim state is still in its rising phase.
-            if (m_idxMotion == 395189384)
+            if (m_idxMotion == (int)MOTION.Monster_Down_Idle)
             {
                 m_fHP += Time.deltaTime * 4.0f;
                 if (m_fHP >= 30.0f)

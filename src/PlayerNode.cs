@@ -745,9 +745,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		
 		switch( m_idxMotion )
 		{
-		case -2142500783:
-		case -1281596672:
-		case 2112801704:
+		case (int)MOTION.Rifle_Grenade_Throw_Single:
+		case (int)MOTION.Rifle_Grenade_Throw_Single2:
+		case (int)MOTION.Rifle_Grenade_Throw_Single3:
 			return;
 		}
 		
