@@ -88,7 +88,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			{
 				idleTimer = 0.0f;
 				aimBlend = 0.0f;
-				cameraLocalStart = UnityEngine.Camera.main.transform.localPosition;
+				cameraLocalStart = Camera.main.transform.localPosition;
 				// The lateral camera offset is reset so the shoulder shift always starts centred.
 				// It then ends 0.3 units to the right.
 				cameraLocalStart.x = 0;
@@ -154,7 +154,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 																	, transform.eulerAngles.z );
 							}
 
-							cameraLocalStart = UnityEngine.Camera.main.transform.localPosition;
+							cameraLocalStart = Camera.main.transform.localPosition;
 							cameraLocalEnd = cameraLocalStart + pivotPos;
 
 							if( gearManager.GetActiveGearType()==GearManager.GEARTYPE.SNIPER )
@@ -310,12 +310,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		recoilTimer = 0.0f;
 		// The int overload of Random.Range excludes its maximum, so the pitch kick is 3 to 6 and
 		// the yaw kick is -3 to 2.
-		recoilKick = new Vector2( UnityEngine.Random.Range( 3, 7 ), UnityEngine.Random.Range( -3, 3 ) );
+		recoilKick = new Vector2( Random.Range( 3, 7 ), Random.Range( -3, 3 ) );
 
 		Vector3 v = FSM_Look.gameObject.transform.localEulerAngles;
 		// The float overload includes both ends, so the jitter is at most ±0.2 degrees per shot.
-		v.x -= UnityEngine.Random.Range( -0.2f, 0.2f );
-		v.y += UnityEngine.Random.Range( -0.2f, 0.2f );
+		v.x -= Random.Range( -0.2f, 0.2f );
+		v.y += Random.Range( -0.2f, 0.2f );
 		FSM_Look.gameObject.transform.localEulerAngles = v;
 	}
 
@@ -463,7 +463,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				isCameraLerping = false;
 			}
 
-			UnityEngine.Camera.main.transform.localPosition = Vector3.Lerp( cameraLocalStart, cameraLocalEnd, lastHitTime );
+			Camera.main.transform.localPosition = Vector3.Lerp( cameraLocalStart, cameraLocalEnd, lastHitTime );
 		}
 
 		if( isCameraLocked )

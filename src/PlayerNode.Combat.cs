@@ -759,7 +759,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		animator.SetBool ("IsShoot", false);
 
 		if (uxPlayer != null) {
-			if((int)uxPlayer.GetActiveButton()!=0)
+			if(uxPlayer.GetActiveButton()!=UX_Player.GAMEBUTTON.FIRE)
 			{
 				gearManager.ResetBurstState ();
 			}

@@ -191,16 +191,16 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		DAMAGETYPE daType = DAMAGETYPE.WEAPON;
 		switch( type )
 		{
-		case 1:
+		case (int)DAMAGETYPE.HEADSHOT:
 			daType = DAMAGETYPE.HEADSHOT;
 			break;
-		case 2:
+		case (int)DAMAGETYPE.MELEE:
 			daType = DAMAGETYPE.MELEE;
 			break;
-		case 3:
+		case (int)DAMAGETYPE.GRENADE:
 			daType = DAMAGETYPE.GRENADE;
 			break;
-		case 4:
+		case (int)DAMAGETYPE.DROWN:
 			daType = DAMAGETYPE.DROWN;
 			break;
 		}

@@ -62,7 +62,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 
 		// animState values 1 and 2 are the cover states; input there only picks a cover direction
 		// and never reaches the move FSMs.
-		if ((int)animState > 0 && (int)animState < 3)
+		if (animState > ANISTATE.NONE && animState < ANISTATE.FINISH)
 		{
 			if(v.x <= -0.5f)
 				SetCoverDirection (ANISTATE.COVER_L);

@@ -7,7 +7,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	{
 		// Any water state other than zero ignores the input before isAimingZoom is touched, so
 		// nothing here changes while in water.
-		if ((int)this.waterState > 0)
+		if (this.waterState > WATERSTATE.NONE)
 		{
 			return;
 		}
@@ -485,16 +485,16 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		this.soundNode.PlaySound(7, 1f, false, 35f);
 	}
 
-	private void PlayCoverAnimation(PlayerNode.ANISTATE state)
+	private void PlayCoverAnimation(ANISTATE state)
 	{
 		this.FSM_Move.SendEvent("toCover");
 		switch (state)
 		{
-		case PlayerNode.ANISTATE.COVER_L:
+		case ANISTATE.COVER_L:
 			this.animator.SetBool((!this.isReloading) ? "IsLoL" : "IsHiL", true);
 			this.animator.CrossFade((!this.isReloading) ? "CoverLo_Idle2CoverL" : "CoverHi_Idle2CoverL", 0f);
 			break;
-		case PlayerNode.ANISTATE.COVER_R:
+		case ANISTATE.COVER_R:
 			this.animator.SetBool((!this.isReloading) ? "IsLoR" : "IsHiR", true);
 			this.animator.CrossFade((!this.isReloading) ? "CoverLo_Idle2CoverR" : "CoverHi_Idle2CoverR", 0f);
 			break;
@@ -532,7 +532,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			{
 				return;
 			}
-			PlayerNode.ANISTATE danistate = PlayerNode.ANISTATE.COVER_R;
+			ANISTATE danistate = ANISTATE.COVER_R;
 			if (this.lastHitObject != null)
 			{
 				if (this.lastHitDistance > 3f)
@@ -565,7 +565,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					}
 					if (this.currentCover.GetBlend() < 0.5f)
 					{
-						danistate = PlayerNode.ANISTATE.COVER_L;
+						danistate = ANISTATE.COVER_L;
 					}
 					if (this.currentCover.GetCoverType() == CoverNode.COVERTYPE.HIGH)
 					{
@@ -621,7 +621,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			// A cover exit plays at speed 1.6 when there is no cover. With cover it plays at 1.8
 			// for low cover and 1.5 for high cover.
 			float num4 = 1.6f;
-			this.animState = PlayerNode.ANISTATE.COVER_R;
+			this.animState = ANISTATE.COVER_R;
 			this.isSwitching = true;
 			this.SetAim(false, false);
 			this.SetRigidbodyLock(false);
@@ -657,7 +657,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				this.animator.SetBool("IsAim", false);
 				this.animator.SetBool("IsAimTop", false);
 				this.animator.SetBool("IsWalk", false);
-				this.animState = PlayerNode.ANISTATE.FINISH;
+				this.animState = ANISTATE.FINISH;
 				this.FSM_Move.SendEvent("toWalk");
 			}
 			this.currentCover = null;
@@ -676,7 +676,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		this.isInCover = enable;
 	}
 
-	private void SetCoverDirection(PlayerNode.ANISTATE direction)
+	private void SetCoverDirection(ANISTATE direction)
 	{
 		switch (this.m_idxMotion)
 		{
@@ -698,7 +698,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			{
 				if (!this.isCameraLocked)
 				{
-					this.currentCover.SetWalkType((CoverNode.WALKTYPE)((direction != PlayerNode.ANISTATE.COVER_R) ? 2 : 1));
+					this.currentCover.SetWalkType((direction != ANISTATE.COVER_R) ? CoverNode.WALKTYPE.LEFT : CoverNode.WALKTYPE.RIGHT);
 				}
 				else
 				{
@@ -733,7 +733,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		default:
 		{
 			bool flag = false;
-			if (!this.isReloading && direction == PlayerNode.ANISTATE.COVER_R)
+			if (!this.isReloading && direction == ANISTATE.COVER_R)
 			{
 				flag = true;
 			}
@@ -750,11 +750,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			Debug.Log("OnCoverDirection = " + direction);
 			switch (direction)
 			{
-			case PlayerNode.ANISTATE.COVER_L:
+			case ANISTATE.COVER_L:
 				this.animator.SetBool((!this.isReloading) ? "IsLoL" : "IsHiL", true);
 				this.isSwitching = true;
 				break;
-			case PlayerNode.ANISTATE.COVER_R:
+			case ANISTATE.COVER_R:
 				this.animator.SetBool((!this.isReloading) ? "IsLoR" : "IsHiR", true);
 				this.isSwitching = true;
 				break;

@@ -150,7 +150,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
     {
 		// Incoming motion values are integers at ten times scale, so xValue 15 and zValue -7
 		// become blend parameters 1.5 and -0.7.
-		Vector2 moveEulerAngle = new Vector2 ((float)xValue, (float)zValue);
+		Vector2 moveEulerAngle = new Vector2 (xValue, zValue);
 		moveEulerAngle *= 0.1f;
 
 		if (animator == null)
@@ -350,7 +350,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				SetStandingCollider (false);
 				// Random.Range with ints excludes the upper bound, so values 6 to 9 pass and a
 				// voice plays on about 4 out of 10 entries.
-				if (UnityEngine.Random.Range (0, 10) > 5) {
+				if (Random.Range (0, 10) > 5) {
 					SoundLogic.inst.PlayRandomVoice ();
 				}
 			}
@@ -361,7 +361,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				animator.SetBool("IsHiR", true);
 				SetStandingCollider (true);
 
-				if (UnityEngine.Random.Range (0, 10) > 5) {
+				if (Random.Range (0, 10) > 5) {
 					SoundLogic.inst.PlayRandomVoice ();
 				}
 			}

@@ -417,7 +417,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				cameraManager.SetBroken(false, CameraManager.BROKENTYPE.MEDIUM);
 			}
 
-			UnityEngine.Camera.main.fieldOfView = 50f;
+			Camera.main.fieldOfView = 50f;
 
 			if( animator != null )
 			{
@@ -473,13 +473,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	
 	private float GetRollAngle( Vector3 from, Vector3 to )
 	{			
-		return UnityEngine.Quaternion.FromToRotation( UnityEngine.Vector3.up, to - from ).eulerAngles.z;
+		return Quaternion.FromToRotation( Vector3.up, to - from ).eulerAngles.z;
 	}
 
 	private float GetScreenAngle( Vector2 point, Vector2 origin )
 	{			
-		Vector3 originPos = (Vector3)origin;
-		Vector3 pointPos = (Vector3)point;
+		Vector3 originPos = origin;
+		Vector3 pointPos = point;
 		
 		float dy = pointPos.y - originPos.y;
 		float dx = pointPos.x - originPos.x;
@@ -501,7 +501,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		return hitPoint.Value;
 	}	
 	
-	public void SetHitPoint( UnityEngine.Vector3 point )
+	public void SetHitPoint( Vector3 point )
 	{
 		FsmVector3 hitPoint = FSM_Aim.FsmVariables.GetFsmVector3("HitPoint");
 
