@@ -508,7 +508,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		if (isActionLocked || isFiring)
 			return;
 
-		if (isClimbing)
+		if (isSprinting)
 			return;
 
 		if (isInCover && !isAiming)
@@ -836,15 +836,15 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 
 		if (bClimb) {
-			if(!isClimbing)
+			if(!isSprinting)
 			{
-				isJumping = true;
-				burstTimer = 1;
+				isSprintPending = true;
+				rollTimer = 1;
 			}
 		}
 		else
 		{
-			if(isClimbing)
+			if(isSprinting)
 			{
 				SetSprint(false);
 			}

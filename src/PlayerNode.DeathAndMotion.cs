@@ -99,12 +99,12 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				animator.SetBool("IsUnderWater", false);
 			}
 		}
-		if( isClimbing ){
+		if( isSprinting ){
 			SetSprint(false);
 		}
-		if( isInterrupted ){
-			isInterrupted = false;
-			fireCooldown = 0;
+		if( isSliding ){
+			isSliding = false;
+			slideTimer = 0;
 		}
 		// A death at a height of 1.5 units or more always uses the kill cam.
 		if( transform.position.y >= 1.5f ){
@@ -217,7 +217,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		// so the flag and colliders stay as they are.
 		if( isInCover )
 			return;
-		if( isClimbing )
+		if( isSprinting )
 			return;	
 		switch( m_idxMotion ){
 		case (int)MOTION.Monster_Down_Idle:
@@ -328,7 +328,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			transform.position = currentCover.GetCoverPosition();						
 		}
 		// The local player is nudged 0.03 units forward on each physics step while interrupted.
-		if( m_bUser && isInterrupted ){
+		if( m_bUser && isSliding ){
 			transform.Translate(new Vector3(0, 0, 0.03f));
 		}
 		UpdateMotion ();

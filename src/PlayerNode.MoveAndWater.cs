@@ -45,7 +45,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			return;
 		// While climbing, only the horizontal axis is used, as look input scaled by 2.5; vertical
 		// stick does nothing unless the call comes from an event.
-		if (isClimbing == true && bEvent == false) {
+		if (isSprinting == true && bEvent == false) {
 			ApplyLookInput(new Vector2(v.x,0)*2.5f);
 			return;
 		}
@@ -192,7 +192,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			}
 		}
 		bool bDetect = false;
-		if(m_idxMotion == (int)MOTION.Climb2m || isDetected == true)
+		if(m_idxMotion == (int)MOTION.Climb2m || isClimbing == true)
 			bDetect = true;
 
 		FsmBool fBool = FSM_Move.FsmVariables.GetFsmBool ("IsDetect");

@@ -75,26 +75,26 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					if (!(this.aimInput.x > 0.6f || this.aimInput.x < -0.6f || this.aimInput.y < -0.6f))
 					{
 						this.SetCover(true, false);
-						this.isWeaponBusy = true;
+						this.isStoppingSprint = true;
 					}
 				}
-				this.isJumping = true;
-				this.spreadAngle = 0f;
+				this.isSprintPending = true;
+				this.sprintPendingTimer = 0f;
 				return;
 			}
-			else if (this.spreadAngle > 0f)
+			else if (this.sprintPendingTimer > 0f)
 			{
 				if (this.isAiming)
 				{
 					this.SetAim(false, false);
 				}
-				this.isJumping = false;
-				this.spreadAngle = 0f;
+				this.isSprintPending = false;
+				this.sprintPendingTimer = 0f;
 				if (this.m_idxMotion != (int)MOTION.Rolling)
 				{
 					this.animator.SetBool("IsRoll", true);
-					this.isBusy = true;
-					this.burstTimer = 0f;
+					this.isRolling = true;
+					this.rollTimer = 0f;
 					this.animator.speed = 1f;
 					return;
 				}
@@ -145,14 +145,14 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		FsmBool fsmBool = this.FSM_Move.FsmVariables.GetFsmBool("SprintIsPressed");
 		if (enable)
 		{
-			this.isClimbing = true;
-			this.grenadeAngle = 0f;
+			this.isSprinting = true;
+			this.sprintStopTimer = 0f;
 			this.animator.SetBool("IsSprint", true);
 			this.FSM_Direction.FsmVariables.GetFsmFloat("InputMagnitude").Value = 1f;
 		}
-		else if (this.isClimbing)
+		else if (this.isSprinting)
 		{
-			this.isWeaponBusy = true;
+			this.isStoppingSprint = true;
 		}
 		fsmBool.Value = enable;
 	}
@@ -171,8 +171,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		if (!remote)
 		{
-			this.isInterrupted = true;
-			this.fireCooldown = 0f;
+			this.isSliding = true;
+			this.slideTimer = 0f;
 			this.cameraLocalStart = Camera.main.transform.localPosition;
 			this.cameraLocalStart.z = 0.2f;
 			// The camera z is pinned to 0.2, and the target drops 1.2 units and moves 0.2 forward.
@@ -222,7 +222,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		if (remote)
 		{
 			this.animator.speed = 1.2f;
-			this.isAimLocked2 = true;
+			this.isVaulting = true;
 			this.animator.SetBool("IsVault", true);
 			this.animator.CrossFade("Rifle_Vault_1m", 0f);
 			return;
@@ -239,7 +239,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			vector += this.coverNormal * 0.4f;
 			base.transform.position = vector;
 			this.animator.speed = 1.2f;
-			this.isAimLocked2 = true;
+			this.isVaulting = true;
 			this.animator.SetBool("IsVault", true);
 			this.SetGravity(false);
 			if (base.photonView.isMine)
@@ -277,8 +277,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			// come from the owner's synced transform.
 			base.transform.Translate(0f, 0.5f, 0f);
 			this.animator.CrossFade("Climb2m", 0f);
-			this.damageTaken = 0f;
-			this.isDetected = true;
+			this.climbTimer = 0f;
+			this.isClimbing = true;
 			this.animator.speed = 1.2f;
 			return;
 		}
@@ -301,8 +301,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			this.ToggleCrouch();
 			return;
 		}
-		// isDetected is set by the climb itself, so a repeat call during the climb does nothing.
-		if (this.isDetected)
+		// isClimbing is set by the climb itself, so a repeat call during the climb does nothing.
+		if (this.isClimbing)
 		{
 			return;
 		}
@@ -314,8 +314,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		base.transform.position = vector;
 		base.transform.Translate(0f, 0.5f, 0f);
 		this.animator.CrossFade("Climb2m", 0f);
-		this.damageTaken = 0f;
-		this.isDetected = true;
+		this.climbTimer = 0f;
+		this.isClimbing = true;
 		this.animator.speed = 1.2f;
 		if (base.photonView.isMine)
 		{
@@ -368,7 +368,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					base.transform.position = vector;
 				}
 			}
-			if (this.isClimbing)
+			if (this.isSprinting)
 			{
 				this.SetSprint(false);
 			}
@@ -528,7 +528,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		if (enable)
 		{
-			if (this.fireCooldown > 1f)
+			if (this.slideTimer > 1f)
 			{
 				return;
 			}
@@ -591,7 +591,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				num2 = 360f - num2;
 				float num3 = num2 + 135f + 180f;
 				num3 %= 360f;
-				if (this.isClimbing)
+				if (this.isSprinting)
 				{
 					this.SetSprint(false);
 				}
@@ -604,7 +604,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				this.animator.SetBool("IsRunOut", false);
 				this.animator.speed = 2f;
 				this.aimInput = Vector2.zero;
-				this.isInterrupted = false;
+				this.isSliding = false;
 			}
 			else
 			{

@@ -263,12 +263,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		case (int)MOTION.Rifle_Vault_1m:
 			{
 				Vault (false);
-				isAimLocked2 = true;
+				isVaulting = true;
 			}
 			break;
 		case (int)MOTION.Climb2m:
 			{
-				isAimLocked2 = true;
+				isVaulting = true;
 			}
 			break;
 		case (int)MOTION.Slide:
@@ -529,7 +529,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 				SetStandingCollider (true);
 
-				isBusy = false;
+				isRolling = false;
 				isBlockingAim = false;
 				isInCover = false;
 

@@ -329,24 +329,24 @@ public partial class PlayerNode : Photon.MonoBehaviour
         }
 
         // Sprint
-        if (isClimbing)
+        if (isSprinting)
         {
             SetMoveInput(new Vector2(0.0f, 1.0f), -90.0f, true);   
             // The character enters cover automatically if the cover raycast finds a surface within
-            // 3 units. Setting isWeaponBusy then starts the sprint-cancel block below in the same
+            // 3 units. Setting isStoppingSprint then starts the sprint-cancel block below in the same
             // frame.
             if ( isInCover == false && lastHitDistance <= 3.0f )
             {
                 SetCover(true, false);
-                isWeaponBusy = true;                
+                isStoppingSprint = true;                
             }
             // The field of view widens from 50 toward 80 at 20 per second, so it takes 1.5 s.
-            sprintThreshold += Time.deltaTime * 20.0f;
-            if (sprintThreshold >= 80.0f)
+            sprintFov += Time.deltaTime * 20.0f;
+            if (sprintFov >= 80.0f)
             {
-                sprintThreshold = 80.0f;
+                sprintFov = 80.0f;
             }
-            Camera.main.fieldOfView = sprintThreshold;               
+            Camera.main.fieldOfView = sprintFov;               
 
             // Cam Shake
             Vector3 wPos = Camera.main.transform.localPosition;
@@ -374,49 +374,49 @@ public partial class PlayerNode : Photon.MonoBehaviour
                 }
             }
 
-            stamina += Time.deltaTime;
-            if (stamina >= 1.0f)
+            sprintBlend += Time.deltaTime;
+            if (sprintBlend >= 1.0f)
             {
-                stamina = 1.0f;
+                sprintBlend = 1.0f;
             }
         }
 
         // Cancel Sprint
-        if (isWeaponBusy)
+        if (isStoppingSprint)
         {
             // Sprint cancel always completes 0.4 s after it starts. Meanwhile movement is zeroed,
             // and the field of view, camera offset and depth of field ease back.
             SetMoveInput(Vector2.zero, 0.0f, true);            
-            stamina -= Time.deltaTime * 3.0f;
-            if (stamina <= 0.0f)
+            sprintBlend -= Time.deltaTime * 3.0f;
+            if (sprintBlend <= 0.0f)
             {
-                stamina = 0.0f;
+                sprintBlend = 0.0f;
             }
 
-            grenadeAngle += Time.deltaTime;
-            if (grenadeAngle >= 0.4f)
+            sprintStopTimer += Time.deltaTime;
+            if (sprintStopTimer >= 0.4f)
             {
                 animator.SetBool("IsSprint", false);
-                grenadeAngle = 0.0f;   
-                isClimbing = false;
-                isWeaponBusy = false;
+                sprintStopTimer = 0.0f;   
+                isSprinting = false;
+                isStoppingSprint = false;
                 // The field of view is reset to 50, the value the sprint widening starts from.
-                sprintThreshold = 50.0f;                
+                sprintFov = 50.0f;                
                 // The PlayMaker sprint flag is cleared here, so the move FSM does not immediately
                 // re-enter the sprint.
                 FsmBool pressed = FSM_Move.FsmVariables.GetFsmBool("SprintIsPressed");
                 pressed.Value = false;
-                stamina = 0.0f;
+                sprintBlend = 0.0f;
             }
 
             // The field of view drops back at 100 per second. From 80 that takes 0.3 s, which fits
             // inside the 0.4 s cancel.
-            sprintThreshold -= Time.deltaTime * 100.0f;
-            if (sprintThreshold <= 50.0f)
+            sprintFov -= Time.deltaTime * 100.0f;
+            if (sprintFov <= 50.0f)
             {
-                sprintThreshold = 50.0f;
+                sprintFov = 50.0f;
             }
-            Camera.main.fieldOfView = sprintThreshold;
+            Camera.main.fieldOfView = sprintFov;
          
 
             Vector3 wPos = Camera.main.transform.localPosition;
@@ -484,24 +484,24 @@ public partial class PlayerNode : Photon.MonoBehaviour
             FSM_Aim.transform.localPosition = Vector3.Lerp(new Vector3(0.0f, 0.0f, 0.2f), new Vector3(0.0f, -0.6f, 0.2f), crouchBlend);
         }
 
-        if (isJumping)
+        if (isSprintPending)
         {
-            spreadAngle += Time.deltaTime;
+            sprintPendingTimer += Time.deltaTime;
             // SetSprint is called 0.4 s after the jump starts.
-            if( spreadAngle >= 0.4f ) {
-                isJumping = false;
-                spreadAngle = 0.0f;
+            if( sprintPendingTimer >= 0.4f ) {
+                isSprintPending = false;
+                sprintPendingTimer = 0.0f;
                 SetSprint( true );
             }
         }
 
-        if (isBusy)
+        if (isRolling)
         {
-            burstTimer += Time.deltaTime;
-            if (burstTimer >= 0.4f)
+            rollTimer += Time.deltaTime;
+            if (rollTimer >= 0.4f)
             {
-                isBusy = false;
-                burstTimer = 0.0f;
+                isRolling = false;
+                rollTimer = 0.0f;
                 animator.SetBool("IsRoll", false);
                 animator.speed = 1.0f;
             }      
@@ -564,53 +564,53 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }
         }      
 
-        if (isDetected)
+        if (isClimbing)
         {
-            damageTaken += Time.deltaTime;
-            if (damageTaken >= 2.0f)
+            climbTimer += Time.deltaTime;
+            if (climbTimer >= 2.0f)
             {
-                damageTaken = 0.0f;
-                isDetected = false;
+                climbTimer = 0.0f;
+                isClimbing = false;
                 animator.speed = 1.0f;
             }
         }
 
-        if (isInterrupted)
+        if (isSliding)
         {
-            fireCooldown += Time.deltaTime * 1.0f;
+            slideTimer += Time.deltaTime * 1.0f;
             // This is a triangle blend that peaks at half a second. At 0.3 s the blend is 0.3; at
             // 0.7 s it is 1 - 0.7 = 0.3. The camera therefore moves out and back within one
             // second.
-            float fBlend = fireCooldown;
-            if (fireCooldown > 0.5f)
+            float fBlend = slideTimer;
+            if (slideTimer > 0.5f)
             {
-                // Past 0.5 the blend falls toward 0 and reaches it when fireCooldown hits 1.0, the
+                // Past 0.5 the blend falls toward 0 and reaches it when slideTimer hits 1.0, the
                 // same moment this state ends.
-                fBlend = 1.0f - fireCooldown;
+                fBlend = 1.0f - slideTimer;
             }
             if (m_bUser)
             {
                 Camera.main.transform.localPosition = Vector3.Lerp(cameraLocalStart, cameraLocalEnd, fBlend);
             }
 
-            if (fireCooldown >= 1.0f)
+            if (slideTimer >= 1.0f)
             {
-                isInterrupted = false;
-                fireCooldown = 0.0f;
+                isSliding = false;
+                slideTimer = 0.0f;
                 animator.speed = 1.0f;
                 SetCover(true, false);
             }
         }
 
-        if (isAimLocked2)
+        if (isVaulting)
         {
-            jumpHeight += Time.deltaTime;
+            vaultTimer += Time.deltaTime;
 
             // The vault lasts 2 s, after which gravity is re-enabled.
-            if (jumpHeight >= 2.0f)
+            if (vaultTimer >= 2.0f)
             {
-                jumpHeight = 0.0f;
-                isAimLocked2 = false;
+                vaultTimer = 0.0f;
+                isVaulting = false;
                 animator.SetBool("IsVault", false);
                 SetGravity(true);
             }
