@@ -49,12 +49,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		// motion checks above still apply.
 		if( !bByPass )
 		{
-			if( isBlockingAim )
+			if( isDown )
 				return;
 			if( isAiming == bAim )
 				return;
 			
-			if( isAimLocked || isSwitchingGear )
+			if( isHolstering || isSwitchingGear )
 				return;
 			if( isFiring )
 				return;
@@ -86,7 +86,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 			if( bAim )
 			{
-				idleTimer = 0.0f;
+				sideAimDelay = 0.0f;
 				aimBlend = 0.0f;
 				cameraLocalStart = Camera.main.transform.localPosition;
 				// The lateral camera offset is reset so the shoulder shift always starts centred.
@@ -109,7 +109,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 			if( currentCover!=null )
 			{
-				if( isReloading )
+				if( isHighCover )
 				{
 					if( currentCover.IsOccupied() && !currentCover.IsNextAimed() )
 						SetAim( (bAim) ? 1.0f : 0.0f, false );
@@ -123,9 +123,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				// as next aimed. Otherwise it falls through to side aim.
 				if( !currentCover.IsOccupied() || currentCover.IsNextAimed() )
 				{
-					// While reloading, nothing changes state here. The early return still prevents
+					// In high cover, nothing changes state here. The early return still prevents
 					// the side-aim path from running.
-					if( !isReloading )
+					if( !isHighCover )
 					{
 						aimType = AIMTYPE.TOP;
 						isAiming = bAim;
@@ -187,7 +187,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 				if( bAim )
 				{
-					aimDirection = transform.position;
+					sideAimStart = transform.position;
 					// The side-aim camera start is absolute, not taken from the current camera
 					// position. The left side sits 1.5 units further left.
 					cameraLocalStart = (animState==ANISTATE.COVER_R) ? ( new Vector3( 0,0,0.2f ) ) : ( new Vector3( -1.5f,0,0.2f ) );
@@ -210,14 +210,14 @@ public partial class PlayerNode : Photon.MonoBehaviour
 							// 0.5 − 0.5 = 0.
 							pivotPos.x -= 0.5f;
 						}
-						idleTimer = 0.2f;
+						sideAimDelay = 0.2f;
 					}
 
-					aimTarget = aimDirection + eulerAngles;
+					sideAimEnd = sideAimStart + eulerAngles;
 
 					cameraLocalEnd = cameraLocalStart + pivotPos;
 				}
-				else if( isReloading )
+				else if( isHighCover )
 				{
 					transform.eulerAngles = new Vector3( transform.eulerAngles.x
 														, baseAimEuler.y
@@ -263,7 +263,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	//-------------------------------------------------------------------------
 	public void ApplyLookInput( Vector2 moveAxis )
 	{
-		if( canRagdoll )
+		if( isDead )
 			return;
 
 		float AIM_SENS = 0.15f;
@@ -367,7 +367,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			}
 		}
 		bool	bCoverBack = false;
-		cameraOffset = dir;
+		coverRayDirection = dir;
 		if( Physics.Raycast( pos, dir, out hit, 100.0f ) )
 		{
 			lastHitObject = hit.collider.gameObject;
@@ -382,7 +382,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				CoverNode		eNode = lastHitObject.GetComponent<CoverNode>();
 				if( eNode!=null )
 				{
-					if( eNode.FindCover( transform.position, cameraOffset ))
+					if( eNode.FindCover( transform.position, coverRayDirection ))
 					{
 						Vector3		vecPoint = eNode.GetCoverPosition();
 						Debug.DrawLine( vecPoint, vecPoint + new Vector3( 0, 2, 0 ) );
@@ -404,22 +404,22 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		Debug.DrawLine( pos, posNormal );
 		Debug.DrawLine( FSM_Gun.transform.position, GetHitPoint() );
-		if( isBlocked )
+		if( isEnteringCover )
 		{
 			// At 1.8 per second the slide onto the cover anchor takes about 0.56 s. Aim blend is
 			// forced to 0 from 0.15 onward.
-			lastHitTime += Time.deltaTime * 1.8f;
+			coverMoveTimer += Time.deltaTime * 1.8f;
 
-			transform.position = Vector3.Lerp( transform.position, new Vector3( coverAnchor.x, transform.position.y, coverAnchor.z ), lastHitTime );
+			transform.position = Vector3.Lerp( transform.position, new Vector3( coverAnchor.x, transform.position.y, coverAnchor.z ), coverMoveTimer );
 
-			if( lastHitTime >= 1.0f )
+			if( coverMoveTimer >= 1.0f )
 			{
-				isBlocked = false;
-				lastHitTime = 0.0f;
+				isEnteringCover = false;
+				coverMoveTimer = 0.0f;
 
 				if( animState == ANISTATE.COVER_L )
 				{
-					if( isReloading )
+					if( isHighCover )
 					{
 						transform.eulerAngles = new Vector3( transform.eulerAngles.x
 															 , baseAimEuler.y + 150
@@ -433,7 +433,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					}
 				}
 
-				if( isAimingZoom && (currentCover!=null)){
+				if( isCoverButtonDown && (currentCover!=null)){
 					if(currentCover.IsOccupied() )
 					{
 						SetCover( false, false );
@@ -441,7 +441,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				}
 			}
 
-			if( lastHitTime >= 0.15f )
+			if( coverMoveTimer >= 0.15f )
 			{
 				SetAim( 0.0f, false );
 			}
@@ -450,11 +450,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 		if( isCameraLerping )
 		{
-			// This shares lastHitTime with the blocked slide above, so the timer advances in both
+			// This shares coverMoveTimer with the cover-entry slide above, so the timer advances in both
 			// branches when both flags are set.
-			lastHitTime += Time.deltaTime;
+			coverMoveTimer += Time.deltaTime;
 
-			if( lastHitTime >= 1.0f )
+			if( coverMoveTimer >= 1.0f )
 			{
 				if( animator!=null )
 				{
@@ -463,27 +463,27 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				isCameraLerping = false;
 			}
 
-			Camera.main.transform.localPosition = Vector3.Lerp( cameraLocalStart, cameraLocalEnd, lastHitTime );
+			Camera.main.transform.localPosition = Vector3.Lerp( cameraLocalStart, cameraLocalEnd, coverMoveTimer );
 		}
 
-		if( isCameraLocked )
+		if( isSwitchingCoverSide )
 		{
 			cooldownRemaining -= Time.deltaTime;
 			if( cooldownRemaining <= 0.0f )
 			{
 				cooldownRemaining = 0.0f;
-				isCameraLocked = false;
+				isSwitchingCoverSide = false;
 			}
 		}
 
-		if( isFalling )
+		if( isRunningOut )
 		{
-			// crouchHeight serves as a timer here. The landing resets run after 0.4 s of frames.
-			crouchHeight += Time.deltaTime;
-			if( crouchHeight >= 0.4f )
+			// The run-out resets run after 0.4 s of frames.
+			runOutTimer += Time.deltaTime;
+			if( runOutTimer >= 0.4f )
 			{
-				isFalling = false;
-				crouchHeight = 0.0f;
+				isRunningOut = false;
+				runOutTimer = 0.0f;
 
 				if( animator!=null )
 				{
@@ -501,7 +501,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				animState = ANISTATE.FINISH;
 				FSM_Move.SendEvent( "toWalk" );
 
-				if( isAimingZoom )
+				if( isCoverButtonDown )
 				{
 					HandleMoveInput( true );
 				}

@@ -8,7 +8,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		if (waterState >= WATERSTATE.WATERUNDER)
 			return;
 
-		if (isBlockingAim)
+		if (isDown)
 			return;
 
 		if (m_idxMotion == (int)MOTION.Rifle_Melee_Hard)
@@ -505,7 +505,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				return;
 		}
 
-		if (isActionLocked || isFiring)
+		if (isReloading || isFiring)
 			return;
 
 		if (isSprinting)
@@ -514,10 +514,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		if (isInCover && !isAiming)
 			return;
 
-		if (isBlockingAim)
+		if (isDown)
 			return;
 
-		if (isSwitchingGear || isAimLocked)
+		if (isSwitchingGear || isHolstering)
 			return;
 		
 		switch (m_idxMotion) {

@@ -37,7 +37,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			return;
 
 		// Integer Random.Range excludes the upper bound, so the default death pose is 0 to 5.
-		// Later checks overwrite it in order (melee, headshot, cover or blocked, blocking aim,
+		// Later checks overwrite it in order (melee, headshot, cover or entering cover, down,
 		// underwater), so the last matching rule wins.
 		int idxDeath = Random.Range(0, 6);
 
@@ -60,7 +60,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		if( daType == DAMAGETYPE.HEADSHOT ){
 			idxDeath = 2;
 		}
-		// Any kill count above 1 asks for the kill cam. Cover, blocking aim, height and one motion
+		// Any kill count above 1 asks for the kill cam. Cover, being down, height and one motion
 		// state can also turn it on.
 		if( nKillCount > 1 ){
 			bKillCam = true;
@@ -68,19 +68,19 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		if( isAiming ){
 			SetAim( false, true );
 		}
-		if( isInCover || isBlocked ){
+		if( isInCover || isEnteringCover ){
 			if( m_bUser ){
 				SetCover(false, true);
 			}
 			bKillCam = true;
 			idxDeath = 5;
 		}
-		if( isBlocked ){
-			isBlocked = false;
+		if( isEnteringCover ){
+			isEnteringCover = false;
 			isCameraLerping = false;
-			lastHitTime = 0;
+			coverMoveTimer = 0;
 		}
-		if( isBlockingAim ){
+		if( isDown ){
 			if( m_bUser ){
 				SetDown(false, true);
 			}
@@ -116,7 +116,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			break;
 		}
 		FaceTowards( objAttPlayer.GetPosition() );
-		aimInput = Vector2.zero;
+		moveInput = Vector2.zero;
 		if( animator != null ){
 			animator.speed = 1.0f;
 			// Layer 1 is zeroed so no upper-body layer blends over the death clip. A crossfade of
@@ -162,7 +162,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			SetCameraEnabled(true);
 		}
 		// IsDead reads this flag, so setting it marks the player as dead.
-		canRagdoll = true;	
+		isDead = true;	
 		GameState.Instance.AddKillFeed( objAttPlayer, this, daType, objAttPlayer.GetGearAmmo() );
 		PlayerManager.inst.UpdatePlayerRank ();
 	}		
@@ -236,14 +236,14 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			animator.SetLayerWeight(1, 0);
 			animator.SetLayerWeight(8, 1);
 			SetStandingCollider(false);
-			canMove = true;
+			isCrouchBlending = true;
 			crouchBlend = 0;
 		}else{
 			animator.SetBool("IsCrouch", false);
 			animator.SetLayerWeight(1, 1);
 			animator.SetLayerWeight(8, 0);
 			SetStandingCollider(true);
-			canMove = true;
+			isCrouchBlending = true;
 			crouchBlend = 1;		
 		}
 	}
@@ -260,13 +260,13 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		return isControlled;
 	}
 	public bool IsReloading(){
-		return isActionLocked;
+		return isReloading;
 	}
 	public bool IsFalling(){
 		return isFalling2;
 	}
 	public bool IsDead(){
-		return canRagdoll;
+		return isDead;
 	}
 	public bool IsPlayingSpecialMotion(){
 		if( m_idxMotion == (int)MOTION.KB_HighKO_R )
@@ -322,8 +322,8 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 	void FixedUpdate () {
 
 		// The player stays pinned to the cover point only while idle in cover. Aiming, a pending
-		// aim change or a block frees them.
-		if( isInCover && !isBlocked && currentCover != null && !isAiming && !aimDirty)
+		// aim change or entering cover frees them.
+		if( isInCover && !isEnteringCover && currentCover != null && !isAiming && !aimDirty)
 		{					
 			transform.position = currentCover.GetCoverPosition();						
 		}
@@ -445,8 +445,8 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			animator.speed = 1.5f;
 			break;			
 		default:
-			// While aim is locked, an unlisted state keeps whatever speed is already set.
-			if( isAimLocked ){
+			// While holstering, an unlisted state keeps whatever speed is already set.
+			if( isHolstering ){
 			}else{
 				animator.speed = 1.0f;
 				break;

@@ -50,13 +50,13 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			return;
 		}
 
-		aimInput = v;
-		if (isBlocked == true)
+		moveInput = v;
+		if (isEnteringCover == true)
 			return;
 
 		// Pulling the stick back hard (y at or below -0.8) while in cover leaves cover before the
 		// cover-strafe handling below runs.
-		if (isInCover == true && aimInput.y <= -0.8f) {
+		if (isInCover == true && moveInput.y <= -0.8f) {
 			SetCover (false, true);
 		}
 
@@ -71,7 +71,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			else if(currentCover != null)
 				currentCover.SetWalkType (CoverNode.WALKTYPE.NONE);
 
-			if(isAimingZoom == false && v.x == 0.0f)
+			if(isCoverButtonDown == false && v.x == 0.0f)
 			{
 				animator.SetBool ("IsWalk", false);
 			}
@@ -395,7 +395,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			break;
 		}
 
-		if (canRagdoll == true) {
+		if (isDead == true) {
 			cameraLerp += Time.deltaTime*2.0f;
 			if(cameraLerp >= 1.0f){
 				cameraLerp = 1.0f;
@@ -448,7 +448,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			}
 		}
 
-		if (canRagdoll == false) {
+		if (isDead == false) {
 			if (IsUnderWater ()) {
 				// Oxygen drains at 10 per second, so 100 lasts 10 s; once empty, 5 drown damage is
 				// dealt every 0.5 s.

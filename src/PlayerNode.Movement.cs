@@ -5,13 +5,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
 {
 	public void HandleMoveInput(bool pressed)
 	{
-		// Any water state other than zero ignores the input before isAimingZoom is touched, so
+		// Any water state other than zero ignores the input before isCoverButtonDown is touched, so
 		// nothing here changes while in water.
 		if (this.waterState > WATERSTATE.NONE)
 		{
 			return;
 		}
-		this.isAimingZoom = pressed;
+		this.isCoverButtonDown = pressed;
 		if (this.IsDead())
 		{
 			return;
@@ -37,11 +37,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			{
 				return;
 			}
-			if (this.isBlockingAim)
+			if (this.isDown)
 			{
 				return;
 			}
-			if (this.isBlocked)
+			if (this.isEnteringCover)
 			{
 				if (pressed)
 				{
@@ -55,7 +55,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				{
 					// Pushing forward above 0.6 toward vault-capable cover vaults. Any other press
 					// leaves cover.
-					if (this.aimInput.y > 0.6f && this.currentCover.IsVault())
+					if (this.moveInput.y > 0.6f && this.currentCover.IsVault())
 					{
 						this.Vault(false);
 					}
@@ -72,7 +72,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				// sideways or back past 0.6. SetCover still applies its own limit of 3 units.
 				if (!this.isInCover && !this.isCameraLerping && this.lastHitDistance <= 4f)
 				{
-					if (!(this.aimInput.x > 0.6f || this.aimInput.x < -0.6f || this.aimInput.y < -0.6f))
+					if (!(this.moveInput.x > 0.6f || this.moveInput.x < -0.6f || this.moveInput.y < -0.6f))
 					{
 						this.SetCover(true, false);
 						this.isStoppingSprint = true;
@@ -117,11 +117,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			return;
 		}
-		if (this.isBlocked)
+		if (this.isEnteringCover)
 		{
 			return;
 		}
-		if (this.isBlockingAim)
+		if (this.isDown)
 		{
 			return;
 		}
@@ -129,7 +129,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			if (enable)
 			{
-				if (this.aimInput.y > 0.6f && this.currentCover.IsVault())
+				if (this.moveInput.y > 0.6f && this.currentCover.IsVault())
 				{
 					this.Vault(false);
 				}
@@ -291,7 +291,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		// values from the last cover are used.
 		if (component != null && this.lastHitDistance <= 2f && component.GetVaultType() == CoverNode.VAULTTYPE.HIGH)
 		{
-			component.FindCover(base.transform.position, this.cameraOffset);
+			component.FindCover(base.transform.position, this.coverRayDirection);
 			this.coverAnchor = component.GetCoverPosition();
 			this.coverNormal = component.GetCoverNormal();
 		}
@@ -353,9 +353,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		if (down)
 		{
 			this.animator.SetBool("IsDown", down);
-			// Knockdown forces the player out of cover even while aim is blocked. The local user
+			// Knockdown forces the player out of cover even while down. The local user
 			// is turned to face the cover and moved 0.6 units out along its normal.
-			if (this.isInCover || this.isBlocked)
+			if (this.isInCover || this.isEnteringCover)
 			{
 				this.SetCover(false, true);
 				if (this.m_bUser)
@@ -374,8 +374,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			}
 			this.animator.speed = 2f;
 			this.animator.CrossFade("Monster_Hit_To_Down", 0f);
-			this.isBlockingAim = true;
-			this.isJumping2 = true;
+			this.isDown = true;
+			this.isStayingDown = true;
 			this.animator.SetLayerWeight(1, 0f);
 			this.cameraLocalStart = Camera.main.transform.localPosition;
 			this.cameraLocalEnd = this.cameraLocalStart + new Vector3(0f, -1f, 0.2f);
@@ -395,17 +395,17 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		else
 		{
 			this.animator.speed = 2.5f;
-			this.isJumping2 = false;
-			this.verticalAim = 1f;
+			this.isStayingDown = false;
+			this.downBlend = 1f;
 			this.animator.SetBool("IsDown", false);
 			this.isRecovering = true;
 			// Instant recovery skips the get-up blend. It restores the speed and the upper-body
 			// layer right away, and it does not release the camera lock.
 			if (instant)
 			{
-				this.isBlockingAim = false;
-				this.isJumping2 = true;
-				this.verticalAim = 0f;
+				this.isDown = false;
+				this.isStayingDown = true;
+				this.downBlend = 0f;
 				this.animator.speed = 1f;
 				this.animator.SetLayerWeight(1, 1f);
 			}
@@ -491,12 +491,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		switch (state)
 		{
 		case ANISTATE.COVER_L:
-			this.animator.SetBool((!this.isReloading) ? "IsLoL" : "IsHiL", true);
-			this.animator.CrossFade((!this.isReloading) ? "CoverLo_Idle2CoverL" : "CoverHi_Idle2CoverL", 0f);
+			this.animator.SetBool((!this.isHighCover) ? "IsLoL" : "IsHiL", true);
+			this.animator.CrossFade((!this.isHighCover) ? "CoverLo_Idle2CoverL" : "CoverHi_Idle2CoverL", 0f);
 			break;
 		case ANISTATE.COVER_R:
-			this.animator.SetBool((!this.isReloading) ? "IsLoR" : "IsHiR", true);
-			this.animator.CrossFade((!this.isReloading) ? "CoverLo_Idle2CoverR" : "CoverHi_Idle2CoverR", 0f);
+			this.animator.SetBool((!this.isHighCover) ? "IsLoR" : "IsHiR", true);
+			this.animator.CrossFade((!this.isHighCover) ? "CoverLo_Idle2CoverR" : "CoverHi_Idle2CoverR", 0f);
 			break;
 		}
 		this.animState = state;
@@ -515,13 +515,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			return;
 		}
-		if (this.canRagdoll)
+		if (this.isDead)
 		{
 			return;
 		}
 		if (!force)
 		{
-			if (this.isBlockingAim || this.canRagdoll)
+			if (this.isDown || this.isDead)
 			{
 				return;
 			}
@@ -542,7 +542,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				this.currentCover = this.lastHitObject.GetComponent<CoverNode>();
 				if (this.currentCover != null)
 				{
-					if (!this.currentCover.FindCover(base.transform.position, this.cameraOffset))
+					if (!this.currentCover.FindCover(base.transform.position, this.coverRayDirection))
 					{
 						this.currentCover = null;
 						return;
@@ -569,19 +569,19 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					}
 					if (this.currentCover.GetCoverType() == CoverNode.COVERTYPE.HIGH)
 					{
-						this.isReloading = true;
+						this.isHighCover = true;
 					}
 					else
 					{
-						this.isReloading = false;
+						this.isHighCover = false;
 					}
 				}
 				else
 				{
 					return;
 				}
-				this.isBlocked = true;
-				this.lastHitTime = 0f;
+				this.isEnteringCover = true;
+				this.coverMoveTimer = 0f;
 				Vector3 eulerAngles = this.lastHitObject.transform.eulerAngles;
 				this.baseAimEuler = eulerAngles;
 				// The cover normal's x and z are passed as a screen-space direction. The angle is
@@ -603,7 +603,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				this.baseAimEuler = base.transform.eulerAngles;
 				this.animator.SetBool("IsRunOut", false);
 				this.animator.speed = 2f;
-				this.aimInput = Vector2.zero;
+				this.moveInput = Vector2.zero;
 				this.isSliding = false;
 			}
 			else
@@ -630,25 +630,25 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				// With an occupied cover the exit runs out through IsRunOut and keeps the cover
 				// bools set. That is overridden when the next cover is aimed at, or when the exit
 				// is forced.
-				this.isFalling = (this.currentCover.IsOccupied() ? true : false);
+				this.isRunningOut = (this.currentCover.IsOccupied() ? true : false);
 				if (this.currentCover.IsNextAimed())
 				{
-					this.isFalling = false;
+					this.isRunningOut = false;
 				}
 				if (force)
 				{
-					this.isFalling = false;
+					this.isRunningOut = false;
 				}
-				this.crouchHeight = 0f;
-				if (this.isFalling)
+				this.runOutTimer = 0f;
+				if (this.isRunningOut)
 				{
 					this.animator.SetBool("IsRunOut", true);
 				}
-				num4 = ((!this.isReloading) ? 1.8f : 1.5f);
+				num4 = ((!this.isHighCover) ? 1.8f : 1.5f);
 			}
 			// Every cover and aim bool is cleared before toWalk, so no cover pose is left blending
 			// once the move FSM changes state.
-			if (!this.isFalling)
+			if (!this.isRunningOut)
 			{
 				this.animator.SetBool("IsHiR", false);
 				this.animator.SetBool("IsHiL", false);
@@ -662,11 +662,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			}
 			this.currentCover = null;
 			this.isInCover = false;
-			this.isCameraLocked = false;
-			this.isBlocked = false;
+			this.isSwitchingCoverSide = false;
+			this.isEnteringCover = false;
 			this.isCameraLerping = true;
-			this.lastHitTime = 0f;
-			this.isDead = false;
+			this.coverMoveTimer = 0f;
+			this.isClearingOldCoverSide = false;
 			this.cameraLocalStart = Camera.main.transform.localPosition;
 			this.cameraLocalEnd = new Vector3(0f, 0f, 0.2f);
 			this.animator.speed = num4;
@@ -696,7 +696,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			if (this.lastHitObject != null && this.currentCover != null)
 			{
-				if (!this.isCameraLocked)
+				if (!this.isSwitchingCoverSide)
 				{
 					this.currentCover.SetWalkType((direction != ANISTATE.COVER_R) ? CoverNode.WALKTYPE.LEFT : CoverNode.WALKTYPE.RIGHT);
 				}
@@ -733,7 +733,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		default:
 		{
 			bool flag = false;
-			if (!this.isReloading && direction == ANISTATE.COVER_R)
+			if (!this.isHighCover && direction == ANISTATE.COVER_R)
 			{
 				flag = true;
 			}
@@ -751,21 +751,21 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			switch (direction)
 			{
 			case ANISTATE.COVER_L:
-				this.animator.SetBool((!this.isReloading) ? "IsLoL" : "IsHiL", true);
+				this.animator.SetBool((!this.isHighCover) ? "IsLoL" : "IsHiL", true);
 				this.isSwitching = true;
 				break;
 			case ANISTATE.COVER_R:
-				this.animator.SetBool((!this.isReloading) ? "IsLoR" : "IsHiR", true);
+				this.animator.SetBool((!this.isHighCover) ? "IsLoR" : "IsHiR", true);
 				this.isSwitching = true;
 				break;
 			}
 			this.animState = direction;
-			this.isDead = true;
-			this.stunTimer = 0f;
-			this.isCameraLocked = true;
+			this.isClearingOldCoverSide = true;
+			this.coverTimer = 0f;
+			this.isSwitchingCoverSide = true;
 			// Low cover waits 0.9 seconds before the next switch, and high cover waits 0.77
 			// seconds.
-			this.cooldownRemaining = ((!this.isReloading) ? 0.9f : 0.77f);
+			this.cooldownRemaining = ((!this.isHighCover) ? 0.9f : 0.77f);
 			break;
 		}
 		}
@@ -773,7 +773,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 	public void SetRigidbodyLock(bool locked)
 	{
-		// Only the local user's rigidbody is frozen. isBlocked2 is left unchanged for other
+		// Only the local user's rigidbody is frozen. isRigidbodyLocked is left unchanged for other
 		// players.
 		if (!this.m_bUser)
 		{
@@ -795,6 +795,6 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				component.constraints = RigidbodyConstraints.FreezeRotation;
 			}
 		}
-		this.isBlocked2 = locked;
+		this.isRigidbodyLocked = locked;
 	}
 }

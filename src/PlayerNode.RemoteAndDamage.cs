@@ -286,7 +286,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			{
 				animator.SetBool ("IsStopRU", false);
 				animator.SetBool ("IsStopLU", false);
-				if (canRagdoll && m_bRagdoll)
+				if (isDead && m_bRagdoll)
 					SetRagdoll (false, Vector3.zero, 1);
 			}
 			break;
@@ -297,7 +297,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				animator.SetLayerWeight (8, 1f);
 				SetStandingCollider (false);
 				isCrouched = true;
-				canMove = true;
+				isCrouchBlending = true;
 			}
 			break;
 		case (int)MOTION.Rifle_CrouchLoop:
@@ -325,7 +325,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				animator.SetLayerWeight (8, 0f);
 				animator.SetFloat ("InputMagnitude", 0f);
 				isCrouched = false;
-				canMove = true;
+				isCrouchBlending = true;
 			}
 			break;
 		case (int)MOTION.Monster_Hit_To_Down:
@@ -335,7 +335,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			break;
 		case (int)MOTION.Monster_Down_Idle:
 			{
-				isBlockingAim = true;
+				isDown = true;
 			}
 			break;
 		case (int)MOTION.Monster_Down_To_Stand:
@@ -517,7 +517,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
             break;
 		case (int)MOTION.Rifle_Idle:
 			{
-				// This state resets cover, aim blocking, busy, crouch and the rigidbody lock
+				// This state resets cover, the down state, the roll, crouch and the rigidbody lock
 				// together, and leaves ragdoll if it was on. It works as the return-to-normal
 				// state.
 				hitPos.x = 0.0f;
@@ -530,12 +530,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				SetStandingCollider (true);
 
 				isRolling = false;
-				isBlockingAim = false;
+				isDown = false;
 				isInCover = false;
 
 				SetRigidbodyLock (false);
 
-				if (canRagdoll && m_bRagdoll)
+				if (isDead && m_bRagdoll)
 					SetRagdoll (false, Vector3.zero, 1);
 			}
 			break;
@@ -571,11 +571,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
     public void HandleHit(Vector3 dir, float damage)
     {
 		Debug.Log ("OnHit = " + damage);
-        // Hits on dead players or while aim is blocked produce no reaction. Being hit forces the
+        // Hits on dead players or while down produce no reaction. Being hit forces the
         // player out of cover before turning toward the hit.
         if (m_fHP <= 0)
             return;
-        if (isBlockingAim == true)
+        if (isDown == true)
             return;
 
         if (isInCover == true)
@@ -643,9 +643,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
         if (m_bUser == false)
             return;
 
-        // Knocks the player down when HP is left strictly between 0 and 30, unless aim is blocked
+        // Knocks the player down when HP is left strictly between 0 and 30, unless already down
         // or the player is in water. Falling to 0 or below goes to death instead.
-        if (isBlockingAim == false && waterState == WATERSTATE.NONE && m_fHP > 0 && m_fHP < 30)
+        if (isDown == false && waterState == WATERSTATE.NONE && m_fHP > 0 && m_fHP < 30)
             SetDown(true, false);
 
         // Damage Direction Effect

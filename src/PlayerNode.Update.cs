@@ -23,7 +23,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }
         }
 
-        if (isAimLocked)
+        if (isHolstering)
         {
             holsterProgress += Time.deltaTime;
             // The gear work runs once, at 0.7 s, because isSwitchingGear is cleared after it runs.
@@ -52,7 +52,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
                 // 0.7.
                 if (holsterProgress >= 1.0f)
                 {
-                    isAimLocked = false;
+                    isHolstering = false;
                     holsterProgress = 0.0f;
                 }
             }
@@ -94,44 +94,44 @@ public partial class PlayerNode : Photon.MonoBehaviour
                 }
                 Camera.main.transform.localPosition = wPos;
 
-                stunTimer += Time.deltaTime;
-                if (stunTimer >= 1.0f)
+                coverTimer += Time.deltaTime;
+                if (coverTimer >= 1.0f)
                 {
                     // The timer is clamped to 1 before the weights are written, so layer 1 ends at
                     // exactly 1 and layer 6 at exactly 0. Only then is the timer reset for reuse.
-                    stunTimer = 1.0f;
-                    animator.SetLayerWeight(1, stunTimer);
+                    coverTimer = 1.0f;
+                    animator.SetLayerWeight(1, coverTimer);
                     // Layers 1 and 6 always receive complementary weights that sum to 1. The aim
                     // blend below writes them the same way.
-                    animator.SetLayerWeight(6, 1.0f - stunTimer);
-                    stunTimer = 0.0f;
+                    animator.SetLayerWeight(6, 1.0f - coverTimer);
+                    coverTimer = 0.0f;
                     animState = ANISTATE.NONE;
                 }
                 else
                 {
-                    animator.SetLayerWeight(1, stunTimer);
-                    animator.SetLayerWeight(6, 1.0f - stunTimer);
+                    animator.SetLayerWeight(1, coverTimer);
+                    animator.SetLayerWeight(6, 1.0f - coverTimer);
                 }
                 break;
         }
 
 
-        if (isDead) {
-			stunTimer += Time.deltaTime;
-			// The bool to clear depends on the cover side and on isReloading. COVER_L clears a
+        if (isClearingOldCoverSide) {
+			coverTimer += Time.deltaTime;
+			// The bool to clear depends on the cover side and on isHighCover. COVER_L clears a
 			// ...R flag and COVER_R clears a ...L flag.
-			if( stunTimer >= 0.1f ) {
+			if( coverTimer >= 0.1f ) {
 				switch(animState ) {
 					case ANISTATE.COVER_L:
-						animator.SetBool((isReloading)?("IsHiR"):("IsLoR"), false );
+						animator.SetBool((isHighCover)?("IsHiR"):("IsLoR"), false );
 					break;
 					
 					case ANISTATE.COVER_R:
-						animator.SetBool((isReloading)?("IsHiL"):("IsLoL"), false );
+						animator.SetBool((isHighCover)?("IsHiL"):("IsLoL"), false );
 					break;
 				}
-				stunTimer = 0.0f;
-				isDead = false;
+				coverTimer = 0.0f;
+				isClearingOldCoverSide = false;
 			}
 		}
 
@@ -209,12 +209,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
                     Camera.main.fieldOfView = Mathf.Lerp(60.0f, aimFov, aimBlend);
                     break;
                 case AIMTYPE.SIDE:
-                    // SIDE waits for idleTimer to run out before it blends. After that the timer
+                    // SIDE waits for sideAimDelay to run out before it blends. After that the timer
                     // stays pinned at 0, so the blend continues every later frame.
-                    idleTimer -= Time.deltaTime;
-                    if (idleTimer <= 0.0f)
+                    sideAimDelay -= Time.deltaTime;
+                    if (sideAimDelay <= 0.0f)
                     {                    
-                        idleTimer = 0.0f;
+                        sideAimDelay = 0.0f;
 
                         if (isAiming)
                         {
@@ -235,9 +235,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
                             aimDirty = false;
                         }
 
-                        // Here the body position is blended as well, between aimDirection and
-                        // aimTarget, and not only the camera.
-                        transform.position = Vector3.Lerp(aimDirection, aimTarget, aimBlend);
+                        // Here the body position is blended as well, between sideAimStart and
+                        // sideAimEnd, and not only the camera.
+                        transform.position = Vector3.Lerp(sideAimStart, sideAimEnd, aimBlend);
                         Camera.main.transform.localPosition = Vector3.Lerp(cameraLocalStart, cameraLocalEnd, aimBlend);
                         Camera.main.fieldOfView = Mathf.Lerp(60.0f, aimFov, aimBlend);
                     }
@@ -281,13 +281,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
         }
 
         // Release
-        if (isActionLocked)
+        if (isReloading)
         {
             reloadTimer += Time.deltaTime;
             if (reloadTimer >= 2.0f)
             {
                 reloadTimer = 0.0f;
-                isActionLocked = false;     // RESET
+                isReloading = false;     // RESET
                 if (isInCover)
                 {
                     animator.speed = 2.0f;
@@ -459,17 +459,17 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }           
         }
 
-        if (canMove)
+        if (isCrouchBlending)
         {
             if (isCrouched)
             {
                 // The crouch blend moves at 1.5 per second, about 0.67 s end to end, lowering the
-                // aim point by 0.6. canMove clears itself when the blend reaches either end.
+                // aim point by 0.6. isCrouchBlending clears itself when the blend reaches either end.
                 crouchBlend += Time.deltaTime * 1.5f;
                 if (crouchBlend >= 1.0f)
                 {
                     crouchBlend = 1.0f;
-                    canMove = false;
+                    isCrouchBlending = false;
                 }
             }
             else
@@ -478,7 +478,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
                 if (crouchBlend <= 0.0f)
                 {
                     crouchBlend = 0.0f;
-                    canMove = false;
+                    isCrouchBlending = false;
                 }
             }
             FSM_Aim.transform.localPosition = Vector3.Lerp(new Vector3(0.0f, 0.0f, 0.2f), new Vector3(0.0f, -0.6f, 0.2f), crouchBlend);
@@ -507,26 +507,26 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }      
         }
 
-        if (isBlockingAim)
+        if (isDown)
         {
-            if (isJumping2)
+            if (isStayingDown)
             {
-                verticalAim += Time.deltaTime * 1.0f;
-                if (verticalAim >= 1.0f)
+                downBlend += Time.deltaTime * 1.0f;
+                if (downBlend >= 1.0f)
                 {
-                    verticalAim = 1.0f;                    
+                    downBlend = 1.0f;                    
                 }
             }
             else
             {
                 // The rising phase is capped at 1 and only this falling phase ends the state. The
                 // fall at 0.5 per second takes 2 s from full.
-                verticalAim -= Time.deltaTime * 0.5f;
-                if (verticalAim <= 0.0f)
+                downBlend -= Time.deltaTime * 0.5f;
+                if (downBlend <= 0.0f)
                 {
-                    isBlockingAim = false;
-                    isJumping2 = true;
-                    verticalAim = 0.0f;
+                    isDown = false;
+                    isStayingDown = true;
+                    downBlend = 0.0f;
                     animator.speed = 1.0f;
                     // Setting FINISH hands off to the FINISH case above on later frames. That case
                     // restores the layer weights over 1 s.
@@ -534,20 +534,20 @@ public partial class PlayerNode : Photon.MonoBehaviour
                     FSM_Move.SendEvent("toWalk");
                 }
             }
-            animator.SetLayerWeight(1, 1.0f - verticalAim);
+            animator.SetLayerWeight(1, 1.0f - downBlend);
 
-            Camera.main.transform.localPosition = Vector3.Lerp(cameraLocalStart, cameraLocalEnd, verticalAim);
+            Camera.main.transform.localPosition = Vector3.Lerp(cameraLocalStart, cameraLocalEnd, downBlend);
 
 
             // The block applies only when m_idxMotion matches this exact value. m_fHP rises 4 per
             // second and is capped at 30, so from 0 it takes 7.5 seconds. SetDown is reached only
-            // while the blocking-aim state is still in its rising phase.
+            // while the player is still staying down.
             if (m_idxMotion == (int)MOTION.Monster_Down_Idle)
             {
                 m_fHP += Time.deltaTime * 4.0f;
                 if (m_fHP >= 30.0f)
                     m_fHP = 30.0f;
-                if (m_fHP >= 30.0f && isBlockingAim && isJumping2)
+                if (m_fHP >= 30.0f && isDown && isStayingDown)
                 {
                     SetDown(false, false);
                     LogHealth();

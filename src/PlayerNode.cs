@@ -59,24 +59,24 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	private AIMTYPE aimType;
 	private bool aimDirty;
 	private float aimBlend;
-	private float idleTimer;
+	private float sideAimDelay;
 	private float aimFov;
-	private bool isDead;
+	private bool isClearingOldCoverSide;
 	private bool isSwitching;
 	private bool isRecovering;
-	private float stunTimer;
-	private bool isBlocked;
+	private float coverTimer;
+	private bool isEnteringCover;
 	private bool isCameraLerping;
-	private float lastHitTime;
-	private bool isCameraLocked;
+	private float coverMoveTimer;
+	private bool isSwitchingCoverSide;
 	private float cooldownRemaining;
 	private GameObject lastHitObject;
 	private float lastHitDistance;
-	private bool isBlocked2;
-	private bool isReloading;
+	private bool isRigidbodyLocked;
+	private bool isHighCover;
 	private int weaponIndex;
-	private bool isFalling;
-	private float crouchHeight;
+	private bool isRunningOut;
+	private float runOutTimer;
 	private bool isInvincible;
 	private float targetFacing;
 	private bool isTurning;
@@ -87,7 +87,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	private int burstCount;
 	private bool isFalling2;
 	private float grenadeTimer;
-	private bool isActionLocked;
+	private bool isReloading;
 	private bool isFiring;
 	private float reloadTimer;
 	private bool isMeleeActive;
@@ -106,18 +106,18 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	private bool isVaulting;
 	private float vaultTimer;
 	private bool isCrouched;
-	private bool canMove;
+	private bool isCrouchBlending;
 	private float crouchBlend;
-	private bool isAimLocked;
+	private bool isHolstering;
 	private bool isSwitchingGear;
 	private float holsterProgress;
-	private bool isBlockingAim;
-	private bool isJumping2;
-	private float verticalAim;
-	private bool isAimingZoom;
+	private bool isDown;
+	private bool isStayingDown;
+	private float downBlend;
+	private bool isCoverButtonDown;
 	private bool isClimbing;
 	private float climbTimer;
-	private bool canRagdoll;
+	private bool isDead;
 	private bool isHiding;
 	private float freezeTimer;
 	private bool cameraShakeActive;
@@ -139,11 +139,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	private Vector3 coverAnchor = Vector3.zero;
 	private Vector3 baseAimEuler = Vector3.zero;
 	private Vector3 coverNormal = Vector3.zero;
-	private Vector3 aimDirection = Vector3.zero;
-	private Vector3 aimTarget = Vector3.zero;
+	private Vector3 sideAimStart = Vector3.zero;
+	private Vector3 sideAimEnd = Vector3.zero;
 	private Vector3 cameraLocalStart = Vector3.zero;
 	private Vector3 cameraLocalEnd = Vector3.zero;
-	private Vector3 cameraOffset = Vector3.zero;
+	private Vector3 coverRayDirection = Vector3.zero;
 	private Vector3 lastHitPoint = Vector3.zero;
 	private string lastAnimation = String.Empty;
 	private Vector3 cameraPivot = Vector3.zero;
@@ -151,7 +151,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	private Vector3 grenadeTarget = Vector3.zero;
 	private int ammoCount = 1;
 	private string pendingAnimation = String.Empty;
-	private Vector2 aimInput = Vector3.zero;
+	private Vector2 moveInput = Vector3.zero;
 	private float sprintFov = 50f;
 	private Vector2 recoilKick = Vector3.zero;
 	private float aimSensitivity = 1f;
@@ -240,9 +240,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		facingAngle = 210f;
 		m_fTurretAngle = 0f;
 		targetFacing = 0f;
-		isBlocked = false;
+		isEnteringCover = false;
 		isCameraLerping = false;
-		stunTimer = 0f;
+		coverTimer = 0f;
 		isTurning = false;
 		m_bRagdoll = false;		
 		burstCount = 0;
@@ -252,38 +252,38 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		isSprinting = false;
 		hasAimAssist = false;
 		pendingAnimation = String.Empty;
-		isCameraLocked = false;
+		isSwitchingCoverSide = false;
 		isSprintPending = false;
 		sprintPendingTimer = 0f;
 		isRolling = false;
 		rollTimer = 0f;
 		isSliding = false;
 		slideTimer = 0f;
-		isBlockingAim = false;
-		isJumping2 = false;
-		verticalAim = 0f;
-		isActionLocked = false;
+		isDown = false;
+		isStayingDown = false;
+		downBlend = 0f;
+		isReloading = false;
 		isFiring = false;
 		isMovementLocked = false;
 		recoilRecovery = 0f;
 		sprintBlend = 0f;
-		aimInput = Vector3.zero;
+		moveInput = Vector3.zero;
 		sprintFov = 50f;
-		isAimLocked = false;
+		isHolstering = false;
 		isSwitchingGear = false;
 		holsterProgress = 0f;
 		aimFov = 0f;
-		isAimingZoom = false;
+		isCoverButtonDown = false;
 		isClimbing = false;
 		climbTimer = 0f;
-		canRagdoll = false;
+		isDead = false;
 		isHiding = false;
 		
 		// water
 		waterState = WATERSTATE.NONE;
 		
 		isCameraShakeEnabled = false;
-		aimInput = Vector2.zero;
+		moveInput = Vector2.zero;
 		currentTarget = null;
 
 		if( gearManager != null )
@@ -578,7 +578,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		}
 		
-		if( m_bUser == true && isAimLocked == true )
+		if( m_bUser == true && isHolstering == true )
 		{			
 			return;
 		}
@@ -588,16 +588,16 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		}
 		
-		if( isBlockingAim == true )
+		if( isDown == true )
 		{					
 			return;
 		}
 		
 		if( fromNetwork == false )
 		{
-			if( isActionLocked == true )
+			if( isReloading == true )
 			{
-				isActionLocked = false;
+				isReloading = false;
 				reloadTimer = 0f;
 			}
 			
@@ -619,7 +619,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		
 		animator.CrossFade("Holster", 0.5f);			
-		isAimLocked = true;
+		isHolstering = true;
 		
 		isSwitchingGear = true;		
 		holsterProgress = 0f;
@@ -682,7 +682,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	public void Reload()
 	{
 		// already.
-		if( isActionLocked == true )
+		if( isReloading == true )
 		{
 			return;
 		}
@@ -693,7 +693,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		
 		// No able reload.
-		if( isBlockingAim == true )
+		if( isDown == true )
 		{
 			return;
 		}
@@ -710,7 +710,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		burstCount = 0;
 		
 		// reload gun.
-		isActionLocked = true;		
+		isReloading = true;		
 		reloadTimer = 0f;
 
 		if( isInCover == true )
@@ -754,7 +754,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		bool bJumpGrenade = false;
 		if( isInCover == true )
 		{
-			if( isReloading == false && isAiming == true )
+			if( isHighCover == false && isAiming == true )
 			{
 				bJumpGrenade = true;
 			}
