@@ -306,7 +306,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	//-------------------------------------------------------------------------
 	void ApplyRecoil()
 	{
-		cameraShakeActive = true;
+		isRecoiling = true;
 		recoilTimer = 0.0f;
 		// The int overload of Random.Range excludes its maximum, so the pitch kick is 3 to 6 and
 		// the yaw kick is -3 to 2.
@@ -584,7 +584,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 						}
 					}
 					
-					pendingAnimation = node.GetPlayerName();
+					targetName = node.GetPlayerName();
 					PhotonView	pv = node.gameObject.GetComponent<PhotonView>();
 					if( pv!=null )
 					{
@@ -593,7 +593,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 						PhotonPlayer p = PhotonPlayer.Find( pv.ownerId );
 						if( p!=null )
 						{
-							pendingAnimation = p.NickName;
+							targetName = p.NickName;
 						}
 					}
 
@@ -602,11 +602,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
 						hasAimAssist = false;
 					}
 					
-					if( isControlled )
+					if( isAutoShoot )
 					{
 						if( gearManager.GetActiveGearType()==GearManager.GEARTYPE.SNIPER )
 						{
-							// A controlled sniper gets assist only once fully zoomed, meaning
+							// With auto-shoot, a sniper gets assist only once fully zoomed, meaning
 							// aimBlend has reached 1.
 							if( !IsAim() || aimBlend<1.0f )
 							{
@@ -633,7 +633,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	//-------------------------------------------------------------------------
 	void UpdateFireInput()
 	{
-		if( !isControlled )
+		if( !isAutoShoot )
 		{
 			return;
 		}

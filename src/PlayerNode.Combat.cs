@@ -20,7 +20,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		FSM_Move.SendEvent ("toMelee");
 
 		isMeleeActive = true;
-		healthRegenRate = 0;
+		meleeTimer = 0;
 
 		UpdateAnimatorMotion ();
 		UpdateMotionEffects ();
@@ -320,9 +320,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 	void StartHitFlash()
 	{
-		isFlashlightOn = true;
+		isSpawnProtected = true;
 		
-		flashlightIntensity = 0;
+		spawnProtectTimer = 0;
 		if (shaderManager != null) {
 			shaderManager.ApplyShader (ShaderManager.SHADERTYPE.RIM, false);
 		}
@@ -368,7 +368,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 	void SetCrouchCollider( bool bAtk = true )
 	{
-		if (isCameraShakeEnabled == bAtk) // 지금 모드가 같으면 스킵
+		if (isSurfaceSwimCollider == bAtk) // 지금 모드가 같으면 스킵
 			return;
 
 		CapsuleCollider pCollider = gameObject.GetComponent<CapsuleCollider> ();
@@ -388,7 +388,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		
 		pCollider.center = pos;
 
-		isCameraShakeEnabled = bAtk;
+		isSurfaceSwimCollider = bAtk;
 
 	}
 
@@ -493,7 +493,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		// 수류탄 쉬프트 
 		if(bExp)
 		{
-			if(ammoCount <= 0)
+			if(grenadeCount <= 0)
 				return;
 
 			if(isInCover && aimType!=AIMTYPE.TOP)
@@ -626,9 +626,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		else
 		{
-			ammoCount--;
-			if(ammoCount <= 0)
-				ammoCount = 0;
+			grenadeCount--;
+			if(grenadeCount <= 0)
+				grenadeCount = 0;
 
 			SendShootRPC(viewId, 500, bBackdir);
 			return ;

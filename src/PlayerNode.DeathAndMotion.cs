@@ -248,22 +248,22 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		}
 	}
 	public string GetPlayerName(){
-		return lastAnimation;
+		return nickName;
 	}
 	public int GetWeaponSlot(){
 		return burstCount;
 	}
 	public int GetOwnerActorId(){
-		return ammoCount;
+		return grenadeCount;
 	}
 	public bool IsReady(){
-		return isControlled;
+		return isAutoShoot;
 	}
 	public bool IsReloading(){
 		return isReloading;
 	}
 	public bool IsFalling(){
-		return isFalling2;
+		return isThrowingGrenade;
 	}
 	public bool IsDead(){
 		return isDead;
@@ -288,7 +288,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		return hasAimAssist;
 	}
 	public string GetTeamName(){
-		return pendingAnimation;
+		return targetName;
 	}
 	public float GetHealthRatio(){
 		// Health is taken on a 0 to 100 scale. For example, an m_fHP of 75 gives 0.75.

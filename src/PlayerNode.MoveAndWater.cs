@@ -35,7 +35,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 
 		// While falling the FSM inputs are forced to zero rather than left alone, so the character
 		// does not keep steering with stale input.
-		if(isFalling2 == true) {
+		if(isThrowingGrenade == true) {
 			FSM_Direction.FsmVariables.GetFsmFloat ("InputMagnitude").Value = 0.0f;
 			FSM_Move.FsmVariables.GetFsmFloat ("Horizontal").Value = 0.0f;
 			FSM_Move.FsmVariables.GetFsmFloat ("Vertical").Value = 0.0f;
@@ -163,14 +163,14 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 
 	void UpdateDetection()
 	{
-		if (isHiding == false)
+		if (isFallColliderNarrow == false)
 		{
-			// Entering this motion starts a 0.8 s hide window with the body collider shrunk to
+			// Entering this motion starts a 0.8 s window with the body collider shrunk to
 			// 0.1; afterwards the radius goes back to 0.25.
 			if(m_idxMotion == (int)MOTION.Rifle_FallingLoop)
 			{
-				isHiding = true;
-				freezeTimer = 0.0f;
+				isFallColliderNarrow = true;
+				fallColliderTimer = 0.0f;
 				if(bodyCollider != null)
 				{
 					bodyCollider.radius = 0.1f;
@@ -179,11 +179,11 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		}
 		else
 		{
-			freezeTimer += Time.deltaTime;
-			if(freezeTimer >= 0.8f)
+			fallColliderTimer += Time.deltaTime;
+			if(fallColliderTimer >= 0.8f)
 			{
-				isHiding = false;
-				freezeTimer = 0.0f;
+				isFallColliderNarrow = false;
+				fallColliderTimer = 0.0f;
 				if(bodyCollider != null)
 				{
 					bodyCollider.radius = 0.25f;
@@ -211,17 +211,17 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 
 		float WATER_Y = -1.5f;
 
-		if(isCameraDetached == true){
-			cameraDistance += Time.deltaTime*2.0f;
-			if(cameraDistance>=1.0f)
+		if(isSettlingInWater == true){
+			waterSettleBlend += Time.deltaTime*2.0f;
+			if(waterSettleBlend>=1.0f)
 			{
-				cameraDistance = 1.0f;
-				isCameraDetached = false;
+				waterSettleBlend = 1.0f;
+				isSettlingInWater = false;
 				waterState = WATERSTATE.WATER;
 			}
 			// Lerping with the growing factor pulls the player down to the surface within about
 			// half a second, then the state becomes WATER.
-			this.transform.position = Vector3.Lerp(this.transform.position,new Vector3(this.transform.position.x, WATER_Y, this.transform.position.z),cameraDistance);
+			this.transform.position = Vector3.Lerp(this.transform.position,new Vector3(this.transform.position.x, WATER_Y, this.transform.position.z),waterSettleBlend);
 		}
 
 
@@ -316,7 +316,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		case WATERSTATE.FALL:
 			// Entry into water waits until the camera detach finishes so the surface snap and the
 			// entry do not run together.
-			if(fPlayer_Y < WATER_Y && isCameraDetached == false)
+			if(fPlayer_Y < WATER_Y && isSettlingInWater == false)
 			{
 				Drown ();
 
@@ -338,7 +338,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				fHeight = hit.distance;
 			}
 
-			if(isCameraDetached == false)
+			if(isSettlingInWater == false)
 			{
 				if(waterState >= WATERSTATE.WATER)
 				{

@@ -469,8 +469,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 	private void Drown()
 	{
-		this.cameraDistance = 0f;
-		this.isCameraDetached = true;
+		this.waterSettleBlend = 0f;
+		this.isSettlingInWater = true;
 		if (!this.isCameraShifting)
 		{
 			this.isCameraShifting = true;

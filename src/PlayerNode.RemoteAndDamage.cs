@@ -94,7 +94,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
         {
             status.SetLabelText(strName);
         }
-        lastAnimation = strName;
+        nickName = strName;
     }
     public void SetStatusValue(int iValue)
     {
@@ -629,10 +629,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
     }
     public void TakeDamage(float fDamage, PlayerNode attackerNode, DAMAGETYPE type)
     {
-        // Dead players and players with isFlashlightOn set take no damage at all.
+        // Dead players and players with isSpawnProtected set take no damage at all.
         if (IsDead() == true)
             return;
-        if (isFlashlightOn == true)
+        if (isSpawnProtected == true)
             return;
 
         // A hit of 500 or more is passed to Die as hit type 2, and any smaller hit as type 1.

@@ -9,13 +9,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
     /// </summary>
     private void Update()
     {
-        if (isFlashlightOn)
+        if (isSpawnProtected)
         {
-            flashlightIntensity += Time.deltaTime;
-            if (flashlightIntensity >= 5.0f)
+            spawnProtectTimer += Time.deltaTime;
+            if (spawnProtectTimer >= 5.0f)
             {
-                flashlightIntensity = 0.0f;
-                isFlashlightOn = false;
+                spawnProtectTimer = 0.0f;
+                isSpawnProtected = false;
                 if (shaderManager != null)
                 {
                     shaderManager.ApplyShader(ShaderManager.SHADERTYPE.STANDARD, false);
@@ -58,13 +58,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }
         }      
 
-        if (isFalling2)
+        if (isThrowingGrenade)
         {
             grenadeTimer += Time.deltaTime;
             if (grenadeTimer >= 1.2f)
             {
                 grenadeTimer = 0.0f;
-                isFalling2 = false;
+                isThrowingGrenade = false;
             }
         }      
 
@@ -300,7 +300,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }
         }
 
-        if (cameraShakeActive)
+        if (isRecoiling)
         {
             // The recoil lasts 0.2 s because the timer runs at 5 per second. The kick is applied
             // per second of frame time, so its total size does not depend on frame rate.
@@ -312,17 +312,17 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
             if (recoilTimer >= 1.0f)
             {
-                cameraShakeActive = false;
+                isRecoiling = false;
                 recoilTimer = 0.0f;
             }
         }
 
         if (isMeleeActive)
         {
-            healthRegenRate += Time.deltaTime;
-            if (healthRegenRate >= 0.30f)
+            meleeTimer += Time.deltaTime;
+            if (meleeTimer >= 0.30f)
             {
-                healthRegenRate = 0.0f;
+                meleeTimer = 0.0f;
                 TryMeleeStrike();
                 isMeleeActive = false;
             }
@@ -624,10 +624,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
     public void StoreStartPosition(Vector3 vPosition)
     {
-        targetPosition = vPosition;
-        // grenadeTarget stores the position at the time of the call, while targetPosition stores
+        savedPosition = vPosition;
+        // positionAtSave stores the position at the time of the call, while savedPosition stores
         // the argument.
-        grenadeTarget = transform.position;
+        positionAtSave = transform.position;
     }
 
     public float GetFacingAngle()
@@ -647,7 +647,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
     public Vector3 GetSavedPosition()
     {
-        return targetPosition;
+        return savedPosition;
     }
 
     public Transform GetTransform()
@@ -726,7 +726,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
             videoNode.Attach(new Vector3(0.0f, 0.1f, 0.4f), new Vector3(0.37f, 0.1f, 1.0f), m_VRCamera);
         }
 
-        isControlled = GameSettings.Instance.IsPlaySettingEnabled(GameSettings.PLAYSETTYPE.AUTOSHOOT);
+        isAutoShoot = GameSettings.Instance.IsPlaySettingEnabled(GameSettings.PLAYSETTYPE.AUTOSHOOT);
     }
 
     public void StartVideo()

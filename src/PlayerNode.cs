@@ -85,13 +85,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	private bool aimTransitionPending;
 	private float aimTransitionTarget;
 	private int burstCount;
-	private bool isFalling2;
+	private bool isThrowingGrenade;
 	private float grenadeTimer;
 	private bool isReloading;
 	private bool isFiring;
 	private float reloadTimer;
 	private bool isMeleeActive;
-	private float healthRegenRate;
+	private float meleeTimer;
 	private bool isSprinting;
 	private bool isStoppingSprint;
 	private float sprintStopTimer;
@@ -118,22 +118,22 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	private bool isClimbing;
 	private float climbTimer;
 	private bool isDead;
-	private bool isHiding;
-	private float freezeTimer;
-	private bool cameraShakeActive;
+	private bool isFallColliderNarrow;
+	private float fallColliderTimer;
+	private bool isRecoiling;
 	private float recoilTimer;
 	private bool isMovementLocked;
 	private float recoilRecovery;
 	private bool invertLook;
 	private GameObject currentTarget;
-	private bool isFlashlightOn;
-	private float flashlightIntensity;
-	private bool isCameraDetached;
-	private float cameraDistance;
+	private bool isSpawnProtected;
+	private float spawnProtectTimer;
+	private bool isSettlingInWater;
+	private float waterSettleBlend;
 	private bool isCameraShifting;
 	private float cameraLerp;
 	private float bubbleTimer;
-	private bool isCameraShakeEnabled;
+	private bool isSurfaceSwimCollider;
 	
 	// move
 	private Vector3 coverAnchor = Vector3.zero;
@@ -145,12 +145,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	private Vector3 cameraLocalEnd = Vector3.zero;
 	private Vector3 coverRayDirection = Vector3.zero;
 	private Vector3 lastHitPoint = Vector3.zero;
-	private string lastAnimation = String.Empty;
+	private string nickName = String.Empty;
 	private Vector3 cameraPivot = Vector3.zero;
-	private Vector3 targetPosition = Vector3.zero;
-	private Vector3 grenadeTarget = Vector3.zero;
-	private int ammoCount = 1;
-	private string pendingAnimation = String.Empty;
+	private Vector3 savedPosition = Vector3.zero;
+	private Vector3 positionAtSave = Vector3.zero;
+	private int grenadeCount = 1;
+	private string targetName = String.Empty;
 	private Vector2 moveInput = Vector3.zero;
 	private float sprintFov = 50f;
 	private Vector2 recoilKick = Vector3.zero;
@@ -168,7 +168,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	
 	private int attackVariantCount = 1;
 	private int attackIndex = 1;
-	private bool isControlled = true;
+	private bool isAutoShoot = true;
 	
 	// camera
 	private CameraManager cameraManager;
@@ -246,12 +246,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		isTurning = false;
 		m_bRagdoll = false;		
 		burstCount = 0;
-		isFalling2 = false;
-		isFlashlightOn = false;
-		ammoCount = 1;
+		isThrowingGrenade = false;
+		isSpawnProtected = false;
+		grenadeCount = 1;
 		isSprinting = false;
 		hasAimAssist = false;
-		pendingAnimation = String.Empty;
+		targetName = String.Empty;
 		isSwitchingCoverSide = false;
 		isSprintPending = false;
 		sprintPendingTimer = 0f;
@@ -277,12 +277,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		isClimbing = false;
 		climbTimer = 0f;
 		isDead = false;
-		isHiding = false;
+		isFallColliderNarrow = false;
 		
 		// water
 		waterState = WATERSTATE.NONE;
 		
-		isCameraShakeEnabled = false;
+		isSurfaceSwimCollider = false;
 		moveInput = Vector2.zero;
 		currentTarget = null;
 
@@ -463,7 +463,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 	public bool IsCameraShakeActive()
 	{
-		return cameraShakeActive;
+		return isRecoiling;
 	}
 
 	public float GetSprintSpeed()
@@ -738,7 +738,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		}		
 
-		if( isFalling2 == true )
+		if( isThrowingGrenade == true )
 		{			
 			return;
 		}
@@ -787,10 +787,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			animator.CrossFade("Rifle_Grenade_Throw_Single", 0f);							
 		}
 				
-		isFalling2 = true;
+		isThrowingGrenade = true;
 		
 		grenadeTimer = 0f;
 		
-		Debug.Log("m_bGrenade = " + isFalling2);
+		Debug.Log("m_bGrenade = " + isThrowingGrenade);
 	}
 }
