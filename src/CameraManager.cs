@@ -101,7 +101,7 @@ public class CameraManager : MonoBehaviour
 		m_fFlashAlpha = Mathf.Max( m_fFlashAlpha, Mathf.Clamp( fDamage * 0.01f, 0.3f, 0.8f ) );
 	}
 
-	// PlayerNode.SetCameraEnabled: on at death and on the result screen, off at respawn.
+	// PlayerNode.SetGrayScaleEnabled: on at death and on the result screen, off at respawn.
 	public void SetGrayScaleEnabled( bool enabled )
 	{
 		if( enabled && m_cfpGrayScale == null )

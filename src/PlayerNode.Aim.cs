@@ -503,7 +503,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 				if( isCoverButtonDown )
 				{
-					HandleMoveInput( true );
+					HandleCoverButton( true );
 				}
 			}
 		}

@@ -788,14 +788,14 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 	}
 
-	public void SetUnderwater(bool bMoveUp)
+	public void SetUnderwater(bool bDive)
 	{
 		if (waterState <= WATERSTATE.WATER)
 			return;
-		bool bDown = animator.GetBool("IsUnderWater");
-		if( bMoveUp)
+		bool bUnderWater = animator.GetBool("IsUnderWater");
+		if( bDive)
 		{
-			if(! bDown)
+			if(! bUnderWater)
 			{
 				animator.SetBool("IsSwim", false);
 				SetCrouchCollider(false);
@@ -814,7 +814,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		else
 		{
-			if(bDown)
+			if(bUnderWater)
 			{
 				waterState = WATERSTATE.WATER;
 				animator.SetBool("IsUnderWater", false);
@@ -828,14 +828,14 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 	}
 
-	public void SetClimbing( bool bClimb )
+	public void SetSprintHeld( bool bHeld )
 	{
 		if (isInCover) 
 		{
 			return;
 		}
 
-		if (bClimb) {
+		if (bHeld) {
 			if(!isSprinting)
 			{
 				isSprintPending = true;

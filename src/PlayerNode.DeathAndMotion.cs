@@ -159,11 +159,11 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			}else{
 				GameState.Instance.StartFailCountdown();
 			}
-			SetCameraEnabled(true);
+			SetGrayScaleEnabled(true);
 		}
 		// IsDead reads this flag, so setting it marks the player as dead.
 		isDead = true;	
-		GameState.Instance.AddKillFeed( objAttPlayer, this, daType, objAttPlayer.GetGearAmmo() );
+		GameState.Instance.AddKillFeed( objAttPlayer, this, daType, objAttPlayer.GetGearModelId() );
 		PlayerManager.inst.UpdatePlayerRank ();
 	}		
 	[PunRPC]	
@@ -253,16 +253,16 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 	public int GetWeaponSlot(){
 		return burstCount;
 	}
-	public int GetOwnerActorId(){
+	public int GetGrenadeCount(){
 		return grenadeCount;
 	}
-	public bool IsReady(){
+	public bool IsAutoShoot(){
 		return isAutoShoot;
 	}
 	public bool IsReloading(){
 		return isReloading;
 	}
-	public bool IsFalling(){
+	public bool IsThrowingGrenade(){
 		return isThrowingGrenade;
 	}
 	public bool IsDead(){
@@ -287,7 +287,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 	public bool HasAimAssist () {
 		return hasAimAssist;
 	}
-	public string GetTeamName(){
+	public string GetTargetName(){
 		return targetName;
 	}
 	public float GetHealthRatio(){

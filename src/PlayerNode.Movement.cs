@@ -3,7 +3,7 @@ using UnityEngine;
 
 public partial class PlayerNode : Photon.MonoBehaviour
 {
-	public void HandleMoveInput(bool pressed)
+	public void HandleCoverButton(bool pressed)
 	{
 		// Any water state other than zero ignores the input before isCoverButtonDown is touched, so
 		// nothing here changes while in water.

@@ -323,7 +323,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			gearManager.RefreshWeaponStats();
 		}
 
-		SetCameraEnabled(false);
+		SetGrayScaleEnabled(false);
 	}
 	
 	public void CancelAim()
@@ -385,7 +385,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		cameraManager = manager;
 	}	
 
-	public void SetCameraEnabled( bool enabled )
+	public void SetGrayScaleEnabled( bool enabled )
 	{
 		if( cameraManager != null )
 		{
@@ -461,12 +461,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		return aimBlend;
 	}
 
-	public bool IsCameraShakeActive()
+	public bool IsRecoiling()
 	{
 		return isRecoiling;
 	}
 
-	public float GetSprintSpeed()
+	public float GetRecoilTimer()
 	{
 		return recoilTimer;
 	}
@@ -546,7 +546,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		return gearManager.GetActiveGearType();
 	}
 	
-	public int GetGearAmmo()
+	public int GetGearModelId()
 	{
 		if( gearManager == null )
 		{

@@ -379,7 +379,7 @@ public class UX_Player : Photon.MonoBehaviour
 				switch (gamebutton)
 				{
 					case UX_Player.GAMEBUTTON.FIRE:
-						if (!component.IsReady() && component.IsGearReady())
+						if (!component.IsAutoShoot() && component.IsGearReady())
 						{
 							component.Shoot(true, false);
 						}
@@ -388,7 +388,7 @@ public class UX_Player : Photon.MonoBehaviour
 						component.BeginMelee();
 						break;
 					case UX_Player.GAMEBUTTON.GRENADE:
-						if (!component.IsFalling())
+						if (!component.IsThrowingGrenade())
 						{
 							component.Shoot(true, true);
 						}
@@ -397,7 +397,7 @@ public class UX_Player : Photon.MonoBehaviour
 						PlayerManager.inst.ToggleShowTeams();
 						break;
 					case UX_Player.GAMEBUTTON.COVER:
-						component.HandleMoveInput(true);
+						component.HandleCoverButton(true);
 						component.SetUnderwater(true);
 						break;
 					case UX_Player.GAMEBUTTON.SCOPE:
@@ -454,7 +454,7 @@ public class UX_Player : Photon.MonoBehaviour
 			this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
 			this.m_pressTime = 0f;
 			component.SetSprint(false);
-			component.HandleMoveInput(false);
+			component.HandleCoverButton(false);
 			component.SetUnderwater(false);
 		}
 		else if (this.m_activeTouchId == touchId)
@@ -467,7 +467,7 @@ public class UX_Player : Photon.MonoBehaviour
 			this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
 			this.m_pressTime = 0f;
 			component.SetSprint(false);
-			component.HandleMoveInput(false);
+			component.HandleCoverButton(false);
 			component.SetUnderwater(false);
 			this.m_activeTouchId = -1;
 		}
@@ -593,7 +593,7 @@ public class UX_Player : Photon.MonoBehaviour
 						component.BeginMelee();
 						break;
 					case UX_Player.GAMEBUTTON.GRENADE:
-						if (!component.IsFalling())
+						if (!component.IsThrowingGrenade())
 						{
 							component.Shoot(true, true);
 						}
@@ -602,7 +602,7 @@ public class UX_Player : Photon.MonoBehaviour
 						PlayerManager.inst.SetShowTeams(true);
 						break;
 					case UX_Player.GAMEBUTTON.COVER:
-						component.HandleMoveInput(true);
+						component.HandleCoverButton(true);
 						component.SetUnderwater(true);
 						break;
 					case UX_Player.GAMEBUTTON.SCOPE:
@@ -639,7 +639,7 @@ public class UX_Player : Photon.MonoBehaviour
 				this.m_pressTime = 0f;
 				component.StopShooting();
 				component.SetSprint(false);
-				component.HandleMoveInput(false);
+				component.HandleCoverButton(false);
 			}
 			this.m_buttonBindings[index].IsPressed = pressed;
 		}
@@ -793,7 +793,7 @@ public class UX_Player : Photon.MonoBehaviour
 						{
 							UnityEngine.Rect position3 = new Rect(position2.x, position2.y + position2.height, position2.width, position2.height * 0.3f);
 							this.DrawRect(position3, new UnityEngine.Color(0f, 0f, 0f, 0.4f));
-							UnityEngine.GUI.Label(position3, component.GetTeamName());
+							UnityEngine.GUI.Label(position3, component.GetTargetName());
 						}
 					}
 					else
@@ -805,7 +805,7 @@ public class UX_Player : Photon.MonoBehaviour
 						{
 							UnityEngine.Rect position5 = new Rect(position4.x - position4.width * 0.5f, position4.y + position4.height, position4.width * 2f, position4.height * 0.6f);
 							this.DrawRect(position5, new UnityEngine.Color(0f, 0f, 0f, 0.4f));
-							UnityEngine.GUI.Label(position5, component.GetTeamName(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+							UnityEngine.GUI.Label(position5, component.GetTargetName(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 						}
 					}
 				}
@@ -815,7 +815,7 @@ public class UX_Player : Photon.MonoBehaviour
 					return;
 				}
 				UnityEngine.Rect unityEngineRect2 = this.GetButtonRect(UX_Player.GAMEBUTTON.FIRE);
-				if (component.IsReady())
+				if (component.IsAutoShoot())
 				{
 					UnityEngine.Rect position6 = new UnityEngine.Rect(unityEngineRect2.x - unityEngineRect2.width * 0.02f, unityEngineRect2.y - unityEngineRect2.height * 0.05f, unityEngineRect2.width * 1.1f, unityEngineRect2.height * 1.1f);
 					if (this.m_activeButton == UX_Player.GAMEBUTTON.FIRE)
@@ -907,7 +907,7 @@ public class UX_Player : Photon.MonoBehaviour
 		UnityEngine.Rect position3 = new Rect(position.x + position.width * 0.42f, position.y + position.height * 0.15f, position.width * 0.15f, position.height * 0.16f);
 		UnityEngine.GUI.Label(position3, ammo.ToString() + "/" + slot.AmmoReserve.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 		UnityEngine.Rect position4 = new Rect(position3.x, position3.y + position3.height, position3.width, position3.height);
-		UnityEngine.GUI.Label(position4, component.GetOwnerActorId().ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+		UnityEngine.GUI.Label(position4, component.GetGrenadeCount().ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 		UnityEngine.Rect rect = new Rect(position.x + position.width * 0.07f, position.y + position.height * 0.47f, position.width * 0.61f, position.height * 0.28f);
 		// Each bar draws the full-width texture inside a group clipped to width times ratio. The
 		// bar is cut off rather than squashed.

@@ -184,7 +184,7 @@ public class UX_Result : MonoBehaviour {
         PlayerNode node = PlayerManager.inst.GetLocalNode();
         if ( node != null ) {
             node.CancelAim();
-            node.SetCameraEnabled( true );
+            node.SetGrayScaleEnabled( true );
         }
 
         // Reward [GOLD, EXP 갱신]

@@ -219,23 +219,23 @@ public class SoldierTests : IDisposable
 		box.AddComponent<CoverNode>().m_bVault = true;
 		Wait(0.1f);
 
-		me.HandleMoveInput(true);
-		me.HandleMoveInput(false);
+		me.HandleCoverButton(true);
+		me.HandleCoverButton(false);
 		Assert.Contains("toCover", me.FSM_Move.SentEvents);
 		Assert.Equal(RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation, me.GetComponent<Rigidbody>().constraints);
 		Wait(1f);
 		Assert.True(Vector3.Distance(me.GetPosition(), box.transform.position) < 1f);
 
-		me.HandleMoveInput(true);					// the cover button again: out
+		me.HandleCoverButton(true);					// the cover button again: out
 		Assert.Equal(RigidbodyConstraints.FreezeRotation, me.GetComponent<Rigidbody>().constraints);
 		Wait(1f);
 
-		me.HandleMoveInput(true);
-		me.HandleMoveInput(false);
+		me.HandleCoverButton(true);
+		me.HandleCoverButton(false);
 		Wait(1f);
 		Input.SetAxis("Vertical", 1f);				// the stick forward at a vault-capable cover
 		EngineLoop.Frame();
-		me.HandleMoveInput(true);
+		me.HandleCoverButton(true);
 		Assert.True(me.GetComponent<Animator>().GetBool("IsVault"));
 		Wait(2.1f);
 		Assert.False(me.GetComponent<Animator>().GetBool("IsVault"));
@@ -269,15 +269,15 @@ public class SoldierTests : IDisposable
 	{
 		me.GetComponent<SoldierGraphs>().enabled = true;	// the animator's way out of the throw
 		enemy.SetPosition(me.GetPosition() + me.transform.right * 3f);	// near, out of the sight
-		Assert.Equal(1, me.GetOwnerActorId());		// grenades left
+		Assert.Equal(1, me.GetGrenadeCount());		// grenades left
 		me.Shoot(true, true);
-		Assert.Equal(0, me.GetOwnerActorId());
-		Assert.True(me.IsFalling());				// the throw
+		Assert.Equal(0, me.GetGrenadeCount());
+		Assert.True(me.IsThrowingGrenade());				// the throw
 		Wait(4f);
 		Assert.Equal(-400f, enemy.m_fHP);
 		Assert.Equal(100f, me.m_fHP);
 		me.Shoot(true, true);
-		Assert.Equal(0, me.GetOwnerActorId());
+		Assert.Equal(0, me.GetGrenadeCount());
 		int rounds = me.GetCurrentGearInfo().AmmoInMagazine;
 		me.Shoot(true);
 		Assert.Equal(rounds - 1, me.GetCurrentGearInfo().AmmoInMagazine);
