@@ -104,7 +104,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		else
 		{
-			Vector3		eulerAngles = coverNormal;
+			Vector3		sideOffset = coverNormal;
 			Vector3		pivotPos = Vector3.zero;
 
 			if( currentCover!=null )
@@ -197,12 +197,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 						// The cover normal is rotated a quarter turn toward the exposed side.
 						// Adding it to the body position gives a target one unit out past the
 						// cover edge.
-						eulerAngles = Quaternion.AngleAxis( -90, Vector3.up )*eulerAngles;
+						sideOffset = Quaternion.AngleAxis( -90, Vector3.up )*sideOffset;
 						pivotPos = new Vector3( 0.5f,-0.5f, 0.0f );
 					}
 					else
 					{
-						eulerAngles = Quaternion.AngleAxis( 90, Vector3.up )*eulerAngles;
+						sideOffset = Quaternion.AngleAxis( 90, Vector3.up )*sideOffset;
 						pivotPos = new Vector3( 0.5f,-0.5f, 0.0f );
 						if( gearManager.GetActiveGearType()==GearManager.GEARTYPE.SNIPER )
 						{
@@ -213,7 +213,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 						sideAimDelay = 0.2f;
 					}
 
-					sideAimEnd = sideAimStart + eulerAngles;
+					sideAimEnd = sideAimStart + sideOffset;
 
 					cameraLocalEnd = cameraLocalStart + pivotPos;
 				}
@@ -516,8 +516,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 		Transform		t = FSM_Gun.transform;
 
-		Vector3 lineF0 = t.position - t.forward*1f;
-		Vector3 linF = lineF0;
+		Vector3 linF = t.position - t.forward*1f;
 		Vector3 lineF1 = linF + t.forward*2 - FSM_Gun.transform.right * 1.5f;
 		Vector3 lineF2 = lineF1 + new Vector3 (0, 1f, 0);
 

@@ -191,9 +191,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			
 			for (int ii = 0; ii < 10; ii ++)
 			{
-				Vector3 fwd = FSM_Gun.transform.forward;
-				
-				fwd = tr.forward;
+				Vector3 fwd = tr.forward;
 				
 				if (bFrontDir) {
 					fwd = fwd + FSM_Gun.transform.right * 0.12f * ii;
@@ -366,9 +364,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		pCollider.center = pos;
 	}
 
-	void SetCrouchCollider( bool bAtk = true )
+	void SetSurfaceSwimCollider( bool bSwim = true )
 	{
-		if (isSurfaceSwimCollider == bAtk) // 지금 모드가 같으면 스킵
+		if (isSurfaceSwimCollider == bSwim) // 지금 모드가 같으면 스킵
 			return;
 
 		CapsuleCollider pCollider = gameObject.GetComponent<CapsuleCollider> ();
@@ -376,7 +374,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		
 		Vector3 pos = pCollider.center;
-		if (bAtk) {
+		if (bSwim) {
 			pCollider.direction = 2;
 			pos.y = 1.2f;
 			pCollider.height = 1.7f;
@@ -388,7 +386,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		
 		pCollider.center = pos;
 
-		isSurfaceSwimCollider = bAtk;
+		isSurfaceSwimCollider = bSwim;
 
 	}
 
@@ -406,7 +404,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 
 
-		bool isIdxClass = false;
+		bool inCover = false;
 
 		switch (pNearPlayer.m_idxMotion) {
 		case (int)MOTION.CoverLo_CoverL2CoverR:
@@ -443,13 +441,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		case (int)MOTION.CoverLo_AimU:
 		case (int)MOTION.CoverLo_CoverL2AimL:
 		case (int)MOTION.CoverHi_WalkR:
-			isIdxClass = true;			
+			inCover = true;			
 			break;
 		}
 
 		bool bHead = false;
 		float addDamage = 0;
-		if (isIdxClass) {
+		if (inCover) {
 			if (dis >= 0.87f) {
 				addDamage = fPower * 0.5f;
 				bHead = true;
@@ -534,10 +532,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		}
 
-		float fTemp = gearManager.GetActiveFireDelay ();
+		float fPower = gearManager.GetActiveFireDelay ();
 		float accPower = gearManager.GetRandomRoll ();
 
-		fTemp = fTemp * accPower * 0.01f;
+		fPower = fPower * accPower * 0.01f;
 		
 		// 여기서 데미지 적용 해 준다. 
 		PlayerNode pNearPlayer = null;
@@ -553,25 +551,25 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					pNearPlayer = null;
 			}
 		}
-		bool bBackdir = false;
+		bool bHeadShot = false;
 
 		if (bExp)
 		{
-			fTemp = 500;
+			fPower = 500;
 			pNearPlayer = null;
 		}
 		else if (pNearPlayer != null)
 		{
-				Vector2 dirValue = GetBodyDamage (pNearPlayer, fTemp);
+				Vector2 bodyDamage = GetBodyDamage (pNearPlayer, fPower);
 
-				if(dirValue.y > 0.0f)
+				if(bodyDamage.y > 0.0f)
 				{
-					bBackdir = true;
+					bHeadShot = true;
 				}
-				fTemp = dirValue.x;
+				fPower = bodyDamage.x;
 		}
 
-		bool bMissWall = false;
+		bool bShotgunHit = false;
 
 		switch(gearManager.GetActiveGearType())
 		{
@@ -586,8 +584,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			}
 			else
 			{
-				bMissWall = TryShotgunAttack(fTemp, pNearPlayer, sName);
-				fTemp = 0;
+				bShotgunHit = TryShotgunAttack(fPower, pNearPlayer, sName);
+				fPower = 0;
 
 				// 카메라 쉐이크 
 				if(cameraManager != null)
@@ -622,7 +620,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 
 		if (!bExp) {
-			gearManager.FireWeapon (viewId, fTemp, bBackdir, bMissWall);
+			gearManager.FireWeapon (viewId, fPower, bHeadShot, bShotgunHit);
 		}
 		else
 		{
@@ -630,7 +628,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			if(grenadeCount <= 0)
 				grenadeCount = 0;
 
-			SendShootRPC(viewId, 500, bBackdir);
+			SendShootRPC(viewId, 500, bHeadShot);
 			return ;
 		}
 
@@ -651,12 +649,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 	}
 
-	public void SendShootRPC( int viewId, float powerShot, bool dirBack )
+	public void SendShootRPC( int viewId, float powerShot, bool headShot )
 	{
 		if (photonView.isMine) {
-			photonView.RPC ("OnShootRPC", PhotonTargets.All, photonView.viewID, viewId, powerShot, dirBack, GetHitPoint());
+			photonView.RPC ("OnShootRPC", PhotonTargets.All, photonView.viewID, viewId, powerShot, headShot, GetHitPoint());
 
-			Debug.Log ("OnSendShoot = " + viewId + "/" + powerShot + "/" + dirBack);
+			Debug.Log ("OnSendShoot = " + viewId + "/" + powerShot + "/" + headShot);
 		}
 	}
 
@@ -798,7 +796,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			if(! bUnderWater)
 			{
 				animator.SetBool("IsSwim", false);
-				SetCrouchCollider(false);
+				SetSurfaceSwimCollider(false);
 
 				waterState = WATERSTATE.WATERUNDER;
 				animator.SetBool("IsUnderWater", true);

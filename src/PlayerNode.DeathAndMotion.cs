@@ -31,7 +31,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		RECON,
 		MAX
 	}
-	public void Die( PlayerNode objAttPlayer, int nKillCount, DAMAGETYPE daType){		
+	public void Die( PlayerNode objAttPlayer, int hitType, DAMAGETYPE daType){		
 		bool bKillCam = false;				
 		if( animator == null )
 			return;
@@ -60,9 +60,9 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		if( daType == DAMAGETYPE.HEADSHOT ){
 			idxDeath = 2;
 		}
-		// Any kill count above 1 asks for the kill cam. Cover, being down, height and one motion
+		// Any hit type above 1 asks for the kill cam. Cover, being down, height and one motion
 		// state can also turn it on.
-		if( nKillCount > 1 ){
+		if( hitType > 1 ){
 			bKillCam = true;
 		}		
 		if( isAiming ){
@@ -129,7 +129,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		if( m_bUser ){
 			if( cameraManager != null ){
 				CameraManager.BROKENTYPE shaketype = CameraManager.BROKENTYPE.MEDIUM;
-				switch( nKillCount ){
+				switch( hitType ){
 				case 0:
 					shaketype = CameraManager.BROKENTYPE.SMALL;
 					break;
@@ -143,11 +143,11 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			// it again. An attacker without a PhotonView is sent as -1, which receivers drop
 			// because Find fails.
 			if( photonView.isMine == true ){
-				int tempPlayerID = -1;
-				PhotonView temp = objAttPlayer.gameObject.GetComponent<PhotonView>();
-				if( temp != null )
-					tempPlayerID = temp.viewID;
-				photonView.RPC ("OnDeathRPC", PhotonTargets.Others, photonView.viewID, tempPlayerID, nKillCount, (int)daType);
+				int attackerViewID = -1;
+				PhotonView attackerView = objAttPlayer.gameObject.GetComponent<PhotonView>();
+				if( attackerView != null )
+					attackerViewID = attackerView.viewID;
+				photonView.RPC ("OnDeathRPC", PhotonTargets.Others, photonView.viewID, attackerViewID, hitType, (int)daType);
 				PhotonPlayer info = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
 				if( info != null ){					
 					ItemUtil.AddScore( info, 1 );
@@ -167,7 +167,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		PlayerManager.inst.UpdatePlayerRank ();
 	}		
 	[PunRPC]	
-	void OnDeathRPC( int viewID, int ActorViewID, int idxDeath, int type ){
+	void OnDeathRPC( int viewID, int ActorViewID, int hitType, int type ){
 		if( viewID < 0 )
 			return;
 		// Only the copy whose own view matches the dead player acts, so the death is applied once
@@ -204,7 +204,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			daType = DAMAGETYPE.DROWN;
 			break;
 		}
-		pTarget.Die( pActor, idxDeath, daType );		
+		pTarget.Die( pActor, hitType, daType );		
 	}
 	public void ResetVrState(){
 		if( m_VRCamera == null )
@@ -372,8 +372,8 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 	void UpdateAnimatorMotion(){
 		if (animator == null)
 			return;		
-		AnimatorStateInfo currentInfo1 = animator.GetCurrentAnimatorStateInfo(0);	
-		m_idxMotion = currentInfo1.nameHash;
+		AnimatorStateInfo stateInfo = animator.GetCurrentAnimatorStateInfo(0);	
+		m_idxMotion = stateInfo.nameHash;
 	}
 	void SetMotionSpeed(int idxMotionHash){		
 		// The speed is set only when entering a new state, not on every frame.
@@ -511,33 +511,33 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		case (int)MOTION.CoverLo_AimU2CoverL:
 		case (int)MOTION.CoverLo_CoverL2CoverR:
 			SetStandingCollider(false);
-			SetCrouchCollider(false);
+			SetSurfaceSwimCollider(false);
 			break;
 		case (int)MOTION.Fall:
 		case (int)MOTION.Water_Idle:
 		case (int)MOTION.Fall_ToWater_InPlace:
 			SetGravity(false);
 			SetSwimCollider(false);
-			SetCrouchCollider(false);
+			SetSurfaceSwimCollider(false);
 			break;
 		case (int)MOTION.Underwater_ToWater_Fwd:
 		case (int)MOTION.Underwater_Swim_Fwd:
 			SetGravity(false);
 			SetSwimCollider(true);
-			SetCrouchCollider(false);
+			SetSurfaceSwimCollider(false);
 			break;
 		case (int)MOTION.Rifle_RunFwdLoop:
 		case (int)MOTION.Rifle_Idle:
 			SetGravity(true);
 			SetStandingCollider(true);
-			SetCrouchCollider(false);
+			SetSurfaceSwimCollider(false);
 			break;
 		case (int)MOTION.Water_Swim_Fwd:
-			SetCrouchCollider(true);
+			SetSurfaceSwimCollider(true);
 			break;
 		default:
 			SetStandingCollider(true);
-			SetCrouchCollider(false);
+			SetSurfaceSwimCollider(false);
 			break;
 		}
 		// Entering these states plays a splash at the surface, once per entry.
@@ -550,15 +550,14 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		m_idxMotion = currentInfo.nameHash;
 	}
 	Vector3 GetGunHitPoint(Transform transform){		
-		Vector3 forward = transform.position;			
+		Vector3 origin = transform.position;			
 		RaycastHit hit;
 		// The ray uses the given transform's position, but FSM_Gun's direction. When nothing is
 		// hit within 100 units, the point 100 units ahead is returned.
-		if( Physics.Raycast(forward, FSM_Gun.transform.forward, out hit, 100) ){
+		if( Physics.Raycast(origin, FSM_Gun.transform.forward, out hit, 100) ){
 			return hit.point;
 		}
-		Vector3 endpos = forward + (FSM_Gun.transform.forward * 100);
-		return endpos;
+		return origin + (FSM_Gun.transform.forward * 100);
 	}
 	public void SpawnBloodFx( PlayerNode pTarget ){
 		if (pTarget != null) {
@@ -569,10 +568,10 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		Transform parent = pShooter.FSM_Gun.transform;
 		// Effects start 0.1 units above the gun transform. The muzzle flash is 1 unit ahead and
 		// the shell 0.3 units ahead.
-		Vector3 forward = parent.position + (parent.up * 0.1f);
+		Vector3 origin = parent.position + (parent.up * 0.1f);
 		FXManager.FXTYPE type = FXManager.FXTYPE.FX_BULLET_NORMAL;
-		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_MUZZLE_01, forward + parent.forward, pShooter.GetTransform(), parent.eulerAngles.y - 90, parent.eulerAngles.z, 360 - parent.eulerAngles.x);
-		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_CAPSULAS, forward + (parent.forward * 0.3f), pShooter.GetTransform(), parent.eulerAngles.y + 180, 0, 0 );
+		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_MUZZLE_01, origin + parent.forward, pShooter.GetTransform(), parent.eulerAngles.y - 90, parent.eulerAngles.z, 360 - parent.eulerAngles.x);
+		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_CAPSULAS, origin + (parent.forward * 0.3f), pShooter.GetTransform(), parent.eulerAngles.y + 180, 0, 0 );
 		type = FXManager.FXTYPE.FX_BULLET_LOW;		
 		Vector3 targetPos = pShooter.GetHitPoint();
 		// AI shooters aim along the gun ray instead of the shooter's hit point.
@@ -584,15 +583,15 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		case GearManager.GEARTYPE.SMG:			
 			GameObject bullet = null;
 			if (bTopWeapon) {
-				bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, forward, null, 0, 0, 0);
+				bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, origin, null, 0, 0, 0);
 				if( bullet != null ){
-					BulletNode node2 = bullet.GetComponent<BulletNode>();
-					if( node2 != null ){
-						Vector3 spread2 = new Vector3(Random.Range(-1f, 1f), Random.Range(-0.5f, 1), 0);
+					BulletNode bulletNode = bullet.GetComponent<BulletNode>();
+					if( bulletNode != null ){
+						Vector3 spread = new Vector3(Random.Range(-1f, 1f), Random.Range(-0.5f, 1), 0);
 						// Spread grows with distance at 2%. At a target 50 units away, the offset
 						// vector is scaled by 1.
-						spread2 *= (targetPos - forward).magnitude * 0.02f;
-						node2.SetPath(forward, targetPos + spread2);
+						spread *= (targetPos - origin).magnitude * 0.02f;
+						bulletNode.SetPath(origin, targetPos + spread);
 						Destroy(bullet, 7);
 					}
 				}
@@ -612,35 +611,35 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			break;
 		case GearManager.GEARTYPE.SHOTGUN:
 			for( int i = 0; i < 3; i ++ ){
-				bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, forward, null, 0, 0, 0);
+				bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, origin, null, 0, 0, 0);
 				if( bullet != null ){
-					Vector3 dis = targetPos;
-					float magnitude = (dis - forward).magnitude;
+					Vector3 aimPoint = targetPos;
+					float magnitude = (aimPoint - origin).magnitude;
 					// Shotgun pellets aim at most 8 units ahead. A target 20 units away is pulled
 					// in to 8.
 					if (magnitude > 8) {
-						Vector3 subtract = (dis - forward).normalized;
+						Vector3 subtract = (aimPoint - origin).normalized;
 						subtract *= 8.0f;
-						dis = forward + subtract;
+						aimPoint = origin + subtract;
 					}
-					BulletNode node2 = bullet.GetComponent<BulletNode>();
-					if( node2 != null ){
-						Vector3 spread2 = Vector3.zero;
+					BulletNode bulletNode = bullet.GetComponent<BulletNode>();
+					if( bulletNode != null ){
+						Vector3 spread = Vector3.zero;
 						Vector3 right = parent.right * 0.3f;
 						Vector3 up = parent.up * 0.3f;
 						// Three pellets spread 0.3 units apart: up-left, down and up-right.
 						switch( i ){
 						case 0:
-							dis = dis - right + up;
+							aimPoint = aimPoint - right + up;
 							break;
 						case 1:
-							dis -= up;
+							aimPoint -= up;
 							break;
 						case 2:
-							dis = dis + right + up;
+							aimPoint = aimPoint + right + up;
 							break;
 						}
-						node2.SetPath(forward, dis );
+						bulletNode.SetPath(origin, aimPoint );
 					}
 				}
 			}
@@ -649,11 +648,11 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			}
 			break;
 		case GearManager.GEARTYPE.SNIPER:
-			bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, forward, null, 0, 0, 0);
+			bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, origin, null, 0, 0, 0);
 			if( bullet != null ){
-				BulletNode node2 = bullet.GetComponent<BulletNode>();
-				if( node2 != null ){
-					node2.SetPath(forward, targetPos );
+				BulletNode bulletNode = bullet.GetComponent<BulletNode>();
+				if( bulletNode != null ){
+					bulletNode.SetPath(origin, targetPos );
 					Destroy(bullet, 10);
 				}	
 			}

@@ -195,8 +195,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		if(m_idxMotion == (int)MOTION.Climb2m || isClimbing == true)
 			bDetect = true;
 
-		FsmBool fBool = FSM_Move.FsmVariables.GetFsmBool ("IsDetect");
-		fBool.Value = bDetect;
+		FSM_Move.FsmVariables.GetFsmBool ("IsDetect").Value = bDetect;
 	}
 	#endregion
 
@@ -332,8 +331,8 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			break;
 		default:
 			fHeight = 100.0f;
-			Vector3 posBomb = this.transform.position + new Vector3(0, 1, 0);
-			if( Physics.Raycast(posBomb, -Vector3.up, out hit, 100.0f,iLayermask) )
+			Vector3 probePos = this.transform.position + new Vector3(0, 1, 0);
+			if( Physics.Raycast(probePos, -Vector3.up, out hit, 100.0f,iLayermask) )
 			{
 				fHeight = hit.distance;
 			}
@@ -345,13 +344,13 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 					// Exit thresholds differ: surface swimming leaves the water 0.2 above WATER_Y,
 					// under water rises to the surface at 0.5, giving hysteresis against
 					// flickering.
-					float umma = 0.5f;
+					float exitMargin = 0.5f;
 					if (waterState == WATERSTATE.WATER) 
 					{
-						umma = 0.2f;
+						exitMargin = 0.2f;
 					}
 
-					if(fPlayer_Y > WATER_Y + umma) 
+					if(fPlayer_Y > WATER_Y + exitMargin) 
 					{
 						switch(waterState)
 						{
@@ -419,7 +418,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				if(fHeight < 0.65f)
 				{
 					animator.SetBool("IsSwim", false);
-					SetCrouchCollider(false);
+					SetSurfaceSwimCollider(false);
 				}
 			}
 
@@ -433,7 +432,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			if (fSwimVertical < 0.5f || bLimitY)
 			{
 				animator.SetBool("IsSwim", false);
-				SetCrouchCollider(false);
+				SetSurfaceSwimCollider(false);
 			}
 		}
 		else {
@@ -443,7 +442,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 
 				if(fSwimVertical >= 0.5f){
 					animator.SetBool ("IsSwim", true);
-					SetCrouchCollider (true);
+					SetSurfaceSwimCollider (true);
 				}
 			}
 		}

@@ -463,8 +463,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			this.FSM_Camera.SendEvent("toAim");
 		}
-		FsmFloat fsmFloat = this.FSM_Camera.FsmVariables.GetFsmFloat("AimAxis");
-		fsmFloat.Value = value;
+		this.FSM_Camera.FsmVariables.GetFsmFloat("AimAxis").Value = value;
 	}
 
 	private void Drown()
@@ -532,7 +531,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			{
 				return;
 			}
-			ANISTATE danistate = ANISTATE.COVER_R;
+			ANISTATE coverSide = ANISTATE.COVER_R;
 			if (this.lastHitObject != null)
 			{
 				if (this.lastHitDistance > 3f)
@@ -565,7 +564,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					}
 					if (this.currentCover.GetBlend() < 0.5f)
 					{
-						danistate = ANISTATE.COVER_L;
+						coverSide = ANISTATE.COVER_L;
 					}
 					if (this.currentCover.GetCoverType() == CoverNode.COVERTYPE.HIGH)
 					{
@@ -582,15 +581,14 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				}
 				this.isEnteringCover = true;
 				this.coverMoveTimer = 0f;
-				Vector3 eulerAngles = this.lastHitObject.transform.eulerAngles;
-				this.baseAimEuler = eulerAngles;
+				this.baseAimEuler = this.lastHitObject.transform.eulerAngles;
 				// The cover normal's x and z are passed as a screen-space direction. The angle is
 				// mirrored with 360 minus the angle, then turned by 315 degrees and wrapped into 0
 				// to 360. For example, an angle of 90 gives 270, then 585, which wraps to 225.
-				float num2 = this.GetScreenAngle(Vector2.zero, new Vector3(this.coverNormal.x, this.coverNormal.z));
-				num2 = 360f - num2;
-				float num3 = num2 + 135f + 180f;
-				num3 %= 360f;
+				float screenAngle = this.GetScreenAngle(Vector2.zero, new Vector3(this.coverNormal.x, this.coverNormal.z));
+				screenAngle = 360f - screenAngle;
+				float coverYaw = screenAngle + 135f + 180f;
+				coverYaw %= 360f;
 				if (this.isSprinting)
 				{
 					this.SetSprint(false);
@@ -599,7 +597,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				// The extra 5 degrees is added after the wrap, so the yaw can reach up to 365.
 				// baseAimEuler is read back from the transform so the later turns in
 				// SetCoverDirection start from the final yaw.
-				base.transform.eulerAngles = new Vector3(0f, num3 + 5f, 0f);
+				base.transform.eulerAngles = new Vector3(0f, coverYaw + 5f, 0f);
 				this.baseAimEuler = base.transform.eulerAngles;
 				this.animator.SetBool("IsRunOut", false);
 				this.animator.speed = 2f;
@@ -611,7 +609,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				this.isInCover = false;
 				return;
 			}
-			this.PlayCoverAnimation(danistate);
+			this.PlayCoverAnimation(coverSide);
 			this.isSwitching = true;
 			this.SetAim(0.5f, false);
 			this.SetRigidbodyLock(true);
@@ -620,7 +618,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			// A cover exit plays at speed 1.6 when there is no cover. With cover it plays at 1.8
 			// for low cover and 1.5 for high cover.
-			float num4 = 1.6f;
+			float exitSpeed = 1.6f;
 			this.animState = ANISTATE.COVER_R;
 			this.isSwitching = true;
 			this.SetAim(false, false);
@@ -630,7 +628,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				// With an occupied cover the exit runs out through IsRunOut and keeps the cover
 				// bools set. That is overridden when the next cover is aimed at, or when the exit
 				// is forced.
-				this.isRunningOut = (this.currentCover.IsOccupied() ? true : false);
+				this.isRunningOut = this.currentCover.IsOccupied();
 				if (this.currentCover.IsNextAimed())
 				{
 					this.isRunningOut = false;
@@ -644,7 +642,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				{
 					this.animator.SetBool("IsRunOut", true);
 				}
-				num4 = ((!this.isHighCover) ? 1.8f : 1.5f);
+				exitSpeed = ((!this.isHighCover) ? 1.8f : 1.5f);
 			}
 			// Every cover and aim bool is cleared before toWalk, so no cover pose is left blending
 			// once the move FSM changes state.
@@ -669,7 +667,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			this.isClearingOldCoverSide = false;
 			this.cameraLocalStart = Camera.main.transform.localPosition;
 			this.cameraLocalEnd = new Vector3(0f, 0f, 0.2f);
-			this.animator.speed = num4;
+			this.animator.speed = exitSpeed;
 		}
 		// isInCover is assigned last, on every path that gets this far. The early return on the
 		// exit path when there is no hit object clears it directly, because it skips this line.
@@ -732,12 +730,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			break;
 		default:
 		{
-			bool flag = false;
+			bool lowRight = false;
 			if (!this.isHighCover && direction == ANISTATE.COVER_R)
 			{
-				flag = true;
+				lowRight = true;
 			}
-			if (flag)
+			if (lowRight)
 			{
 				// With the low-right pose the body turns 180 degrees from the cover yaw. Every
 				// other pose turns 120 degrees.

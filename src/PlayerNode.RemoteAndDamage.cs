@@ -23,7 +23,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
     // Use this for initialization
     public void InitializeEnemy()
     {
-        UX_NPCStatus status = gameObject.AddComponent<UX_NPCStatus>();
+        gameObject.AddComponent<UX_NPCStatus>();
 		soundNode = gameObject.AddComponent(typeof(SoundNode)) as SoundNode;
 		if (soundNode != null) {
 			soundNode.SetAudible (false);
@@ -57,12 +57,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
         Debug.Log("SetEnermy = " + player);
         if (player != null)
         {
-        	int ownwerId = player.ID;
-            actorID = ownwerId;
+        	int ownerId = player.ID;
+            actorID = ownerId;
 			SetNickName(player.NickName);
 			SetStatusValue(ItemUtil.GetIconId(player));
 
-            PlayerManager.inst.RegisterPlayer (ownwerId, this);
+            PlayerManager.inst.RegisterPlayer (ownerId, this);
         }
 
         // Runs last, after all components have been added.
@@ -150,13 +150,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
     {
 		// Incoming motion values are integers at ten times scale, so xValue 15 and zValue -7
 		// become blend parameters 1.5 and -0.7.
-		Vector2 moveEulerAngle = new Vector2 (xValue, zValue);
-		moveEulerAngle *= 0.1f;
+		Vector2 moveBlend = new Vector2 (xValue, zValue);
+		moveBlend *= 0.1f;
 
 		if (animator == null)
 			return;
-		animator.SetFloat ("Horizontal", moveEulerAngle.x);
-		animator.SetFloat ("Vertical", moveEulerAngle.y);
+		animator.SetFloat ("Horizontal", moveBlend.x);
+		animator.SetFloat ("Vertical", moveBlend.y);
 
 		// The blend floats above update on every call, but state-specific setup and the crossfade
 		// run only when the state differs from the last one applied. Resending the same state will
@@ -168,12 +168,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 
 
-		Vector3 hitPos = FSM_Aim.transform.localPosition;
+		Vector3 aimPos = FSM_Aim.transform.localPosition;
 
 		// Speed is chosen before either switch. One state gets 150 and every other state,
 		// including unknown ones, gets 120.
 		speed = iState == (int)MOTION.Rifle_SprintLoop ? 150.0f : 120f;
-		bool isJump = false;
+		bool playRolling = false;
         // This first switch sets only animator playback speed and root motion. Any state not
         // listed falls to the default of speed 1 with root motion off.
         switch (iState)
@@ -183,7 +183,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				animator.applyRootMotion = true;
 				animator.speed = 0.9f;
 				// This state crossfades to "Rolling" by name instead of by its own state value.
-				isJump = true;
+				playRolling = true;
 		    }
 			break;
 		case (int)MOTION.Rifle_Idle:
@@ -496,13 +496,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
             break;
         case (int)MOTION.CoverHi_AimR:
 			{
-				hitPos.x = 0.5f;
+				aimPos.x = 0.5f;
 				animator.SetBool("IsAim", true);
 			}
             break;
         case (int)MOTION.CoverHi_AimL:
 		{
-				hitPos.x = -1f;
+				aimPos.x = -1f;
 				animator.SetBool("IsAim", true);
 		}
             break;
@@ -511,7 +511,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
         case (int)MOTION.CoverLo_AimR2CoverR:
         case (int)MOTION.CoverLo_AimL2CoverL:
             {
-				hitPos.x = 0f;
+				aimPos.x = 0f;
 				animator.SetBool("IsAim", false);
             }
             break;
@@ -520,7 +520,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				// This state resets cover, the down state, the roll, crouch and the rigidbody lock
 				// together, and leaves ragdoll if it was on. It works as the return-to-normal
 				// state.
-				hitPos.x = 0.0f;
+				aimPos.x = 0.0f;
 				animator.SetLayerWeight (1, 1.0f);
 				animator.SetLayerWeight (6, 0.0f);
 				animator.SetBool ("IsStopRU", true);
@@ -541,11 +541,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			break;
         }
 
-		// The aim offset is written back on every state change. States that do not set hitPos.x
+		// The aim offset is written back on every state change. States that do not set aimPos.x
 		// keep the current local position unchanged.
-		FSM_Aim.transform.localPosition = hitPos;
+		FSM_Aim.transform.localPosition = aimPos;
 
-		if ( isJump )
+		if ( playRolling )
 			animator.CrossFade( "Rolling", 0f );
 		else
 			animator.CrossFade (iState, 0f);
@@ -596,11 +596,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
     /// Returns the angle from p_vec2 to p_go around the up axis in the range 0 to 360. For example,
     /// Vector3.Angle of 90 on the negative side becomes 270.
     /// </summary>
-    public float GetSignedAngle(Vector3 p_vec2, Vector3 p_go)
+    public float GetSignedAngle(Vector3 from, Vector3 to)
     {
-        float angle = Vector3.Angle(p_vec2, p_go);
+        float angle = Vector3.Angle(from, to);
 
-        if (GetSideSign(p_vec2, p_go, Vector3.up) == -1)
+        if (GetSideSign(from, to, Vector3.up) == -1)
         {
             angle = 360f - angle;
             // A result of about 360 wraps back to about 0, so the range stays below 360.

@@ -404,8 +404,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
                 sprintFov = 50.0f;                
                 // The PlayMaker sprint flag is cleared here, so the move FSM does not immediately
                 // re-enter the sprint.
-                FsmBool pressed = FSM_Move.FsmVariables.GetFsmBool("SprintIsPressed");
-                pressed.Value = false;
+                FSM_Move.FsmVariables.GetFsmBool("SprintIsPressed").Value = false;
                 sprintBlend = 0.0f;
             }
 
@@ -695,8 +694,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
         }
 
         // The settings value is read as a percentage: 100 keeps the base sensitivity.
-        float fMouseSensitivity = GameSettings.Instance.GetSensitivity() * 0.01f;
-        aimSensitivity *= fMouseSensitivity;
+        aimSensitivity *= GameSettings.Instance.GetSensitivity() * 0.01f;
 
         shaderManager = gameObject.AddComponent(typeof(ShaderManager)) as ShaderManager;
 
@@ -731,12 +729,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
     public void StartVideo()
     {
-        VideoNode go = gameObject.GetComponent<VideoNode>();
-        if (go != null)
+        VideoNode video = gameObject.GetComponent<VideoNode>();
+        if (video != null)
         {
             // This looks up the VideoNode component fresh rather than using the cached videoNode
             // field.
-            go.StartFlash(5.0f);
+            video.StartFlash(5.0f);
         }
     }
 
@@ -750,10 +748,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
     public void SwitchGear()
     {
-        SwitchEquipment go = gameObject.GetComponent<SwitchEquipment>();
-        if (go != null)
+        SwitchEquipment equipment = gameObject.GetComponent<SwitchEquipment>();
+        if (equipment != null)
         {
-            go.ApplyEquipment();
+            equipment.ApplyEquipment();
         }
     }
 

@@ -496,16 +496,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 	public Vector3 GetHitPoint()
 	{
-		FsmVector3 hitPoint = FSM_Aim.FsmVariables.GetFsmVector3("HitPoint");
-		
-		return hitPoint.Value;
+		return FSM_Aim.FsmVariables.GetFsmVector3("HitPoint").Value;
 	}	
 	
 	public void SetHitPoint( Vector3 point )
 	{
-		FsmVector3 hitPoint = FSM_Aim.FsmVariables.GetFsmVector3("HitPoint");
-
-		hitPoint.Value = point;
+		FSM_Aim.FsmVariables.GetFsmVector3("HitPoint").Value = point;
 	}
 
 	public WATERSTATE GetWaterState()
@@ -674,9 +670,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return 0;
 		}
 		
-		int weaponNumber = (int)animator.GetFloat("WeaponNumber");
-		
-		return weaponNumber;
+		return (int)animator.GetFloat("WeaponNumber");
 	}
 	
 	public void Reload()
