@@ -4,7 +4,7 @@ using UnityEngine;
 public partial class PlayerNode : Photon.MonoBehaviour
 {
 	//-------------------------------------------------------------------------
-	public void LockRigidbodyRotation()
+	public void FreezeRigidbody()
 	{
 		var rigidbody = GetComponent<Rigidbody>();
 		if( rigidbody!=null )

@@ -316,7 +316,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 	}
 
-	void StartHitFlash()
+	void StartSpawnProtection()
 	{
 		isSpawnProtected = true;
 		

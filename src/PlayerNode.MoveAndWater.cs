@@ -317,7 +317,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			// entry do not run together.
 			if(fPlayer_Y < WATER_Y && isSettlingInWater == false)
 			{
-				Drown ();
+				SettleAtSurface ();
 
 				animator.SetBool ("IsWater", true);
 				SetGravity (false);
@@ -361,7 +361,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 							waterState = WATERSTATE.NONE;
 							break;
 						case WATERSTATE.WATERUNDER:
-							Drown ();
+							SettleAtSurface ();
 							animator.SetBool ("IsUnderWater", false);
 							waterState = WATERSTATE.WATER;
 							break;

@@ -29,7 +29,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		case (int)MOTION.Rifle_SprintLoop:
 			if (pressed)
 			{
-				this.Slide2(false);
+				this.Slide(false);
 			}
 			break;
 		default:
@@ -157,7 +157,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		fsmBool.Value = enable;
 	}
 
-	public void Slide2(bool remote = false)
+	public void Slide(bool remote = false)
 	{
 		if (this.animator == null)
 		{
@@ -214,7 +214,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			return;
 		}
-		component.Slide2(true);
+		component.Slide(true);
 	}
 
 	private void Vault(bool remote = false)
@@ -466,7 +466,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		this.FSM_Camera.FsmVariables.GetFsmFloat("AimAxis").Value = value;
 	}
 
-	private void Drown()
+	private void SettleAtSurface()
 	{
 		this.waterSettleBlend = 0f;
 		this.isSettlingInWater = true;

@@ -66,7 +66,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
         }
 
         // Runs last, after all components have been added.
-        LockRigidbodyRotation();
+        FreezeRigidbody();
     }
 
     IEnumerator EnableVRCameraDelayed()

@@ -432,7 +432,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			}
 		}
 
-		StartHitFlash();
+		StartSpawnProtection();
 	}
 
 	[PunRPC]
