@@ -8,10 +8,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		if (waterState >= WATERSTATE.WATERUNDER)
 			return;
 
-		if (isBlockingAim)
+		if (isDown)
 			return;
 
-		if (m_idxMotion == -825361010)
+		if (m_idxMotion == (int)MOTION.Rifle_Melee_Hard)
 			return;
 
 		if(m_bUser && isInCover)
@@ -20,7 +20,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		FSM_Move.SendEvent ("toMelee");
 
 		isMeleeActive = true;
-		healthRegenRate = 0;
+		meleeTimer = 0;
 
 		UpdateAnimatorMotion ();
 		UpdateMotionEffects ();
@@ -191,9 +191,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			
 			for (int ii = 0; ii < 10; ii ++)
 			{
-				Vector3 fwd = FSM_Gun.transform.forward;
-				
-				fwd = tr.forward;
+				Vector3 fwd = tr.forward;
 				
 				if (bFrontDir) {
 					fwd = fwd + FSM_Gun.transform.right * 0.12f * ii;
@@ -318,11 +316,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 	}
 
-	void StartHitFlash()
+	void StartSpawnProtection()
 	{
-		isFlashlightOn = true;
+		isSpawnProtected = true;
 		
-		flashlightIntensity = 0;
+		spawnProtectTimer = 0;
 		if (shaderManager != null) {
 			shaderManager.ApplyShader (ShaderManager.SHADERTYPE.RIM, false);
 		}
@@ -366,9 +364,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		pCollider.center = pos;
 	}
 
-	void SetCrouchCollider( bool bAtk = true )
+	void SetSurfaceSwimCollider( bool bSwim = true )
 	{
-		if (isCameraShakeEnabled == bAtk) // 지금 모드가 같으면 스킵
+		if (isSurfaceSwimCollider == bSwim) // 지금 모드가 같으면 스킵
 			return;
 
 		CapsuleCollider pCollider = gameObject.GetComponent<CapsuleCollider> ();
@@ -376,7 +374,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		
 		Vector3 pos = pCollider.center;
-		if (bAtk) {
+		if (bSwim) {
 			pCollider.direction = 2;
 			pos.y = 1.2f;
 			pCollider.height = 1.7f;
@@ -388,7 +386,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		
 		pCollider.center = pos;
 
-		isCameraShakeEnabled = bAtk;
+		isSurfaceSwimCollider = bSwim;
 
 	}
 
@@ -406,50 +404,50 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 
 
-		bool isIdxClass = false;
+		bool inCover = false;
 
 		switch (pNearPlayer.m_idxMotion) {
-		case 376746856:
-		case 430282409:
-		case 523314404:
-		case 556969549:
-		case 599598952:
-		case 621765631:
-		case 773171826:
-		case 1205243816:
-		case 1273720945:
-		case 1278189245:
-		case 1412923178:
-		case 1503169043:
-		case 1697808197:
-		case 1766529538:
-		case 1956344807:
-		case 1981086402:
-		case 1986972818:
-		case -1913355470:
-		case -1880959035:
-		case -1750051707:
-		case -1666886493:
-		case -1591678912:
-		case -1578053275:
-		case -1439307674:
-		case -1410997927:
-		case -1334755375:
-		case -910048666:
-		case -703806490:
-		case -591720413:
-		case -556828657:
-		case -515986240:
-		case -352328124:
-		case -343310587:
-		case 120178035:
-			isIdxClass = true;			
+		case (int)MOTION.CoverLo_CoverL2CoverR:
+		case (int)MOTION.CoverHi_CoverR:
+		case (int)MOTION.CoverLo_WalkL:
+		case (int)MOTION.CoverHi_AimL:
+		case (int)MOTION.CoverLo_AimL:
+		case (int)MOTION.CoverHi_CoverL:
+		case (int)MOTION.CoverLo_CoverR2AimU:
+		case (int)MOTION.CoverLo_AimU2:
+		case (int)MOTION.CoverHi_Idle2CoverR:
+		case (int)MOTION.CoverLo_WalkR:
+		case (int)MOTION.CoverHi_WalkL:
+		case (int)MOTION.CoverLo_CoverL:
+		case (int)MOTION.CoverLo_CoverR:
+		case (int)MOTION.CoverLo_CoverR2CoverL:
+		case (int)MOTION.CoverLo_AimR:
+		case (int)MOTION.CoverHi_AimR:
+		case (int)MOTION.CoverLo_Idle2CoverR:
+		case (int)MOTION.CoverHi_CoverR2AimR:
+		case (int)MOTION.CoverLo_CoverL2AimU:
+		case (int)MOTION.CoverHi_AimL2CoverL:
+		case (int)MOTION.CoverHi_AimR2CoverR:
+		case (int)MOTION.CoverLo_AimR2CoverR:
+		case (int)MOTION.CoverHi_CoverL2CoverR:
+		case (int)MOTION.CoverLo_AimL2CoverL:
+		case (int)MOTION.CoverLo_AimU2CoverR:
+		case (int)MOTION.CoverLo_CoverR2AimR:
+		case (int)MOTION.CoverLo_AimU2CoverL:
+		case (int)MOTION.CoverHi_CoverL2AimL:
+		case (int)MOTION.CoverLo_CoverR2Idle:
+		case (int)MOTION.CoverHi_CoverR2CoverL:
+		case (int)MOTION.CoverHi_CoverR2Idle:
+		case (int)MOTION.CoverLo_AimU:
+		case (int)MOTION.CoverLo_CoverL2AimL:
+		case (int)MOTION.CoverHi_WalkR:
+			inCover = true;			
 			break;
 		}
 
 		bool bHead = false;
 		float addDamage = 0;
-		if (isIdxClass) {
+		if (inCover) {
 			if (dis >= 0.87f) {
 				addDamage = fPower * 0.5f;
 				bHead = true;
@@ -493,7 +491,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		// 수류탄 쉬프트 
 		if(bExp)
 		{
-			if(ammoCount <= 0)
+			if(grenadeCount <= 0)
 				return;
 
 			if(isInCover && aimType!=AIMTYPE.TOP)
@@ -505,39 +503,39 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				return;
 		}
 
-		if (isActionLocked || isFiring)
+		if (isReloading || isFiring)
 			return;
 
-		if (isClimbing)
+		if (isSprinting)
 			return;
 
 		if (isInCover && !isAiming)
 			return;
 
-		if (isBlockingAim)
+		if (isDown)
 			return;
 
-		if (isSwitchingGear || isAimLocked)
+		if (isSwitchingGear || isHolstering)
 			return;
 		
 		switch (m_idxMotion) {
-			case 395189384:
-			case 912428772:
-			case 1872303695:
-			case 1980390644:
-			case 2110663009:
-			case 2112801704:
-			case -2142500783:
-			case -1340002297:
-			case -1281596672:
-			case -825361010:
+			case (int)MOTION.Monster_Down_Idle:
+			case (int)MOTION.Slide:
+			case (int)MOTION.Monster_Down_To_Stand:
+			case (int)MOTION.Monster_Hit_To_Down:
+			case (int)MOTION.Rolling:
+			case (int)MOTION.Rifle_Grenade_Throw_Single3:
+			case (int)MOTION.Rifle_Grenade_Throw_Single:
+			case (int)MOTION.Climb2m:
+			case (int)MOTION.Rifle_Grenade_Throw_Single2:
+			case (int)MOTION.Rifle_Melee_Hard:
 			return;
 		}
 
-		float fTemp = gearManager.GetActiveFireDelay ();
+		float fPower = gearManager.GetActiveFireDelay ();
 		float accPower = gearManager.GetRandomRoll ();
 
-		fTemp = fTemp * accPower * 0.01f;
+		fPower = fPower * accPower * 0.01f;
 		
 		// 여기서 데미지 적용 해 준다. 
 		PlayerNode pNearPlayer = null;
@@ -553,25 +551,25 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					pNearPlayer = null;
 			}
 		}
-		bool bBackdir = false;
+		bool bHeadShot = false;
 
 		if (bExp)
 		{
-			fTemp = 500;
+			fPower = 500;
 			pNearPlayer = null;
 		}
 		else if (pNearPlayer != null)
 		{
-				Vector2 dirValue = GetBodyDamage (pNearPlayer, fTemp);
+				Vector2 bodyDamage = GetBodyDamage (pNearPlayer, fPower);
 
-				if(dirValue.y > 0.0f)
+				if(bodyDamage.y > 0.0f)
 				{
-					bBackdir = true;
+					bHeadShot = true;
 				}
-				fTemp = dirValue.x;
+				fPower = bodyDamage.x;
 		}
 
-		bool bMissWall = false;
+		bool bShotgunHit = false;
 
 		switch(gearManager.GetActiveGearType())
 		{
@@ -586,8 +584,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			}
 			else
 			{
-				bMissWall = TryShotgunAttack(fTemp, pNearPlayer, sName);
-				fTemp = 0;
+				bShotgunHit = TryShotgunAttack(fPower, pNearPlayer, sName);
+				fPower = 0;
 
 				// 카메라 쉐이크 
 				if(cameraManager != null)
@@ -622,15 +620,15 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 
 		if (!bExp) {
-			gearManager.FireWeapon (viewId, fTemp, bBackdir, bMissWall);
+			gearManager.FireWeapon (viewId, fPower, bHeadShot, bShotgunHit);
 		}
 		else
 		{
-			ammoCount--;
-			if(ammoCount <= 0)
-				ammoCount = 0;
+			grenadeCount--;
+			if(grenadeCount <= 0)
+				grenadeCount = 0;
 
-			SendShootRPC(viewId, 500, bBackdir);
+			SendShootRPC(viewId, 500, bHeadShot);
 			return ;
 		}
 
@@ -651,12 +649,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 	}
 
-	public void SendShootRPC( int viewId, float powerShot, bool dirBack )
+	public void SendShootRPC( int viewId, float powerShot, bool headShot )
 	{
 		if (photonView.isMine) {
-			photonView.RPC ("OnShootRPC", PhotonTargets.All, photonView.viewID, viewId, powerShot, dirBack, GetHitPoint());
+			photonView.RPC ("OnShootRPC", PhotonTargets.All, photonView.viewID, viewId, powerShot, headShot, GetHitPoint());
 
-			Debug.Log ("OnSendShoot = " + viewId + "/" + powerShot + "/" + dirBack);
+			Debug.Log ("OnSendShoot = " + viewId + "/" + powerShot + "/" + headShot);
 		}
 	}
 
@@ -759,7 +757,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		animator.SetBool ("IsShoot", false);
 
 		if (uxPlayer != null) {
-			if((int)uxPlayer.GetActiveButton()!=0)
+			if(uxPlayer.GetActiveButton()!=UX_Player.GAMEBUTTON.FIRE)
 			{
 				gearManager.ResetBurstState ();
 			}
@@ -788,17 +786,17 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 	}
 
-	public void SetUnderwater(bool bMoveUp)
+	public void SetUnderwater(bool bDive)
 	{
 		if (waterState <= WATERSTATE.WATER)
 			return;
-		bool bDown = animator.GetBool("IsUnderWater");
-		if( bMoveUp)
+		bool bUnderWater = animator.GetBool("IsUnderWater");
+		if( bDive)
 		{
-			if(! bDown)
+			if(! bUnderWater)
 			{
 				animator.SetBool("IsSwim", false);
-				SetCrouchCollider(false);
+				SetSurfaceSwimCollider(false);
 
 				waterState = WATERSTATE.WATERUNDER;
 				animator.SetBool("IsUnderWater", true);
@@ -814,7 +812,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		else
 		{
-			if(bDown)
+			if(bUnderWater)
 			{
 				waterState = WATERSTATE.WATER;
 				animator.SetBool("IsUnderWater", false);
@@ -828,23 +826,23 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 	}
 
-	public void SetClimbing( bool bClimb )
+	public void SetSprintHeld( bool bHeld )
 	{
 		if (isInCover) 
 		{
 			return;
 		}
 
-		if (bClimb) {
-			if(!isClimbing)
+		if (bHeld) {
+			if(!isSprinting)
 			{
-				isJumping = true;
-				burstTimer = 1;
+				isSprintPending = true;
+				rollTimer = 1;
 			}
 		}
 		else
 		{
-			if(isClimbing)
+			if(isSprinting)
 			{
 				SetSprint(false);
 			}

@@ -31,13 +31,13 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		RECON,
 		MAX
 	}
-	public void Die( PlayerNode objAttPlayer, int nKillCount, DAMAGETYPE daType){		
+	public void Die( PlayerNode objAttPlayer, int hitType, DAMAGETYPE daType){		
 		bool bKillCam = false;				
 		if( animator == null )
 			return;
 
 		// Integer Random.Range excludes the upper bound, so the default death pose is 0 to 5.
-		// Later checks overwrite it in order (melee, headshot, cover or blocked, blocking aim,
+		// Later checks overwrite it in order (melee, headshot, cover or entering cover, down,
 		// underwater), so the last matching rule wins.
 		int idxDeath = Random.Range(0, 6);
 
@@ -60,27 +60,27 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		if( daType == DAMAGETYPE.HEADSHOT ){
 			idxDeath = 2;
 		}
-		// Any kill count above 1 asks for the kill cam. Cover, blocking aim, height and one motion
+		// Any hit type above 1 asks for the kill cam. Cover, being down, height and one motion
 		// state can also turn it on.
-		if( nKillCount > 1 ){
+		if( hitType > 1 ){
 			bKillCam = true;
 		}		
 		if( isAiming ){
 			SetAim( false, true );
 		}
-		if( isInCover || isBlocked ){
+		if( isInCover || isEnteringCover ){
 			if( m_bUser ){
 				SetCover(false, true);
 			}
 			bKillCam = true;
 			idxDeath = 5;
 		}
-		if( isBlocked ){
-			isBlocked = false;
+		if( isEnteringCover ){
+			isEnteringCover = false;
 			isCameraLerping = false;
-			lastHitTime = 0;
+			coverMoveTimer = 0;
 		}
-		if( isBlockingAim ){
+		if( isDown ){
 			if( m_bUser ){
 				SetDown(false, true);
 			}
@@ -99,24 +99,24 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				animator.SetBool("IsUnderWater", false);
 			}
 		}
-		if( isClimbing ){
+		if( isSprinting ){
 			SetSprint(false);
 		}
-		if( isInterrupted ){
-			isInterrupted = false;
-			fireCooldown = 0;
+		if( isSliding ){
+			isSliding = false;
+			slideTimer = 0;
 		}
 		// A death at a height of 1.5 units or more always uses the kill cam.
 		if( transform.position.y >= 1.5f ){
 			bKillCam = true;
 		}		
 		switch( m_idxMotion ){
-		case 395189384:
+		case (int)MOTION.Monster_Down_Idle:
 			bKillCam = true;
 			break;
 		}
 		FaceTowards( objAttPlayer.GetPosition() );
-		aimInput = Vector2.zero;
+		moveInput = Vector2.zero;
 		if( animator != null ){
 			animator.speed = 1.0f;
 			// Layer 1 is zeroed so no upper-body layer blends over the death clip. A crossfade of
@@ -129,7 +129,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		if( m_bUser ){
 			if( cameraManager != null ){
 				CameraManager.BROKENTYPE shaketype = CameraManager.BROKENTYPE.MEDIUM;
-				switch( nKillCount ){
+				switch( hitType ){
 				case 0:
 					shaketype = CameraManager.BROKENTYPE.SMALL;
 					break;
@@ -143,11 +143,11 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			// it again. An attacker without a PhotonView is sent as -1, which receivers drop
 			// because Find fails.
 			if( photonView.isMine == true ){
-				int tempPlayerID = -1;
-				PhotonView temp = objAttPlayer.gameObject.GetComponent<PhotonView>();
-				if( temp != null )
-					tempPlayerID = temp.viewID;
-				photonView.RPC ("OnDeathRPC", PhotonTargets.Others, photonView.viewID, tempPlayerID, nKillCount, (int)daType);
+				int attackerViewID = -1;
+				PhotonView attackerView = objAttPlayer.gameObject.GetComponent<PhotonView>();
+				if( attackerView != null )
+					attackerViewID = attackerView.viewID;
+				photonView.RPC ("OnDeathRPC", PhotonTargets.Others, photonView.viewID, attackerViewID, hitType, (int)daType);
 				PhotonPlayer info = PlayerManager.inst.FindNetworkPlayer(photonView.ownerId);
 				if( info != null ){					
 					ItemUtil.AddDeath( info, 1 );
@@ -159,15 +159,15 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			}else{
 				GameState.Instance.StartFailCountdown();
 			}
-			SetCameraEnabled(true);
+			SetGrayScaleEnabled(true);
 		}
 		// IsDead reads this flag, so setting it marks the player as dead.
-		canRagdoll = true;	
-		GameState.Instance.AddKillFeed( objAttPlayer, this, daType, objAttPlayer.GetGearAmmo() );
+		isDead = true;	
+		GameState.Instance.AddKillFeed( objAttPlayer, this, daType, objAttPlayer.GetGearModelId() );
 		PlayerManager.inst.UpdatePlayerRank ();
 	}		
 	[PunRPC]	
-	void OnDeathRPC( int viewID, int ActorViewID, int idxDeath, int type ){
+	void OnDeathRPC( int viewID, int ActorViewID, int hitType, int type ){
 		if( viewID < 0 )
 			return;
 		// Only the copy whose own view matches the dead player acts, so the death is applied once
@@ -191,20 +191,20 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		DAMAGETYPE daType = DAMAGETYPE.WEAPON;
 		switch( type )
 		{
-		case 1:
+		case (int)DAMAGETYPE.HEADSHOT:
 			daType = DAMAGETYPE.HEADSHOT;
 			break;
-		case 2:
+		case (int)DAMAGETYPE.MELEE:
 			daType = DAMAGETYPE.MELEE;
 			break;
-		case 3:
+		case (int)DAMAGETYPE.GRENADE:
 			daType = DAMAGETYPE.GRENADE;
 			break;
-		case 4:
+		case (int)DAMAGETYPE.DROWN:
 			daType = DAMAGETYPE.DROWN;
 			break;
 		}
-		pTarget.Die( pActor, idxDeath, daType );		
+		pTarget.Die( pActor, hitType, daType );		
 	}
 	public void ResetVrState(){
 		if( m_VRCamera == null )
@@ -217,13 +217,13 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		// so the flag and colliders stay as they are.
 		if( isInCover )
 			return;
-		if( isClimbing )
+		if( isSprinting )
 			return;	
 		switch( m_idxMotion ){
-		case 395189384:
-		case 598914836:
-		case 1872303695:
-		case 1980390644:
+		case (int)MOTION.Monster_Down_Idle:
+		case (int)MOTION.Rifle_Vault_1m:
+		case (int)MOTION.Monster_Down_To_Stand:
+		case (int)MOTION.Monster_Hit_To_Down:
 			return;
 		}
 		isCrouched = !isCrouched;
@@ -236,40 +236,40 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			animator.SetLayerWeight(1, 0);
 			animator.SetLayerWeight(8, 1);
 			SetStandingCollider(false);
-			canMove = true;
+			isCrouchBlending = true;
 			crouchBlend = 0;
 		}else{
 			animator.SetBool("IsCrouch", false);
 			animator.SetLayerWeight(1, 1);
 			animator.SetLayerWeight(8, 0);
 			SetStandingCollider(true);
-			canMove = true;
+			isCrouchBlending = true;
 			crouchBlend = 1;		
 		}
 	}
 	public string GetPlayerName(){
-		return lastAnimation;
+		return nickName;
 	}
 	public int GetWeaponSlot(){
 		return burstCount;
 	}
-	public int GetOwnerActorId(){
-		return ammoCount;
+	public int GetGrenadeCount(){
+		return grenadeCount;
 	}
-	public bool IsReady(){
-		return isControlled;
+	public bool IsAutoShoot(){
+		return isAutoShoot;
 	}
 	public bool IsReloading(){
-		return isActionLocked;
+		return isReloading;
 	}
-	public bool IsFalling(){
-		return isFalling2;
+	public bool IsThrowingGrenade(){
+		return isThrowingGrenade;
 	}
 	public bool IsDead(){
-		return canRagdoll;
+		return isDead;
 	}
 	public bool IsPlayingSpecialMotion(){
-		if( m_idxMotion == -1546996312 )
+		if( m_idxMotion == (int)MOTION.KB_HighKO_R )
 			return true;
 		return false;
 	}
@@ -287,8 +287,8 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 	public bool HasAimAssist () {
 		return hasAimAssist;
 	}
-	public string GetTeamName(){
-		return pendingAnimation;
+	public string GetTargetName(){
+		return targetName;
 	}
 	public float GetHealthRatio(){
 		// Health is taken on a 0 to 100 scale. For example, an m_fHP of 75 gives 0.75.
@@ -322,13 +322,13 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 	void FixedUpdate () {
 
 		// The player stays pinned to the cover point only while idle in cover. Aiming, a pending
-		// aim change or a block frees them.
-		if( isInCover && !isBlocked && currentCover != null && !isAiming && !aimDirty)
+		// aim change or entering cover frees them.
+		if( isInCover && !isEnteringCover && currentCover != null && !isAiming && !aimDirty)
 		{					
 			transform.position = currentCover.GetCoverPosition();						
 		}
 		// The local player is nudged 0.03 units forward on each physics step while interrupted.
-		if( m_bUser && isInterrupted ){
+		if( m_bUser && isSliding ){
 			transform.Translate(new Vector3(0, 0, 0.03f));
 		}
 		UpdateMotion ();
@@ -372,81 +372,81 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 	void UpdateAnimatorMotion(){
 		if (animator == null)
 			return;		
-		AnimatorStateInfo currentInfo1 = animator.GetCurrentAnimatorStateInfo(0);	
-		m_idxMotion = currentInfo1.nameHash;
+		AnimatorStateInfo stateInfo = animator.GetCurrentAnimatorStateInfo(0);	
+		m_idxMotion = stateInfo.nameHash;
 	}
 	void SetMotionSpeed(int idxMotionHash){		
 		// The speed is set only when entering a new state, not on every frame.
 		if (idxMotionHash == m_idxMotion)
 			return;		
 		switch( idxMotionHash ){
-		case 2110663009:
+		case (int)MOTION.Rolling:
 			animator.speed = 0.9f;
 			break;
-		case 1770588933:
+		case (int)MOTION.Rifle_Idle:
 			animator.speed = 1.0f;
 			break;
-		case 340455341:
-		case 701453134:
-		case 1086968183:
-		case 1273720945:
-		case 1986972818:
-		case -591720413:
-		case -515986240:
+		case (int)MOTION.CoverLo_Idle2CoverL:
+		case (int)MOTION.CoverHi_Idle2CoverL:
+		case (int)MOTION.CoverHi_CoverL2Idle:
+		case (int)MOTION.CoverHi_Idle2CoverR:
+		case (int)MOTION.CoverLo_Idle2CoverR:
+		case (int)MOTION.CoverLo_CoverR2Idle:
+		case (int)MOTION.CoverHi_CoverR2Idle:
 			animator.speed = 2.5f;
 			break;
-		case 1013790884:
-		case 1342919513:
-		case -1985223332:
-		case -472322134:
+		case (int)MOTION.CoverHi_CoverL2Idle_Left:
+		case (int)MOTION.CoverLo_CoverR2Idle_Right:
+		case (int)MOTION.CoverLo_CoverL2Idle_Left:
+		case (int)MOTION.CoverHi_CoverR2Idle_Right:
 			animator.speed = 2;
 			break;
-		case 120178035:
-		case 376746856:
-		case 430282409:
-		case 523314404:
-		case 556969549:
-		case 599598952:
-		case 621765631:
-		case 773171826:
-		case 1205243816:
-		case 1278189245:
-		case 1412923178:
-		case 1503169043:
-		case 1697808197:
-		case 1766529538:
-		case 1956344807:
-		case 1981086402:
-		case -1913355470:
-		case -1880959035:
-		case -1750051707:
-		case -1666886493:
-		case -1591678912:
-		case -1578053275:
-		case -1439307674:
-		case -1410997927:
-		case -1334755375:
-		case -910048666:
-		case -703806490:
-		case -556828657:
-		case -352328124:
-		case -343310587:
+		case (int)MOTION.CoverHi_WalkR:
+		case (int)MOTION.CoverLo_CoverL2CoverR:
+		case (int)MOTION.CoverHi_CoverR:
+		case (int)MOTION.CoverLo_WalkL:
+		case (int)MOTION.CoverHi_AimL:
+		case (int)MOTION.CoverLo_AimL:
+		case (int)MOTION.CoverHi_CoverL:
+		case (int)MOTION.CoverLo_CoverR2AimU:
+		case (int)MOTION.CoverLo_AimU2:
+		case (int)MOTION.CoverLo_WalkR:
+		case (int)MOTION.CoverHi_WalkL:
+		case (int)MOTION.CoverLo_CoverL:
+		case (int)MOTION.CoverLo_CoverR:
+		case (int)MOTION.CoverLo_CoverR2CoverL:
+		case (int)MOTION.CoverLo_AimR:
+		case (int)MOTION.CoverHi_AimR:
+		case (int)MOTION.CoverHi_CoverR2AimR:
+		case (int)MOTION.CoverLo_CoverL2AimU:
+		case (int)MOTION.CoverHi_AimL2CoverL:
+		case (int)MOTION.CoverHi_AimR2CoverR:
+		case (int)MOTION.CoverLo_AimR2CoverR:
+		case (int)MOTION.CoverHi_CoverL2CoverR:
+		case (int)MOTION.CoverLo_AimL2CoverL:
+		case (int)MOTION.CoverLo_AimU2CoverR:
+		case (int)MOTION.CoverLo_CoverR2AimR:
+		case (int)MOTION.CoverLo_AimU2CoverL:
+		case (int)MOTION.CoverHi_CoverL2AimL:
+		case (int)MOTION.CoverHi_CoverR2CoverL:
+		case (int)MOTION.CoverLo_AimU:
+		case (int)MOTION.CoverLo_CoverL2AimL:
 			animator.speed = 2;
 			break;
-		case 395189384:
-		case 1872303695:
-		case 1980390644:
+		case (int)MOTION.Monster_Down_Idle:
+		case (int)MOTION.Monster_Down_To_Stand:
+		case (int)MOTION.Monster_Hit_To_Down:
 			animator.speed = 2.0f;
 			break;
-		case -1340002297:
+		case (int)MOTION.Climb2m:
 			animator.speed = 1.2f;
 			break;
-		case 912428772:
+		case (int)MOTION.Slide:
 			animator.speed = 1.5f;
 			break;			
 		default:
-			// While aim is locked, an unlisted state keeps whatever speed is already set.
-			if( isAimLocked ){
+			// While holstering, an unlisted state keeps whatever speed is already set.
+			if( isHolstering ){
 			}else{
 				animator.speed = 1.0f;
 				break;
@@ -465,8 +465,8 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		AnimatorStateInfo currentInfo = animator.GetCurrentAnimatorStateInfo(0);
 		int idxMotionHash = currentInfo.nameHash;
 		switch( idxMotionHash ){
-		case -1629106433:
-		case 1189482105:
+		case (int)MOTION.Water_Idle:
+		case (int)MOTION.Water_Swim_Fwd:
 			// Bubbles and surface ripples fire at most once per second while in these states. y =
 			// 0 is used as the water surface height.
 			bubbleTimer += Time.deltaTime;
@@ -474,7 +474,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				bubbleTimer = 0;
 				FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BUBBLE, transform.position + (transform.forward * 0.2f), null, 0, 0, 0);
 				Vector3 surface = new Vector3(transform.position.x, 0, transform.position.z);
-				if( idxMotionHash == 1189482105 ){
+				if( idxMotionHash == (int)MOTION.Water_Swim_Fwd ){
 					surface += transform.forward;
 					FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_WATER_SWIM, surface, null, 0, 0, 0);
 				}else{
@@ -482,7 +482,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				}
 			}
 			break;
-		case -446167121:
+		case (int)MOTION.Underwater_Swim_Fwd:
 			bubbleTimer += Time.deltaTime;
 			if( bubbleTimer >= 1.0f ){
 				bubbleTimer = 0;
@@ -495,70 +495,69 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		if( m_idxMotion == idxMotionHash )
 			return;
 		switch( idxMotionHash ){
-		case 395189384:
-		case 395853582:
-		case 523314404:
-		case 912428772:
-		case 1278189245:
-		case 1424423967:
-		case 1503169043:
-		case 1697808197:
-		case 1732263669:
-		case 1766529538:
-		case 1986972818:
-		case 2110663009:
-		case -1410997927:
-		case -910048666:
-		case 376746856:
+		case (int)MOTION.Monster_Down_Idle:
+		case (int)MOTION.Rifle_Idle2Crouch:
+		case (int)MOTION.CoverLo_WalkL:
+		case (int)MOTION.Slide:
+		case (int)MOTION.CoverLo_WalkR:
+		case (int)MOTION.Rifle_CrouchLoop:
+		case (int)MOTION.CoverLo_CoverL:
+		case (int)MOTION.CoverLo_CoverR:
+		case (int)MOTION.Rifle_Crouch_WalkFwd:
+		case (int)MOTION.CoverLo_CoverR2CoverL:
+		case (int)MOTION.CoverLo_Idle2CoverR:
+		case (int)MOTION.Rolling:
+		case (int)MOTION.CoverLo_AimU2CoverR:
+		case (int)MOTION.CoverLo_AimU2CoverL:
+		case (int)MOTION.CoverLo_CoverL2CoverR:
 			SetStandingCollider(false);
-			SetCrouchCollider(false);
+			SetSurfaceSwimCollider(false);
 			break;
-		case 1914514016:
-		case -1629106433:
-		case -1129257368:
+		case (int)MOTION.Fall:
+		case (int)MOTION.Water_Idle:
+		case (int)MOTION.Fall_ToWater_InPlace:
 			SetGravity(false);
 			SetSwimCollider(false);
-			SetCrouchCollider(false);
+			SetSurfaceSwimCollider(false);
 			break;
-		case -1039032703:
-		case -446167121:
+		case (int)MOTION.Underwater_ToWater_Fwd:
+		case (int)MOTION.Underwater_Swim_Fwd:
 			SetGravity(false);
 			SetSwimCollider(true);
-			SetCrouchCollider(false);
+			SetSurfaceSwimCollider(false);
 			break;
-		case 233574272:
-		case 1770588933:
+		case (int)MOTION.Rifle_RunFwdLoop:
+		case (int)MOTION.Rifle_Idle:
 			SetGravity(true);
 			SetStandingCollider(true);
-			SetCrouchCollider(false);
+			SetSurfaceSwimCollider(false);
 			break;
-		case 1189482105:
-			SetCrouchCollider(true);
+		case (int)MOTION.Water_Swim_Fwd:
+			SetSurfaceSwimCollider(true);
 			break;
 		default:
 			SetStandingCollider(true);
-			SetCrouchCollider(false);
+			SetSurfaceSwimCollider(false);
 			break;
 		}
 		// Entering these states plays a splash at the surface, once per entry.
 		switch( idxMotionHash ){
-		case -1129257368:
-		case -1039032703:
+		case (int)MOTION.Fall_ToWater_InPlace:
+		case (int)MOTION.Underwater_ToWater_Fwd:
 			FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_WATER_IMPACT, new Vector3(transform.position.x, 0, transform.position.z), null, 0, 0, 0);
 			break;
 		}
 		m_idxMotion = currentInfo.nameHash;
 	}
 	Vector3 GetGunHitPoint(Transform transform){		
-		Vector3 forward = transform.position;			
+		Vector3 origin = transform.position;			
 		RaycastHit hit;
 		// The ray uses the given transform's position, but FSM_Gun's direction. When nothing is
 		// hit within 100 units, the point 100 units ahead is returned.
-		if( Physics.Raycast(forward, FSM_Gun.transform.forward, out hit, 100) ){
+		if( Physics.Raycast(origin, FSM_Gun.transform.forward, out hit, 100) ){
 			return hit.point;
 		}
-		Vector3 endpos = forward + (FSM_Gun.transform.forward * 100);
-		return endpos;
+		return origin + (FSM_Gun.transform.forward * 100);
 	}
 	public void SpawnBloodFx( PlayerNode pTarget ){
 		if (pTarget != null) {
@@ -569,10 +568,10 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		Transform parent = pShooter.FSM_Gun.transform;
 		// Effects start 0.1 units above the gun transform. The muzzle flash is 1 unit ahead and
 		// the shell 0.3 units ahead.
-		Vector3 forward = parent.position + (parent.up * 0.1f);
+		Vector3 origin = parent.position + (parent.up * 0.1f);
 		FXManager.FXTYPE type = FXManager.FXTYPE.FX_BULLET_NORMAL;
-		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_MUZZLE_01, forward + parent.forward, pShooter.GetTransform(), parent.eulerAngles.y - 90, parent.eulerAngles.z, 360 - parent.eulerAngles.x);
-		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_CAPSULAS, forward + (parent.forward * 0.3f), pShooter.GetTransform(), parent.eulerAngles.y + 180, 0, 0 );
+		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_MUZZLE_01, origin + parent.forward, pShooter.GetTransform(), parent.eulerAngles.y - 90, parent.eulerAngles.z, 360 - parent.eulerAngles.x);
+		FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_CAPSULAS, origin + (parent.forward * 0.3f), pShooter.GetTransform(), parent.eulerAngles.y + 180, 0, 0 );
 		type = FXManager.FXTYPE.FX_BULLET_LOW;		
 		Vector3 targetPos = pShooter.GetHitPoint();
 		// AI shooters aim along the gun ray instead of the shooter's hit point.
@@ -584,22 +583,22 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		case GearManager.GEARTYPE.SMG:			
 			GameObject bullet = null;
 			if (bTopWeapon) {
-				bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, forward, null, 0, 0, 0);
+				bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, origin, null, 0, 0, 0);
 				if( bullet != null ){
-					BulletNode node2 = bullet.GetComponent<BulletNode>();
-					if( node2 != null ){
-						Vector3 spread2 = new Vector3(Random.Range(-1f, 1f), Random.Range(-0.5f, 1), 0);
+					BulletNode bulletNode = bullet.GetComponent<BulletNode>();
+					if( bulletNode != null ){
+						Vector3 spread = new Vector3(Random.Range(-1f, 1f), Random.Range(-0.5f, 1), 0);
 						// Spread grows with distance at 2%. At a target 50 units away, the offset
 						// vector is scaled by 1.
-						spread2 *= (targetPos - forward).magnitude * 0.02f;
-						node2.SetPath(forward, targetPos + spread2);
+						spread *= (targetPos - origin).magnitude * 0.02f;
+						bulletNode.SetPath(origin, targetPos + spread);
 						Destroy(bullet, 7);
 					}
 				}
 			}
 
 			// The shot sound is skipped while the shooter is in this motion state.
-			if (pShooter.m_idxMotion != -825361010) {
+			if (pShooter.m_idxMotion != (int)MOTION.Rifle_Melee_Hard) {
 				int idxFire = 1;
 				// Active model ids from 7 upward use sound 24 instead of 1.
 				if (gearManager != null && gearManager.GetActiveModelId () >= 7) {
@@ -612,53 +611,53 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			break;
 		case GearManager.GEARTYPE.SHOTGUN:
 			for( int i = 0; i < 3; i ++ ){
-				bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, forward, null, 0, 0, 0);
+				bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, origin, null, 0, 0, 0);
 				if( bullet != null ){
-					Vector3 dis = targetPos;
-					float magnitude = (dis - forward).magnitude;
+					Vector3 aimPoint = targetPos;
+					float magnitude = (aimPoint - origin).magnitude;
 					// Shotgun pellets aim at most 8 units ahead. A target 20 units away is pulled
 					// in to 8.
 					if (magnitude > 8) {
-						Vector3 subtract = (dis - forward).normalized;
+						Vector3 subtract = (aimPoint - origin).normalized;
 						subtract *= 8.0f;
-						dis = forward + subtract;
+						aimPoint = origin + subtract;
 					}
-					BulletNode node2 = bullet.GetComponent<BulletNode>();
-					if( node2 != null ){
-						Vector3 spread2 = Vector3.zero;
+					BulletNode bulletNode = bullet.GetComponent<BulletNode>();
+					if( bulletNode != null ){
+						Vector3 spread = Vector3.zero;
 						Vector3 right = parent.right * 0.3f;
 						Vector3 up = parent.up * 0.3f;
 						// Three pellets spread 0.3 units apart: up-left, down and up-right.
 						switch( i ){
 						case 0:
-							dis = dis - right + up;
+							aimPoint = aimPoint - right + up;
 							break;
 						case 1:
-							dis -= up;
+							aimPoint -= up;
 							break;
 						case 2:
-							dis = dis + right + up;
+							aimPoint = aimPoint + right + up;
 							break;
 						}
-						node2.SetPath(forward, dis );
+						bulletNode.SetPath(origin, aimPoint );
 					}
 				}
 			}
-			if( pShooter.m_idxMotion != -825361010 && soundNode != null ){
+			if( pShooter.m_idxMotion != (int)MOTION.Rifle_Melee_Hard && soundNode != null ){
 				soundNode.PlaySound(13, 1.0f, true, 80);
 			}
 			break;
 		case GearManager.GEARTYPE.SNIPER:
-			bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, forward, null, 0, 0, 0);
+			bullet = FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BULLET_MIDDLE, origin, null, 0, 0, 0);
 			if( bullet != null ){
-				BulletNode node2 = bullet.GetComponent<BulletNode>();
-				if( node2 != null ){
-					node2.SetPath(forward, targetPos );
+				BulletNode bulletNode = bullet.GetComponent<BulletNode>();
+				if( bulletNode != null ){
+					bulletNode.SetPath(origin, targetPos );
 					Destroy(bullet, 10);
 				}	
 			}
 			FXManager.Instance.PlayEffect(FXManager.FXTYPE.FX_BIMPACT_01, targetPos, null, 0, 0, 0 );
-			if( pShooter.m_idxMotion != -825361010 && soundNode != null ){
+			if( pShooter.m_idxMotion != (int)MOTION.Rifle_Melee_Hard && soundNode != null ){
 				soundNode.PlaySound(12, 1.0f, true, 80);
 			}
 			break;

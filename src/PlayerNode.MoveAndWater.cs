@@ -15,27 +15,27 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		// whatever values they last held.
 		switch(m_idxMotion)
 		{
-		case 450971808:
-		case 930347570:
-		case 1011289024:
-		case 1189054464:
-		case 1205243816:
-		case 1355833154:
-		case 2110663009:
-		case 2112801704:
-		case -2142500783:
-		case -1410997927:
-		case -1340002297:
-		case -1322934451:
-		case -1281596672:
-		case -910048666:
-		case -352328124:
+		case (int)MOTION.R_Rolling_Front:
+		case (int)MOTION.R_Rolling_Back_02:
+		case (int)MOTION.R_Rolling_Left_02:
+		case (int)MOTION.Rifle_Jump_Platformer_Land:
+		case (int)MOTION.CoverLo_AimU2:
+		case (int)MOTION.R_Rolling_Right:
+		case (int)MOTION.Rolling:
+		case (int)MOTION.Rifle_Grenade_Throw_Single3:
+		case (int)MOTION.Rifle_Grenade_Throw_Single:
+		case (int)MOTION.CoverLo_AimU2CoverR:
+		case (int)MOTION.Climb2m:
+		case (int)MOTION.Rifle_FallingLoop:
+		case (int)MOTION.Rifle_Grenade_Throw_Single2:
+		case (int)MOTION.CoverLo_AimU2CoverL:
+		case (int)MOTION.CoverLo_AimU:
 			return;
 		}
 
 		// While falling the FSM inputs are forced to zero rather than left alone, so the character
 		// does not keep steering with stale input.
-		if(isFalling2 == true) {
+		if(isThrowingGrenade == true) {
 			FSM_Direction.FsmVariables.GetFsmFloat ("InputMagnitude").Value = 0.0f;
 			FSM_Move.FsmVariables.GetFsmFloat ("Horizontal").Value = 0.0f;
 			FSM_Move.FsmVariables.GetFsmFloat ("Vertical").Value = 0.0f;
@@ -45,24 +45,24 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			return;
 		// While climbing, only the horizontal axis is used, as look input scaled by 2.5; vertical
 		// stick does nothing unless the call comes from an event.
-		if (isClimbing == true && bEvent == false) {
+		if (isSprinting == true && bEvent == false) {
 			ApplyLookInput(new Vector2(v.x,0)*2.5f);
 			return;
 		}
 
-		aimInput = v;
-		if (isBlocked == true)
+		moveInput = v;
+		if (isEnteringCover == true)
 			return;
 
 		// Pulling the stick back hard (y at or below -0.8) while in cover leaves cover before the
 		// cover-strafe handling below runs.
-		if (isInCover == true && aimInput.y <= -0.8f) {
+		if (isInCover == true && moveInput.y <= -0.8f) {
 			SetCover (false, true);
 		}
 
 		// animState values 1 and 2 are the cover states; input there only picks a cover direction
 		// and never reaches the move FSMs.
-		if ((int)animState > 0 && (int)animState < 3)
+		if (animState > ANISTATE.NONE && animState < ANISTATE.FINISH)
 		{
 			if(v.x <= -0.5f)
 				SetCoverDirection (ANISTATE.COVER_L);
@@ -71,7 +71,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			else if(currentCover != null)
 				currentCover.SetWalkType (CoverNode.WALKTYPE.NONE);
 
-			if(isAimingZoom == false && v.x == 0.0f)
+			if(isCoverButtonDown == false && v.x == 0.0f)
 			{
 				animator.SetBool ("IsWalk", false);
 			}
@@ -163,14 +163,14 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 
 	void UpdateDetection()
 	{
-		if (isHiding == false)
+		if (isFallColliderNarrow == false)
 		{
-			// Entering this motion starts a 0.8 s hide window with the body collider shrunk to
+			// Entering this motion starts a 0.8 s window with the body collider shrunk to
 			// 0.1; afterwards the radius goes back to 0.25.
-			if(m_idxMotion == -1322934451)
+			if(m_idxMotion == (int)MOTION.Rifle_FallingLoop)
 			{
-				isHiding = true;
-				freezeTimer = 0.0f;
+				isFallColliderNarrow = true;
+				fallColliderTimer = 0.0f;
 				if(bodyCollider != null)
 				{
 					bodyCollider.radius = 0.1f;
@@ -179,11 +179,11 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		}
 		else
 		{
-			freezeTimer += Time.deltaTime;
-			if(freezeTimer >= 0.8f)
+			fallColliderTimer += Time.deltaTime;
+			if(fallColliderTimer >= 0.8f)
 			{
-				isHiding = false;
-				freezeTimer = 0.0f;
+				isFallColliderNarrow = false;
+				fallColliderTimer = 0.0f;
 				if(bodyCollider != null)
 				{
 					bodyCollider.radius = 0.25f;
@@ -192,11 +192,10 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			}
 		}
 		bool bDetect = false;
-		if(m_idxMotion == -1340002297 || isDetected == true)
+		if(m_idxMotion == (int)MOTION.Climb2m || isClimbing == true)
 			bDetect = true;
 
-		FsmBool fBool = FSM_Move.FsmVariables.GetFsmBool ("IsDetect");
-		fBool.Value = bDetect;
+		FSM_Move.FsmVariables.GetFsmBool ("IsDetect").Value = bDetect;
 	}
 	#endregion
 
@@ -211,17 +210,17 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 
 		float WATER_Y = -1.5f;
 
-		if(isCameraDetached == true){
-			cameraDistance += Time.deltaTime*2.0f;
-			if(cameraDistance>=1.0f)
+		if(isSettlingInWater == true){
+			waterSettleBlend += Time.deltaTime*2.0f;
+			if(waterSettleBlend>=1.0f)
 			{
-				cameraDistance = 1.0f;
-				isCameraDetached = false;
+				waterSettleBlend = 1.0f;
+				isSettlingInWater = false;
 				waterState = WATERSTATE.WATER;
 			}
 			// Lerping with the growing factor pulls the player down to the surface within about
 			// half a second, then the state becomes WATER.
-			this.transform.position = Vector3.Lerp(this.transform.position,new Vector3(this.transform.position.x, WATER_Y, this.transform.position.z),cameraDistance);
+			this.transform.position = Vector3.Lerp(this.transform.position,new Vector3(this.transform.position.x, WATER_Y, this.transform.position.z),waterSettleBlend);
 		}
 
 
@@ -316,9 +315,9 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 		case WATERSTATE.FALL:
 			// Entry into water waits until the camera detach finishes so the surface snap and the
 			// entry do not run together.
-			if(fPlayer_Y < WATER_Y && isCameraDetached == false)
+			if(fPlayer_Y < WATER_Y && isSettlingInWater == false)
 			{
-				Drown ();
+				SettleAtSurface ();
 
 				animator.SetBool ("IsWater", true);
 				SetGravity (false);
@@ -332,26 +331,26 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			break;
 		default:
 			fHeight = 100.0f;
-			Vector3 posBomb = this.transform.position + new Vector3(0, 1, 0);
-			if( Physics.Raycast(posBomb, -Vector3.up, out hit, 100.0f,iLayermask) )
+			Vector3 probePos = this.transform.position + new Vector3(0, 1, 0);
+			if( Physics.Raycast(probePos, -Vector3.up, out hit, 100.0f,iLayermask) )
 			{
 				fHeight = hit.distance;
 			}
 
-			if(isCameraDetached == false)
+			if(isSettlingInWater == false)
 			{
 				if(waterState >= WATERSTATE.WATER)
 				{
 					// Exit thresholds differ: surface swimming leaves the water 0.2 above WATER_Y,
 					// under water rises to the surface at 0.5, giving hysteresis against
 					// flickering.
-					float umma = 0.5f;
+					float exitMargin = 0.5f;
 					if (waterState == WATERSTATE.WATER) 
 					{
-						umma = 0.2f;
+						exitMargin = 0.2f;
 					}
 
-					if(fPlayer_Y > WATER_Y + umma) 
+					if(fPlayer_Y > WATER_Y + exitMargin) 
 					{
 						switch(waterState)
 						{
@@ -362,7 +361,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 							waterState = WATERSTATE.NONE;
 							break;
 						case WATERSTATE.WATERUNDER:
-							Drown ();
+							SettleAtSurface ();
 							animator.SetBool ("IsUnderWater", false);
 							waterState = WATERSTATE.WATER;
 							break;
@@ -395,7 +394,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			break;
 		}
 
-		if (canRagdoll == true) {
+		if (isDead == true) {
 			cameraLerp += Time.deltaTime*2.0f;
 			if(cameraLerp >= 1.0f){
 				cameraLerp = 1.0f;
@@ -419,7 +418,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 				if(fHeight < 0.65f)
 				{
 					animator.SetBool("IsSwim", false);
-					SetCrouchCollider(false);
+					SetSurfaceSwimCollider(false);
 				}
 			}
 
@@ -433,7 +432,7 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 			if (fSwimVertical < 0.5f || bLimitY)
 			{
 				animator.SetBool("IsSwim", false);
-				SetCrouchCollider(false);
+				SetSurfaceSwimCollider(false);
 			}
 		}
 		else {
@@ -443,12 +442,12 @@ public partial class PlayerNode : Photon.MonoBehaviour {
 
 				if(fSwimVertical >= 0.5f){
 					animator.SetBool ("IsSwim", true);
-					SetCrouchCollider (true);
+					SetSurfaceSwimCollider (true);
 				}
 			}
 		}
 
-		if (canRagdoll == false) {
+		if (isDead == false) {
 			if (IsUnderWater ()) {
 				// Oxygen drains at 10 per second, so 100 lasts 10 s; once empty, 5 drown damage is
 				// dealt every 0.5 s.

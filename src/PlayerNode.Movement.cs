@@ -3,15 +3,15 @@ using UnityEngine;
 
 public partial class PlayerNode : Photon.MonoBehaviour
 {
-	public void HandleMoveInput(bool pressed)
+	public void HandleCoverButton(bool pressed)
 	{
-		// Any water state other than zero ignores the input before isAimingZoom is touched, so
+		// Any water state other than zero ignores the input before isCoverButtonDown is touched, so
 		// nothing here changes while in water.
-		if ((int)this.waterState > 0)
+		if (this.waterState > WATERSTATE.NONE)
 		{
 			return;
 		}
-		this.isAimingZoom = pressed;
+		this.isCoverButtonDown = pressed;
 		if (this.IsDead())
 		{
 			return;
@@ -20,16 +20,16 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		// into a slide. All other states fall through to the cover, vault and roll handling.
 		switch (this.m_idxMotion)
 		{
-		case 395189384:
-		case 598914836:
-		case 912428772:
-		case 1872303695:
-		case 1980390644:
+		case (int)MOTION.Monster_Down_Idle:
+		case (int)MOTION.Rifle_Vault_1m:
+		case (int)MOTION.Slide:
+		case (int)MOTION.Monster_Down_To_Stand:
+		case (int)MOTION.Monster_Hit_To_Down:
 			break;
-		case 785781886:
+		case (int)MOTION.Rifle_SprintLoop:
 			if (pressed)
 			{
-				this.Slide2(false);
+				this.Slide(false);
 			}
 			break;
 		default:
@@ -37,11 +37,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			{
 				return;
 			}
-			if (this.isBlockingAim)
+			if (this.isDown)
 			{
 				return;
 			}
-			if (this.isBlocked)
+			if (this.isEnteringCover)
 			{
 				if (pressed)
 				{
@@ -55,7 +55,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				{
 					// Pushing forward above 0.6 toward vault-capable cover vaults. Any other press
 					// leaves cover.
-					if (this.aimInput.y > 0.6f && this.currentCover.IsVault())
+					if (this.moveInput.y > 0.6f && this.currentCover.IsVault())
 					{
 						this.Vault(false);
 					}
@@ -72,29 +72,29 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				// sideways or back past 0.6. SetCover still applies its own limit of 3 units.
 				if (!this.isInCover && !this.isCameraLerping && this.lastHitDistance <= 4f)
 				{
-					if (!(this.aimInput.x > 0.6f || this.aimInput.x < -0.6f || this.aimInput.y < -0.6f))
+					if (!(this.moveInput.x > 0.6f || this.moveInput.x < -0.6f || this.moveInput.y < -0.6f))
 					{
 						this.SetCover(true, false);
-						this.isWeaponBusy = true;
+						this.isStoppingSprint = true;
 					}
 				}
-				this.isJumping = true;
-				this.spreadAngle = 0f;
+				this.isSprintPending = true;
+				this.sprintPendingTimer = 0f;
 				return;
 			}
-			else if (this.spreadAngle > 0f)
+			else if (this.sprintPendingTimer > 0f)
 			{
 				if (this.isAiming)
 				{
 					this.SetAim(false, false);
 				}
-				this.isJumping = false;
-				this.spreadAngle = 0f;
-				if (this.m_idxMotion != 2110663009)
+				this.isSprintPending = false;
+				this.sprintPendingTimer = 0f;
+				if (this.m_idxMotion != (int)MOTION.Rolling)
 				{
 					this.animator.SetBool("IsRoll", true);
-					this.isBusy = true;
-					this.burstTimer = 0f;
+					this.isRolling = true;
+					this.rollTimer = 0f;
 					this.animator.speed = 1f;
 					return;
 				}
@@ -117,11 +117,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			return;
 		}
-		if (this.isBlocked)
+		if (this.isEnteringCover)
 		{
 			return;
 		}
-		if (this.isBlockingAim)
+		if (this.isDown)
 		{
 			return;
 		}
@@ -129,7 +129,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			if (enable)
 			{
-				if (this.aimInput.y > 0.6f && this.currentCover.IsVault())
+				if (this.moveInput.y > 0.6f && this.currentCover.IsVault())
 				{
 					this.Vault(false);
 				}
@@ -145,19 +145,19 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		FsmBool fsmBool = this.FSM_Move.FsmVariables.GetFsmBool("SprintIsPressed");
 		if (enable)
 		{
-			this.isClimbing = true;
-			this.grenadeAngle = 0f;
+			this.isSprinting = true;
+			this.sprintStopTimer = 0f;
 			this.animator.SetBool("IsSprint", true);
 			this.FSM_Direction.FsmVariables.GetFsmFloat("InputMagnitude").Value = 1f;
 		}
-		else if (this.isClimbing)
+		else if (this.isSprinting)
 		{
-			this.isWeaponBusy = true;
+			this.isStoppingSprint = true;
 		}
 		fsmBool.Value = enable;
 	}
 
-	public void Slide2(bool remote = false)
+	public void Slide(bool remote = false)
 	{
 		if (this.animator == null)
 		{
@@ -165,14 +165,14 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		// A local call only works in the slide-ready motion state. Remote calls skip that check
 		// and the camera setup, and they never send an RPC again, which stops echo loops.
-		if (!remote && this.m_idxMotion != 785781886)
+		if (!remote && this.m_idxMotion != (int)MOTION.Rifle_SprintLoop)
 		{
 			return;
 		}
 		if (!remote)
 		{
-			this.isInterrupted = true;
-			this.fireCooldown = 0f;
+			this.isSliding = true;
+			this.slideTimer = 0f;
 			this.cameraLocalStart = Camera.main.transform.localPosition;
 			this.cameraLocalStart.z = 0.2f;
 			// The camera z is pinned to 0.2, and the target drops 1.2 units and moves 0.2 forward.
@@ -214,7 +214,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			return;
 		}
-		component.Slide2(true);
+		component.Slide(true);
 	}
 
 	private void Vault(bool remote = false)
@@ -222,7 +222,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		if (remote)
 		{
 			this.animator.speed = 1.2f;
-			this.isAimLocked2 = true;
+			this.isVaulting = true;
 			this.animator.SetBool("IsVault", true);
 			this.animator.CrossFade("Rifle_Vault_1m", 0f);
 			return;
@@ -239,7 +239,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			vector += this.coverNormal * 0.4f;
 			base.transform.position = vector;
 			this.animator.speed = 1.2f;
-			this.isAimLocked2 = true;
+			this.isVaulting = true;
 			this.animator.SetBool("IsVault", true);
 			this.SetGravity(false);
 			if (base.photonView.isMine)
@@ -277,12 +277,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			// come from the owner's synced transform.
 			base.transform.Translate(0f, 0.5f, 0f);
 			this.animator.CrossFade("Climb2m", 0f);
-			this.damageTaken = 0f;
-			this.isDetected = true;
+			this.climbTimer = 0f;
+			this.isClimbing = true;
 			this.animator.speed = 1.2f;
 			return;
 		}
-		if (this.m_idxMotion == -1340002297)
+		if (this.m_idxMotion == (int)MOTION.Climb2m)
 		{
 			return;
 		}
@@ -291,7 +291,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		// values from the last cover are used.
 		if (component != null && this.lastHitDistance <= 2f && component.GetVaultType() == CoverNode.VAULTTYPE.HIGH)
 		{
-			component.FindCover(base.transform.position, this.cameraOffset);
+			component.FindCover(base.transform.position, this.coverRayDirection);
 			this.coverAnchor = component.GetCoverPosition();
 			this.coverNormal = component.GetCoverNormal();
 		}
@@ -301,8 +301,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			this.ToggleCrouch();
 			return;
 		}
-		// isDetected is set by the climb itself, so a repeat call during the climb does nothing.
-		if (this.isDetected)
+		// isClimbing is set by the climb itself, so a repeat call during the climb does nothing.
+		if (this.isClimbing)
 		{
 			return;
 		}
@@ -314,8 +314,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		base.transform.position = vector;
 		base.transform.Translate(0f, 0.5f, 0f);
 		this.animator.CrossFade("Climb2m", 0f);
-		this.damageTaken = 0f;
-		this.isDetected = true;
+		this.climbTimer = 0f;
+		this.isClimbing = true;
 		this.animator.speed = 1.2f;
 		if (base.photonView.isMine)
 		{
@@ -353,9 +353,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		if (down)
 		{
 			this.animator.SetBool("IsDown", down);
-			// Knockdown forces the player out of cover even while aim is blocked. The local user
+			// Knockdown forces the player out of cover even while down. The local user
 			// is turned to face the cover and moved 0.6 units out along its normal.
-			if (this.isInCover || this.isBlocked)
+			if (this.isInCover || this.isEnteringCover)
 			{
 				this.SetCover(false, true);
 				if (this.m_bUser)
@@ -368,14 +368,14 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					base.transform.position = vector;
 				}
 			}
-			if (this.isClimbing)
+			if (this.isSprinting)
 			{
 				this.SetSprint(false);
 			}
 			this.animator.speed = 2f;
 			this.animator.CrossFade("Monster_Hit_To_Down", 0f);
-			this.isBlockingAim = true;
-			this.isJumping2 = true;
+			this.isDown = true;
+			this.isStayingDown = true;
 			this.animator.SetLayerWeight(1, 0f);
 			this.cameraLocalStart = Camera.main.transform.localPosition;
 			this.cameraLocalEnd = this.cameraLocalStart + new Vector3(0f, -1f, 0.2f);
@@ -395,17 +395,17 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		else
 		{
 			this.animator.speed = 2.5f;
-			this.isJumping2 = false;
-			this.verticalAim = 1f;
+			this.isStayingDown = false;
+			this.downBlend = 1f;
 			this.animator.SetBool("IsDown", false);
 			this.isRecovering = true;
 			// Instant recovery skips the get-up blend. It restores the speed and the upper-body
 			// layer right away, and it does not release the camera lock.
 			if (instant)
 			{
-				this.isBlockingAim = false;
-				this.isJumping2 = true;
-				this.verticalAim = 0f;
+				this.isDown = false;
+				this.isStayingDown = true;
+				this.downBlend = 0f;
 				this.animator.speed = 1f;
 				this.animator.SetLayerWeight(1, 1f);
 			}
@@ -463,14 +463,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			this.FSM_Camera.SendEvent("toAim");
 		}
-		FsmFloat fsmFloat = this.FSM_Camera.FsmVariables.GetFsmFloat("AimAxis");
-		fsmFloat.Value = value;
+		this.FSM_Camera.FsmVariables.GetFsmFloat("AimAxis").Value = value;
 	}
 
-	private void Drown()
+	private void SettleAtSurface()
 	{
-		this.cameraDistance = 0f;
-		this.isCameraDetached = true;
+		this.waterSettleBlend = 0f;
+		this.isSettlingInWater = true;
 		if (!this.isCameraShifting)
 		{
 			this.isCameraShifting = true;
@@ -485,18 +484,18 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		this.soundNode.PlaySound(7, 1f, false, 35f);
 	}
 
-	private void PlayCoverAnimation(PlayerNode.ANISTATE state)
+	private void PlayCoverAnimation(ANISTATE state)
 	{
 		this.FSM_Move.SendEvent("toCover");
 		switch (state)
 		{
-		case PlayerNode.ANISTATE.COVER_L:
-			this.animator.SetBool((!this.isReloading) ? "IsLoL" : "IsHiL", true);
-			this.animator.CrossFade((!this.isReloading) ? "CoverLo_Idle2CoverL" : "CoverHi_Idle2CoverL", 0f);
+		case ANISTATE.COVER_L:
+			this.animator.SetBool((!this.isHighCover) ? "IsLoL" : "IsHiL", true);
+			this.animator.CrossFade((!this.isHighCover) ? "CoverLo_Idle2CoverL" : "CoverHi_Idle2CoverL", 0f);
 			break;
-		case PlayerNode.ANISTATE.COVER_R:
-			this.animator.SetBool((!this.isReloading) ? "IsLoR" : "IsHiR", true);
-			this.animator.CrossFade((!this.isReloading) ? "CoverLo_Idle2CoverR" : "CoverHi_Idle2CoverR", 0f);
+		case ANISTATE.COVER_R:
+			this.animator.SetBool((!this.isHighCover) ? "IsLoR" : "IsHiR", true);
+			this.animator.CrossFade((!this.isHighCover) ? "CoverLo_Idle2CoverR" : "CoverHi_Idle2CoverR", 0f);
 			break;
 		}
 		this.animState = state;
@@ -515,24 +514,24 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			return;
 		}
-		if (this.canRagdoll)
+		if (this.isDead)
 		{
 			return;
 		}
 		if (!force)
 		{
-			if (this.isBlockingAim || this.canRagdoll)
+			if (this.isDown || this.isDead)
 			{
 				return;
 			}
 		}
 		if (enable)
 		{
-			if (this.fireCooldown > 1f)
+			if (this.slideTimer > 1f)
 			{
 				return;
 			}
-			PlayerNode.ANISTATE danistate = PlayerNode.ANISTATE.COVER_R;
+			ANISTATE coverSide = ANISTATE.COVER_R;
 			if (this.lastHitObject != null)
 			{
 				if (this.lastHitDistance > 3f)
@@ -542,7 +541,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				this.currentCover = this.lastHitObject.GetComponent<CoverNode>();
 				if (this.currentCover != null)
 				{
-					if (!this.currentCover.FindCover(base.transform.position, this.cameraOffset))
+					if (!this.currentCover.FindCover(base.transform.position, this.coverRayDirection))
 					{
 						this.currentCover = null;
 						return;
@@ -565,33 +564,32 @@ public partial class PlayerNode : Photon.MonoBehaviour
 					}
 					if (this.currentCover.GetBlend() < 0.5f)
 					{
-						danistate = PlayerNode.ANISTATE.COVER_L;
+						coverSide = ANISTATE.COVER_L;
 					}
 					if (this.currentCover.GetCoverType() == CoverNode.COVERTYPE.HIGH)
 					{
-						this.isReloading = true;
+						this.isHighCover = true;
 					}
 					else
 					{
-						this.isReloading = false;
+						this.isHighCover = false;
 					}
 				}
 				else
 				{
 					return;
 				}
-				this.isBlocked = true;
-				this.lastHitTime = 0f;
-				Vector3 eulerAngles = this.lastHitObject.transform.eulerAngles;
-				this.baseAimEuler = eulerAngles;
+				this.isEnteringCover = true;
+				this.coverMoveTimer = 0f;
+				this.baseAimEuler = this.lastHitObject.transform.eulerAngles;
 				// The cover normal's x and z are passed as a screen-space direction. The angle is
 				// mirrored with 360 minus the angle, then turned by 315 degrees and wrapped into 0
 				// to 360. For example, an angle of 90 gives 270, then 585, which wraps to 225.
-				float num2 = this.GetScreenAngle(Vector2.zero, new Vector3(this.coverNormal.x, this.coverNormal.z));
-				num2 = 360f - num2;
-				float num3 = num2 + 135f + 180f;
-				num3 %= 360f;
-				if (this.isClimbing)
+				float screenAngle = this.GetScreenAngle(Vector2.zero, new Vector3(this.coverNormal.x, this.coverNormal.z));
+				screenAngle = 360f - screenAngle;
+				float coverYaw = screenAngle + 135f + 180f;
+				coverYaw %= 360f;
+				if (this.isSprinting)
 				{
 					this.SetSprint(false);
 				}
@@ -599,19 +597,19 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				// The extra 5 degrees is added after the wrap, so the yaw can reach up to 365.
 				// baseAimEuler is read back from the transform so the later turns in
 				// SetCoverDirection start from the final yaw.
-				base.transform.eulerAngles = new Vector3(0f, num3 + 5f, 0f);
+				base.transform.eulerAngles = new Vector3(0f, coverYaw + 5f, 0f);
 				this.baseAimEuler = base.transform.eulerAngles;
 				this.animator.SetBool("IsRunOut", false);
 				this.animator.speed = 2f;
-				this.aimInput = Vector2.zero;
-				this.isInterrupted = false;
+				this.moveInput = Vector2.zero;
+				this.isSliding = false;
 			}
 			else
 			{
 				this.isInCover = false;
 				return;
 			}
-			this.PlayCoverAnimation(danistate);
+			this.PlayCoverAnimation(coverSide);
 			this.isSwitching = true;
 			this.SetAim(0.5f, false);
 			this.SetRigidbodyLock(true);
@@ -620,8 +618,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			// A cover exit plays at speed 1.6 when there is no cover. With cover it plays at 1.8
 			// for low cover and 1.5 for high cover.
-			float num4 = 1.6f;
-			this.animState = PlayerNode.ANISTATE.COVER_R;
+			float exitSpeed = 1.6f;
+			this.animState = ANISTATE.COVER_R;
 			this.isSwitching = true;
 			this.SetAim(false, false);
 			this.SetRigidbodyLock(false);
@@ -630,25 +628,25 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				// With an occupied cover the exit runs out through IsRunOut and keeps the cover
 				// bools set. That is overridden when the next cover is aimed at, or when the exit
 				// is forced.
-				this.isFalling = (this.currentCover.IsOccupied() ? true : false);
+				this.isRunningOut = this.currentCover.IsOccupied();
 				if (this.currentCover.IsNextAimed())
 				{
-					this.isFalling = false;
+					this.isRunningOut = false;
 				}
 				if (force)
 				{
-					this.isFalling = false;
+					this.isRunningOut = false;
 				}
-				this.crouchHeight = 0f;
-				if (this.isFalling)
+				this.runOutTimer = 0f;
+				if (this.isRunningOut)
 				{
 					this.animator.SetBool("IsRunOut", true);
 				}
-				num4 = ((!this.isReloading) ? 1.8f : 1.5f);
+				exitSpeed = ((!this.isHighCover) ? 1.8f : 1.5f);
 			}
 			// Every cover and aim bool is cleared before toWalk, so no cover pose is left blending
 			// once the move FSM changes state.
-			if (!this.isFalling)
+			if (!this.isRunningOut)
 			{
 				this.animator.SetBool("IsHiR", false);
 				this.animator.SetBool("IsHiL", false);
@@ -657,33 +655,33 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				this.animator.SetBool("IsAim", false);
 				this.animator.SetBool("IsAimTop", false);
 				this.animator.SetBool("IsWalk", false);
-				this.animState = PlayerNode.ANISTATE.FINISH;
+				this.animState = ANISTATE.FINISH;
 				this.FSM_Move.SendEvent("toWalk");
 			}
 			this.currentCover = null;
 			this.isInCover = false;
-			this.isCameraLocked = false;
-			this.isBlocked = false;
+			this.isSwitchingCoverSide = false;
+			this.isEnteringCover = false;
 			this.isCameraLerping = true;
-			this.lastHitTime = 0f;
-			this.isDead = false;
+			this.coverMoveTimer = 0f;
+			this.isClearingOldCoverSide = false;
 			this.cameraLocalStart = Camera.main.transform.localPosition;
 			this.cameraLocalEnd = new Vector3(0f, 0f, 0.2f);
-			this.animator.speed = num4;
+			this.animator.speed = exitSpeed;
 		}
 		// isInCover is assigned last, on every path that gets this far. The early return on the
 		// exit path when there is no hit object clears it directly, because it skips this line.
 		this.isInCover = enable;
 	}
 
-	private void SetCoverDirection(PlayerNode.ANISTATE direction)
+	private void SetCoverDirection(ANISTATE direction)
 	{
 		switch (this.m_idxMotion)
 		{
-		case 340455341:
-		case 701453134:
-		case 1273720945:
-		case 1986972818:
+		case (int)MOTION.CoverLo_Idle2CoverL:
+		case (int)MOTION.CoverHi_Idle2CoverL:
+		case (int)MOTION.CoverHi_Idle2CoverR:
+		case (int)MOTION.CoverLo_Idle2CoverR:
 			return;
 		}
 		if (this.isAiming || this.aimDirty)
@@ -696,9 +694,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		{
 			if (this.lastHitObject != null && this.currentCover != null)
 			{
-				if (!this.isCameraLocked)
+				if (!this.isSwitchingCoverSide)
 				{
-					this.currentCover.SetWalkType((CoverNode.WALKTYPE)((direction != PlayerNode.ANISTATE.COVER_R) ? 2 : 1));
+					this.currentCover.SetWalkType((direction != ANISTATE.COVER_R) ? CoverNode.WALKTYPE.LEFT : CoverNode.WALKTYPE.RIGHT);
 				}
 				else
 				{
@@ -708,8 +706,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				{
 					switch (this.m_idxMotion)
 					{
-					case 1766529538:
-					case 376746856:
+					case (int)MOTION.CoverLo_CoverR2CoverL:
+					case (int)MOTION.CoverLo_CoverL2CoverR:
 						this.animator.SetBool("IsWalk", false);
 						break;
 					default:
@@ -727,17 +725,17 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		this.animator.SetBool("IsWalk", false);
 		switch (this.m_idxMotion)
 		{
-		case 1766529538:
-		case 376746856:
+		case (int)MOTION.CoverLo_CoverR2CoverL:
+		case (int)MOTION.CoverLo_CoverL2CoverR:
 			break;
 		default:
 		{
-			bool flag = false;
-			if (!this.isReloading && direction == PlayerNode.ANISTATE.COVER_R)
+			bool lowRight = false;
+			if (!this.isHighCover && direction == ANISTATE.COVER_R)
 			{
-				flag = true;
+				lowRight = true;
 			}
-			if (flag)
+			if (lowRight)
 			{
 				// With the low-right pose the body turns 180 degrees from the cover yaw. Every
 				// other pose turns 120 degrees.
@@ -750,22 +748,22 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			Debug.Log("OnCoverDirection = " + direction);
 			switch (direction)
 			{
-			case PlayerNode.ANISTATE.COVER_L:
-				this.animator.SetBool((!this.isReloading) ? "IsLoL" : "IsHiL", true);
+			case ANISTATE.COVER_L:
+				this.animator.SetBool((!this.isHighCover) ? "IsLoL" : "IsHiL", true);
 				this.isSwitching = true;
 				break;
-			case PlayerNode.ANISTATE.COVER_R:
-				this.animator.SetBool((!this.isReloading) ? "IsLoR" : "IsHiR", true);
+			case ANISTATE.COVER_R:
+				this.animator.SetBool((!this.isHighCover) ? "IsLoR" : "IsHiR", true);
 				this.isSwitching = true;
 				break;
 			}
 			this.animState = direction;
-			this.isDead = true;
-			this.stunTimer = 0f;
-			this.isCameraLocked = true;
+			this.isClearingOldCoverSide = true;
+			this.coverTimer = 0f;
+			this.isSwitchingCoverSide = true;
 			// Low cover waits 0.9 seconds before the next switch, and high cover waits 0.77
 			// seconds.
-			this.cooldownRemaining = ((!this.isReloading) ? 0.9f : 0.77f);
+			this.cooldownRemaining = ((!this.isHighCover) ? 0.9f : 0.77f);
 			break;
 		}
 		}
@@ -773,7 +771,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 	public void SetRigidbodyLock(bool locked)
 	{
-		// Only the local user's rigidbody is frozen. isBlocked2 is left unchanged for other
+		// Only the local user's rigidbody is frozen. isRigidbodyLocked is left unchanged for other
 		// players.
 		if (!this.m_bUser)
 		{
@@ -795,6 +793,6 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				component.constraints = RigidbodyConstraints.FreezeRotation;
 			}
 		}
-		this.isBlocked2 = locked;
+		this.isRigidbodyLocked = locked;
 	}
 }

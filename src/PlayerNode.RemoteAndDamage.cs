@@ -23,7 +23,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
     // Use this for initialization
     public void InitializeEnemy()
     {
-        UX_NPCStatus status = gameObject.AddComponent<UX_NPCStatus>();
+        gameObject.AddComponent<UX_NPCStatus>();
 		soundNode = gameObject.AddComponent(typeof(SoundNode)) as SoundNode;
 		if (soundNode != null) {
 			soundNode.SetAudible (false);
@@ -57,16 +57,16 @@ public partial class PlayerNode : Photon.MonoBehaviour
         Debug.Log("SetEnermy = " + player);
         if (player != null)
         {
-        	int ownwerId = player.ID;
-            actorID = ownwerId;
+        	int ownerId = player.ID;
+            actorID = ownerId;
 			SetNickName(player.NickName);
 			SetStatusValue(ItemUtil.GetIconId(player));
 
-            PlayerManager.inst.RegisterPlayer (ownwerId, this);
+            PlayerManager.inst.RegisterPlayer (ownerId, this);
         }
 
         // Runs last, after all components have been added.
-        LockRigidbodyRotation();
+        FreezeRigidbody();
     }
 
     IEnumerator EnableVRCameraDelayed()
@@ -94,7 +94,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
         {
             status.SetLabelText(strName);
         }
-        lastAnimation = strName;
+        nickName = strName;
     }
     public void SetStatusValue(int iValue)
     {
@@ -150,13 +150,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
     {
 		// Incoming motion values are integers at ten times scale, so xValue 15 and zValue -7
 		// become blend parameters 1.5 and -0.7.
-		Vector2 moveEulerAngle = new Vector2 ((float)xValue, (float)zValue);
-		moveEulerAngle *= 0.1f;
+		Vector2 moveBlend = new Vector2 (xValue, zValue);
+		moveBlend *= 0.1f;
 
 		if (animator == null)
 			return;
-		animator.SetFloat ("Horizontal", moveEulerAngle.x);
-		animator.SetFloat ("Vertical", moveEulerAngle.y);
+		animator.SetFloat ("Horizontal", moveBlend.x);
+		animator.SetFloat ("Vertical", moveBlend.y);
 
 		// The blend floats above update on every call, but state-specific setup and the crossfade
 		// run only when the state differs from the last one applied. Resending the same state will
@@ -168,81 +168,81 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 
 
-		Vector3 hitPos = FSM_Aim.transform.localPosition;
+		Vector3 aimPos = FSM_Aim.transform.localPosition;
 
 		// Speed is chosen before either switch. One state gets 150 and every other state,
 		// including unknown ones, gets 120.
-		speed = iState == 785781886 ? 150.0f : 120f;
-		bool isJump = false;
+		speed = iState == (int)MOTION.Rifle_SprintLoop ? 150.0f : 120f;
+		bool playRolling = false;
         // This first switch sets only animator playback speed and root motion. Any state not
         // listed falls to the default of speed 1 with root motion off.
         switch (iState)
         {
-		case 2110663009:
+		case (int)MOTION.Rolling:
             {
 				animator.applyRootMotion = true;
 				animator.speed = 0.9f;
 				// This state crossfades to "Rolling" by name instead of by its own state value.
-				isJump = true;
+				playRolling = true;
 		    }
 			break;
-		case 1770588933:
+		case (int)MOTION.Rifle_Idle:
 			{
 				animator.speed = 1.0f;
 			}
 			break;
-		case 120178035:
-		case 376746856:
-		case 430282409:
-		case 523314404:
-		case 556969549:
-		case 599598952:
-		case 621765631:
-		case 773171826:
-		case 1205243816:
-		case 1273720945:
-		case 1278189245:
-		case 1412923178:
-		case 1503169043:
-		case 1697808197:
-		case 1766529538:
-		case 1956344807:
-		case 1981086402:
-		case 1986972818:
-		case -1913355470:
-		case -1880959035:
-		case -1750051707:
-		case -1666886493:
-		case -1591678912:
-		case -1578053275:
-		case -1439307674:
-		case -1410997927:
-		case -1334755375:
-		case -910048666:
-		case -703806490:
-		case -591720413:
-		case -556828657:
-		case -515986240:
-		case -352328124:
-		case -343310587:
+		case (int)MOTION.CoverHi_WalkR:
+		case (int)MOTION.CoverLo_CoverL2CoverR:
+		case (int)MOTION.CoverHi_CoverR:
+		case (int)MOTION.CoverLo_WalkL:
+		case (int)MOTION.CoverHi_AimL:
+		case (int)MOTION.CoverLo_AimL:
+		case (int)MOTION.CoverHi_CoverL:
+		case (int)MOTION.CoverLo_CoverR2AimU:
+		case (int)MOTION.CoverLo_AimU2:
+		case (int)MOTION.CoverHi_Idle2CoverR:
+		case (int)MOTION.CoverLo_WalkR:
+		case (int)MOTION.CoverHi_WalkL:
+		case (int)MOTION.CoverLo_CoverL:
+		case (int)MOTION.CoverLo_CoverR:
+		case (int)MOTION.CoverLo_CoverR2CoverL:
+		case (int)MOTION.CoverLo_AimR:
+		case (int)MOTION.CoverHi_AimR:
+		case (int)MOTION.CoverLo_Idle2CoverR:
+		case (int)MOTION.CoverHi_CoverR2AimR:
+		case (int)MOTION.CoverLo_CoverL2AimU:
+		case (int)MOTION.CoverHi_AimL2CoverL:
+		case (int)MOTION.CoverHi_AimR2CoverR:
+		case (int)MOTION.CoverLo_AimR2CoverR:
+		case (int)MOTION.CoverHi_CoverL2CoverR:
+		case (int)MOTION.CoverLo_AimL2CoverL:
+		case (int)MOTION.CoverLo_AimU2CoverR:
+		case (int)MOTION.CoverLo_CoverR2AimR:
+		case (int)MOTION.CoverLo_AimU2CoverL:
+		case (int)MOTION.CoverHi_CoverL2AimL:
+		case (int)MOTION.CoverLo_CoverR2Idle:
+		case (int)MOTION.CoverHi_CoverR2CoverL:
+		case (int)MOTION.CoverHi_CoverR2Idle:
+		case (int)MOTION.CoverLo_AimU:
+		case (int)MOTION.CoverLo_CoverL2AimL:
 			{
 				animator.applyRootMotion = false;
 	            animator.speed = 2f;
 			}
             break;
-        case 395189384:
-        case 1872303695:
-        case 1980390644:
+        case (int)MOTION.Monster_Down_Idle:
+        case (int)MOTION.Monster_Down_To_Stand:
+        case (int)MOTION.Monster_Hit_To_Down:
             {
                 animator.speed = 2f;
             }
             break;
-		case -1340002297:
+		case (int)MOTION.Climb2m:
 			{
 				animator.speed = 1.2f;
 			}
 			break;
-		case 912428772:
+		case (int)MOTION.Slide:
 			{
 				animator.speed = 1.5f;
 			}
@@ -260,47 +260,47 @@ public partial class PlayerNode : Photon.MonoBehaviour
         // default speed.
         switch ( iState )
         {
-		case 598914836:
+		case (int)MOTION.Rifle_Vault_1m:
 			{
 				Vault (false);
-				isAimLocked2 = true;
+				isVaulting = true;
 			}
 			break;
-		case -1340002297:
+		case (int)MOTION.Climb2m:
 			{
-				isAimLocked2 = true;
+				isVaulting = true;
 			}
 			break;
-		case 912428772:
+		case (int)MOTION.Slide:
 			{
 				SetStandingCollider (false);
 			}
 			break;
-		case 785781886:
+		case (int)MOTION.Rifle_SprintLoop:
 			{
 				animator.SetBool ("IsStopRU", false);
 				animator.SetBool ("IsStopLU", false);
 			}
             break;
-		case 233574272:
+		case (int)MOTION.Rifle_RunFwdLoop:
 			{
 				animator.SetBool ("IsStopRU", false);
 				animator.SetBool ("IsStopLU", false);
-				if (canRagdoll && m_bRagdoll)
+				if (isDead && m_bRagdoll)
 					SetRagdoll (false, Vector3.zero, 1);
 			}
 			break;
-		case 395853582:
+		case (int)MOTION.Rifle_Idle2Crouch:
 			{
 				animator.SetBool ("IsCrouch", true);
 				animator.SetLayerWeight (1, 0f);
 				animator.SetLayerWeight (8, 1f);
 				SetStandingCollider (false);
 				isCrouched = true;
-				canMove = true;
+				isCrouchBlending = true;
 			}
 			break;
-		case 1424423967:
+		case (int)MOTION.Rifle_CrouchLoop:
 			{
 				animator.SetBool ("IsCrouch", true);
 				animator.SetLayerWeight (1, 0f);
@@ -309,7 +309,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				animator.SetFloat ("InputMagnitude", 0f);
 			}
 			break;
-		case 1732263669:
+		case (int)MOTION.Rifle_Crouch_WalkFwd:
 			{
 				animator.SetBool ("IsCrouch", true);
 				animator.SetLayerWeight (1, 0f);
@@ -318,55 +318,55 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				animator.SetFloat ("InputMagnitude", 1f);
 			}
 			break;
-		case 1260359075:
+		case (int)MOTION.Rifle_Crouch2Idle:
 			{
 				animator.SetBool ("IsCrouch", false);
 				animator.SetLayerWeight (1, 1f);
 				animator.SetLayerWeight (8, 0f);
 				animator.SetFloat ("InputMagnitude", 0f);
 				isCrouched = false;
-				canMove = true;
+				isCrouchBlending = true;
 			}
 			break;
-		case 1980390644:
+		case (int)MOTION.Monster_Hit_To_Down:
 			{
 				animator.SetBool ("IsDown", true);
 			}
 			break;
-		case 395189384:
+		case (int)MOTION.Monster_Down_Idle:
 			{
-				isBlockingAim = true;
+				isDown = true;
 			}
 			break;
-		case 1872303695:
+		case (int)MOTION.Monster_Down_To_Stand:
 			{
 				animator.SetBool ("IsDown", false);
 			}
 			break;
-		case 1986972818:
+		case (int)MOTION.CoverLo_Idle2CoverR:
 			{
 				BeginAimTransition (true);
 				animator.SetBool("IsLoR", true);
 				SetStandingCollider (false);
 				// Random.Range with ints excludes the upper bound, so values 6 to 9 pass and a
 				// voice plays on about 4 out of 10 entries.
-				if (UnityEngine.Random.Range (0, 10) > 5) {
+				if (Random.Range (0, 10) > 5) {
 					SoundLogic.inst.PlayRandomVoice ();
 				}
 			}
 			break;
-		case 1273720945:
+		case (int)MOTION.CoverHi_Idle2CoverR:
 			{
 				BeginAimTransition (true);
 				animator.SetBool("IsHiR", true);
 				SetStandingCollider (true);
 
-				if (UnityEngine.Random.Range (0, 10) > 5) {
+				if (Random.Range (0, 10) > 5) {
 					SoundLogic.inst.PlayRandomVoice ();
 				}
 			}
 			break;
-		case 1697808197:
+		case (int)MOTION.CoverLo_CoverR:
 			{
 				animator.SetLayerWeight (1, 0f);
 				animator.SetLayerWeight (6, 1f);
@@ -377,7 +377,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				isInCover = true;
 			}
 			break;
-		case 430282409:
+		case (int)MOTION.CoverHi_CoverR:
 			{
 				animator.SetLayerWeight (1, 0f);
 				animator.SetLayerWeight (6, 1f);
@@ -388,7 +388,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				isInCover = true;
 			}
 			break;
-		case 1503169043:
+		case (int)MOTION.CoverLo_CoverL:
 			{
 				animator.SetLayerWeight (1, 0f);
 				animator.SetLayerWeight (6, 1f);
@@ -399,7 +399,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				isInCover = true;
 			}
 			break;
-		case 621765631:
+		case (int)MOTION.CoverHi_CoverL:
 			{
 				animator.SetLayerWeight (1, 0f);
 				animator.SetLayerWeight (6, 1f);
@@ -410,63 +410,63 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				isInCover = true;
 			}
 			break;
-		case -591720413:
+		case (int)MOTION.CoverLo_CoverR2Idle:
 			{
 				BeginAimTransition (false);
 				animator.SetBool ("IsLoR", false);
 				SetStandingCollider (true);
 			}
 			break;
-		case -515986240:
+		case (int)MOTION.CoverHi_CoverR2Idle:
 			{
 				BeginAimTransition (false);
 				animator.SetBool ("IsHiR", false);
 				SetStandingCollider (true);
 			}
 			break;
-		case 120178035:
-		case 523314404:
-		case 1278189245:
-		case 1412923178:
+		case (int)MOTION.CoverHi_WalkR:
+		case (int)MOTION.CoverLo_WalkL:
+		case (int)MOTION.CoverLo_WalkR:
+		case (int)MOTION.CoverHi_WalkL:
 			{
 				animator.SetBool ("IsWalk", true);
 				isInCover = true;
 			}
 			break;
-       case 1766529538:
+       case (int)MOTION.CoverLo_CoverR2CoverL:
 			{
 				animator.SetBool ("IsLoR", false);
 				animator.SetBool ("IsLoL", true);
 			}
 			break;
-		case -556828657:
+		case (int)MOTION.CoverHi_CoverR2CoverL:
 			{
 				animator.SetBool("IsHiR", false);
 				animator.SetBool("IsHiL", true);
 			}
 			break;
-		case 376746856:
+		case (int)MOTION.CoverLo_CoverL2CoverR:
 			{
 				animator.SetBool("IsLoR", true);
 				animator.SetBool("IsLoL", false);
 			}
 			break;
-        case -1578053275:
+        case (int)MOTION.CoverHi_CoverL2CoverR:
             {
 				animator.SetBool("IsHiR", true);
 				animator.SetBool("IsHiL", false);
             }
             break;
 
-        case 773171826:
-        case -1880959035:
+        case (int)MOTION.CoverLo_CoverR2AimU:
+        case (int)MOTION.CoverLo_CoverL2AimU:
             {
 				animator.SetBool("IsAimTop", true);
 				BeginAimTransition (false);
             }
             break;
-        case 1205243816:
-        case -352328124:
+        case (int)MOTION.CoverLo_AimU2:
+        case (int)MOTION.CoverLo_AimU:
             {
 				animator.SetLayerWeight (1, 1.0f);
 				animator.SetLayerWeight (6, 0.0f);
@@ -475,8 +475,8 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
             }
             break;
-        case -1410997927:
-        case -910048666:
+        case (int)MOTION.CoverLo_AimU2CoverR:
+        case (int)MOTION.CoverLo_AimU2CoverL:
             {
                 SetStandingCollider(false);
 				animator.SetBool ("IsAimTop", false);
@@ -484,43 +484,43 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }
             break;
 
-        case 599598952:
-        case 1956344807:
-        case -1913355470:
-        case -1334755375:
-        case -703806490:
-		case -343310587:
+        case (int)MOTION.CoverLo_AimL:
+        case (int)MOTION.CoverLo_AimR:
+        case (int)MOTION.CoverHi_CoverR2AimR:
+        case (int)MOTION.CoverLo_CoverR2AimR:
+        case (int)MOTION.CoverHi_CoverL2AimL:
+		case (int)MOTION.CoverLo_CoverL2AimL:
             {
 				animator.SetBool ("IsAim", true);
             }
             break;
-        case 1981086402:
+        case (int)MOTION.CoverHi_AimR:
 			{
-				hitPos.x = 0.5f;
+				aimPos.x = 0.5f;
 				animator.SetBool("IsAim", true);
 			}
             break;
-        case 556969549:
+        case (int)MOTION.CoverHi_AimL:
 		{
-				hitPos.x = -1f;
+				aimPos.x = -1f;
 				animator.SetBool("IsAim", true);
 		}
             break;
-        case -1750051707:
-        case -1666886493:
-        case -1591678912:
-        case -1439307674:
+        case (int)MOTION.CoverHi_AimL2CoverL:
+        case (int)MOTION.CoverHi_AimR2CoverR:
+        case (int)MOTION.CoverLo_AimR2CoverR:
+        case (int)MOTION.CoverLo_AimL2CoverL:
             {
-				hitPos.x = 0f;
+				aimPos.x = 0f;
 				animator.SetBool("IsAim", false);
             }
             break;
-		case 1770588933:
+		case (int)MOTION.Rifle_Idle:
 			{
-				// This state resets cover, aim blocking, busy, crouch and the rigidbody lock
+				// This state resets cover, the down state, the roll, crouch and the rigidbody lock
 				// together, and leaves ragdoll if it was on. It works as the return-to-normal
 				// state.
-				hitPos.x = 0.0f;
+				aimPos.x = 0.0f;
 				animator.SetLayerWeight (1, 1.0f);
 				animator.SetLayerWeight (6, 0.0f);
 				animator.SetBool ("IsStopRU", true);
@@ -529,23 +529,23 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 				SetStandingCollider (true);
 
-				isBusy = false;
-				isBlockingAim = false;
+				isRolling = false;
+				isDown = false;
 				isInCover = false;
 
 				SetRigidbodyLock (false);
 
-				if (canRagdoll && m_bRagdoll)
+				if (isDead && m_bRagdoll)
 					SetRagdoll (false, Vector3.zero, 1);
 			}
 			break;
         }
 
-		// The aim offset is written back on every state change. States that do not set hitPos.x
+		// The aim offset is written back on every state change. States that do not set aimPos.x
 		// keep the current local position unchanged.
-		FSM_Aim.transform.localPosition = hitPos;
+		FSM_Aim.transform.localPosition = aimPos;
 
-		if ( isJump )
+		if ( playRolling )
 			animator.CrossFade( "Rolling", 0f );
 		else
 			animator.CrossFade (iState, 0f);
@@ -571,11 +571,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
     public void HandleHit(Vector3 dir, float damage)
     {
 		Debug.Log ("OnHit = " + damage);
-        // Hits on dead players or while aim is blocked produce no reaction. Being hit forces the
+        // Hits on dead players or while down produce no reaction. Being hit forces the
         // player out of cover before turning toward the hit.
         if (m_fHP <= 0)
             return;
-        if (isBlockingAim == true)
+        if (isDown == true)
             return;
 
         if (isInCover == true)
@@ -596,11 +596,11 @@ public partial class PlayerNode : Photon.MonoBehaviour
     /// Returns the angle from p_vec2 to p_go around the up axis in the range 0 to 360. For example,
     /// Vector3.Angle of 90 on the negative side becomes 270.
     /// </summary>
-    public float GetSignedAngle(Vector3 p_vec2, Vector3 p_go)
+    public float GetSignedAngle(Vector3 from, Vector3 to)
     {
-        float angle = Vector3.Angle(p_vec2, p_go);
+        float angle = Vector3.Angle(from, to);
 
-        if (GetSideSign(p_vec2, p_go, Vector3.up) == -1)
+        if (GetSideSign(from, to, Vector3.up) == -1)
         {
             angle = 360f - angle;
             // A result of about 360 wraps back to about 0, so the range stays below 360.
@@ -629,10 +629,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
     }
     public void TakeDamage(float fDamage, PlayerNode attackerNode, DAMAGETYPE type)
     {
-        // Dead players and players with isFlashlightOn set take no damage at all.
+        // Dead players and players with isSpawnProtected set take no damage at all.
         if (IsDead() == true)
             return;
-        if (isFlashlightOn == true)
+        if (isSpawnProtected == true)
             return;
 
         // A hit of 500 or more is passed to Die as hit type 2, and any smaller hit as type 1.
@@ -643,9 +643,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
         if (m_bUser == false)
             return;
 
-        // Knocks the player down when HP is left strictly between 0 and 30, unless aim is blocked
+        // Knocks the player down when HP is left strictly between 0 and 30, unless already down
         // or the player is in water. Falling to 0 or below goes to death instead.
-        if (isBlockingAim == false && waterState == WATERSTATE.NONE && m_fHP > 0 && m_fHP < 30)
+        if (isDown == false && waterState == WATERSTATE.NONE && m_fHP > 0 && m_fHP < 30)
             SetDown(true, false);
 
         // Damage Direction Effect

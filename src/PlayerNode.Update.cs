@@ -9,13 +9,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
     /// </summary>
     private void Update()
     {
-        if (isFlashlightOn)
+        if (isSpawnProtected)
         {
-            flashlightIntensity += Time.deltaTime;
-            if (flashlightIntensity >= 5.0f)
+            spawnProtectTimer += Time.deltaTime;
+            if (spawnProtectTimer >= 5.0f)
             {
-                flashlightIntensity = 0.0f;
-                isFlashlightOn = false;
+                spawnProtectTimer = 0.0f;
+                isSpawnProtected = false;
                 if (shaderManager != null)
                 {
                     shaderManager.ApplyShader(ShaderManager.SHADERTYPE.STANDARD, false);
@@ -23,7 +23,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }
         }
 
-        if (isAimLocked)
+        if (isHolstering)
         {
             holsterProgress += Time.deltaTime;
             // The gear work runs once, at 0.7 s, because isSwitchingGear is cleared after it runs.
@@ -52,19 +52,19 @@ public partial class PlayerNode : Photon.MonoBehaviour
                 // 0.7.
                 if (holsterProgress >= 1.0f)
                 {
-                    isAimLocked = false;
+                    isHolstering = false;
                     holsterProgress = 0.0f;
                 }
             }
         }      
 
-        if (isFalling2)
+        if (isThrowingGrenade)
         {
             grenadeTimer += Time.deltaTime;
             if (grenadeTimer >= 1.2f)
             {
                 grenadeTimer = 0.0f;
-                isFalling2 = false;
+                isThrowingGrenade = false;
             }
         }      
 
@@ -94,44 +94,44 @@ public partial class PlayerNode : Photon.MonoBehaviour
                 }
                 Camera.main.transform.localPosition = wPos;
 
-                stunTimer += Time.deltaTime;
-                if (stunTimer >= 1.0f)
+                coverTimer += Time.deltaTime;
+                if (coverTimer >= 1.0f)
                 {
                     // The timer is clamped to 1 before the weights are written, so layer 1 ends at
                     // exactly 1 and layer 6 at exactly 0. Only then is the timer reset for reuse.
-                    stunTimer = 1.0f;
-                    animator.SetLayerWeight(1, stunTimer);
+                    coverTimer = 1.0f;
+                    animator.SetLayerWeight(1, coverTimer);
                     // Layers 1 and 6 always receive complementary weights that sum to 1. The aim
                     // blend below writes them the same way.
-                    animator.SetLayerWeight(6, 1.0f - stunTimer);
-                    stunTimer = 0.0f;
+                    animator.SetLayerWeight(6, 1.0f - coverTimer);
+                    coverTimer = 0.0f;
                     animState = ANISTATE.NONE;
                 }
                 else
                 {
-                    animator.SetLayerWeight(1, stunTimer);
-                    animator.SetLayerWeight(6, 1.0f - stunTimer);
+                    animator.SetLayerWeight(1, coverTimer);
+                    animator.SetLayerWeight(6, 1.0f - coverTimer);
                 }
                 break;
         }
 
 
-        if (isDead) {
-			stunTimer += Time.deltaTime;
-			// The bool to clear depends on the cover side and on isReloading. COVER_L clears a
+        if (isClearingOldCoverSide) {
+			coverTimer += Time.deltaTime;
+			// The bool to clear depends on the cover side and on isHighCover. COVER_L clears a
 			// ...R flag and COVER_R clears a ...L flag.
-			if( stunTimer >= 0.1f ) {
+			if( coverTimer >= 0.1f ) {
 				switch(animState ) {
 					case ANISTATE.COVER_L:
-						animator.SetBool((isReloading)?("IsHiR"):("IsLoR"), false );
+						animator.SetBool((isHighCover)?("IsHiR"):("IsLoR"), false );
 					break;
 					
 					case ANISTATE.COVER_R:
-						animator.SetBool((isReloading)?("IsHiL"):("IsLoL"), false );
+						animator.SetBool((isHighCover)?("IsHiL"):("IsLoL"), false );
 					break;
 				}
-				stunTimer = 0.0f;
-				isDead = false;
+				coverTimer = 0.0f;
+				isClearingOldCoverSide = false;
 			}
 		}
 
@@ -209,12 +209,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
                     Camera.main.fieldOfView = Mathf.Lerp(60.0f, aimFov, aimBlend);
                     break;
                 case AIMTYPE.SIDE:
-                    // SIDE waits for idleTimer to run out before it blends. After that the timer
+                    // SIDE waits for sideAimDelay to run out before it blends. After that the timer
                     // stays pinned at 0, so the blend continues every later frame.
-                    idleTimer -= Time.deltaTime;
-                    if (idleTimer <= 0.0f)
+                    sideAimDelay -= Time.deltaTime;
+                    if (sideAimDelay <= 0.0f)
                     {                    
-                        idleTimer = 0.0f;
+                        sideAimDelay = 0.0f;
 
                         if (isAiming)
                         {
@@ -235,9 +235,9 @@ public partial class PlayerNode : Photon.MonoBehaviour
                             aimDirty = false;
                         }
 
-                        // Here the body position is blended as well, between aimDirection and
-                        // aimTarget, and not only the camera.
-                        transform.position = Vector3.Lerp(aimDirection, aimTarget, aimBlend);
+                        // Here the body position is blended as well, between sideAimStart and
+                        // sideAimEnd, and not only the camera.
+                        transform.position = Vector3.Lerp(sideAimStart, sideAimEnd, aimBlend);
                         Camera.main.transform.localPosition = Vector3.Lerp(cameraLocalStart, cameraLocalEnd, aimBlend);
                         Camera.main.fieldOfView = Mathf.Lerp(60.0f, aimFov, aimBlend);
                     }
@@ -281,13 +281,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
         }
 
         // Release
-        if (isActionLocked)
+        if (isReloading)
         {
             reloadTimer += Time.deltaTime;
             if (reloadTimer >= 2.0f)
             {
                 reloadTimer = 0.0f;
-                isActionLocked = false;     // RESET
+                isReloading = false;     // RESET
                 if (isInCover)
                 {
                     animator.speed = 2.0f;
@@ -300,7 +300,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }
         }
 
-        if (cameraShakeActive)
+        if (isRecoiling)
         {
             // The recoil lasts 0.2 s because the timer runs at 5 per second. The kick is applied
             // per second of frame time, so its total size does not depend on frame rate.
@@ -312,41 +312,41 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
             if (recoilTimer >= 1.0f)
             {
-                cameraShakeActive = false;
+                isRecoiling = false;
                 recoilTimer = 0.0f;
             }
         }
 
         if (isMeleeActive)
         {
-            healthRegenRate += Time.deltaTime;
-            if (healthRegenRate >= 0.30f)
+            meleeTimer += Time.deltaTime;
+            if (meleeTimer >= 0.30f)
             {
-                healthRegenRate = 0.0f;
+                meleeTimer = 0.0f;
                 TryMeleeStrike();
                 isMeleeActive = false;
             }
         }
 
         // Sprint
-        if (isClimbing)
+        if (isSprinting)
         {
             SetMoveInput(new Vector2(0.0f, 1.0f), -90.0f, true);   
             // The character enters cover automatically if the cover raycast finds a surface within
-            // 3 units. Setting isWeaponBusy then starts the sprint-cancel block below in the same
+            // 3 units. Setting isStoppingSprint then starts the sprint-cancel block below in the same
             // frame.
             if ( isInCover == false && lastHitDistance <= 3.0f )
             {
                 SetCover(true, false);
-                isWeaponBusy = true;                
+                isStoppingSprint = true;                
             }
             // The field of view widens from 50 toward 80 at 20 per second, so it takes 1.5 s.
-            sprintThreshold += Time.deltaTime * 20.0f;
-            if (sprintThreshold >= 80.0f)
+            sprintFov += Time.deltaTime * 20.0f;
+            if (sprintFov >= 80.0f)
             {
-                sprintThreshold = 80.0f;
+                sprintFov = 80.0f;
             }
-            Camera.main.fieldOfView = sprintThreshold;               
+            Camera.main.fieldOfView = sprintFov;               
 
             // Cam Shake
             Vector3 wPos = Camera.main.transform.localPosition;
@@ -374,49 +374,48 @@ public partial class PlayerNode : Photon.MonoBehaviour
                 }
             }
 
-            stamina += Time.deltaTime;
-            if (stamina >= 1.0f)
+            sprintBlend += Time.deltaTime;
+            if (sprintBlend >= 1.0f)
             {
-                stamina = 1.0f;
+                sprintBlend = 1.0f;
             }
         }
 
         // Cancel Sprint
-        if (isWeaponBusy)
+        if (isStoppingSprint)
         {
             // Sprint cancel always completes 0.4 s after it starts. Meanwhile movement is zeroed,
             // and the field of view, camera offset and depth of field ease back.
             SetMoveInput(Vector2.zero, 0.0f, true);            
-            stamina -= Time.deltaTime * 3.0f;
-            if (stamina <= 0.0f)
+            sprintBlend -= Time.deltaTime * 3.0f;
+            if (sprintBlend <= 0.0f)
             {
-                stamina = 0.0f;
+                sprintBlend = 0.0f;
             }
 
-            grenadeAngle += Time.deltaTime;
-            if (grenadeAngle >= 0.4f)
+            sprintStopTimer += Time.deltaTime;
+            if (sprintStopTimer >= 0.4f)
             {
                 animator.SetBool("IsSprint", false);
-                grenadeAngle = 0.0f;   
-                isClimbing = false;
-                isWeaponBusy = false;
+                sprintStopTimer = 0.0f;   
+                isSprinting = false;
+                isStoppingSprint = false;
                 // The field of view is reset to 50, the value the sprint widening starts from.
-                sprintThreshold = 50.0f;                
+                sprintFov = 50.0f;                
                 // The PlayMaker sprint flag is cleared here, so the move FSM does not immediately
                 // re-enter the sprint.
-                FsmBool pressed = FSM_Move.FsmVariables.GetFsmBool("SprintIsPressed");
-                pressed.Value = false;
-                stamina = 0.0f;
+                FSM_Move.FsmVariables.GetFsmBool("SprintIsPressed").Value = false;
+                sprintBlend = 0.0f;
             }
 
             // The field of view drops back at 100 per second. From 80 that takes 0.3 s, which fits
             // inside the 0.4 s cancel.
-            sprintThreshold -= Time.deltaTime * 100.0f;
-            if (sprintThreshold <= 50.0f)
+            sprintFov -= Time.deltaTime * 100.0f;
+            if (sprintFov <= 50.0f)
             {
-                sprintThreshold = 50.0f;
+                sprintFov = 50.0f;
             }
-            Camera.main.fieldOfView = sprintThreshold;
+            Camera.main.fieldOfView = sprintFov;
          
 
             Vector3 wPos = Camera.main.transform.localPosition;
@@ -459,17 +458,17 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }           
         }
 
-        if (canMove)
+        if (isCrouchBlending)
         {
             if (isCrouched)
             {
                 // The crouch blend moves at 1.5 per second, about 0.67 s end to end, lowering the
-                // aim point by 0.6. canMove clears itself when the blend reaches either end.
+                // aim point by 0.6. isCrouchBlending clears itself when the blend reaches either end.
                 crouchBlend += Time.deltaTime * 1.5f;
                 if (crouchBlend >= 1.0f)
                 {
                     crouchBlend = 1.0f;
-                    canMove = false;
+                    isCrouchBlending = false;
                 }
             }
             else
@@ -478,55 +477,55 @@ public partial class PlayerNode : Photon.MonoBehaviour
                 if (crouchBlend <= 0.0f)
                 {
                     crouchBlend = 0.0f;
-                    canMove = false;
+                    isCrouchBlending = false;
                 }
             }
             FSM_Aim.transform.localPosition = Vector3.Lerp(new Vector3(0.0f, 0.0f, 0.2f), new Vector3(0.0f, -0.6f, 0.2f), crouchBlend);
         }
 
-        if (isJumping)
+        if (isSprintPending)
         {
-            spreadAngle += Time.deltaTime;
+            sprintPendingTimer += Time.deltaTime;
             // SetSprint is called 0.4 s after the jump starts.
-            if( spreadAngle >= 0.4f ) {
-                isJumping = false;
-                spreadAngle = 0.0f;
+            if( sprintPendingTimer >= 0.4f ) {
+                isSprintPending = false;
+                sprintPendingTimer = 0.0f;
                 SetSprint( true );
             }
         }
 
-        if (isBusy)
+        if (isRolling)
         {
-            burstTimer += Time.deltaTime;
-            if (burstTimer >= 0.4f)
+            rollTimer += Time.deltaTime;
+            if (rollTimer >= 0.4f)
             {
-                isBusy = false;
-                burstTimer = 0.0f;
+                isRolling = false;
+                rollTimer = 0.0f;
                 animator.SetBool("IsRoll", false);
                 animator.speed = 1.0f;
             }      
         }
 
-        if (isBlockingAim)
+        if (isDown)
         {
-            if (isJumping2)
+            if (isStayingDown)
             {
-                verticalAim += Time.deltaTime * 1.0f;
-                if (verticalAim >= 1.0f)
+                downBlend += Time.deltaTime * 1.0f;
+                if (downBlend >= 1.0f)
                 {
-                    verticalAim = 1.0f;                    
+                    downBlend = 1.0f;                    
                 }
             }
             else
             {
                 // The rising phase is capped at 1 and only this falling phase ends the state. The
                 // fall at 0.5 per second takes 2 s from full.
-                verticalAim -= Time.deltaTime * 0.5f;
-                if (verticalAim <= 0.0f)
+                downBlend -= Time.deltaTime * 0.5f;
+                if (downBlend <= 0.0f)
                 {
-                    isBlockingAim = false;
-                    isJumping2 = true;
-                    verticalAim = 0.0f;
+                    isDown = false;
+                    isStayingDown = true;
+                    downBlend = 0.0f;
                     animator.speed = 1.0f;
                     // Setting FINISH hands off to the FINISH case above on later frames. That case
                     // restores the layer weights over 1 s.
@@ -534,20 +533,20 @@ public partial class PlayerNode : Photon.MonoBehaviour
                     FSM_Move.SendEvent("toWalk");
                 }
             }
-            animator.SetLayerWeight(1, 1.0f - verticalAim);
+            animator.SetLayerWeight(1, 1.0f - downBlend);
 
-            Camera.main.transform.localPosition = Vector3.Lerp(cameraLocalStart, cameraLocalEnd, verticalAim);
+            Camera.main.transform.localPosition = Vector3.Lerp(cameraLocalStart, cameraLocalEnd, downBlend);
 
 
             // The block applies only when m_idxMotion matches this exact value. m_fHP rises 4 per
             // second and is capped at 30, so from 0 it takes 7.5 seconds. SetDown is reached only
-            // while the blocking-aim state is still in its rising phase.
-            if (m_idxMotion == 395189384)
+            // while the player is still staying down.
+            if (m_idxMotion == (int)MOTION.Monster_Down_Idle)
             {
                 m_fHP += Time.deltaTime * 4.0f;
                 if (m_fHP >= 30.0f)
                     m_fHP = 30.0f;
-                if (m_fHP >= 30.0f && isBlockingAim && isJumping2)
+                if (m_fHP >= 30.0f && isDown && isStayingDown)
                 {
                     SetDown(false, false);
                     LogHealth();
@@ -564,53 +563,53 @@ public partial class PlayerNode : Photon.MonoBehaviour
             }
         }      
 
-        if (isDetected)
+        if (isClimbing)
         {
-            damageTaken += Time.deltaTime;
-            if (damageTaken >= 2.0f)
+            climbTimer += Time.deltaTime;
+            if (climbTimer >= 2.0f)
             {
-                damageTaken = 0.0f;
-                isDetected = false;
+                climbTimer = 0.0f;
+                isClimbing = false;
                 animator.speed = 1.0f;
             }
         }
 
-        if (isInterrupted)
+        if (isSliding)
         {
-            fireCooldown += Time.deltaTime * 1.0f;
+            slideTimer += Time.deltaTime * 1.0f;
             // This is a triangle blend that peaks at half a second. At 0.3 s the blend is 0.3; at
             // 0.7 s it is 1 - 0.7 = 0.3. The camera therefore moves out and back within one
             // second.
-            float fBlend = fireCooldown;
-            if (fireCooldown > 0.5f)
+            float fBlend = slideTimer;
+            if (slideTimer > 0.5f)
             {
-                // Past 0.5 the blend falls toward 0 and reaches it when fireCooldown hits 1.0, the
+                // Past 0.5 the blend falls toward 0 and reaches it when slideTimer hits 1.0, the
                 // same moment this state ends.
-                fBlend = 1.0f - fireCooldown;
+                fBlend = 1.0f - slideTimer;
             }
             if (m_bUser)
             {
                 Camera.main.transform.localPosition = Vector3.Lerp(cameraLocalStart, cameraLocalEnd, fBlend);
             }
 
-            if (fireCooldown >= 1.0f)
+            if (slideTimer >= 1.0f)
             {
-                isInterrupted = false;
-                fireCooldown = 0.0f;
+                isSliding = false;
+                slideTimer = 0.0f;
                 animator.speed = 1.0f;
                 SetCover(true, false);
             }
         }
 
-        if (isAimLocked2)
+        if (isVaulting)
         {
-            jumpHeight += Time.deltaTime;
+            vaultTimer += Time.deltaTime;
 
             // The vault lasts 2 s, after which gravity is re-enabled.
-            if (jumpHeight >= 2.0f)
+            if (vaultTimer >= 2.0f)
             {
-                jumpHeight = 0.0f;
-                isAimLocked2 = false;
+                vaultTimer = 0.0f;
+                isVaulting = false;
                 animator.SetBool("IsVault", false);
                 SetGravity(true);
             }
@@ -624,10 +623,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
     public void StoreStartPosition(Vector3 vPosition)
     {
-        targetPosition = vPosition;
-        // grenadeTarget stores the position at the time of the call, while targetPosition stores
+        savedPosition = vPosition;
+        // positionAtSave stores the position at the time of the call, while savedPosition stores
         // the argument.
-        grenadeTarget = transform.position;
+        positionAtSave = transform.position;
     }
 
     public float GetFacingAngle()
@@ -647,7 +646,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
     public Vector3 GetSavedPosition()
     {
-        return targetPosition;
+        return savedPosition;
     }
 
     public Transform GetTransform()
@@ -695,8 +694,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
         }
 
         // The settings value is read as a percentage: 100 keeps the base sensitivity.
-        float fMouseSensitivity = GameSettings.Instance.GetSensitivity() * 0.01f;
-        aimSensitivity *= fMouseSensitivity;
+        aimSensitivity *= GameSettings.Instance.GetSensitivity() * 0.01f;
 
         shaderManager = gameObject.AddComponent(typeof(ShaderManager)) as ShaderManager;
 
@@ -726,17 +724,17 @@ public partial class PlayerNode : Photon.MonoBehaviour
             videoNode.Attach(new Vector3(0.0f, 0.1f, 0.4f), new Vector3(0.37f, 0.1f, 1.0f), m_VRCamera);
         }
 
-        isControlled = GameSettings.Instance.IsPlaySettingEnabled(GameSettings.PLAYSETTYPE.AUTOSHOOT);
+        isAutoShoot = GameSettings.Instance.IsPlaySettingEnabled(GameSettings.PLAYSETTYPE.AUTOSHOOT);
     }
 
     public void StartVideo()
     {
-        VideoNode go = gameObject.GetComponent<VideoNode>();
-        if (go != null)
+        VideoNode video = gameObject.GetComponent<VideoNode>();
+        if (video != null)
         {
             // This looks up the VideoNode component fresh rather than using the cached videoNode
             // field.
-            go.StartFlash(5.0f);
+            video.StartFlash(5.0f);
         }
     }
 
@@ -750,10 +748,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
     public void SwitchGear()
     {
-        SwitchEquipment go = gameObject.GetComponent<SwitchEquipment>();
-        if (go != null)
+        SwitchEquipment equipment = gameObject.GetComponent<SwitchEquipment>();
+        if (equipment != null)
         {
-            go.ApplyEquipment();
+            equipment.ApplyEquipment();
         }
     }
 

@@ -59,24 +59,24 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	private AIMTYPE aimType;
 	private bool aimDirty;
 	private float aimBlend;
-	private float idleTimer;
+	private float sideAimDelay;
 	private float aimFov;
-	private bool isDead;
+	private bool isClearingOldCoverSide;
 	private bool isSwitching;
 	private bool isRecovering;
-	private float stunTimer;
-	private bool isBlocked;
+	private float coverTimer;
+	private bool isEnteringCover;
 	private bool isCameraLerping;
-	private float lastHitTime;
-	private bool isCameraLocked;
+	private float coverMoveTimer;
+	private bool isSwitchingCoverSide;
 	private float cooldownRemaining;
 	private GameObject lastHitObject;
 	private float lastHitDistance;
-	private bool isBlocked2;
-	private bool isReloading;
+	private bool isRigidbodyLocked;
+	private bool isHighCover;
 	private int weaponIndex;
-	private bool isFalling;
-	private float crouchHeight;
+	private bool isRunningOut;
+	private float runOutTimer;
 	private bool isInvincible;
 	private float targetFacing;
 	private bool isTurning;
@@ -85,74 +85,74 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	private bool aimTransitionPending;
 	private float aimTransitionTarget;
 	private int burstCount;
-	private bool isFalling2;
+	private bool isThrowingGrenade;
 	private float grenadeTimer;
-	private bool isActionLocked;
+	private bool isReloading;
 	private bool isFiring;
 	private float reloadTimer;
 	private bool isMeleeActive;
-	private float healthRegenRate;
-	private bool isClimbing;
-	private bool isWeaponBusy;
-	private float grenadeAngle;
-	private float stamina;
-	private bool isJumping;
-	private float spreadAngle;
-	private bool isBusy;
-	private float burstTimer;
-	private bool isInterrupted;
-	private float fireCooldown;
+	private float meleeTimer;
+	private bool isSprinting;
+	private bool isStoppingSprint;
+	private float sprintStopTimer;
+	private float sprintBlend;
+	private bool isSprintPending;
+	private float sprintPendingTimer;
+	private bool isRolling;
+	private float rollTimer;
+	private bool isSliding;
+	private float slideTimer;
 	private bool hasAimAssist;
-	private bool isAimLocked2;
-	private float jumpHeight;
+	private bool isVaulting;
+	private float vaultTimer;
 	private bool isCrouched;
-	private bool canMove;
+	private bool isCrouchBlending;
 	private float crouchBlend;
-	private bool isAimLocked;
+	private bool isHolstering;
 	private bool isSwitchingGear;
 	private float holsterProgress;
-	private bool isBlockingAim;
-	private bool isJumping2;
-	private float verticalAim;
-	private bool isAimingZoom;
-	private bool isDetected;
-	private float damageTaken;
-	private bool canRagdoll;
-	private bool isHiding;
-	private float freezeTimer;
-	private bool cameraShakeActive;
+	private bool isDown;
+	private bool isStayingDown;
+	private float downBlend;
+	private bool isCoverButtonDown;
+	private bool isClimbing;
+	private float climbTimer;
+	private bool isDead;
+	private bool isFallColliderNarrow;
+	private float fallColliderTimer;
+	private bool isRecoiling;
 	private float recoilTimer;
 	private bool isMovementLocked;
 	private float recoilRecovery;
 	private bool invertLook;
 	private GameObject currentTarget;
-	private bool isFlashlightOn;
-	private float flashlightIntensity;
-	private bool isCameraDetached;
-	private float cameraDistance;
+	private bool isSpawnProtected;
+	private float spawnProtectTimer;
+	private bool isSettlingInWater;
+	private float waterSettleBlend;
 	private bool isCameraShifting;
 	private float cameraLerp;
 	private float bubbleTimer;
-	private bool isCameraShakeEnabled;
+	private bool isSurfaceSwimCollider;
 	
 	// move
 	private Vector3 coverAnchor = Vector3.zero;
 	private Vector3 baseAimEuler = Vector3.zero;
 	private Vector3 coverNormal = Vector3.zero;
-	private Vector3 aimDirection = Vector3.zero;
-	private Vector3 aimTarget = Vector3.zero;
+	private Vector3 sideAimStart = Vector3.zero;
+	private Vector3 sideAimEnd = Vector3.zero;
 	private Vector3 cameraLocalStart = Vector3.zero;
 	private Vector3 cameraLocalEnd = Vector3.zero;
-	private Vector3 cameraOffset = Vector3.zero;
+	private Vector3 coverRayDirection = Vector3.zero;
 	private Vector3 lastHitPoint = Vector3.zero;
-	private string lastAnimation = String.Empty;
+	private string nickName = String.Empty;
 	private Vector3 cameraPivot = Vector3.zero;
-	private Vector3 targetPosition = Vector3.zero;
-	private Vector3 grenadeTarget = Vector3.zero;
-	private int ammoCount = 1;
-	private string pendingAnimation = String.Empty;
-	private Vector2 aimInput = Vector3.zero;
-	private float sprintThreshold = 50f;
+	private Vector3 savedPosition = Vector3.zero;
+	private Vector3 positionAtSave = Vector3.zero;
+	private int grenadeCount = 1;
+	private string targetName = String.Empty;
+	private Vector2 moveInput = Vector3.zero;
+	private float sprintFov = 50f;
 	private Vector2 recoilKick = Vector3.zero;
 	private float aimSensitivity = 1f;
 	
@@ -168,7 +168,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 	
 	private int attackVariantCount = 1;
 	private int attackIndex = 1;
-	private bool isControlled = true;
+	private bool isAutoShoot = true;
 	
 	// camera
 	private CameraManager cameraManager;
@@ -240,50 +240,50 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		facingAngle = 210f;
 		m_fTurretAngle = 0f;
 		targetFacing = 0f;
-		isBlocked = false;
+		isEnteringCover = false;
 		isCameraLerping = false;
-		stunTimer = 0f;
+		coverTimer = 0f;
 		isTurning = false;
 		m_bRagdoll = false;		
 		burstCount = 0;
-		isFalling2 = false;
-		isFlashlightOn = false;
-		ammoCount = 1;
-		isClimbing = false;
+		isThrowingGrenade = false;
+		isSpawnProtected = false;
+		grenadeCount = 1;
+		isSprinting = false;
 		hasAimAssist = false;
-		pendingAnimation = String.Empty;
-		isCameraLocked = false;
-		isJumping = false;
-		spreadAngle = 0f;
-		isBusy = false;
-		burstTimer = 0f;
-		isInterrupted = false;
-		fireCooldown = 0f;
-		isBlockingAim = false;
-		isJumping2 = false;
-		verticalAim = 0f;
-		isActionLocked = false;
+		targetName = String.Empty;
+		isSwitchingCoverSide = false;
+		isSprintPending = false;
+		sprintPendingTimer = 0f;
+		isRolling = false;
+		rollTimer = 0f;
+		isSliding = false;
+		slideTimer = 0f;
+		isDown = false;
+		isStayingDown = false;
+		downBlend = 0f;
+		isReloading = false;
 		isFiring = false;
 		isMovementLocked = false;
 		recoilRecovery = 0f;
-		stamina = 0f;
-		aimInput = Vector3.zero;
-		sprintThreshold = 50f;
-		isAimLocked = false;
+		sprintBlend = 0f;
+		moveInput = Vector3.zero;
+		sprintFov = 50f;
+		isHolstering = false;
 		isSwitchingGear = false;
 		holsterProgress = 0f;
 		aimFov = 0f;
-		isAimingZoom = false;
-		isDetected = false;
-		damageTaken = 0f;
-		canRagdoll = false;
-		isHiding = false;
+		isCoverButtonDown = false;
+		isClimbing = false;
+		climbTimer = 0f;
+		isDead = false;
+		isFallColliderNarrow = false;
 		
 		// water
 		waterState = WATERSTATE.NONE;
 		
-		isCameraShakeEnabled = false;
-		aimInput = Vector2.zero;
+		isSurfaceSwimCollider = false;
+		moveInput = Vector2.zero;
 		currentTarget = null;
 
 		if( gearManager != null )
@@ -323,7 +323,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			gearManager.RefreshWeaponStats();
 		}
 
-		SetCameraEnabled(false);
+		SetGrayScaleEnabled(false);
 	}
 	
 	public void CancelAim()
@@ -385,7 +385,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		cameraManager = manager;
 	}	
 
-	public void SetCameraEnabled( bool enabled )
+	public void SetGrayScaleEnabled( bool enabled )
 	{
 		if( cameraManager != null )
 		{
@@ -417,7 +417,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 				cameraManager.SetBroken(false, CameraManager.BROKENTYPE.MEDIUM);
 			}
 
-			UnityEngine.Camera.main.fieldOfView = 50f;
+			Camera.main.fieldOfView = 50f;
 
 			if( animator != null )
 			{
@@ -432,7 +432,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			}
 		}
 
-		StartHitFlash();
+		StartSpawnProtection();
 	}
 
 	[PunRPC]
@@ -461,25 +461,25 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		return aimBlend;
 	}
 
-	public bool IsCameraShakeActive()
+	public bool IsRecoiling()
 	{
-		return cameraShakeActive;
+		return isRecoiling;
 	}
 
-	public float GetSprintSpeed()
+	public float GetRecoilTimer()
 	{
 		return recoilTimer;
 	}
 	
 	private float GetRollAngle( Vector3 from, Vector3 to )
 	{			
-		return UnityEngine.Quaternion.FromToRotation( UnityEngine.Vector3.up, to - from ).eulerAngles.z;
+		return Quaternion.FromToRotation( Vector3.up, to - from ).eulerAngles.z;
 	}
 
 	private float GetScreenAngle( Vector2 point, Vector2 origin )
 	{			
-		Vector3 originPos = (Vector3)origin;
-		Vector3 pointPos = (Vector3)point;
+		Vector3 originPos = origin;
+		Vector3 pointPos = point;
 		
 		float dy = pointPos.y - originPos.y;
 		float dx = pointPos.x - originPos.x;
@@ -496,16 +496,12 @@ public partial class PlayerNode : Photon.MonoBehaviour
 
 	public Vector3 GetHitPoint()
 	{
-		FsmVector3 hitPoint = FSM_Aim.FsmVariables.GetFsmVector3("HitPoint");
-		
-		return hitPoint.Value;
+		return FSM_Aim.FsmVariables.GetFsmVector3("HitPoint").Value;
 	}	
 	
-	public void SetHitPoint( UnityEngine.Vector3 point )
+	public void SetHitPoint( Vector3 point )
 	{
-		FsmVector3 hitPoint = FSM_Aim.FsmVariables.GetFsmVector3("HitPoint");
-
-		hitPoint.Value = point;
+		FSM_Aim.FsmVariables.GetFsmVector3("HitPoint").Value = point;
 	}
 
 	public WATERSTATE GetWaterState()
@@ -546,7 +542,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		return gearManager.GetActiveGearType();
 	}
 	
-	public int GetGearAmmo()
+	public int GetGearModelId()
 	{
 		if( gearManager == null )
 		{
@@ -578,7 +574,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		}
 		
-		if( m_bUser == true && isAimLocked == true )
+		if( m_bUser == true && isHolstering == true )
 		{			
 			return;
 		}
@@ -588,16 +584,16 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		}
 		
-		if( isBlockingAim == true )
+		if( isDown == true )
 		{					
 			return;
 		}
 		
 		if( fromNetwork == false )
 		{
-			if( isActionLocked == true )
+			if( isReloading == true )
 			{
-				isActionLocked = false;
+				isReloading = false;
 				reloadTimer = 0f;
 			}
 			
@@ -619,7 +615,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		
 		animator.CrossFade("Holster", 0.5f);			
-		isAimLocked = true;
+		isHolstering = true;
 		
 		isSwitchingGear = true;		
 		holsterProgress = 0f;
@@ -674,15 +670,13 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return 0;
 		}
 		
-		int weaponNumber = (int)animator.GetFloat("WeaponNumber");
-		
-		return weaponNumber;
+		return (int)animator.GetFloat("WeaponNumber");
 	}
 	
 	public void Reload()
 	{
 		// already.
-		if( isActionLocked == true )
+		if( isReloading == true )
 		{
 			return;
 		}
@@ -693,7 +687,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		}
 		
 		// No able reload.
-		if( isBlockingAim == true )
+		if( isDown == true )
 		{
 			return;
 		}
@@ -710,7 +704,7 @@ public partial class PlayerNode : Photon.MonoBehaviour
 		burstCount = 0;
 		
 		// reload gun.
-		isActionLocked = true;		
+		isReloading = true;		
 		reloadTimer = 0f;
 
 		if( isInCover == true )
@@ -738,23 +732,23 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			return;
 		}		
 
-		if( isFalling2 == true )
+		if( isThrowingGrenade == true )
 		{			
 			return;
 		}
 		
 		switch( m_idxMotion )
 		{
-		case -2142500783:
-		case -1281596672:
-		case 2112801704:
+		case (int)MOTION.Rifle_Grenade_Throw_Single:
+		case (int)MOTION.Rifle_Grenade_Throw_Single2:
+		case (int)MOTION.Rifle_Grenade_Throw_Single3:
 			return;
 		}
 		
 		bool bJumpGrenade = false;
 		if( isInCover == true )
 		{
-			if( isReloading == false && isAiming == true )
+			if( isHighCover == false && isAiming == true )
 			{
 				bJumpGrenade = true;
 			}
@@ -787,10 +781,10 @@ public partial class PlayerNode : Photon.MonoBehaviour
 			animator.CrossFade("Rifle_Grenade_Throw_Single", 0f);							
 		}
 				
-		isFalling2 = true;
+		isThrowingGrenade = true;
 		
 		grenadeTimer = 0f;
 		
-		Debug.Log("m_bGrenade = " + isFalling2);
+		Debug.Log("m_bGrenade = " + isThrowingGrenade);
 	}
 }
