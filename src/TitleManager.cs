@@ -151,7 +151,7 @@ public class TitleManager : MonoBehaviour {
 	string m_strDownloadURL = string.Empty;
 	string m_strPendingSessionKey = string.Empty;
 	string recentLoginType = "LoginLog";
-	TitleManager.MENUTYPE m_MENUTYPE = TitleManager.MENUTYPE.LOGIN;
+	MENUTYPE m_MENUTYPE = MENUTYPE.LOGIN;
 
 	List<ServerEntry> m_ServerList = new List<ServerEntry>();
 	bool m_bCnct = false;
@@ -172,9 +172,9 @@ public class TitleManager : MonoBehaviour {
 
 	#region POPUP
 	string m_strPopupMsg		= "Text\n";
-	TitleManager.POPUPSTATE m_ePopUp = POPUPSTATE.NONE;
+	POPUPSTATE m_ePopUp = POPUPSTATE.NONE;
 	string m_strPopupMsg2		= "Text\n";
-	TitleManager.POPUPTYPE m_ePopUpType		= TitleManager.POPUPTYPE.NONE;
+	POPUPTYPE m_ePopUpType		= POPUPTYPE.NONE;
 	Texture2D m_ErrorImg;
 	bool mSynchedSuccessfully = false;
 	private static TitleManager _instance = null;
@@ -198,7 +198,7 @@ public class TitleManager : MonoBehaviour {
 		LOADOUTLIST_LISTEN,
 		MAX,
 	};
-	TitleManager.LOGINSTATE m_LOGINSTATE	= TitleManager.LOGINSTATE.VERSION;
+	LOGINSTATE m_LOGINSTATE	= LOGINSTATE.VERSION;
 
 	public enum LOGINTYPE {
 		NONE			= 0,
@@ -206,12 +206,12 @@ public class TitleManager : MonoBehaviour {
 		GUEST,
 	}
 		
-	TitleManager.LOGINTYPE m_loginType = TitleManager.LOGINTYPE.NONE;
+	LOGINTYPE m_loginType = LOGINTYPE.NONE;
 
 	void GoCharacterSelect () {
 		
 		Debug.Log ( "GoCharacterSelect" );
-		m_LOGINSTATE	= TitleManager.LOGINSTATE.CHARACTERLIST;
+		m_LOGINSTATE	= LOGINSTATE.CHARACTERLIST;
 	}
 	
 	void GoLobby () {
@@ -220,12 +220,12 @@ public class TitleManager : MonoBehaviour {
 		mSynchedSuccessfully = true;
 		MatchSession.inst.OnReset();
 		MatchSession.inst.SaveLoginType( (int)m_loginType );
-		m_LOGINSTATE = TitleManager.LOGINSTATE.MAX;
+		m_LOGINSTATE = LOGINSTATE.MAX;
 		LoadingScreen.Instance.FadeToScene ( "Lobby" );
 	}
 	#endregion
 
-	void SetPopUp ( TitleManager.POPUPTYPE _type, string _strMsg, string _strMsg2 = "" ) {
+	void SetPopUp ( POPUPTYPE _type, string _strMsg, string _strMsg2 = "" ) {
 		
 		m_ErrorImg = m_imgList[7];
 		m_ePopUpType 					= _type;
@@ -235,7 +235,7 @@ public class TitleManager : MonoBehaviour {
 
 	void DrawPopUp () {
 		
-		if( m_ePopUpType == TitleManager.POPUPTYPE.NONE ) return;
+		if( m_ePopUpType == POPUPTYPE.NONE ) return;
 
 		float popupHeight = Screen.height * 0.075f;
 		float popupWidth = Screen.width * 0.45f;
@@ -283,7 +283,7 @@ public class TitleManager : MonoBehaviour {
 		
 		Debug.Log ( m_ePopUp );
 		switch( m_ePopUp ) {
-		case TitleManager.POPUPSTATE.GUESTSIGN:
+		case POPUPSTATE.GUESTSIGN:
 			m_strID = m_strDeviceID;
 			m_strLoginName = ( m_strDeviceID.Length >= 4 ) ? "Guest" + m_strDeviceID.Substring( m_strDeviceID.Length - 4 ) : "Guest" + m_strDeviceID;
 			m_strPW = Guid.NewGuid().ToString( "N" );
@@ -294,37 +294,37 @@ public class TitleManager : MonoBehaviour {
 			BeginLogin ();
 			m_MENUTYPE = MENUTYPE.LOGIN;
 			break;
-		case TitleManager.POPUPSTATE.JOIN:
+		case POPUPSTATE.JOIN:
 			break;
-		case TitleManager.POPUPSTATE.TIMEOUT:
+		case POPUPSTATE.TIMEOUT:
 			
 			GameModeManager.inst.SetGameMode ( GameModeManager.GAMEMODE.NONE );
 			GameData.Instance.ClearCollections();
 			UserData.Instance.Reset();
 			LoadingScreen.Instance.ScreenFadeIn ( "Title" );
 			break;
-		case TitleManager.POPUPSTATE.USEDEVICE:
+		case POPUPSTATE.USEDEVICE:
 			OnLoginLoading ();
 			break;
-		case TitleManager.POPUPSTATE.MAINTENANCE:
+		case POPUPSTATE.MAINTENANCE:
 			Debug.Log ( "m_strDownloadURL = " + m_strDownloadURL );
 			if ( m_strDownloadURL.Length > 0 ) {
 				Application.OpenURL ( m_strDownloadURL );
 			}
 			return;
-		case TitleManager.POPUPSTATE.NOTVERSION:
+		case POPUPSTATE.NOTVERSION:
 			Debug.Log ( "m_strDownloadURL = " + m_strDownloadURL );
 			if ( m_strDownloadURL.Length > 0 ) {
 				Application.OpenURL ( m_strDownloadURL );
 			}
 			return;
-		case TitleManager.POPUPSTATE.NOTACCOUNT:
+		case POPUPSTATE.NOTACCOUNT:
 			ResetToTitle ();
 			break;
 		}
 		
-		m_ePopUp = TitleManager.POPUPSTATE.NONE;
-		SetPopUp (TitleManager.POPUPTYPE.NONE, string.Empty);
+		m_ePopUp = POPUPSTATE.NONE;
+		SetPopUp (POPUPTYPE.NONE, string.Empty);
 		return;
 	}
 	#endregion
@@ -355,7 +355,7 @@ public class TitleManager : MonoBehaviour {
 		MatchSession.inst.OnReset ();
 		MatchSession.inst.RECV_Reset();
 		StartCoroutine ( NetworkCoroutines.inst.OnSelectInfoAccess () );
-		m_LOGINSTATE	= TitleManager.LOGINSTATE.CHARACTERLIST_LISTEN;
+		m_LOGINSTATE	= LOGINSTATE.CHARACTERLIST_LISTEN;
 	}
 
 	public void RequestAccountRefresh () {
@@ -383,7 +383,7 @@ public class TitleManager : MonoBehaviour {
 	}
 
 	public void EnterLobby () {
-		m_LOGINSTATE = TitleManager.LOGINSTATE.LOADOUTLIST_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.LOADOUTLIST_LISTEN;
 		GoLobby ();
 	}
 
@@ -395,7 +395,7 @@ public class TitleManager : MonoBehaviour {
 
 		MatchSession.inst.OnReset ();
 		MatchSession.inst.RECV_Reset();
-		if ( m_loginType == TitleManager.LOGINTYPE.GUEST ) {
+		if ( m_loginType == LOGINTYPE.GUEST ) {
 			MatchSession.inst.ClearLocalCache ();
 		}
 		StartCoroutine ( NetworkCoroutines.inst.OnCharacterList () );
@@ -408,7 +408,7 @@ public class TitleManager : MonoBehaviour {
 	
 		Debug.Log ( "OnConnectAgent!" );
 		StartCoroutine ( NetworkCoroutines.inst.OnAgentAccess () );
-		m_LOGINSTATE = TitleManager.LOGINSTATE.AGENT_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.AGENT_LISTEN;
 	}
 	
 	public void OnConnectAgentAck ( int _Result ) {
@@ -428,7 +428,7 @@ public class TitleManager : MonoBehaviour {
 		Debug.Log ( "OnCheckVersion!" );
 
 		StartCoroutine ( NetworkCoroutines.inst.OnGetRecentlyVersion ( m_bGameCenter ) );
-		m_LOGINSTATE = TitleManager.LOGINSTATE.VERSION_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.VERSION_LISTEN;
 	}
 
 	bool OnCheckServerVersion ( string _strVersion ) {
@@ -510,12 +510,12 @@ public class TitleManager : MonoBehaviour {
 	void OnServerList () {
 
 		StartCoroutine ( NetworkCoroutines.inst.ReadServerList ( m_bGameCenter ) );
-		m_LOGINSTATE	= TitleManager.LOGINSTATE.SERVERLIST_LISTEN;
+		m_LOGINSTATE	= LOGINSTATE.SERVERLIST_LISTEN;
 	}
 
 	public void OnServerListReceived ( string _SlotMaxServerNum, int _ServerListCount ) {
 		OnSelectServer ( 0 );
-		m_LOGINSTATE = TitleManager.LOGINSTATE.SERVERLIST_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.SERVERLIST_LISTEN;
 	}
 
 	void InitLoginData () {	
@@ -544,7 +544,7 @@ public class TitleManager : MonoBehaviour {
 
 	private void InitClient () {
 
-		GooglePlayGames.PlayGamesPlatform.InitializeInstance(new PlayGamesClientConfiguration.Builder().Build());
+		PlayGamesPlatform.InitializeInstance(new PlayGamesClientConfiguration.Builder().Build());
 		PlayGamesPlatform.DebugLogEnabled = true;
 		PlayGamesPlatform.Activate ();
 	}
@@ -553,7 +553,7 @@ public class TitleManager : MonoBehaviour {
 		
 		recentLoginType = "SignIn..";	
 		bool bLogin = false;	
-		m_LOGINSTATE = TitleManager.LOGINSTATE.CHARACTERLIST_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.CHARACTERLIST_LISTEN;
 		bLogin = true;
 		if( Social.localUser.authenticated ) {
 			recentLoginType = "Login success = " + Social.localUser.userName;
@@ -572,7 +572,7 @@ public class TitleManager : MonoBehaviour {
 					SetPopUp (POPUPTYPE.OK, strFail, "Please check and reconnect");
 					m_ePopUp = POPUPSTATE.ERROR;
 					ON_LOGINPROCCESS = false;
-					m_LOGINSTATE = TitleManager.LOGINSTATE.SERVERLIST_LISTEN;
+					m_LOGINSTATE = LOGINSTATE.SERVERLIST_LISTEN;
 				}
 				return;
 			});
@@ -650,7 +650,7 @@ public class TitleManager : MonoBehaviour {
 			SetPopUp( POPUPTYPE.OK, "Be at least 4 characters!", string.Empty );
 			m_ePopUp = POPUPSTATE.ERROR;
 			ON_LOGINPROCCESS = false;
-			m_LOGINSTATE = TitleManager.LOGINSTATE.SERVERLIST_LISTEN;
+			m_LOGINSTATE = LOGINSTATE.SERVERLIST_LISTEN;
 			return;
 		}
 		StartCoroutine ( NetworkCoroutines.inst.OnCheckID ( m_strID ) );
@@ -707,24 +707,24 @@ public class TitleManager : MonoBehaviour {
 
 	void OnLoginLoading () {
 
-		m_LOGINSTATE = TitleManager.LOGINSTATE.CHARACTERLIST_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.CHARACTERLIST_LISTEN;
 		StartCoroutine ( NetworkCoroutines.inst.DoOnResumeServerConnecting () );
 	}
 
-	public void SetPopupState ( TitleManager.POPUPSTATE _NextPopup ) {
+	public void SetPopupState ( POPUPSTATE _NextPopup ) {
 		m_ePopUp = _NextPopup;
 	}
 
-	public TitleManager.POPUPSTATE GetPopupState () {
+	public POPUPSTATE GetPopupState () {
 		return m_ePopUp;
 	}
 	
 	void Update () {		
 		switch ( m_LOGINSTATE ) {
-		case TitleManager.LOGINSTATE.SERVERLIST:
+		case LOGINSTATE.SERVERLIST:
 			OnServerList ();
 			break;
-		case TitleManager.LOGINSTATE.LOGIN:
+		case LOGINSTATE.LOGIN:
 			DoOnLogin ();
 			break;
 		}
@@ -733,7 +733,7 @@ public class TitleManager : MonoBehaviour {
 		LoadingScreen.Instance.Update ();
 	}
 
-	public void OnState ( TitleManager.LOGINSTATE _state ) {
+	public void OnState ( LOGINSTATE _state ) {
 		Debug.Log ( m_LOGINSTATE );
 		if( m_LOGINSTATE == _state ) {
 			return;
@@ -750,11 +750,11 @@ public class TitleManager : MonoBehaviour {
 		Debug.Log ( "OnLoginAccess = " + MatchSession.inst.GetLoginType () );
 		switch ( MatchSession.inst.GetLoginType () ) {
 		case (int)LOGINTYPE.SERVICE:
-			m_loginType = TitleManager.LOGINTYPE.SERVICE;
+			m_loginType = LOGINTYPE.SERVICE;
 			BeginPlatformLogin ();
 			break;
 		case (int)LOGINTYPE.GUEST:
-			m_loginType = TitleManager.LOGINTYPE.GUEST;
+			m_loginType = LOGINTYPE.GUEST;
 			DoOnGuestLoginCheck ();
 			break;
 		default:
@@ -882,7 +882,7 @@ public class TitleManager : MonoBehaviour {
 				string strText = ( m_bGameCenter ) ? "Connect to GameCenter" : "Sign in with Google";
 				if ( !ON_LOGINPROCCESS ) {
 					if ( _Button( mRect, strText, Color.white, true ) ) {
-						m_loginType = TitleManager.LOGINTYPE.SERVICE;
+						m_loginType = LOGINTYPE.SERVICE;
 						BeginPlatformLogin();
 					}
 					if( m_bGameCenter ) {
@@ -892,7 +892,7 @@ public class TitleManager : MonoBehaviour {
 					}
 
 					if ( _Button( idRect, "Play As Guest", Color.white, true ) ) {
-						m_loginType = TitleManager.LOGINTYPE.GUEST;
+						m_loginType = LOGINTYPE.GUEST;
 						DoOnGuestLoginCheck ();
 					}
 				} else {
