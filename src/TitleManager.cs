@@ -254,18 +254,18 @@ public class TitleManager : MonoBehaviour {
 		GUI.Label( rRect2, m_strPopupMsg2, GameHolder.inst.GetGUISkin().GetStyle( "Text16" ) );
 
 		Rect rBtnArea = new Rect(m_MinRect.x + m_MinRect.width/2 - popupHeight*1.5f, m_MinRect.y + m_MinRect.height - popupHeight*1.5f, popupHeight*3, popupHeight*0.9f);
-		Rect rBtnYes = new Rect(rBtnArea.x - popupHeight*1.6f, rBtnArea.y, rBtnArea.width, rBtnArea.height);
-		Rect rBtnNo = new Rect(rBtnArea.x + popupHeight*1.6f, rBtnArea.y, rBtnArea.width, rBtnArea.height);
+		Rect rBtnCancel = new Rect(rBtnArea.x - popupHeight*1.6f, rBtnArea.y, rBtnArea.width, rBtnArea.height);
+		Rect rBtnOk = new Rect(rBtnArea.x + popupHeight*1.6f, rBtnArea.y, rBtnArea.width, rBtnArea.height);
 
 		switch( m_ePopUpType ) {
 		case POPUPTYPE.YESNO:
 			Color cTmp = GUI.color;
 			GUI.color = Color.black;
 			GUI.color = Color.white;
-			if ( _Button ( rBtnNo, "OK", Color.white, true ) ) {
+			if ( _Button ( rBtnOk, "OK", Color.white, true ) ) {
 				CONFIRM ();
 			}
-			if ( _Button ( rBtnYes, "CANCEL", Color.white, true ) ) {
+			if ( _Button ( rBtnCancel, "CANCEL", Color.white, true ) ) {
 				SetPopUp (POPUPTYPE.NONE, string.Empty);
 				m_ePopUp = POPUPSTATE.NONE;
 			}
@@ -796,13 +796,13 @@ public class TitleManager : MonoBehaviour {
 		m_fBtnWidth = Screen.height * 0.5f;
 		Vector2 vBtnSize = new Vector2( m_fBtnWidth, m_fBtnWidth * 0.8f );
 		m_Rect = new Rect( Screen.width/2 - vBtnSize.x*0.5f, Screen.height/2 + vBtnSize.y*0.1f, vBtnSize.x, vBtnSize.y );
-		float nWdith = Screen.width * 0.45f;
-		m_MinRect = new Rect( Screen.width/2 - nWdith/2, Screen.height/2 - nWdith/4, nWdith, nWdith/2 );
+		float popupWidth = Screen.width * 0.45f;
+		m_MinRect = new Rect( Screen.width/2 - popupWidth/2, Screen.height/2 - popupWidth/4, popupWidth, popupWidth/2 );
 
-		float m_popupHeight = m_Rect.width * 0.9f;
-		Rect mRect = new Rect(Screen.width/2 - m_popupHeight*0.5f, m_Rect.y + m_Rect.height*0.15f, m_popupHeight, m_Rect.height*0.18f);
+		float rowWidth = m_Rect.width * 0.9f;
+		Rect mRect = new Rect(Screen.width/2 - rowWidth*0.5f, m_Rect.y + m_Rect.height*0.15f, rowWidth, m_Rect.height*0.18f);
 		
-		Rect idRect = new Rect(mRect.x, m_Rect.y + m_Rect.height*0.34f, mRect.width, mRect.height);
+		Rect pwRect = new Rect(mRect.x, m_Rect.y + m_Rect.height*0.34f, mRect.width, mRect.height);
 		DrawUnderLine( mRect, new Color(1f,1f,1f,0.7f) );
 
 		if ( GetPopupState() == POPUPSTATE.NONE ) {
@@ -816,18 +816,18 @@ public class TitleManager : MonoBehaviour {
 
 			if ( MatchSession.inst.m_strPassword.Length == 0 ) {
 				GUI.color = new Color(1f,1f,1f,0.7f);
-				GUI.Label( idRect, "Password", GameHolder.inst.GetGUISkin().GetStyle( "Text16" ) );	
+				GUI.Label( pwRect, "Password", GameHolder.inst.GetGUISkin().GetStyle( "Text16" ) );	
 			}
 			GUI.color = new Color(0f,0f,0f,0f);
-			MatchSession.inst.m_strPassword = GUI.TextArea( idRect, MatchSession.inst.m_strPassword, 10, GameHolder.inst.GetGUISkin().GetStyle( "Text32" ) );	
+			MatchSession.inst.m_strPassword = GUI.TextArea( pwRect, MatchSession.inst.m_strPassword, 10, GameHolder.inst.GetGUISkin().GetStyle( "Text32" ) );	
 			GUI.color = Color.white;
 			
 			string strPW = string.Empty;
 			for( int i = 0; i < MatchSession.inst.m_strPassword.Length; i++ ) {
 				strPW += "*";
 			}	
-			GUI.Label (idRect, strPW, GameHolder.inst.GetGUISkin().GetStyle( "Text16" ));
-			DrawUnderLine( idRect, new Color(1f,1f,1f,0.7f) );
+			GUI.Label (pwRect, strPW, GameHolder.inst.GetGUISkin().GetStyle( "Text16" ));
+			DrawUnderLine( pwRect, new Color(1f,1f,1f,0.7f) );
 
 			Rect mRect2 = new Rect(mRect.x, m_Rect.y + m_Rect.height*0.6f, mRect.width, mRect.height);
 			Rect mRect2_1 = new Rect(mRect.x, mRect2.y, mRect2.width*0.49f, mRect2.height);
@@ -835,8 +835,8 @@ public class TitleManager : MonoBehaviour {
 				BeginPlatformLogin ();
 			}
 			
-			Rect mRectik = new Rect(mRect2.x + mRect2.width*0.5f, mRect2.y, mRect2.width*0.5f, mRect2.height);
-			if ( _Button( mRectik, "Login", Color.white, true ) ) {
+			Rect mRect2_2 = new Rect(mRect2.x + mRect2.width*0.5f, mRect2.y, mRect2.width*0.5f, mRect2.height);
+			if ( _Button( mRect2_2, "Login", Color.white, true ) ) {
 				DoOnLogin ();
 			}
 		}
@@ -856,11 +856,11 @@ public class TitleManager : MonoBehaviour {
 		m_fBtnWidth = Screen.height * 0.5f;
 		Vector2 vBtnSize = new Vector2( m_fBtnWidth, m_fBtnWidth * 0.8f );
 		m_Rect = new Rect( Screen.width/2 - vBtnSize.x*0.5f, Screen.height/2 + vBtnSize.y*0.1f, vBtnSize.x, vBtnSize.y );
-		float nWdith = Screen.width * 0.45f;
-		m_MinRect = new Rect( Screen.width/2 - nWdith/2, Screen.height/2 - nWdith/4, nWdith, nWdith/2 );
+		float popupWidth = Screen.width * 0.45f;
+		m_MinRect = new Rect( Screen.width/2 - popupWidth/2, Screen.height/2 - popupWidth/4, popupWidth, popupWidth/2 );
 
-		float m_popupHeight = m_Rect.width * 0.9f;
-		Rect mRect = new Rect(Screen.width/2 - m_popupHeight*0.5f, m_Rect.y + m_Rect.height*0.25f, m_popupHeight, m_Rect.height*0.18f);
+		float rowWidth = m_Rect.width * 0.9f;
+		Rect mRect = new Rect(Screen.width/2 - rowWidth*0.5f, m_Rect.y + m_Rect.height*0.25f, rowWidth, m_Rect.height*0.18f);
 		
 		Rect idRect = new Rect(mRect.x, m_Rect.y + m_Rect.height*0.55f, mRect.width, mRect.height);
 		if( m_bGameCenter ) {
@@ -912,8 +912,7 @@ public class TitleManager : MonoBehaviour {
 		}
 
 		Color cTmp = GUI.color;
-		float m_popupHeight = Screen.height * 0.075f;
-		float m_popupHeight2 = Screen.height * 0.1f;
+		float popupHeight = Screen.height * 0.075f;
 		Rect rectBack = new Rect( m_MinRect.x, m_MinRect.y, m_MinRect.width, m_MinRect.height*1.2f );
 		DrawDot( rectBack, Color.black );
 		Rect rRect = new Rect(rectBack.x, rectBack.y, rectBack.width, rectBack.height*0.12f);
@@ -982,10 +981,10 @@ public class TitleManager : MonoBehaviour {
 		}
 		GUI.Label( mRect4, strPC, GameHolder.inst.GetGUISkin().GetStyle( "Text16" ) );
 
-		Rect rectBack2 = new Rect( rectBack.x + rectBack.width/2 - m_popupHeight*1.5f, rectBack.y + rectBack.height - m_popupHeight*0.8f, m_popupHeight*3, m_popupHeight*0.9f);
+		Rect rectBack2 = new Rect( rectBack.x + rectBack.width/2 - popupHeight*1.5f, rectBack.y + rectBack.height - popupHeight*0.8f, popupHeight*3, popupHeight*0.9f);
 		
-		Rect rectBack2_1 = new Rect(rectBack2.x - m_popupHeight*1.6f, rectBack2.y, rectBack2.width, rectBack2.height);
-		Rect rectBack2_2 = new Rect(rectBack2.x + m_popupHeight*1.6f, rectBack2.y, rectBack2.width, rectBack2.height);
+		Rect rectBack2_1 = new Rect(rectBack2.x - popupHeight*1.6f, rectBack2.y, rectBack2.width, rectBack2.height);
+		Rect rectBack2_2 = new Rect(rectBack2.x + popupHeight*1.6f, rectBack2.y, rectBack2.width, rectBack2.height);
 		
 		GUI.color = Color.white;
 		if ( _Button( rectBack2_2, "SIGN", Color.white, true ) ) {
@@ -1006,8 +1005,7 @@ public class TitleManager : MonoBehaviour {
 		Color cTmp = GUI.color;
 		DrawDot( new Rect(0, 0, Screen.width, Screen.height), new Color(0f,0f,0f,0.7f) );
 		
-		float m_popupHeight = Screen.height * 0.075f;
-		float m_popupHeight2 = Screen.height * 0.1f;
+		float popupHeight = Screen.height * 0.075f;
 		Rect mRect = new Rect(m_MinRect.x, m_MinRect.y, m_MinRect.width, m_MinRect.height*1.2f );
 		DrawDot( mRect, Color.black );
 		Rect rRect = new Rect(mRect.x, mRect.y, mRect.width, mRect.height*0.12f);
@@ -1055,10 +1053,10 @@ public class TitleManager : MonoBehaviour {
 			}
 		}  
 		
-		Rect mRect2 = new Rect(mRect.x + mRect.width/2 - m_popupHeight*1.5f, mRect.y + mRect.height - m_popupHeight*0.8f, m_popupHeight*3, m_popupHeight*0.9f);
+		Rect mRect2 = new Rect(mRect.x + mRect.width/2 - popupHeight*1.5f, mRect.y + mRect.height - popupHeight*0.8f, popupHeight*3, popupHeight*0.9f);
 		
-		Rect rectBack2_1 = new Rect(mRect2.x - m_popupHeight*1.6f, mRect2.y, mRect2.width, mRect2.height);
-		Rect rectBack2_2 = new Rect(mRect2.x + m_popupHeight*1.6f, mRect2.y, mRect2.width, mRect2.height);
+		Rect rectBack2_1 = new Rect(mRect2.x - popupHeight*1.6f, mRect2.y, mRect2.width, mRect2.height);
+		Rect rectBack2_2 = new Rect(mRect2.x + popupHeight*1.6f, mRect2.y, mRect2.width, mRect2.height);
 		GUI.color = Color.white;
 		bool bEnable = true;
 		if ( selectServerIndex < m_ServerList.Count && m_ServerList[selectServerIndex].LoadLevel >= 3 ) {
