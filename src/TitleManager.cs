@@ -150,7 +150,7 @@ public class TitleManager : MonoBehaviour {
 	string m_strDeviceID = "id";
 	string m_strDownloadURL = string.Empty;
 	string m_strPendingSessionKey = string.Empty;
-	string recentLoginType = "LoginLog";
+	string m_strLoginLog = "LoginLog";
 	MENUTYPE m_MENUTYPE = MENUTYPE.LOGIN;
 
 	List<ServerEntry> m_ServerList = new List<ServerEntry>();
@@ -551,12 +551,12 @@ public class TitleManager : MonoBehaviour {
 
 	public void BeginPlatformLogin () {
 		
-		recentLoginType = "SignIn..";	
+		m_strLoginLog = "SignIn..";	
 		bool bLogin = false;	
 		m_LOGINSTATE = LOGINSTATE.CHARACTERLIST_LISTEN;
 		bLogin = true;
 		if( Social.localUser.authenticated ) {
-			recentLoginType = "Login success = " + Social.localUser.userName;
+			m_strLoginLog = "Login success = " + Social.localUser.userName;
 			DoOnLogin ( Social.localUser.userName );
 		}
 		else
@@ -564,10 +564,10 @@ public class TitleManager : MonoBehaviour {
 			Social.localUser.Authenticate((bool success) => {
 				
 				if (success) {
-					recentLoginType = "Login success = " + Social.localUser.userName;
+					m_strLoginLog = "Login success = " + Social.localUser.userName;
 					DoOnLogin ( Social.localUser.userName );
 				} else {
-					recentLoginType = "Login failed! = " + Social.localUser.id;
+					m_strLoginLog = "Login failed! = " + Social.localUser.id;
 					string strFail = ( m_bGameCenter ) ? "GameCenter Login failed " : "Google Login failed";
 					SetPopUp (POPUPTYPE.OK, strFail, "Please check and reconnect");
 					m_ePopUp = POPUPSTATE.ERROR;
