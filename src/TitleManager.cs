@@ -166,7 +166,7 @@ public class TitleManager : MonoBehaviour {
 	string m_strPWC = string.Empty;
 	bool ON_FREELOGIN;
 	bool ON_LOGINPROCCESS;
-	bool ON_POPUP;
+	bool ON_SERVERLIST;
 	int selectServerIndex = 0;
 	#endregion
 
@@ -679,7 +679,7 @@ public class TitleManager : MonoBehaviour {
 	void DoOnLogin () {
 
 		if ( m_ServerList.Count > 1 ) {
-			ON_POPUP = true;
+			ON_SERVERLIST = true;
 		} else {
 			DoOnSelectServer ();
 		}
@@ -869,7 +869,7 @@ public class TitleManager : MonoBehaviour {
 
 		if ( GetPopupState() == POPUPSTATE.NONE ) {
 
-			if ( ON_POPUP ) { return; }
+			if ( ON_SERVERLIST ) { return; }
 			
 			if ( (int)m_LOGINSTATE >= (int)LOGINSTATE.CHARACTERLIST_LISTEN && (int)m_LOGINSTATE < (int)LOGINSTATE.MAX ) {
 				GUI.color = new Color(0f,0f,0f,Mathf.PingPong(Time.time, 1));
@@ -997,8 +997,8 @@ public class TitleManager : MonoBehaviour {
 	}
 
 	#region POPUP
-	void DrawPopup () {
-		if ( !ON_POPUP ) {
+	void DrawServerList () {
+		if ( !ON_SERVERLIST ) {
 			return;
 		}
 
@@ -1064,7 +1064,7 @@ public class TitleManager : MonoBehaviour {
 		}
 		string strBtnMsg = (bEnable) ? "Select" : "Unable to connect";
 		if ( _Button( mRect2, strBtnMsg, Color.white, bEnable ) ) {
-			ON_POPUP = false;
+			ON_SERVERLIST = false;
 			if ( bEnable ) { DoOnSelectServer (); }
 		}
 		GUI.color = cTmp;
@@ -1079,7 +1079,7 @@ public class TitleManager : MonoBehaviour {
 		switch ( m_MENUTYPE ) {
 		case MENUTYPE.LOGIN:
 			DrawLoginMenu();
-			DrawPopup();
+			DrawServerList();
 			break;
 		case MENUTYPE.SIGN:
 			DrawSignMenu();
