@@ -62,8 +62,7 @@ public class TitleManager : MonoBehaviour {
 		if ( strDevice.Length >= 4 ) {
 			strDevice = strDevice.Substring( strDevice.Length - 4 );
 		}
-		string strGuestID = nSeconds + strDevice;
-		return strGuestID;
+		return nSeconds + strDevice;
 	}
 	
 	void Start () {
@@ -433,18 +432,16 @@ public class TitleManager : MonoBehaviour {
 
 	bool OnCheckServerVersion ( string _strVersion ) {
 		
-		string clientVersion = m_strVersion;
 		int ccVersion1 = 1;
 		int ccVersion2 = 0;
 		int ccVersion3 = 0;
 		
-		string serverVersion = _strVersion;
 		int scVersion1 = 1;
 		int scVersion2 = 0;
 		int scVersion3 = 0;
 		
 		string[] strVersion;
-		strVersion = clientVersion.Split ('.');
+		strVersion = m_strVersion.Split ('.');
 
 		for( int i = 0; i < strVersion.Length; i++ ) {
 			switch( i ) {
@@ -871,7 +868,7 @@ public class TitleManager : MonoBehaviour {
 
 			if ( ON_SERVERLIST ) { return; }
 			
-			if ( (int)m_LOGINSTATE >= (int)LOGINSTATE.CHARACTERLIST_LISTEN && (int)m_LOGINSTATE < (int)LOGINSTATE.MAX ) {
+			if ( m_LOGINSTATE >= LOGINSTATE.CHARACTERLIST_LISTEN && m_LOGINSTATE < LOGINSTATE.MAX ) {
 				GUI.color = new Color(0f,0f,0f,Mathf.PingPong(Time.time, 1));
 				GUI.Label( new Rect(idRect.x+1, idRect.y+1, idRect.width, idRect.height), "Loading..", GameHolder.inst.GetGUISkin().GetStyle( "Text16" ) );	
 				GUI.color = new Color(1f,1f,1f,Mathf.PingPong(Time.time, 1));
