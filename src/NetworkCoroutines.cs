@@ -83,7 +83,7 @@ public class NetworkCoroutines {
 	}
 
 	public IEnumerator OnCheckID ( string _strID ) {
-		return Send( () => TitleManager.inst.HandleGuestChoice( Server.CheckId( _strID ) ) );
+		return Send( () => TitleManager.inst.HandleIdCheck( Server.CheckId( _strID ) ) );
 	}
 
 	// Sign-up; a new account goes on to log in.

@@ -653,7 +653,7 @@ public class TitleManager : MonoBehaviour {
 		StartCoroutine ( NetworkCoroutines.inst.OnCheckID ( m_strID ) );
 	}
 
-	public void HandleGuestChoice ( int _nResult ) {
+	public void HandleIdCheck ( int _nResult ) {
 
 		switch ( _nResult ) {
 		case 0:
