@@ -220,7 +220,7 @@ public partial class LoadingScreen
 				if (asyncOp.progress == 0.9f)
 				{
 					// 서버 게임 
-					if (GameModeManager.inst.GetGameMode() > 0)
+					if (GameModeManager.inst.GetGameMode() > GameModeManager.GAMEMODE.NONE)
 					{
 						if (GameState.Instance.GetState() == GameState.GAMESTATE.LOADLEVEL)
 						{
@@ -237,9 +237,7 @@ public partial class LoadingScreen
 							// In an online level load, READY is entered only once this check
 							// passes; otherwise the state stays LOADING and the check repeats
 							// every frame.
-							bool isReady = PlayerManager.inst.IsLocalHighScore();
-
-							if (isReady)
+							if (PlayerManager.inst.IsLocalHighScore())
 								Instance.SetState(SCREENTYPE.READY);
 						}
 						else
@@ -262,7 +260,7 @@ public partial class LoadingScreen
 				// when an online level load must go on to matchmaking.
 				int waitTime = 1;
 				
-				if (GameModeManager.inst.GetGameMode() > 0)
+				if (GameModeManager.inst.GetGameMode() > GameModeManager.GAMEMODE.NONE)
 				{
 					if (GameState.Instance.GetState() == GameState.GAMESTATE.LOADLEVEL)
 					{
@@ -293,10 +291,10 @@ public partial class LoadingScreen
 
 				if (_pLocalPlayer != null)
 				{
-					int _count = ItemUtil.GetStage(_pLocalPlayer);
+					int stage = ItemUtil.GetStage(_pLocalPlayer);
 
 					// 매치메이킹 진행
-					if (_count == 2)
+					if (stage == 2)
 					{
 						GameObject worldManager = GameObject.Find("WorldManager");
 						if (worldManager != null)
@@ -312,7 +310,7 @@ public partial class LoadingScreen
 						}
 					}
 					// 매치 체크.
-					else if ( _count == 3)
+					else if ( stage == 3)
 					{
 						if(PlayerManager.inst.IsLocalLowestInFullRoom() == true)
 						{
@@ -434,7 +432,7 @@ public partial class LoadingScreen
 
 	private void DrawProgress()
 	{
-		if (GameModeManager.inst.GetGameMode() == 0)
+		if (GameModeManager.inst.GetGameMode() == GameModeManager.GAMEMODE.NONE)
 			return;
 
 		switch (CurrentScreen)
