@@ -4,20 +4,20 @@ using UnityEngine.SceneManagement;
 
 public partial class LoadingScreen {
 
-    private static LoadingScreen ni = null;
+    private static LoadingScreen instance = null;
 	public static LoadingScreen Instance
 	{
 		get {
-			if ( ni == null ) {
+			if ( instance == null ) {
 
 				// The instance is created on first access; this class's constructor is not shown
 				// here.
-				ni = new LoadingScreen();
-				if( ni == null ) {
+				instance = new LoadingScreen();
+				if( instance == null ) {
 					Debug.Log("Could not locate a UX_Screen object. You have to have exactly one UX_Screen in the scene.");
 				}
 			}
-			return ni;
+			return instance;
 		}
 	}
 
@@ -64,7 +64,7 @@ public partial class LoadingScreen {
 
     public void Start()
 	{
-		Textures = new Texture2D[(int)3];
+		Textures = new Texture2D[3];
 		Textures[0] = Resources.Load("UI/Control/ui_dot_black") as Texture2D;
         Textures[1] = Resources.Load("UI/Frame/ui_loading") as Texture2D;
 
@@ -413,28 +413,28 @@ public partial class LoadingScreen {
         PlayerManager.inst.RenderNetworkLoadHUD();
     }
 
-    void LabelWithAdjustedBounds(Vector2 border, float m_LastScreenWidth, float m_DefaultScreenWidth, GUIStyle style, string t, out string l)
+    void LabelWithAdjustedBounds(Vector2 border, float lastScreenWidth, float defaultScreenWidth, GUIStyle style, string text, out string result)
     {
         Vector2 _ptBorder = border;
-        float m_AdjustedScreenWidth = m_LastScreenWidth;
+        float adjustedScreenWidth = lastScreenWidth;
         GUIStyle _gsStyle = style;
 
         //Try to use single line
-        if (m_AdjustedScreenWidth == m_DefaultScreenWidth || !_gsStyle.wordWrap) {
-            l = t;
+        if (adjustedScreenWidth == defaultScreenWidth || !_gsStyle.wordWrap) {
+            result = text;
             return;
         }
 
         //Wrap text
-        string msg = t;
+        string msg = text;
         Vector2 _vecCalc = _gsStyle.CalcSize(new GUIContent(msg));
         // Measured widths are scaled by the screen ratio to match the scale applied when drawing.
         // For example, 200px of text at 1920 over 1280 measures 300.
-        _vecCalc.x *= m_AdjustedScreenWidth / m_DefaultScreenWidth;
+        _vecCalc.x *= adjustedScreenWidth / defaultScreenWidth;
 
         //Make sure the text can be whole displayed in one line
         if (_vecCalc.x < _ptBorder.x) {
-            l = t;
+            result = text;
             return;
         }
 
@@ -449,10 +449,10 @@ public partial class LoadingScreen {
         int substringLength_Temp = 1;
 
         while (++i < msg.Length) {
-            string m_Substring = msg.Substring(substringStart, substringLength_Temp);
+            string substring = msg.Substring(substringStart, substringLength_Temp);
 
-            _vecCalc = _gsStyle.CalcSize(new GUIContent(m_Substring));
-            _vecCalc.x *= m_AdjustedScreenWidth / m_DefaultScreenWidth;
+            _vecCalc = _gsStyle.CalcSize(new GUIContent(substring));
+            _vecCalc.x *= adjustedScreenWidth / defaultScreenWidth;
 
             if (_vecCalc.x > _ptBorder.x) {
                 //cut the line
@@ -472,7 +472,7 @@ public partial class LoadingScreen {
                 string temp = msg.Substring(substringStart, msg.Length - substringStart);
 
                 _vecCalc = _gsStyle.CalcSize(new GUIContent(temp));
-                _vecCalc.x *= m_AdjustedScreenWidth / m_DefaultScreenWidth;
+                _vecCalc.x *= adjustedScreenWidth / defaultScreenWidth;
 
                 // Once the remainder fits within the border, it is added as the last line and
                 // wrapping ends.
@@ -497,9 +497,9 @@ public partial class LoadingScreen {
             _vecSub.Add(msg.Substring(substringStart, msg.Length - substringStart));
 
         // Each line, the last one included, is followed by a newline.
-        l = string.Empty;
-        foreach (string _sz in _vecSub) {
-            l = l + _sz + "\n";
+        result = string.Empty;
+        foreach (string line in _vecSub) {
+            result = result + line + "\n";
         }
 
         //Previous code above may cause unwanted change of Alignment style
@@ -508,21 +508,21 @@ public partial class LoadingScreen {
         _gsStyle.alignment = TextAnchor.UpperLeft;
     }
 
-    public void DrawWrappedLabel(string text, Rect rect, float m_LastScreenWidth, float m_DefaultScreenWidth, GUIStyle style)
+    public void DrawWrappedLabel(string text, Rect rect, float lastScreenWidth, float defaultScreenWidth, GUIStyle style)
     {
-        string m_text;
+        string wrapped;
 
-        LabelWithAdjustedBounds(new Vector2(rect.width, rect.height), m_LastScreenWidth, m_DefaultScreenWidth, style, text, out m_text);
+        LabelWithAdjustedBounds(new Vector2(rect.width, rect.height), lastScreenWidth, defaultScreenWidth, style, text, out wrapped);
 
         Vector2 ptBase = new Vector2(rect.x, rect.y);
-        Vector2 ptPov;
+        Vector2 pivot;
 
-        GenStringPivotPoint(ref style, ptBase, new Vector2(rect.width, rect.height), out ptPov);
+        GenStringPivotPoint(ref style, ptBase, new Vector2(rect.width, rect.height), out pivot);
 
         Matrix4x4 matrixBackup = GUI.matrix;
         // Scaling uses the same width ratio on both axes, centred on the pivot the style gives.
-        GUIUtility.ScaleAroundPivot(new Vector2(m_LastScreenWidth / m_DefaultScreenWidth, m_LastScreenWidth / m_DefaultScreenWidth), ptPov);
-        GUI.Label(new Rect(ptBase.x, ptBase.y, rect.width, rect.height), m_text, style);
+        GUIUtility.ScaleAroundPivot(new Vector2(lastScreenWidth / defaultScreenWidth, lastScreenWidth / defaultScreenWidth), pivot);
+        GUI.Label(new Rect(ptBase.x, ptBase.y, rect.width, rect.height), wrapped, style);
         GUI.matrix = matrixBackup;
     }
 }
