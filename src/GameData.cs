@@ -33,9 +33,8 @@ public class GameData
 
 		for(int i=0; i<10; ++i)
 		{
-			string nNum = (i+1).ToString("D2");
-			string path = "UI/Lobby/ui_level" + nNum;
-			STAGE_Textures[i] = (Resources.Load(path) as Texture2D);
+			string path = "UI/Lobby/ui_level" + (i+1).ToString("D2");
+			levelTextures[i] = (Resources.Load(path) as Texture2D);
 		}
 		// The Title runs Start on every visit, so the threshold lists are filled afresh.
 		m_listLevelStage.Clear();
@@ -310,8 +309,7 @@ public class GameData
 			}
 		}
 		
-		float rtn = (float)begin_exp / (float)end_exp;
-		return rtn;
+		return (float)begin_exp / end_exp;
 	}
 
 	public int GetTierForLevel(int index)
@@ -351,30 +349,27 @@ public class GameData
 	
 	public Texture2D GetLevelIcon(int value)
 	{
-		int level = GetTierForLevel (value);
-		if (level >= STAGE_Textures.Length)
+		int tier = GetTierForLevel (value);
+		if (tier >= levelTextures.Length)
 			return null;
-		return STAGE_Textures [level];
+		return levelTextures [tier];
 	}
 
 	////////////////////////////////////////////////////////////////////////////////////////////////////////
 	public int GetMaxExp()
 	{
-		int exp_stage = m_listLevelStage.Count;
-		if (exp_stage < 1)
+		int count = m_listLevelStage.Count;
+		if (count < 1)
 		{
 			return 0;
 		}
 
-		int exp_index = exp_stage - 1;
-		int end_exp = m_listLevelStage[exp_index];
-		return end_exp;
+		return m_listLevelStage[count - 1];
 	}
 
 	public int GetExpCount()
 	{
-		int exp_stage = m_listLevelStage.Count;
-		return exp_stage;
+		return m_listLevelStage.Count;
 	}
 
 	public int FindExpIndex(int value)
@@ -437,8 +432,7 @@ public class GameData
 			}
 		}
 		
-		float rtn = (float)begin_exp / (float)end_exp;
-		return rtn;
+		return (float)begin_exp / end_exp;
 	}
 
 	private static GameData instance = null;
@@ -527,7 +521,7 @@ public class GameData
 	Texture2D[] weaponTextures = new Texture2D[50];
 	Texture2D[] goldGoodsTextures = new Texture2D[7];
 	Texture2D[] gemGoodsTextures = new Texture2D [7];
-	Texture2D[] STAGE_Textures = new Texture2D[10];
+	Texture2D[] levelTextures = new Texture2D[10];
 
 	List<int> m_listLevelStage = new List<int>();
 	List<int> m_listExpStage = new List<int>();
