@@ -68,22 +68,22 @@ public class UserData {
         enemyInfoMap.Clear();
     }
 
-    private void AddUserPropertyInfo(USERPROPERTY state, int value, string txt)
+    private void AddUserPropertyInfo(USERPROPERTY property, int value, string label)
     {
         UserPropertyEntry info = new UserPropertyEntry();
-        info.Property = state;
-        info.state = value;
-        info.Label = txt;
+        info.Property = property;
+        info.Value = value;
+        info.Label = label;
 
         userPropertyMap.Add(info);
     }
 
-    private void AddCharStatInfo(CHARSTATE state, int value, string txt)
+    private void AddCharStatInfo(CHARSTATE stat, int value, string label)
     {
         CharStatEntry info = new CharStatEntry();
-        info.Stat = state;
-        info.state = value;
-        info.Label = txt;
+        info.Stat = stat;
+        info.Value = value;
+        info.Label = label;
 
         charStatListInfo.Add(info);
     }
@@ -391,7 +391,7 @@ public class UserData {
         if (index >= charStatListInfo.Count)
             return 0;
 
-        return charStatListInfo[index].state;
+        return charStatListInfo[index].Value;
     }
 
     /// <summary>
@@ -403,7 +403,7 @@ public class UserData {
         if (index >= charStatListInfo.Count)
             return 1f;
 
-        return charStatListInfo[index].state / 100f;
+        return charStatListInfo[index].Value / 100f;
     }
 
     /// <summary>
@@ -430,34 +430,32 @@ public class UserData {
         return 30;
     }
 
-    public void SetUserProperty(USERPROPERTY state, int value)
+    public void SetUserProperty(USERPROPERTY property, int value)
     {
         // Relies on Start having added entries in enum order; before Start the list is empty and
         // sets are ignored.
-        int propertyIndex = (int)state;
+        int propertyIndex = (int)property;
 
         if (propertyIndex >= userPropertyMap.Count)
             return;
 
-        userPropertyMap[propertyIndex].state = value;
+        userPropertyMap[propertyIndex].Value = value;
     }
 
-    public int GetUserProperty(USERPROPERTY state)
+    public int GetUserProperty(USERPROPERTY property)
     {
-        int propertyIndex = (int)state;
+        int propertyIndex = (int)property;
         if (propertyIndex >= userPropertyMap.Count)
             return 0;
 
-        return userPropertyMap[propertyIndex].state;
+        return userPropertyMap[propertyIndex].Value;
     }
 
     public int GetExpIndex()
     {
         // Maps the local player's current score to an experience table index; an unknown player
         // counts as score 0.
-        int index = GameData.Instance.FindExpIndex(Instance.GetScore(MatchSession.inst.GetPlayerId()));
-
-        return index;
+        return GameData.Instance.FindExpIndex(Instance.GetScore(MatchSession.inst.GetPlayerId()));
     }
 
     /// <summary>
@@ -536,14 +534,14 @@ public class UserData {
     public class UserPropertyEntry
     {
         public USERPROPERTY Property;
-        public int state;
+        public int Value;
         public string Label;
     }
 
     public class CharStatEntry
     {
         public CHARSTATE Stat;
-        public int state;
+        public int Value;
         public string Label;
     }
 
