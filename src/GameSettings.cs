@@ -31,8 +31,8 @@ public class GameSettings {
 		public float Value;
 	}
 	
-	List<SettingEntry> list = new List<SettingEntry>();
-	List<SettingEntry> listSlider = new List<SettingEntry>();
+	List<SettingEntry> settingList = new List<SettingEntry>();
+	List<SettingEntry> playSettingList = new List<SettingEntry>();
 	
 	static GameSettings instance = null;
 	public static GameSettings Instance{
@@ -94,85 +94,85 @@ public class GameSettings {
 	}
 	
 	private void Init(){
-		list.Clear();
-		listSlider.Clear();
+		settingList.Clear();
+		playSettingList.Clear();
 	}
 	
-	public void AddSetting( int idx, CONTROLTYPE type, string name_, bool active, int state, float value ){
+	public void AddSetting( int idx, CONTROLTYPE type, string name, bool active, int state, float value ){
 		SettingEntry s  = new SettingEntry();
 		s.Id = idx;
 		s.ControlType = type;
-		s.Label = name_;
+		s.Label = name;
 		s.Enabled = active;
 		s.state = state;
 		s.Value = value;		
-		list.Add( s );
+		settingList.Add( s );
 	}
 	
-	public void AddPlaySetting( int idx, CONTROLTYPE type, string name_, bool active, int state, float value ){
+	public void AddPlaySetting( int idx, CONTROLTYPE type, string name, bool active, int state, float value ){
 		SettingEntry s  = new SettingEntry();
 		s.Id = idx;
 		s.ControlType = type;
-		s.Label = name_;
+		s.Label = name;
 		s.Enabled = active;
 		s.state = state;
 		s.Value = value;		
-		listSlider.Add( s );
+		playSettingList.Add( s );
 	}
 	
 	public int GetSettingCount(){
-		return list.Count;
+		return settingList.Count;
 	}
 	
 	public SettingEntry GetSettingEntry( int index ){
-		if( index >= list.Count ) return null;
-		return list[ index ];
+		if( index >= settingList.Count ) return null;
+		return settingList[ index ];
 	}
 	
 	public int GetPlaySettingCount(){
-		return listSlider.Count;
+		return playSettingList.Count;
 	}
 	
 	public SettingEntry GetPlaySettingEntry( int index ){
-		if( index >= listSlider.Count ) return null;
-		return listSlider[ index ];
+		if( index >= playSettingList.Count ) return null;
+		return playSettingList[ index ];
 	}
 	
 	public bool IsSettingEnabled( SETTINGTYPE type ){
 		int index = (int)type;
 		// Before Start has filled the list, this reports enabled rather than failing.
-		if( index >= list.Count ) return true;
-		return list[ index ].Enabled;
+		if( index >= settingList.Count ) return true;
+		return settingList[ index ].Enabled;
 	}
 	
-	public int GetSettingState( SETTINGTYPE index ){
-		int i = (int)index;
+	public int GetSettingState( SETTINGTYPE type ){
+		int index = (int)type;
 		// Before Start has filled the list, quality state falls back to 2.
-		if( i >= list.Count ) return 2;
-		return list[ i ].state;
+		if( index >= settingList.Count ) return 2;
+		return settingList[ index ].state;
 	}
 	
 	public float GetSensitivity(){
 		int index = (int)PLAYSETTYPE.SENSITIVITY;
 		// Before Start has filled the list, sensitivity falls back to the stored default of 100.
-		if( index >= listSlider.Count ) return 100;
-		return listSlider[ index ].Value;
+		if( index >= playSettingList.Count ) return 100;
+		return playSettingList[ index ].Value;
 	}
 
 	public bool IsPlaySettingEnabled( PLAYSETTYPE type ){
 		int index = (int)type;
-		if( index >= listSlider.Count ) return true;
-		return listSlider[ index ].Enabled;
+		if( index >= playSettingList.Count ) return true;
+		return playSettingList[ index ].Enabled;
 	}
 
 	public void SetSettingEnabled( int index, bool active ){
-		if( index >= list.Count ) return;
-		list[ index ].Enabled = active;
+		if( index >= settingList.Count ) return;
+		settingList[ index ].Enabled = active;
 		
 	}
 	public void SetSettingState( int index, int state ){
-		if( index >= list.Count ) return;
-		list[ index ].state = state;
+		if( index >= settingList.Count ) return;
+		settingList[ index ].state = state;
 	}
 
 	/// <summary>
@@ -180,33 +180,33 @@ public class GameSettings {
 	/// through here.
 	/// </summary>
 	public void SetPlaySettingValue( int index, int value ){
-		if( index >= listSlider.Count ) return;
-		listSlider[ index ].Value = value;
+		if( index >= playSettingList.Count ) return;
+		playSettingList[ index ].Value = value;
 	}
 
 	public void SetPlaySettingEnabled( int index, bool active ){
-		if( index >= listSlider.Count ) return;
-		listSlider[ index ].Enabled = active;
+		if( index >= playSettingList.Count ) return;
+		playSettingList[ index ].Enabled = active;
 	}
 
 	void LoadSetting(){
 		// The key names SETTYPE0 to SETTYPE3 must match those written in SaveSettings.
-		int type0 = PrefsStore.GetInt( "SETTYPE0", 0, true );
-		SetSettingState( (int)SETTINGTYPE.QUALITY, type0 );
+		int quality = PrefsStore.GetInt( "SETTYPE0", 0, true );
+		SetSettingState( (int)SETTINGTYPE.QUALITY, quality );
 
 		// Bloom defaults to off on Android and on elsewhere; a stored value overrides either
 		// default.
 		int defaultValue = 1;
-		if( UnityEngine.Application.platform == RuntimePlatform.Android)
+		if( Application.platform == RuntimePlatform.Android)
 			defaultValue = 0;
 		
-		int type1 = PrefsStore.GetInt( "SETTYPE1", defaultValue, true );
+		int bloom = PrefsStore.GetInt( "SETTYPE1", defaultValue, true );
 		// Only a stored 1 counts as enabled; any other number reads as off.
-		SetSettingEnabled( (int)SETTINGTYPE.BLOOM, type1==1?true:false );
-		int type2 = PrefsStore.GetInt( "SETTYPE2", 1, true );
-		SetSettingEnabled( (int)SETTINGTYPE.COLOR, type2==1?true:false );
-		int type3 = PrefsStore.GetInt( "SETTYPE3", 1, true );
-		SetSettingEnabled( (int)SETTINGTYPE.SHOADOW, type3==1?true:false );
+		SetSettingEnabled( (int)SETTINGTYPE.BLOOM, bloom==1?true:false );
+		int color = PrefsStore.GetInt( "SETTYPE2", 1, true );
+		SetSettingEnabled( (int)SETTINGTYPE.COLOR, color==1?true:false );
+		int shadow = PrefsStore.GetInt( "SETTYPE3", 1, true );
+		SetSettingEnabled( (int)SETTINGTYPE.SHOADOW, shadow==1?true:false );
 	}
 	
 	public void SaveSettings()
