@@ -439,7 +439,7 @@ public partial class LobbyManager : MonoBehaviour
         GUI.color = Color.white;
         GUI.Label( new Rect( rowRT.x, rowRT.y, rowRT.width * 0.15f, rowRT.height), data.rank.ToString(), style);
         GUI.Label( new Rect( rowRT.x + rowRT.width * 0.15f, rowRT.y, rowRT.width * 0.4f, rowRT.height), data.name, style);
-        GUI.Label( new Rect( rowRT.x + rowRT.width * 0.55f, rowRT.y, rowRT.width * 0.2f, rowRT.height), data.attacker + "/" + data.defender, style);
+        GUI.Label( new Rect( rowRT.x + rowRT.width * 0.55f, rowRT.y, rowRT.width * 0.2f, rowRT.height), data.win + "/" + data.lose, style);
         GUI.Label( new Rect( rowRT.x + rowRT.width * 0.75f, rowRT.y, rowRT.width * 0.25f, rowRT.height), data.score.ToString(), style);
     }
 }

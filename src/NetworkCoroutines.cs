@@ -402,8 +402,8 @@ public class NetworkCoroutines {
 		RankService.RankBoardData me = RankService.inst.GetRankMySelfData();
 		me.name = r.Name;
 		me.country = r.Country;
-		me.attacker = r.Win;
-		me.defender = r.Lose;
+		me.win = r.Win;
+		me.lose = r.Lose;
 	}
 
 	// Adds the rows of one catalogue table to GameData; ids it holds already are kept.

@@ -18,8 +18,8 @@ public class RankService
         public int rank;
         public string name;
         public int country;
-        public int attacker;
-        public int defender;
+        public int win;
+        public int lose;
 
         public int score;
 
@@ -27,8 +27,8 @@ public class RankService
         public int gold;//gold
         public int kill;
 
-        public int fly;
-        public int air;
+        public int killStreak;
+        public int survivalWin;
     }
 
     public void Start()
@@ -50,7 +50,7 @@ public class RankService
     /// rank throws.
     /// </summary>
     public void AddRankBoardData(int rank, string name, int country, int win, int lose, int score, 
-                                  int exp, int gold, int kill, int fly, int air)
+                                  int exp, int gold, int kill, int killStreak, int survivalWin)
     {
         if (rank >= infoList.Count)
         {
@@ -58,15 +58,14 @@ public class RankService
             val.rank = rank;
             val.name = name;
             val.country = country;
-            // The win and lose values are stored in the attacker and defender fields.
-            val.attacker = win;
-            val.defender = lose;
+            val.win = win;
+            val.lose = lose;
             val.score = score;
             val.exp = exp;
             val.gold = gold;
             val.kill = kill;
-            val.fly = fly;
-            val.air = air;
+            val.killStreak = killStreak;
+            val.survivalWin = survivalWin;
 
             infoList.Add(val);
         }
@@ -75,14 +74,14 @@ public class RankService
             infoList[rank].rank = rank;
             infoList[rank].name = name;
             infoList[rank].country = country;
-            infoList[rank].attacker = win;
-            infoList[rank].defender = lose;
+            infoList[rank].win = win;
+            infoList[rank].lose = lose;
             infoList[rank].score = score;
             infoList[rank].exp = exp;
             infoList[rank].gold = gold;
             infoList[rank].kill = kill;
-            infoList[rank].fly = fly;
-            infoList[rank].air = air;
+            infoList[rank].killStreak = killStreak;
+            infoList[rank].survivalWin = survivalWin;
         }
     }
 
@@ -113,11 +112,11 @@ public class RankService
     }
 
     /// <summary>
-    /// Only the ranking fields are set. The name, country, attacker and defender keep their earlier
+    /// Only the ranking fields are set. The name, country, win and lose keep their earlier
     /// values.
     /// </summary>
     public void SetRankMySelfData(int rank, int score, int exp, int gold, 
-        int kill, int fly, int air)
+        int kill, int killStreak, int survivalWin)
     {
         if (myInfo == null)
             myInfo = new RankBoardData();
@@ -128,9 +127,9 @@ public class RankService
 
         myInfo.gold = gold;
         myInfo.kill = kill;
-        myInfo.fly = fly;
+        myInfo.killStreak = killStreak;
 
-        myInfo.air = air;
+        myInfo.survivalWin = survivalWin;
     }
 
     public RankBoardData GetRankMySelfData()

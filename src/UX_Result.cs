@@ -218,14 +218,14 @@ public class UX_Result : MonoBehaviour {
         // 점수 랭킹
         pAccountData.score += m_scoreVal/10;
         pAccountData.kill += m_killVal;
-        pAccountData.fly += m_addKillVal;
+        pAccountData.killStreak += m_addKillVal;
 
         // 서바이벌
         GameModeManager.GAMEMODE gameMode = GameModeManager.inst.GetGameMode();
         if( gameMode == GameModeManager.GAMEMODE.SURVIVAL ) {
             if( m_rankVal == 1 ) {
                 pLVInfo.Flags ++;
-                pAccountData.air ++;
+                pAccountData.survivalWin ++;
             }
         }
 
@@ -233,11 +233,11 @@ public class UX_Result : MonoBehaviour {
             switch( m_resultType ) {
                 case RESULTTYPE.WIN:
                     pLVInfo.Level ++;
-                    pAccountData.attacker ++;
+                    pAccountData.win ++;
                     break;
                 case RESULTTYPE.LOST:
                     pLVInfo.Group ++;
-                    pAccountData.defender ++;
+                    pAccountData.lose ++;
                     break;
                 case RESULTTYPE.DRAW:
                     pLVInfo.Tier ++;
@@ -289,11 +289,11 @@ public class UX_Result : MonoBehaviour {
         StartCoroutine( NetworkCoroutines.inst.SendRankResult( 
                                                     MatchSession.inst.GetJoinMapIndex(),
                                                     pUserRank.score,
-                                                    pUserRank.attacker,
-                                                    pUserRank.defender,
+                                                    pUserRank.win,
+                                                    pUserRank.lose,
                                                     pUserRank.kill,
-                                                    pUserRank.fly,
-                                                    pUserRank.air ) );
+                                                    pUserRank.killStreak,
+                                                    pUserRank.survivalWin ) );
     }
 
     //------------------------------------------------------------------

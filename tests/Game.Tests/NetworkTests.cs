@@ -99,8 +99,8 @@ public class NetworkTests : IDisposable
 		Assert.Equal(2, RankService.inst.GetRankBoardSize());
 		RankService.RankBoardData me = RankService.inst.GetRankMySelfData();
 		Assert.Equal("alice", RankService.inst.GetRankBoardData(me.rank - 1).name);
-		Assert.Equal(5, me.attacker);
-		Assert.Equal(6, me.fly);
+		Assert.Equal(5, me.win);
+		Assert.Equal(6, me.killStreak);
 	}
 
 	[Fact]
