@@ -185,8 +185,7 @@ public partial class LoadingScreen {
                                     if (PlayerStatus.GetLoadState(pData) == 1)
                                         PlayerStatus.SetLoadState(pData, 2);
                                 }
-                                bool bAll = PlayerManager.inst.IsPlayerAllLoadComplete();
-                                if (bAll) {
+                                if (PlayerManager.inst.IsPlayerAllLoadComplete()) {
                                     Instance.SetState(ScreenState.READY);
                                 }
                             } else {
