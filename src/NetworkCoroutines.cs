@@ -83,7 +83,7 @@ public class NetworkCoroutines {
 	}
 
 	public IEnumerator OnCheckID ( string _strID ) {
-		return Send( () => TitleManager.inst.HandleGuestChoice( Server.CheckId( _strID ) ) );
+		return Send( () => TitleManager.inst.HandleIdCheck( Server.CheckId( _strID ) ) );
 	}
 
 	// Sign-up; a new account goes on to log in.
@@ -402,8 +402,8 @@ public class NetworkCoroutines {
 		RankService.RankBoardData me = RankService.inst.GetRankMySelfData();
 		me.name = r.Name;
 		me.country = r.Country;
-		me.attacker = r.Win;
-		me.defender = r.Lose;
+		me.win = r.Win;
+		me.lose = r.Lose;
 	}
 
 	// Adds the rows of one catalogue table to GameData; ids it holds already are kept.

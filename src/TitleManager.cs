@@ -62,8 +62,7 @@ public class TitleManager : MonoBehaviour {
 		if ( strDevice.Length >= 4 ) {
 			strDevice = strDevice.Substring( strDevice.Length - 4 );
 		}
-		string strGuestID = nSeconds + strDevice;
-		return strGuestID;
+		return nSeconds + strDevice;
 	}
 	
 	void Start () {
@@ -150,8 +149,8 @@ public class TitleManager : MonoBehaviour {
 	string m_strDeviceID = "id";
 	string m_strDownloadURL = string.Empty;
 	string m_strPendingSessionKey = string.Empty;
-	string recentLoginType = "LoginLog";
-	TitleManager.MENUTYPE m_MENUTYPE = TitleManager.MENUTYPE.LOGIN;
+	string m_strLoginLog = "LoginLog";
+	MENUTYPE m_MENUTYPE = MENUTYPE.LOGIN;
 
 	List<ServerEntry> m_ServerList = new List<ServerEntry>();
 	bool m_bCnct = false;
@@ -166,15 +165,15 @@ public class TitleManager : MonoBehaviour {
 	string m_strPWC = string.Empty;
 	bool ON_FREELOGIN;
 	bool ON_LOGINPROCCESS;
-	bool ON_POPUP;
+	bool ON_SERVERLIST;
 	int selectServerIndex = 0;
 	#endregion
 
 	#region POPUP
 	string m_strPopupMsg		= "Text\n";
-	TitleManager.POPUPSTATE m_ePopUp = POPUPSTATE.NONE;
+	POPUPSTATE m_ePopUp = POPUPSTATE.NONE;
 	string m_strPopupMsg2		= "Text\n";
-	TitleManager.POPUPTYPE m_ePopUpType		= TitleManager.POPUPTYPE.NONE;
+	POPUPTYPE m_ePopUpType		= POPUPTYPE.NONE;
 	Texture2D m_ErrorImg;
 	bool mSynchedSuccessfully = false;
 	private static TitleManager _instance = null;
@@ -198,7 +197,7 @@ public class TitleManager : MonoBehaviour {
 		LOADOUTLIST_LISTEN,
 		MAX,
 	};
-	TitleManager.LOGINSTATE m_LOGINSTATE	= TitleManager.LOGINSTATE.VERSION;
+	LOGINSTATE m_LOGINSTATE	= LOGINSTATE.VERSION;
 
 	public enum LOGINTYPE {
 		NONE			= 0,
@@ -206,12 +205,12 @@ public class TitleManager : MonoBehaviour {
 		GUEST,
 	}
 		
-	TitleManager.LOGINTYPE m_loginType = TitleManager.LOGINTYPE.NONE;
+	LOGINTYPE m_loginType = LOGINTYPE.NONE;
 
 	void GoCharacterSelect () {
 		
 		Debug.Log ( "GoCharacterSelect" );
-		m_LOGINSTATE	= TitleManager.LOGINSTATE.CHARACTERLIST;
+		m_LOGINSTATE	= LOGINSTATE.CHARACTERLIST;
 	}
 	
 	void GoLobby () {
@@ -220,12 +219,12 @@ public class TitleManager : MonoBehaviour {
 		mSynchedSuccessfully = true;
 		MatchSession.inst.OnReset();
 		MatchSession.inst.SaveLoginType( (int)m_loginType );
-		m_LOGINSTATE = TitleManager.LOGINSTATE.MAX;
+		m_LOGINSTATE = LOGINSTATE.MAX;
 		LoadingScreen.Instance.FadeToScene ( "Lobby" );
 	}
 	#endregion
 
-	void SetPopUp ( TitleManager.POPUPTYPE _type, string _strMsg, string _strMsg2 = "" ) {
+	void SetPopUp ( POPUPTYPE _type, string _strMsg, string _strMsg2 = "" ) {
 		
 		m_ErrorImg = m_imgList[7];
 		m_ePopUpType 					= _type;
@@ -235,7 +234,7 @@ public class TitleManager : MonoBehaviour {
 
 	void DrawPopUp () {
 		
-		if( m_ePopUpType == TitleManager.POPUPTYPE.NONE ) return;
+		if( m_ePopUpType == POPUPTYPE.NONE ) return;
 
 		float popupHeight = Screen.height * 0.075f;
 		float popupWidth = Screen.width * 0.45f;
@@ -254,18 +253,18 @@ public class TitleManager : MonoBehaviour {
 		GUI.Label( rRect2, m_strPopupMsg2, GameHolder.inst.GetGUISkin().GetStyle( "Text16" ) );
 
 		Rect rBtnArea = new Rect(m_MinRect.x + m_MinRect.width/2 - popupHeight*1.5f, m_MinRect.y + m_MinRect.height - popupHeight*1.5f, popupHeight*3, popupHeight*0.9f);
-		Rect rBtnYes = new Rect(rBtnArea.x - popupHeight*1.6f, rBtnArea.y, rBtnArea.width, rBtnArea.height);
-		Rect rBtnNo = new Rect(rBtnArea.x + popupHeight*1.6f, rBtnArea.y, rBtnArea.width, rBtnArea.height);
+		Rect rBtnCancel = new Rect(rBtnArea.x - popupHeight*1.6f, rBtnArea.y, rBtnArea.width, rBtnArea.height);
+		Rect rBtnOk = new Rect(rBtnArea.x + popupHeight*1.6f, rBtnArea.y, rBtnArea.width, rBtnArea.height);
 
 		switch( m_ePopUpType ) {
 		case POPUPTYPE.YESNO:
 			Color cTmp = GUI.color;
 			GUI.color = Color.black;
 			GUI.color = Color.white;
-			if ( _Button ( rBtnNo, "OK", Color.white, true ) ) {
+			if ( _Button ( rBtnOk, "OK", Color.white, true ) ) {
 				CONFIRM ();
 			}
-			if ( _Button ( rBtnYes, "CANCEL", Color.white, true ) ) {
+			if ( _Button ( rBtnCancel, "CANCEL", Color.white, true ) ) {
 				SetPopUp (POPUPTYPE.NONE, string.Empty);
 				m_ePopUp = POPUPSTATE.NONE;
 			}
@@ -283,7 +282,7 @@ public class TitleManager : MonoBehaviour {
 		
 		Debug.Log ( m_ePopUp );
 		switch( m_ePopUp ) {
-		case TitleManager.POPUPSTATE.GUESTSIGN:
+		case POPUPSTATE.GUESTSIGN:
 			m_strID = m_strDeviceID;
 			m_strLoginName = ( m_strDeviceID.Length >= 4 ) ? "Guest" + m_strDeviceID.Substring( m_strDeviceID.Length - 4 ) : "Guest" + m_strDeviceID;
 			m_strPW = Guid.NewGuid().ToString( "N" );
@@ -294,37 +293,37 @@ public class TitleManager : MonoBehaviour {
 			BeginLogin ();
 			m_MENUTYPE = MENUTYPE.LOGIN;
 			break;
-		case TitleManager.POPUPSTATE.JOIN:
+		case POPUPSTATE.JOIN:
 			break;
-		case TitleManager.POPUPSTATE.TIMEOUT:
+		case POPUPSTATE.TIMEOUT:
 			
 			GameModeManager.inst.SetGameMode ( GameModeManager.GAMEMODE.NONE );
 			GameData.Instance.ClearCollections();
 			UserData.Instance.Reset();
 			LoadingScreen.Instance.ScreenFadeIn ( "Title" );
 			break;
-		case TitleManager.POPUPSTATE.USEDEVICE:
+		case POPUPSTATE.USEDEVICE:
 			OnLoginLoading ();
 			break;
-		case TitleManager.POPUPSTATE.MAINTENANCE:
+		case POPUPSTATE.MAINTENANCE:
 			Debug.Log ( "m_strDownloadURL = " + m_strDownloadURL );
 			if ( m_strDownloadURL.Length > 0 ) {
 				Application.OpenURL ( m_strDownloadURL );
 			}
 			return;
-		case TitleManager.POPUPSTATE.NOTVERSION:
+		case POPUPSTATE.NOTVERSION:
 			Debug.Log ( "m_strDownloadURL = " + m_strDownloadURL );
 			if ( m_strDownloadURL.Length > 0 ) {
 				Application.OpenURL ( m_strDownloadURL );
 			}
 			return;
-		case TitleManager.POPUPSTATE.NOTACCOUNT:
+		case POPUPSTATE.NOTACCOUNT:
 			ResetToTitle ();
 			break;
 		}
 		
-		m_ePopUp = TitleManager.POPUPSTATE.NONE;
-		SetPopUp (TitleManager.POPUPTYPE.NONE, string.Empty);
+		m_ePopUp = POPUPSTATE.NONE;
+		SetPopUp (POPUPTYPE.NONE, string.Empty);
 		return;
 	}
 	#endregion
@@ -355,7 +354,7 @@ public class TitleManager : MonoBehaviour {
 		MatchSession.inst.OnReset ();
 		MatchSession.inst.RECV_Reset();
 		StartCoroutine ( NetworkCoroutines.inst.OnSelectInfoAccess () );
-		m_LOGINSTATE	= TitleManager.LOGINSTATE.CHARACTERLIST_LISTEN;
+		m_LOGINSTATE	= LOGINSTATE.CHARACTERLIST_LISTEN;
 	}
 
 	public void RequestAccountRefresh () {
@@ -383,7 +382,7 @@ public class TitleManager : MonoBehaviour {
 	}
 
 	public void EnterLobby () {
-		m_LOGINSTATE = TitleManager.LOGINSTATE.LOADOUTLIST_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.LOADOUTLIST_LISTEN;
 		GoLobby ();
 	}
 
@@ -395,7 +394,7 @@ public class TitleManager : MonoBehaviour {
 
 		MatchSession.inst.OnReset ();
 		MatchSession.inst.RECV_Reset();
-		if ( m_loginType == TitleManager.LOGINTYPE.GUEST ) {
+		if ( m_loginType == LOGINTYPE.GUEST ) {
 			MatchSession.inst.ClearLocalCache ();
 		}
 		StartCoroutine ( NetworkCoroutines.inst.OnCharacterList () );
@@ -408,7 +407,7 @@ public class TitleManager : MonoBehaviour {
 	
 		Debug.Log ( "OnConnectAgent!" );
 		StartCoroutine ( NetworkCoroutines.inst.OnAgentAccess () );
-		m_LOGINSTATE = TitleManager.LOGINSTATE.AGENT_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.AGENT_LISTEN;
 	}
 	
 	public void OnConnectAgentAck ( int _Result ) {
@@ -428,23 +427,21 @@ public class TitleManager : MonoBehaviour {
 		Debug.Log ( "OnCheckVersion!" );
 
 		StartCoroutine ( NetworkCoroutines.inst.OnGetRecentlyVersion ( m_bGameCenter ) );
-		m_LOGINSTATE = TitleManager.LOGINSTATE.VERSION_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.VERSION_LISTEN;
 	}
 
 	bool OnCheckServerVersion ( string _strVersion ) {
 		
-		string clientVersion = m_strVersion;
 		int ccVersion1 = 1;
 		int ccVersion2 = 0;
 		int ccVersion3 = 0;
 		
-		string serverVersion = _strVersion;
 		int scVersion1 = 1;
 		int scVersion2 = 0;
 		int scVersion3 = 0;
 		
 		string[] strVersion;
-		strVersion = clientVersion.Split ('.');
+		strVersion = m_strVersion.Split ('.');
 
 		for( int i = 0; i < strVersion.Length; i++ ) {
 			switch( i ) {
@@ -510,12 +507,12 @@ public class TitleManager : MonoBehaviour {
 	void OnServerList () {
 
 		StartCoroutine ( NetworkCoroutines.inst.ReadServerList ( m_bGameCenter ) );
-		m_LOGINSTATE	= TitleManager.LOGINSTATE.SERVERLIST_LISTEN;
+		m_LOGINSTATE	= LOGINSTATE.SERVERLIST_LISTEN;
 	}
 
 	public void OnServerListReceived ( string _SlotMaxServerNum, int _ServerListCount ) {
 		OnSelectServer ( 0 );
-		m_LOGINSTATE = TitleManager.LOGINSTATE.SERVERLIST_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.SERVERLIST_LISTEN;
 	}
 
 	void InitLoginData () {	
@@ -544,19 +541,19 @@ public class TitleManager : MonoBehaviour {
 
 	private void InitClient () {
 
-		GooglePlayGames.PlayGamesPlatform.InitializeInstance(new PlayGamesClientConfiguration.Builder().Build());
+		PlayGamesPlatform.InitializeInstance(new PlayGamesClientConfiguration.Builder().Build());
 		PlayGamesPlatform.DebugLogEnabled = true;
 		PlayGamesPlatform.Activate ();
 	}
 
 	public void BeginPlatformLogin () {
 		
-		recentLoginType = "SignIn..";	
+		m_strLoginLog = "SignIn..";	
 		bool bLogin = false;	
-		m_LOGINSTATE = TitleManager.LOGINSTATE.CHARACTERLIST_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.CHARACTERLIST_LISTEN;
 		bLogin = true;
 		if( Social.localUser.authenticated ) {
-			recentLoginType = "Login success = " + Social.localUser.userName;
+			m_strLoginLog = "Login success = " + Social.localUser.userName;
 			DoOnLogin ( Social.localUser.userName );
 		}
 		else
@@ -564,15 +561,15 @@ public class TitleManager : MonoBehaviour {
 			Social.localUser.Authenticate((bool success) => {
 				
 				if (success) {
-					recentLoginType = "Login success = " + Social.localUser.userName;
+					m_strLoginLog = "Login success = " + Social.localUser.userName;
 					DoOnLogin ( Social.localUser.userName );
 				} else {
-					recentLoginType = "Login failed! = " + Social.localUser.id;
+					m_strLoginLog = "Login failed! = " + Social.localUser.id;
 					string strFail = ( m_bGameCenter ) ? "GameCenter Login failed " : "Google Login failed";
 					SetPopUp (POPUPTYPE.OK, strFail, "Please check and reconnect");
 					m_ePopUp = POPUPSTATE.ERROR;
 					ON_LOGINPROCCESS = false;
-					m_LOGINSTATE = TitleManager.LOGINSTATE.SERVERLIST_LISTEN;
+					m_LOGINSTATE = LOGINSTATE.SERVERLIST_LISTEN;
 				}
 				return;
 			});
@@ -650,13 +647,13 @@ public class TitleManager : MonoBehaviour {
 			SetPopUp( POPUPTYPE.OK, "Be at least 4 characters!", string.Empty );
 			m_ePopUp = POPUPSTATE.ERROR;
 			ON_LOGINPROCCESS = false;
-			m_LOGINSTATE = TitleManager.LOGINSTATE.SERVERLIST_LISTEN;
+			m_LOGINSTATE = LOGINSTATE.SERVERLIST_LISTEN;
 			return;
 		}
 		StartCoroutine ( NetworkCoroutines.inst.OnCheckID ( m_strID ) );
 	}
 
-	public void HandleGuestChoice ( int _nResult ) {
+	public void HandleIdCheck ( int _nResult ) {
 
 		switch ( _nResult ) {
 		case 0:
@@ -679,7 +676,7 @@ public class TitleManager : MonoBehaviour {
 	void DoOnLogin () {
 
 		if ( m_ServerList.Count > 1 ) {
-			ON_POPUP = true;
+			ON_SERVERLIST = true;
 		} else {
 			DoOnSelectServer ();
 		}
@@ -707,24 +704,24 @@ public class TitleManager : MonoBehaviour {
 
 	void OnLoginLoading () {
 
-		m_LOGINSTATE = TitleManager.LOGINSTATE.CHARACTERLIST_LISTEN;
+		m_LOGINSTATE = LOGINSTATE.CHARACTERLIST_LISTEN;
 		StartCoroutine ( NetworkCoroutines.inst.DoOnResumeServerConnecting () );
 	}
 
-	public void SetPopupState ( TitleManager.POPUPSTATE _NextPopup ) {
+	public void SetPopupState ( POPUPSTATE _NextPopup ) {
 		m_ePopUp = _NextPopup;
 	}
 
-	public TitleManager.POPUPSTATE GetPopupState () {
+	public POPUPSTATE GetPopupState () {
 		return m_ePopUp;
 	}
 	
 	void Update () {		
 		switch ( m_LOGINSTATE ) {
-		case TitleManager.LOGINSTATE.SERVERLIST:
+		case LOGINSTATE.SERVERLIST:
 			OnServerList ();
 			break;
-		case TitleManager.LOGINSTATE.LOGIN:
+		case LOGINSTATE.LOGIN:
 			DoOnLogin ();
 			break;
 		}
@@ -733,7 +730,7 @@ public class TitleManager : MonoBehaviour {
 		LoadingScreen.Instance.Update ();
 	}
 
-	public void OnState ( TitleManager.LOGINSTATE _state ) {
+	public void OnState ( LOGINSTATE _state ) {
 		Debug.Log ( m_LOGINSTATE );
 		if( m_LOGINSTATE == _state ) {
 			return;
@@ -750,11 +747,11 @@ public class TitleManager : MonoBehaviour {
 		Debug.Log ( "OnLoginAccess = " + MatchSession.inst.GetLoginType () );
 		switch ( MatchSession.inst.GetLoginType () ) {
 		case (int)LOGINTYPE.SERVICE:
-			m_loginType = TitleManager.LOGINTYPE.SERVICE;
+			m_loginType = LOGINTYPE.SERVICE;
 			BeginPlatformLogin ();
 			break;
 		case (int)LOGINTYPE.GUEST:
-			m_loginType = TitleManager.LOGINTYPE.GUEST;
+			m_loginType = LOGINTYPE.GUEST;
 			DoOnGuestLoginCheck ();
 			break;
 		default:
@@ -796,13 +793,13 @@ public class TitleManager : MonoBehaviour {
 		m_fBtnWidth = Screen.height * 0.5f;
 		Vector2 vBtnSize = new Vector2( m_fBtnWidth, m_fBtnWidth * 0.8f );
 		m_Rect = new Rect( Screen.width/2 - vBtnSize.x*0.5f, Screen.height/2 + vBtnSize.y*0.1f, vBtnSize.x, vBtnSize.y );
-		float nWdith = Screen.width * 0.45f;
-		m_MinRect = new Rect( Screen.width/2 - nWdith/2, Screen.height/2 - nWdith/4, nWdith, nWdith/2 );
+		float popupWidth = Screen.width * 0.45f;
+		m_MinRect = new Rect( Screen.width/2 - popupWidth/2, Screen.height/2 - popupWidth/4, popupWidth, popupWidth/2 );
 
-		float m_popupHeight = m_Rect.width * 0.9f;
-		Rect mRect = new Rect(Screen.width/2 - m_popupHeight*0.5f, m_Rect.y + m_Rect.height*0.15f, m_popupHeight, m_Rect.height*0.18f);
+		float rowWidth = m_Rect.width * 0.9f;
+		Rect mRect = new Rect(Screen.width/2 - rowWidth*0.5f, m_Rect.y + m_Rect.height*0.15f, rowWidth, m_Rect.height*0.18f);
 		
-		Rect idRect = new Rect(mRect.x, m_Rect.y + m_Rect.height*0.34f, mRect.width, mRect.height);
+		Rect pwRect = new Rect(mRect.x, m_Rect.y + m_Rect.height*0.34f, mRect.width, mRect.height);
 		DrawUnderLine( mRect, new Color(1f,1f,1f,0.7f) );
 
 		if ( GetPopupState() == POPUPSTATE.NONE ) {
@@ -816,18 +813,18 @@ public class TitleManager : MonoBehaviour {
 
 			if ( MatchSession.inst.m_strPassword.Length == 0 ) {
 				GUI.color = new Color(1f,1f,1f,0.7f);
-				GUI.Label( idRect, "Password", GameHolder.inst.GetGUISkin().GetStyle( "Text16" ) );	
+				GUI.Label( pwRect, "Password", GameHolder.inst.GetGUISkin().GetStyle( "Text16" ) );	
 			}
 			GUI.color = new Color(0f,0f,0f,0f);
-			MatchSession.inst.m_strPassword = GUI.TextArea( idRect, MatchSession.inst.m_strPassword, 10, GameHolder.inst.GetGUISkin().GetStyle( "Text32" ) );	
+			MatchSession.inst.m_strPassword = GUI.TextArea( pwRect, MatchSession.inst.m_strPassword, 10, GameHolder.inst.GetGUISkin().GetStyle( "Text32" ) );	
 			GUI.color = Color.white;
 			
 			string strPW = string.Empty;
 			for( int i = 0; i < MatchSession.inst.m_strPassword.Length; i++ ) {
 				strPW += "*";
 			}	
-			GUI.Label (idRect, strPW, GameHolder.inst.GetGUISkin().GetStyle( "Text16" ));
-			DrawUnderLine( idRect, new Color(1f,1f,1f,0.7f) );
+			GUI.Label (pwRect, strPW, GameHolder.inst.GetGUISkin().GetStyle( "Text16" ));
+			DrawUnderLine( pwRect, new Color(1f,1f,1f,0.7f) );
 
 			Rect mRect2 = new Rect(mRect.x, m_Rect.y + m_Rect.height*0.6f, mRect.width, mRect.height);
 			Rect mRect2_1 = new Rect(mRect.x, mRect2.y, mRect2.width*0.49f, mRect2.height);
@@ -835,8 +832,8 @@ public class TitleManager : MonoBehaviour {
 				BeginPlatformLogin ();
 			}
 			
-			Rect mRectik = new Rect(mRect2.x + mRect2.width*0.5f, mRect2.y, mRect2.width*0.5f, mRect2.height);
-			if ( _Button( mRectik, "Login", Color.white, true ) ) {
+			Rect mRect2_2 = new Rect(mRect2.x + mRect2.width*0.5f, mRect2.y, mRect2.width*0.5f, mRect2.height);
+			if ( _Button( mRect2_2, "Login", Color.white, true ) ) {
 				DoOnLogin ();
 			}
 		}
@@ -856,11 +853,11 @@ public class TitleManager : MonoBehaviour {
 		m_fBtnWidth = Screen.height * 0.5f;
 		Vector2 vBtnSize = new Vector2( m_fBtnWidth, m_fBtnWidth * 0.8f );
 		m_Rect = new Rect( Screen.width/2 - vBtnSize.x*0.5f, Screen.height/2 + vBtnSize.y*0.1f, vBtnSize.x, vBtnSize.y );
-		float nWdith = Screen.width * 0.45f;
-		m_MinRect = new Rect( Screen.width/2 - nWdith/2, Screen.height/2 - nWdith/4, nWdith, nWdith/2 );
+		float popupWidth = Screen.width * 0.45f;
+		m_MinRect = new Rect( Screen.width/2 - popupWidth/2, Screen.height/2 - popupWidth/4, popupWidth, popupWidth/2 );
 
-		float m_popupHeight = m_Rect.width * 0.9f;
-		Rect mRect = new Rect(Screen.width/2 - m_popupHeight*0.5f, m_Rect.y + m_Rect.height*0.25f, m_popupHeight, m_Rect.height*0.18f);
+		float rowWidth = m_Rect.width * 0.9f;
+		Rect mRect = new Rect(Screen.width/2 - rowWidth*0.5f, m_Rect.y + m_Rect.height*0.25f, rowWidth, m_Rect.height*0.18f);
 		
 		Rect idRect = new Rect(mRect.x, m_Rect.y + m_Rect.height*0.55f, mRect.width, mRect.height);
 		if( m_bGameCenter ) {
@@ -869,9 +866,9 @@ public class TitleManager : MonoBehaviour {
 
 		if ( GetPopupState() == POPUPSTATE.NONE ) {
 
-			if ( ON_POPUP ) { return; }
+			if ( ON_SERVERLIST ) { return; }
 			
-			if ( (int)m_LOGINSTATE >= (int)LOGINSTATE.CHARACTERLIST_LISTEN && (int)m_LOGINSTATE < (int)LOGINSTATE.MAX ) {
+			if ( m_LOGINSTATE >= LOGINSTATE.CHARACTERLIST_LISTEN && m_LOGINSTATE < LOGINSTATE.MAX ) {
 				GUI.color = new Color(0f,0f,0f,Mathf.PingPong(Time.time, 1));
 				GUI.Label( new Rect(idRect.x+1, idRect.y+1, idRect.width, idRect.height), "Loading..", GameHolder.inst.GetGUISkin().GetStyle( "Text16" ) );	
 				GUI.color = new Color(1f,1f,1f,Mathf.PingPong(Time.time, 1));
@@ -882,7 +879,7 @@ public class TitleManager : MonoBehaviour {
 				string strText = ( m_bGameCenter ) ? "Connect to GameCenter" : "Sign in with Google";
 				if ( !ON_LOGINPROCCESS ) {
 					if ( _Button( mRect, strText, Color.white, true ) ) {
-						m_loginType = TitleManager.LOGINTYPE.SERVICE;
+						m_loginType = LOGINTYPE.SERVICE;
 						BeginPlatformLogin();
 					}
 					if( m_bGameCenter ) {
@@ -892,7 +889,7 @@ public class TitleManager : MonoBehaviour {
 					}
 
 					if ( _Button( idRect, "Play As Guest", Color.white, true ) ) {
-						m_loginType = TitleManager.LOGINTYPE.GUEST;
+						m_loginType = LOGINTYPE.GUEST;
 						DoOnGuestLoginCheck ();
 					}
 				} else {
@@ -912,8 +909,7 @@ public class TitleManager : MonoBehaviour {
 		}
 
 		Color cTmp = GUI.color;
-		float m_popupHeight = Screen.height * 0.075f;
-		float m_popupHeight2 = Screen.height * 0.1f;
+		float popupHeight = Screen.height * 0.075f;
 		Rect rectBack = new Rect( m_MinRect.x, m_MinRect.y, m_MinRect.width, m_MinRect.height*1.2f );
 		DrawDot( rectBack, Color.black );
 		Rect rRect = new Rect(rectBack.x, rectBack.y, rectBack.width, rectBack.height*0.12f);
@@ -982,10 +978,10 @@ public class TitleManager : MonoBehaviour {
 		}
 		GUI.Label( mRect4, strPC, GameHolder.inst.GetGUISkin().GetStyle( "Text16" ) );
 
-		Rect rectBack2 = new Rect( rectBack.x + rectBack.width/2 - m_popupHeight*1.5f, rectBack.y + rectBack.height - m_popupHeight*0.8f, m_popupHeight*3, m_popupHeight*0.9f);
+		Rect rectBack2 = new Rect( rectBack.x + rectBack.width/2 - popupHeight*1.5f, rectBack.y + rectBack.height - popupHeight*0.8f, popupHeight*3, popupHeight*0.9f);
 		
-		Rect rectBack2_1 = new Rect(rectBack2.x - m_popupHeight*1.6f, rectBack2.y, rectBack2.width, rectBack2.height);
-		Rect rectBack2_2 = new Rect(rectBack2.x + m_popupHeight*1.6f, rectBack2.y, rectBack2.width, rectBack2.height);
+		Rect rectBack2_1 = new Rect(rectBack2.x - popupHeight*1.6f, rectBack2.y, rectBack2.width, rectBack2.height);
+		Rect rectBack2_2 = new Rect(rectBack2.x + popupHeight*1.6f, rectBack2.y, rectBack2.width, rectBack2.height);
 		
 		GUI.color = Color.white;
 		if ( _Button( rectBack2_2, "SIGN", Color.white, true ) ) {
@@ -998,16 +994,15 @@ public class TitleManager : MonoBehaviour {
 	}
 
 	#region POPUP
-	void DrawPopup () {
-		if ( !ON_POPUP ) {
+	void DrawServerList () {
+		if ( !ON_SERVERLIST ) {
 			return;
 		}
 
 		Color cTmp = GUI.color;
 		DrawDot( new Rect(0, 0, Screen.width, Screen.height), new Color(0f,0f,0f,0.7f) );
 		
-		float m_popupHeight = Screen.height * 0.075f;
-		float m_popupHeight2 = Screen.height * 0.1f;
+		float popupHeight = Screen.height * 0.075f;
 		Rect mRect = new Rect(m_MinRect.x, m_MinRect.y, m_MinRect.width, m_MinRect.height*1.2f );
 		DrawDot( mRect, Color.black );
 		Rect rRect = new Rect(mRect.x, mRect.y, mRect.width, mRect.height*0.12f);
@@ -1055,10 +1050,10 @@ public class TitleManager : MonoBehaviour {
 			}
 		}  
 		
-		Rect mRect2 = new Rect(mRect.x + mRect.width/2 - m_popupHeight*1.5f, mRect.y + mRect.height - m_popupHeight*0.8f, m_popupHeight*3, m_popupHeight*0.9f);
+		Rect mRect2 = new Rect(mRect.x + mRect.width/2 - popupHeight*1.5f, mRect.y + mRect.height - popupHeight*0.8f, popupHeight*3, popupHeight*0.9f);
 		
-		Rect rectBack2_1 = new Rect(mRect2.x - m_popupHeight*1.6f, mRect2.y, mRect2.width, mRect2.height);
-		Rect rectBack2_2 = new Rect(mRect2.x + m_popupHeight*1.6f, mRect2.y, mRect2.width, mRect2.height);
+		Rect rectBack2_1 = new Rect(mRect2.x - popupHeight*1.6f, mRect2.y, mRect2.width, mRect2.height);
+		Rect rectBack2_2 = new Rect(mRect2.x + popupHeight*1.6f, mRect2.y, mRect2.width, mRect2.height);
 		GUI.color = Color.white;
 		bool bEnable = true;
 		if ( selectServerIndex < m_ServerList.Count && m_ServerList[selectServerIndex].LoadLevel >= 3 ) {
@@ -1066,7 +1061,7 @@ public class TitleManager : MonoBehaviour {
 		}
 		string strBtnMsg = (bEnable) ? "Select" : "Unable to connect";
 		if ( _Button( mRect2, strBtnMsg, Color.white, bEnable ) ) {
-			ON_POPUP = false;
+			ON_SERVERLIST = false;
 			if ( bEnable ) { DoOnSelectServer (); }
 		}
 		GUI.color = cTmp;
@@ -1081,7 +1076,7 @@ public class TitleManager : MonoBehaviour {
 		switch ( m_MENUTYPE ) {
 		case MENUTYPE.LOGIN:
 			DrawLoginMenu();
-			DrawPopup();
+			DrawServerList();
 			break;
 		case MENUTYPE.SIGN:
 			DrawSignMenu();
