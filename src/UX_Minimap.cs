@@ -77,10 +77,10 @@ public class UX_Minimap : Photon.MonoBehaviour
 		toTexMap[3] = Resources.Load("UI/Play/ui_play_minimap_circle") as Texture2D;
 		toTexMap[4] = Resources.Load("UI/Play/ui_play_radar_point_ally") as Texture2D;
 
-		GameObject temGobjAmro = GameObject.Find ("prefRadar");
-		if (temGobjAmro != null) 
+		GameObject temGobjRadar = GameObject.Find ("prefRadar");
+		if (temGobjRadar != null) 
 		{		
-			toRadarArrow = temGobjAmro.transform;
+			toRadarArrow = temGobjRadar.transform;
 		}
 
 		toPlayerNode = GetComponent<PlayerNode>();
