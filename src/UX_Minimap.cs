@@ -576,8 +576,8 @@ public class UX_Minimap : Photon.MonoBehaviour
 		
 		float temRotY = toPlayerNode.GetTransform ().localEulerAngles.y;
 		
-		(toRadarArrow as Transform).position = new Vector3 (vecPlayerMinimapPos.x, (toRadarArrow as Transform).position.y, vecPlayerMinimapPos.z);
-		(toRadarArrow as Transform).localEulerAngles = new Vector3 ((toRadarArrow as Transform).localEulerAngles.x, temRotY, (toRadarArrow as Transform).localEulerAngles.z);
+		toRadarArrow.position = new Vector3 (vecPlayerMinimapPos.x, toRadarArrow.position.y, vecPlayerMinimapPos.z);
+		toRadarArrow.localEulerAngles = new Vector3 (toRadarArrow.localEulerAngles.x, temRotY, toRadarArrow.localEulerAngles.z);
 
 		switch (GameModeManager.inst.GetGameMode()) 
 		{
