@@ -417,13 +417,13 @@ public class UX_Minimap : Photon.MonoBehaviour
 		// unchanged.
 		switch (inState) 
 		{
-		case 1:
+		case (int)ZONESTATE.START:
 			eeZoneState = ZONESTATE.START;
 			break;
-		case 2:
+		case (int)ZONESTATE.CHANGE:
 			eeZoneState = ZONESTATE.CHANGE;
 			break;
-		case 3:
+		case (int)ZONESTATE.PLAY:
 			eeZoneState = ZONESTATE.PLAY;
 			break;
 		}
