@@ -486,7 +486,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		}
 	}
 	
-	private void SetPlayerZoomRadi(ZONETYPE inType, float inRadi)
+	private void SetZoneRadius(ZONETYPE inType, float inRadi)
 	{
 		int temInd = (int)inType;
 		
@@ -498,7 +498,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		MInimapZonList [temInd].radius = inRadi;
 	}
 	
-	private float GetPlayerZoomRadi(ZONETYPE inType)
+	private float GetZoneRadius(ZONETYPE inType)
 	{
 		int temInd = (int)inType;
 		
@@ -595,7 +595,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 	/// </summary>
 	private void UpdateMinimapTeam()
 	{
-		PunTeams.Team temTeam = PlayerManager.inst.GetDominantTeamNear (GetZonePosition (ZONETYPE.BLUE), GetPlayerZoomRadi (ZONETYPE.BLUE));
+		PunTeams.Team temTeam = PlayerManager.inst.GetDominantTeamNear (GetZonePosition (ZONETYPE.BLUE), GetZoneRadius (ZONETYPE.BLUE));
 		
 		SelectTeam (temTeam);
 	}
@@ -614,7 +614,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		
 		// 4.891 scales the stored radius into world distance for the damage check. 9.4 below
 		// scales the guide sphere in the same way.
-		float temRadiW = GetPlayerZoomRadi (ZONETYPE.BLUE) * 4.891f;
+		float temRadiW = GetZoneRadius (ZONETYPE.BLUE) * 4.891f;
 		
 		float ftmDelta = 0.0f;
 		
@@ -648,7 +648,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 			
 			toTrGuide.position = new Vector3 (temBlue.x, 0, temBlue.z);
 			
-			float temRadiH = GetPlayerZoomRadi (ZONETYPE.BLUE) * 9.4f;
+			float temRadiH = GetZoneRadius (ZONETYPE.BLUE) * 9.4f;
 			toTrGuide.localScale = new Vector3 (temRadiH, temRadiH, temRadiH);
 			
 			SetGuideSphere (temGuideColor2);
@@ -904,7 +904,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 			tempBlueArea.z *= -toSizeX;
 			
 			// The factor of 10 makes the drawn circle size follow the world circle scale.
-			float temBlueSize = GetPlayerZoomRadi(ZONETYPE.BLUE) * toSizeX * 10;
+			float temBlueSize = GetZoneRadius(ZONETYPE.BLUE) * toSizeX * 10;
 			ControlMinimapText(new Rect(erZoomRect.width * 0.5f + tempBlueArea.x , erZoomRect.height * 0.5f + tempBlueArea.z, temBlueSize, temBlueSize), toTexMap [3]);
 			
 			GUI.color = Color.white;
@@ -913,7 +913,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 			tempWhiteArea.x *= toSizeX;
 			tempWhiteArea.z *= -toSizeX;
 			
-			float temWhiteSize = GetPlayerZoomRadi(ZONETYPE.WHITE) * toSizeX * 10;
+			float temWhiteSize = GetZoneRadius(ZONETYPE.WHITE) * toSizeX * 10;
 			
 			ControlMinimapText (new Rect(erZoomRect.width * 0.5f + tempWhiteArea.x, erZoomRect.height * 0.5f + tempWhiteArea.z, temWhiteSize, temWhiteSize), toTexMap [3]);
 		}
