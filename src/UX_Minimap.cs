@@ -863,7 +863,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 	/// <summary>
 	/// 绘制安全区域小地图使用
 	/// </summary>
-	private void ControlMinimapText( Rect updateRect, Texture2D drawTexture2D )
+	private void DrawCenteredTexture( Rect updateRect, Texture2D drawTexture2D )
 	{
 		// Treats the rect position as a centre rather than a corner.
 		Rect drawRect = new Rect(updateRect.x - updateRect.width * 0.5f, updateRect.y - updateRect.height * 0.5f, updateRect.width, updateRect.height);
@@ -905,7 +905,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 			
 			// The factor of 10 makes the drawn circle size follow the world circle scale.
 			float temBlueSize = GetZoneRadius(ZONETYPE.BLUE) * toSizeX * 10;
-			ControlMinimapText(new Rect(erZoomRect.width * 0.5f + tempBlueArea.x , erZoomRect.height * 0.5f + tempBlueArea.z, temBlueSize, temBlueSize), toTexMap [3]);
+			DrawCenteredTexture(new Rect(erZoomRect.width * 0.5f + tempBlueArea.x , erZoomRect.height * 0.5f + tempBlueArea.z, temBlueSize, temBlueSize), toTexMap [3]);
 			
 			GUI.color = Color.white;
 			
@@ -915,7 +915,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 			
 			float temWhiteSize = GetZoneRadius(ZONETYPE.WHITE) * toSizeX * 10;
 			
-			ControlMinimapText (new Rect(erZoomRect.width * 0.5f + tempWhiteArea.x, erZoomRect.height * 0.5f + tempWhiteArea.z, temWhiteSize, temWhiteSize), toTexMap [3]);
+			DrawCenteredTexture (new Rect(erZoomRect.width * 0.5f + tempWhiteArea.x, erZoomRect.height * 0.5f + tempWhiteArea.z, temWhiteSize, temWhiteSize), toTexMap [3]);
 		}
 		
 		// Maps with a small layout show allies of the local team. The others show only the local
@@ -928,7 +928,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 			temPlayerPos.z *= -toSizeX;
 			
 			Rect temRectPlayerPos = new Rect (erZoomRect.width * 0.5f + temPlayerPos.x, erZoomRect.height * 0.5f + temPlayerPos.z, Screen.height * 0.02f, Screen.height * 0.02f);
-			ControlMinimapText (temRectPlayerPos, toTexMap [4]);
+			DrawCenteredTexture (temRectPlayerPos, toTexMap [4]);
 			
 			PlayerNode temMyPlayer = PlayerManager.inst.GetLocalNode ();
 			
@@ -962,7 +962,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 					temAreaBlue.x *= toSizeX;
 					temAreaBlue.z *= -toSizeX;
 					Rect temRectAreaBuleU = new Rect (erZoomRect.width * 0.5f + temAreaBlue.x, erZoomRect.height * 0.5f + temAreaBlue.z, Screen.height * 0.02f, Screen.height * 0.02f);
-					ControlMinimapText (temRectAreaBuleU, toTexMap [4]);
+					DrawCenteredTexture (temRectAreaBuleU, toTexMap [4]);
 					
 					Rect temTextB = new Rect (temRectAreaBuleU.x, temRectAreaBuleU.y - temRectAreaBuleU.height * 1.5f, temRectAreaBuleU.height, temRectAreaBuleU.width);
 					GUI.color = Color.black;
@@ -985,7 +985,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 					temAreaBlue.x *= toSizeX;
 					temAreaBlue.z *= -toSizeX;
 					Rect temRectAreaBuleU = new Rect (erZoomRect.width * 0.5f + temAreaBlue.x, erZoomRect.height * 0.5f + temAreaBlue.z, Screen.height * 0.02f, Screen.height * 0.02f);
-					ControlMinimapText (temRectAreaBuleU, toTexMap [4]);
+					DrawCenteredTexture (temRectAreaBuleU, toTexMap [4]);
 					
 					Rect temTextR = new Rect (temRectAreaBuleU.x, temRectAreaBuleU.y - temRectAreaBuleU.height * 1.5f, temRectAreaBuleU.height, temRectAreaBuleU.width);
 					GUI.color = Color.black;
