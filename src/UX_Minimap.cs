@@ -961,10 +961,10 @@ public class UX_Minimap : Photon.MonoBehaviour
 					Vector3 temAreaBlue = temPlayerNode.GetPosition ();
 					temAreaBlue.x *= toSizeX;
 					temAreaBlue.z *= -toSizeX;
-					Rect temRectAreaBuleU = new Rect (erZoomRect.width * 0.5f + temAreaBlue.x, erZoomRect.height * 0.5f + temAreaBlue.z, Screen.height * 0.02f, Screen.height * 0.02f);
-					DrawCenteredTexture (temRectAreaBuleU, toTexMap [4]);
+					Rect temRectAreaBlue = new Rect (erZoomRect.width * 0.5f + temAreaBlue.x, erZoomRect.height * 0.5f + temAreaBlue.z, Screen.height * 0.02f, Screen.height * 0.02f);
+					DrawCenteredTexture (temRectAreaBlue, toTexMap [4]);
 					
-					Rect temTextB = new Rect (temRectAreaBuleU.x, temRectAreaBuleU.y - temRectAreaBuleU.height * 1.5f, temRectAreaBuleU.height, temRectAreaBuleU.width);
+					Rect temTextB = new Rect (temRectAreaBlue.x, temRectAreaBlue.y - temRectAreaBlue.height * 1.5f, temRectAreaBlue.height, temRectAreaBlue.width);
 					GUI.color = Color.black;
 					GUI.Label(new Rect(temTextB.x+1, temTextB.y+1, temTextB.width, temTextB.height), temPlayerNode.GetPlayerName(), GameHolder.inst.GetTextManager().GetStyle("Text8Middle"));
 					GUI.color = Color.white;
@@ -981,13 +981,13 @@ public class UX_Minimap : Photon.MonoBehaviour
 						continue;
 					}
 					
-					Vector3 temAreaBlue = temPlayerNode.GetPosition ();
-					temAreaBlue.x *= toSizeX;
-					temAreaBlue.z *= -toSizeX;
-					Rect temRectAreaBuleU = new Rect (erZoomRect.width * 0.5f + temAreaBlue.x, erZoomRect.height * 0.5f + temAreaBlue.z, Screen.height * 0.02f, Screen.height * 0.02f);
-					DrawCenteredTexture (temRectAreaBuleU, toTexMap [4]);
+					Vector3 temAreaRed = temPlayerNode.GetPosition ();
+					temAreaRed.x *= toSizeX;
+					temAreaRed.z *= -toSizeX;
+					Rect temRectAreaRed = new Rect (erZoomRect.width * 0.5f + temAreaRed.x, erZoomRect.height * 0.5f + temAreaRed.z, Screen.height * 0.02f, Screen.height * 0.02f);
+					DrawCenteredTexture (temRectAreaRed, toTexMap [4]);
 					
-					Rect temTextR = new Rect (temRectAreaBuleU.x, temRectAreaBuleU.y - temRectAreaBuleU.height * 1.5f, temRectAreaBuleU.height, temRectAreaBuleU.width);
+					Rect temTextR = new Rect (temRectAreaRed.x, temRectAreaRed.y - temRectAreaRed.height * 1.5f, temRectAreaRed.height, temRectAreaRed.width);
 					GUI.color = Color.black;
 					GUI.Label(new Rect(temTextR.x+1, temTextR.y+1, temTextR.width, temTextR.height), temPlayerNode.GetPlayerName(), GameHolder.inst.GetTextManager().GetStyle("Text8Middle"));
 					GUI.color = Color.white;
