@@ -555,7 +555,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		
 		UpdateZoneEffect ();
 
-		CheckVaildOut ();
+		UpdateCaptureScore ();
 
 		CheckZoneOut ();
 	}
@@ -719,7 +719,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		}
 	}
 
-	private void CheckVaildOut()
+	private void UpdateCaptureScore()
 	{
 		if (GameModeManager.inst.GetGameMode () != GameModeManager.GAMEMODE.TEAMMISSION) 
 		{
