@@ -469,11 +469,11 @@ public class GameState : Photon.MonoBehaviour
 		if ( oPlayerNode == null )
 			return;
 			
-		UX_Minimap oMiniamp = oPlayerNode.GetMinimap();
-		if ( oMiniamp == null )
+		UX_Minimap oMinimap = oPlayerNode.GetMinimap();
+		if ( oMinimap == null )
 			return;
 		
-		oMiniamp.ApplyZoneSetup(nZoneState, vZonePosition);
+		oMinimap.ApplyZoneSetup(nZoneState, vZonePosition);
 	}
 	
 	public void SendZoneInfo(int nZoneState, int eZoneState, Vector2 vZonePosition, float fZoneTime)
@@ -490,11 +490,11 @@ public class GameState : Photon.MonoBehaviour
 		if ( oPlayerNode == null )
 			return;
 			
-		UX_Minimap oMiniamp = oPlayerNode.GetMinimap();
-		if ( oMiniamp == null )
+		UX_Minimap oMinimap = oPlayerNode.GetMinimap();
+		if ( oMinimap == null )
 			return;
 		
-		oMiniamp.ReceiveZoneInfo(nZoneState, eZoneState, vZonePosition, fZoneTime);
+		oMinimap.ReceiveZoneInfo(nZoneState, eZoneState, vZonePosition, fZoneTime);
 	}
 	
 	public void RequestZoneInfo()
@@ -510,10 +510,10 @@ public class GameState : Photon.MonoBehaviour
 		if(PlayerManager.inst.IsLocalMaster())
 		{
 			PlayerNode oPlayerNode = PlayerManager.inst.GetLocalNode();
-			UX_Minimap oMiniamp = oPlayerNode.GetMinimap();
-			if(oMiniamp != null)
+			UX_Minimap oMinimap = oPlayerNode.GetMinimap();
+			if(oMinimap != null)
 			{
-				oMiniamp.SendZoneInfo();
+				oMinimap.SendZoneInfo();
 			}
 		}
 	}
