@@ -145,7 +145,7 @@ public class GameState : Photon.MonoBehaviour
 		
 		m_pref3DText = new GameObject[(int)TEXT3DTYPE.MAX];
 		
-		m_pref3DText[0] = Resources.Load("Model/Text/3DTextMiddle") as GameObject;
+		m_pref3DText[(int)TEXT3DTYPE.MIDDLE] = Resources.Load("Model/Text/3DTextMiddle") as GameObject;
 	}
 	
 	void Start ()
