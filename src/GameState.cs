@@ -1142,8 +1142,8 @@ public class GameState : Photon.MonoBehaviour
 		string sText = "NONE";
 		switch(m_nMissionTeam)
 		{	
-			case 2:			GUI.color = new Color(0.27f, 0.58f, 0.7f, fParameter);			sText = "BLUE";		break;
-			case 1:			GUI.color = new Color(1.0f, 0.3f, 0.2f, fParameter);			sText = "RED";			break;
+			case (int)PunTeams.Team.blue:	GUI.color = new Color(0.27f, 0.58f, 0.7f, fParameter);			sText = "BLUE";		break;
+			case (int)PunTeams.Team.red:	GUI.color = new Color(1.0f, 0.3f, 0.2f, fParameter);			sText = "RED";			break;
 			default:		GUI.color = new Color(0.5f, 0.5f, 0.5f, 0.5f);																break;
 		}
 		
