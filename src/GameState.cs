@@ -1175,8 +1175,8 @@ public class GameState : Photon.MonoBehaviour
 		GUI.DrawTexture(new Rect(PT_DEFAULT.x-fSIZE*5.6f, PT_DEFAULT.y, PT_DEFAULT.width*2.3f, PT_DEFAULT.height*1.2f), m_imgList[2]);
 		GUI.DrawTexture(new Rect(PT_DEFAULT.x+fSIZE*3.0f, PT_DEFAULT.y, PT_DEFAULT.width*2.3f, PT_DEFAULT.height*1.2f), m_imgList[3]);
 		
-		Rect rtKillCount	= new Rect(PT_DEFAULT.x-fSIZE*4, PT_DEFAULT.y, PT_DEFAULT.width, PT_DEFAULT.height);
-		Rect rtSurvivedCount	= new Rect(PT_DEFAULT.x+fSIZE*4, PT_DEFAULT.y, PT_DEFAULT.width, PT_DEFAULT.height);
+		Rect rtSurvivedCount	= new Rect(PT_DEFAULT.x-fSIZE*4, PT_DEFAULT.y, PT_DEFAULT.width, PT_DEFAULT.height);
+		Rect rtKillCount	= new Rect(PT_DEFAULT.x+fSIZE*4, PT_DEFAULT.y, PT_DEFAULT.width, PT_DEFAULT.height);
 		
 		int nKillCount = 0;
 		PlayerNode oPlayerNode = PlayerManager.inst.GetLocalNode();
@@ -1186,12 +1186,12 @@ public class GameState : Photon.MonoBehaviour
 		}
 		
 		GUI.color = Color.gray;
-		GUI.Label(new Rect(rtKillCount.x+1, rtKillCount.y+1, rtKillCount.width, rtKillCount.height), m_nSurvivedCount.ToString(), oSkin.GetStyle("Text28Italic"));
-		GUI.Label(new Rect(rtSurvivedCount.x+1, rtSurvivedCount.y+1, rtSurvivedCount.width, rtSurvivedCount.height), nKillCount.ToString(), oSkin.GetStyle("Text28Italic"));
+		GUI.Label(new Rect(rtSurvivedCount.x+1, rtSurvivedCount.y+1, rtSurvivedCount.width, rtSurvivedCount.height), m_nSurvivedCount.ToString(), oSkin.GetStyle("Text28Italic"));
+		GUI.Label(new Rect(rtKillCount.x+1, rtKillCount.y+1, rtKillCount.width, rtKillCount.height), nKillCount.ToString(), oSkin.GetStyle("Text28Italic"));
 		
 		GUI.color = Color.white;
-		GUI.Label(rtKillCount, m_nSurvivedCount.ToString(), oSkin.GetStyle("Text28Italic"));
-		GUI.Label(rtSurvivedCount, nKillCount.ToString(), oSkin.GetStyle("Text28Italic"));
+		GUI.Label(rtSurvivedCount, m_nSurvivedCount.ToString(), oSkin.GetStyle("Text28Italic"));
+		GUI.Label(rtKillCount, nKillCount.ToString(), oSkin.GetStyle("Text28Italic"));
 		
 		GUI.color = color;
 	}
