@@ -39,7 +39,7 @@ public class GameState : Photon.MonoBehaviour
 	private	bool			m_bMissionMove		= false;
 	private	float			m_fMissionMove		= 0;
 
-	private	int				m_nKillCount	= 0;
+	private	int				m_nMaxAliveCount	= 0;
 	private	int				m_nSurvivedCount = 0;
 	private	int				m_nReservedCount = 0;
 	private	Vector2			VEC_KILLEDSIZE;
@@ -260,8 +260,8 @@ public class GameState : Photon.MonoBehaviour
 	
 	public void SetAliveCount(int nCount)
 	{
-		if(nCount > m_nKillCount)
-			m_nKillCount = nCount;
+		if(nCount > m_nMaxAliveCount)
+			m_nMaxAliveCount = nCount;
 		
 		m_nSurvivedCount = nCount;
 	}
