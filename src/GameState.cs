@@ -906,7 +906,7 @@ public class GameState : Photon.MonoBehaviour
 		}
 	}
 	
-	private void UpdateKilledInformation()
+	private void UpdateMissionMove()
 	{
 		if (m_bMissionMove)
 		{
@@ -926,7 +926,7 @@ public class GameState : Photon.MonoBehaviour
 		UpdatePlayResult();
 		UpdateGameState();
 		
-		UpdateKilledInformation();
+		UpdateMissionMove();
 		
 		for(int i=m_listKilledInfo.Count - 1; i >= 0; i --)
 		{
