@@ -78,7 +78,7 @@ public class GameState : Photon.MonoBehaviour
 		public string	text;
 		public float	lifeTime;
 	};
-	private List<CenterMessage> m_listZoneInfo = new List<CenterMessage>();
+	private List<CenterMessage> m_listCenterMessage = new List<CenterMessage>();
 	
 	public class KillFeedEntry
 	{
@@ -581,7 +581,7 @@ public class GameState : Photon.MonoBehaviour
 		aInfo.bounds = new Rect((Screen.width / 2 - SIZE.x/2), Screen.height*0.15f, SIZE.x, SIZE.y);
 		aInfo.text = chat;
 		aInfo.lifeTime = 0.0f;
-		m_listZoneInfo.Add(aInfo);
+		m_listCenterMessage.Add(aInfo);
 	}
 	
 	public void AddSystemFeed(PlayerNode oPlayer, string sMessage)
@@ -938,7 +938,7 @@ public class GameState : Photon.MonoBehaviour
 			UpdateFloatingScore(i);
 		}
 		
-		for(int i=m_listZoneInfo.Count - 1; i >= 0; i --)
+		for(int i=m_listCenterMessage.Count - 1; i >= 0; i --)
 		{
 			UpdateChatText(i);
 		}
@@ -946,13 +946,13 @@ public class GameState : Photon.MonoBehaviour
 	
 	private void UpdateChatText(int index)
 	{
-		m_listZoneInfo[index].lifeTime += Time.deltaTime;
+		m_listCenterMessage[index].lifeTime += Time.deltaTime;
 		
-		if(m_listZoneInfo[index].lifeTime >= 2.0f)
+		if(m_listCenterMessage[index].lifeTime >= 2.0f)
 		{
-			m_listZoneInfo[index].lifeTime = 0.0f;
+			m_listCenterMessage[index].lifeTime = 0.0f;
 			
-			m_listZoneInfo.RemoveAt(index);
+			m_listCenterMessage.RemoveAt(index);
 		}
 	}
 	
@@ -1249,15 +1249,15 @@ public class GameState : Photon.MonoBehaviour
 	
 	void UpdateChatInfo(GUISkin oSkin)
 	{
-		for(int i= 0; i < m_listZoneInfo.Count; i ++)
+		for(int i= 0; i < m_listCenterMessage.Count; i ++)
 		{
 			Color color = GUI.color;
 			
-			GUI.color = new Color(1, 1, 1, 2.0f - m_listZoneInfo[i].lifeTime);
+			GUI.color = new Color(1, 1, 1, 2.0f - m_listCenterMessage[i].lifeTime);
 			
-			GUI.DrawTexture(m_listZoneInfo[i].bounds, m_imgList[0]);
+			GUI.DrawTexture(m_listCenterMessage[i].bounds, m_imgList[0]);
 			
-			GUI.Label(m_listZoneInfo[i].bounds, m_listZoneInfo[i].text, oSkin.GetStyle("Text32"));
+			GUI.Label(m_listCenterMessage[i].bounds, m_listCenterMessage[i].text, oSkin.GetStyle("Text32"));
 			
 			GUI.color = color;
 		}
