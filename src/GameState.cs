@@ -834,7 +834,7 @@ public class GameState : Photon.MonoBehaviour
 		return UX_Result.RESULTTYPE.DRAW;
 	}
 	
-	private void UpdateRespawnTime(bool bFadeIn)
+	private void SetKillCamEnabled(bool bFadeIn)
 	{
 		if(m_oTargetNode != null)
 		{	
@@ -860,14 +860,14 @@ public class GameState : Photon.MonoBehaviour
 				m_fRespawnTime -= Time.deltaTime;
 				if(m_bFailedRespawn && m_fRespawnTime < 6.0f)
 				{
-					UpdateRespawnTime(true);
+					SetKillCamEnabled(true);
 					m_bFailedRespawn = false;
 				}
 				if(m_fRespawnTime <= 0.0f)
 				{
 					m_fRespawnTime = 0.0f;
 					
-					UpdateRespawnTime(false);
+					SetKillCamEnabled(false);
 					
 					m_eGameState = GAMESTATE.PLAYING;
 					m_oPlayerNode.RespawnPlayer();
