@@ -5,7 +5,7 @@ public class UX_NPCStatus : MonoBehaviour
     public Texture2D[] m_imgList = null;
 
     private int    m_iCharacter = 0;                // 캐릭터 정보를 가져옵니다.
-    private bool   m_bRanking = false;              // 본인 팀의 정보를 가져옵니다.
+    private bool   m_bAlly = false;              // 본인 팀의 정보를 가져옵니다.
 
     private float  m_fMaxHP = 100;                   // 최대 체력을 설정합니다.
     private float  m_fHP = 100;                 // 현재 체력을 설정합니다.
@@ -42,7 +42,7 @@ public class UX_NPCStatus : MonoBehaviour
 
     public void SetAlly(bool c_bTeam)
     {
-        m_bRanking = c_bTeam;
+        m_bAlly = c_bTeam;
     }
 
     public void ResetGauge(float c_fHP)
@@ -116,7 +116,7 @@ public class UX_NPCStatus : MonoBehaviour
 		if (pNode == null) return;		
 		// Recomputes the ally flag from the node's team each time, overriding any value set
 		// through SetAlly.
-		m_bRanking = PlayerManager.inst.IsLocalOnTeam(pNode.m_bBlueteam) ? true : false;    
+		m_bAlly = PlayerManager.inst.IsLocalOnTeam(pNode.m_bBlueteam) ? true : false;    
        
     }
 
@@ -151,7 +151,7 @@ public class UX_NPCStatus : MonoBehaviour
         }
 
         int healthType = 1;
-        if (m_bRanking)
+        if (m_bAlly)
             healthType = 2;
 
         // Only allies get a bar; healthType also indexes m_imgList, where 2 is the ally fill
