@@ -225,11 +225,11 @@ public class UX_NPCStatus : MonoBehaviour
             labelRect.height * 3,
             labelRect.height * 2);
 
-        CountryCatalog.Country armstr = CountryCatalog.inst.GetCountry(m_iCharacter);
+        CountryCatalog.Country country = CountryCatalog.inst.GetCountry(m_iCharacter);
 
-        if (armstr != null)
+        if (country != null)
         {
-            GUI.DrawTexture(npcHead, armstr.m_thumbTexture);
+            GUI.DrawTexture(npcHead, country.m_thumbTexture);
         }
     }
  }
