@@ -147,7 +147,7 @@ public class UX_Result : MonoBehaviour {
             m_rankVal = PlayerManager.inst.GetLocalRank();
         }
 
-        UnityEngine.Debug.Log( "UpdatePlayerInfo = " + m_scoreVal + "/" + m_addExpVal + "/" + m_addGoldVal );
+        Debug.Log( "UpdatePlayerInfo = " + m_scoreVal + "/" + m_addExpVal + "/" + m_addGoldVal );
     }
 
     //------------------------------------------------------------------
@@ -169,7 +169,7 @@ public class UX_Result : MonoBehaviour {
     // 결과창 표현하기
     // 표현순서 [유저 정보/보상 -> 점수판 -> 보상창 -> 종료창]
     public void OnResult(RESULTTYPE result) {
-        UnityEngine.Debug.Log("OnResult = " + result);
+        Debug.Log("OnResult = " + result);
 
         m_resultState   = RESULTSTATE.RESULT;
         m_resultType    = result;
@@ -281,7 +281,7 @@ public class UX_Result : MonoBehaviour {
     // 랭킹 정보 서버 전송
     void NetworkUpdateRankInfo() {
         RankService.RankBoardData pUserRank = RankService.inst.GetRankMySelfData();
-        UnityEngine.Debug.Log( "pUserRank = " + pUserRank );
+        Debug.Log( "pUserRank = " + pUserRank );
         if( pUserRank == null ) {
             return;
         }
