@@ -434,8 +434,7 @@ public class UX_Result : MonoBehaviour {
         // extend KD info
         matchTitleRT = new Rect( bgRT.x, bgRT.y+bgRT.height*2.4f, bgRT.width*0.5f, bgRT.height*1.5f );       
         for( int i = 0; i < 3; i++ ) {
-            int killVal = m_killVal;
-            string kdInfo = killVal.ToString();
+            string kdInfo = m_killVal.ToString();
             switch( i ) {
                 case 1:
                     kdInfo = m_deadVal.ToString( );
