@@ -506,7 +506,7 @@ public class RoomManager : Photon.MonoBehaviour
 	
 	void DrawMapSelection()
 	{
-		DrawRect(new Rect(0f, Screen.height * 0.13f, (float)Screen.width, 1f), new Color(1f, 1f, 1f, 0.1f));
+		DrawRect(new Rect(0f, Screen.height * 0.13f, Screen.width, 1f), new Color(1f, 1f, 1f, 0.1f));
 		
 		float nHeight = Screen.height * 0.1f;
 		
@@ -631,15 +631,15 @@ public class RoomManager : Photon.MonoBehaviour
 	{
 		if (m_matching < MATCHTYPE.READY)
 		{
-			DrawRect(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), Color.black);
+			DrawRect(new Rect(0f, 0f, Screen.width, Screen.height), Color.black);
 			return;
 		}
 		
 		Color oPrevColor = GUI.color;
 		// m_idxRoom must be below 4 here, or the list indexing throws.
-		GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), m_roomList[m_idxRoom].icon);
+		GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), m_roomList[m_idxRoom].icon);
 		
-		Rect rcBattle = new Rect(0f, Screen.height * 0.85f, (float)Screen.width, Screen.height * 0.1f);
+		Rect rcBattle = new Rect(0f, Screen.height * 0.85f, Screen.width, Screen.height * 0.1f);
 		
 		GUI.color = new Color(0f, 0f, 0f, Mathf.PingPong(Time.time * 2f, 1f));
 		GUI.Label(new Rect(rcBattle.x+1, rcBattle.y+1,rcBattle.width, rcBattle.height), "Matching Game..", GameHolder.inst.GetSkin().GetStyle("Text16"));
@@ -654,12 +654,12 @@ public class RoomManager : Photon.MonoBehaviour
 	{
 		Matrix4x4 oPrevMatrix = GUI.matrix;
 		Color oPrevColor = GUI.color;
-		float nCircleSize = (float) Screen.height * 0.11f;
-		Vector2 vStartPos = new Vector2((float)(Screen.width / 2), (float)Screen.height * 0.78f);
+		float nCircleSize = Screen.height * 0.11f;
+		Vector2 vStartPos = new Vector2(Screen.width / 2, Screen.height * 0.78f);
 		// The spinner turns 400 degrees per second.
 		m_curRotation += Time.deltaTime * 400f;
 		GUIUtility.RotateAroundPivot(m_curRotation, vStartPos);
-		Rect rcCircle = new Rect(Screen.width / 2 - nCircleSize / 2f, (float)(Screen.height * 0.78f - nCircleSize / 2f), nCircleSize, nCircleSize);
+		Rect rcCircle = new Rect(Screen.width / 2 - nCircleSize / 2f, Screen.height * 0.78f - nCircleSize / 2f, nCircleSize, nCircleSize);
 		GUI.DrawTexture(rcCircle, m_imgList[7]);
 		GUI.color = oPrevColor;
 		// The matrix is restored before the countdown label is drawn, so the number does not
@@ -722,7 +722,7 @@ public class RoomManager : Photon.MonoBehaviour
 
 		if (isCorner)
 		{
-			float fSize = (float) Screen.height * 0.003f;
+			float fSize = Screen.height * 0.003f;
 			DrawRect(new Rect(rc.x,			rc.y,				fSize, fSize), new Color(1f, 1f, 1f, 0.5f));
 			DrawRect(new Rect(rc.x+rc.width-fSize,			rc.y,				fSize, fSize), new Color(1f, 1f, 1f, 0.5f));
 			DrawRect(new Rect(rc.x,			rc.y+rc.height-fSize,	fSize, fSize), new Color(1f, 1f, 1f, 0.5f));
