@@ -356,8 +356,7 @@ public class RoomManager : Photon.MonoBehaviour
 			// as an int in 0..3, or it throws or breaks indexing.
 			if (PhotonNetwork.room != null && PhotonNetwork.room.CustomProperties.ContainsKey("MapType"))
 			{
-				int roomState = int.Parse(PhotonNetwork.room.customProperties["MapType"].ToString());
-				m_idxRoom = roomState;
+				m_idxRoom = int.Parse(PhotonNetwork.room.customProperties["MapType"].ToString());
 			}
 		}
 		else
@@ -389,8 +388,7 @@ public class RoomManager : Photon.MonoBehaviour
 		// joined.
 		if (PhotonNetwork.room != null && PhotonNetwork.room.CustomProperties.ContainsKey("MapType"))
 		{
-			int roomState = int.Parse(PhotonNetwork.room.customProperties["MapType"].ToString());
-			m_idxRoom = roomState;
+			m_idxRoom = int.Parse(PhotonNetwork.room.customProperties["MapType"].ToString());
 		}
 		
 		GameState.Instance.StartMap(m_idxRoom);
