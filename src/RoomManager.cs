@@ -362,7 +362,7 @@ public class RoomManager : Photon.MonoBehaviour
 		else
 		{
 			// The int overload of Range excludes the upper bound, so this gives 0..3.
-			int randmap = UnityEngine.Random.Range(0, 4);
+			int randmap = Random.Range(0, 4);
 			if (randmap > 3) randmap = 3;
 			Debug.Log("m_idxRoom = " + randmap);
 			m_idxRoom = randmap;
