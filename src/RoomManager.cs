@@ -280,10 +280,10 @@ public class RoomManager : Photon.MonoBehaviour
 
 		RenderSettings.skybox = m_RenderSkyBox;
 
-		GameObject levelAdr = GameObject.Find("RoomLevel");
-		if (levelAdr != null)
+		GameObject roomLevel = GameObject.Find("RoomLevel");
+		if (roomLevel != null)
 		{
-			Destroy(levelAdr);
+			Destroy(roomLevel);
 		}
 
 		StartCoroutine(LoadInGameScene());
