@@ -86,7 +86,7 @@ void Awake() {
 	gameObject.AddComponent(typeof(GameState));
 	// Any level other than VILLAGE gets a PlayerManager here in Awake. This must happen before
 	// Start, because InitRoadMap calls PlayerManager.inst for several levels.
-	if (m_idxLevel > 0) {
+	if (m_idxLevel > LEVELTYPE.VILLAGE) {
 		gameObject.AddComponent(typeof(PlayerManager));
 	}
 	gameObject.AddComponent(typeof(UX_Result));
