@@ -237,12 +237,12 @@ IEnumerator CheckWater () {
 	GameObject pWater = GameObject.FindWithTag("Respawn");
 	if (pWater != null)
 	{
-	 	var pm = PlayerManager.inst.GetLocalNode();
-		if (pm != null) {
+	 	var pNode = PlayerManager.inst.GetLocalNode();
+		if (pNode != null) {
 
-			pm.AddMinimap();
+			pNode.AddMinimap();
 
-			var cameraManager = pm.GetCameraManager();
+			var cameraManager = pNode.GetCameraManager();
 			if (cameraManager != null) {
 				cameraManager.ShowAdventureCamera(pWater.transform);
 			}
