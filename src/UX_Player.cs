@@ -80,7 +80,7 @@ public class UX_Player : Photon.MonoBehaviour
 
 	private bool m_hideButtons = false;
 
-	private List<UnityEngine.Rect> m_buttonRects = new List<UnityEngine.Rect>();
+	private List<Rect> m_buttonRects = new List<Rect>();
 
 	private bool m_dangerFadeIn = true;
 
@@ -88,7 +88,7 @@ public class UX_Player : Photon.MonoBehaviour
 
 	private int m_activeTouchId = -1;
 
-	private UnityEngine.Rect m_popupRect;
+	private Rect m_popupRect;
 
 	private UX_Player.POPUPSTATE m_popupState;
 
@@ -100,7 +100,7 @@ public class UX_Player : Photon.MonoBehaviour
 
 	private string m_popupMessage = "Text\n";
 
-	private UnityEngine.Rect m_crosshairRect = new UnityEngine.Rect(0f, 0f, 0f, 0f);
+	private Rect m_crosshairRect = new Rect(0f, 0f, 0f, 0f);
 
 	public UX_Player()
 	{
@@ -148,10 +148,10 @@ public class UX_Player : Photon.MonoBehaviour
 		// 1080-pixel-high screen gives a 108x108 box. Many button offsets below are multiples of
 		// its width.
 		float num = (float)Screen.height * 0.1f;
-		this.m_crosshairRect = new UnityEngine.Rect((float)(Screen.width / 2) - num / 2f, (float)(Screen.height / 2) - num / 2f, num, num);
+		this.m_crosshairRect = new Rect((float)(Screen.width / 2) - num / 2f, (float)(Screen.height / 2) - num / 2f, num, num);
 		num = (float)Screen.width * 0.45f;
 		// The popup is 45% of the screen width and 50% of the screen height, centred on both axes.
-		this.m_popupRect = new UnityEngine.Rect((float)(Screen.width / 2) - num * 0.5f, (float)(Screen.height / 2) - (float)Screen.height * 0.25f, num * 1f, (float)Screen.height * 0.5f);
+		this.m_popupRect = new Rect((float)(Screen.width / 2) - num * 0.5f, (float)(Screen.height / 2) - (float)Screen.height * 0.25f, num * 1f, (float)Screen.height * 0.5f);
 		num = (float)Screen.height * 0.2f;
 		float num2 = 0f;
 		// With a right-side banner, every button moves left by 1.9 crosshair widths so none sit
@@ -187,33 +187,33 @@ public class UX_Player : Photon.MonoBehaviour
 												{
 													if (gamebutton == UX_Player.GAMEBUTTON.PAUSE)
 													{
-														UnityEngine.Rect item = new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.height * 1.2f + num2, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height);
+														Rect item = new Rect((float)Screen.width - this.m_crosshairRect.height * 1.2f + num2, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height);
 														this.m_buttonRects.Add(item);
 													}
 												}
 												else
 												{
-													this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 4.8f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+													this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 4.8f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 												}
 											}
 											else
 											{
-												this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 6.5f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+												this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 6.5f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 											}
 										}
 										else
 										{
-											this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 5.3f + num2, (float)Screen.height - num * 1.1f, num * 0.6f, num * 0.6f));
+											this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 5.3f + num2, (float)Screen.height - num * 1.1f, num * 0.6f, num * 0.6f));
 										}
 									}
 									else
 									{
-										this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 4.8f + num2, (float)Screen.height - num * 0.8f, num * 0.6f, num * 0.6f));
+										this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 4.8f + num2, (float)Screen.height - num * 0.8f, num * 0.6f, num * 0.6f));
 									}
 								}
 								else
 								{
-									this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 2.8f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+									this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 2.8f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 								}
 							}
 							else
@@ -221,27 +221,27 @@ public class UX_Player : Photon.MonoBehaviour
 								// The RANK strip is 4 button heights wide and half of one high, at
 								// the top centre. DrawButtons also uses its height as the base
 								// crosshair size.
-								this.m_buttonRects.Add(new UnityEngine.Rect((float)(Screen.width / 2) - num * 2f + num2, 0f, num * 4f, num * 0.5f));
+								this.m_buttonRects.Add(new Rect((float)(Screen.width / 2) - num * 2f + num2, 0f, num * 4f, num * 0.5f));
 							}
 						}
 						else
 						{
-							this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 2.8f + num2, (float)Screen.height * 0.5f, num * 0.6f, num * 0.6f));
+							this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 2.8f + num2, (float)Screen.height * 0.5f, num * 0.6f, num * 0.6f));
 						}
 					}
 					else
 					{
-						this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - num * 0.8f + num2, (float)Screen.height - num * 1.6f, num * 0.6f, num * 0.6f));
+						this.m_buttonRects.Add(new Rect((float)Screen.width - num * 0.8f + num2, (float)Screen.height - num * 1.6f, num * 0.6f, num * 0.6f));
 					}
 				}
 				else
 				{
-					this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 4.5f + num2, (float)Screen.height * 0.5f, num * 0.6f, num * 0.6f));
+					this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 4.5f + num2, (float)Screen.height * 0.5f, num * 0.6f, num * 0.6f));
 				}
 			}
 			else
 			{
-				this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - num * 2f + num2, (float)Screen.height - num * 1.8f, num, num));
+				this.m_buttonRects.Add(new Rect((float)Screen.width - num * 2f + num2, (float)Screen.height - num * 1.8f, num, num));
 			}
 		}
 		// Each binding is polled on its own. The two bindings that share "Weapon" both fire on the
@@ -307,7 +307,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Returns an empty rect when Start has not yet filled the list, so drawing before layout draws
 	/// nothing.
 	/// </summary>
-	private UnityEngine.Rect GetButtonRect(UX_Player.GAMEBUTTON button)
+	private Rect GetButtonRect(UX_Player.GAMEBUTTON button)
 	{
 		int num = (int)button;
 		if (num >= this.m_buttonRects.Count)
@@ -331,7 +331,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Only one press is handled at a time. m_isPressing stays set until a matching HandleTouchUp,
 	/// so later touches are ignored until then.
 	/// </summary>
-	public void HandleTouchDown(UnityEngine.Vector2 position, int touchId = -1)
+	public void HandleTouchDown(Vector2 position, int touchId = -1)
 	{
 		if (this.m_isPressing)
 		{
@@ -441,7 +441,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// With no tracked touch id, any touch up fully resets the press state. Otherwise only the
 	/// tracked finger's release does, and a release from any other finger is ignored.
 	/// </summary>
-	public void HandleTouchUp(UnityEngine.Vector2 position, int touchId = -1)
+	public void HandleTouchUp(Vector2 position, int touchId = -1)
 	{
 		PlayerNode component = base.GetComponent<PlayerNode>();
 		if (component == null)
@@ -473,7 +473,7 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 	}
 
-	public void HandleDrag(UnityEngine.Vector2 delta)
+	public void HandleDrag(Vector2 delta)
 	{
 		PlayerNode component = base.GetComponent<PlayerNode>();
 		if (component == null)
@@ -542,7 +542,7 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 	}
 
-	public void ApplyScopeSway(UnityEngine.Vector2 sway, float amount)
+	public void ApplyScopeSway(Vector2 sway, float amount)
 	{
 	}
 
@@ -653,11 +653,11 @@ public class UX_Player : Photon.MonoBehaviour
 	{
 		for (int i = 0; i < this.m_buttonBindings.Count; i++)
 		{
-			if (UnityEngine.Input.GetButtonDown(this.m_buttonBindings[i].InputName))
+			if (Input.GetButtonDown(this.m_buttonBindings[i].InputName))
 			{
 				this.HandleButtonInput(i, true);
 			}
-			if (UnityEngine.Input.GetButtonUp(this.m_buttonBindings[i].InputName))
+			if (Input.GetButtonUp(this.m_buttonBindings[i].InputName))
 			{
 				this.HandleButtonInput(i, false);
 			}
@@ -728,13 +728,13 @@ public class UX_Player : Photon.MonoBehaviour
 	/// The rotation pivot is always the screen centre, whatever the rect. The previous GUI.matrix
 	/// is restored so later draws are not rotated.
 	/// </summary>
-	private void DrawRotated(UnityEngine.Rect rect, float angle, Texture2D texture)
+	private void DrawRotated(Rect rect, float angle, Texture2D texture)
 	{
 		Vector2 pivotPoint = new Vector2((float)(Screen.width / 2), (float)(Screen.height / 2));
-		UnityEngine.Matrix4x4 matrix = UnityEngine.GUI.matrix;
-		UnityEngine.GUIUtility.RotateAroundPivot(angle, pivotPoint);
-		UnityEngine.GUI.DrawTexture(rect, texture);
-		UnityEngine.GUI.matrix = matrix;
+		Matrix4x4 matrix = GUI.matrix;
+		GUIUtility.RotateAroundPivot(angle, pivotPoint);
+		GUI.DrawTexture(rect, texture);
+		GUI.matrix = matrix;
 	}
 
 	/// <summary>
@@ -743,8 +743,8 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	private void DrawButtons()
 	{
-		UnityEngine.Rect position = this.GetButtonRect(UX_Player.GAMEBUTTON.PAUSE);
-		UnityEngine.GUI.DrawTexture(position, this.m_imgList[6]);
+		Rect position = this.GetButtonRect(UX_Player.GAMEBUTTON.PAUSE);
+		GUI.DrawTexture(position, this.m_imgList[6]);
 		switch (GameState.Instance.GetState())
 		{
 			case GameState.GAMESTATE.ROOM:
@@ -762,7 +762,7 @@ public class UX_Player : Photon.MonoBehaviour
 				{
 					return;
 				}
-				UnityEngine.Rect unityEngineRect = this.GetButtonRect(UX_Player.GAMEBUTTON.RANK);
+				Rect unityEngineRect = this.GetButtonRect(UX_Player.GAMEBUTTON.RANK);
 				// The base crosshair size is the RANK strip height, 10% of the screen height,
 				// scaled by (100 - accuracy)%. For example, 108 px at accuracy 80 gives 21.6 px.
 				// Higher accuracy means a tighter crosshair.
@@ -787,25 +787,25 @@ public class UX_Player : Photon.MonoBehaviour
 							num4 = 1f;
 						}
 						width += num4 * num;
-						UnityEngine.Rect position2 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
+						Rect position2 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
 						this.DrawCrosshair(position2, component.HasAimAssist());
 						if (component.HasAimAssist())
 						{
-							UnityEngine.Rect position3 = new Rect(position2.x, position2.y + position2.height, position2.width, position2.height * 0.3f);
-							this.DrawRect(position3, new UnityEngine.Color(0f, 0f, 0f, 0.4f));
-							UnityEngine.GUI.Label(position3, component.GetTeamName());
+							Rect position3 = new Rect(position2.x, position2.y + position2.height, position2.width, position2.height * 0.3f);
+							this.DrawRect(position3, new Color(0f, 0f, 0f, 0.4f));
+							GUI.Label(position3, component.GetTeamName());
 						}
 					}
 					else
 					{
 						width += (1f - component.GetAimOffset()) * num;
-						UnityEngine.Rect position4 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
+						Rect position4 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
 						this.DrawCrosshair(position4, component.HasAimAssist());
 						if (component.HasAimAssist())
 						{
-							UnityEngine.Rect position5 = new Rect(position4.x - position4.width * 0.5f, position4.y + position4.height, position4.width * 2f, position4.height * 0.6f);
-							this.DrawRect(position5, new UnityEngine.Color(0f, 0f, 0f, 0.4f));
-							UnityEngine.GUI.Label(position5, component.GetTeamName(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+							Rect position5 = new Rect(position4.x - position4.width * 0.5f, position4.y + position4.height, position4.width * 2f, position4.height * 0.6f);
+							this.DrawRect(position5, new Color(0f, 0f, 0f, 0.4f));
+							GUI.Label(position5, component.GetTeamName(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 						}
 					}
 				}
@@ -814,37 +814,37 @@ public class UX_Player : Photon.MonoBehaviour
 				{
 					return;
 				}
-				UnityEngine.Rect unityEngineRect2 = this.GetButtonRect(UX_Player.GAMEBUTTON.FIRE);
+				Rect unityEngineRect2 = this.GetButtonRect(UX_Player.GAMEBUTTON.FIRE);
 				if (component.IsReady())
 				{
-					UnityEngine.Rect position6 = new UnityEngine.Rect(unityEngineRect2.x - unityEngineRect2.width * 0.02f, unityEngineRect2.y - unityEngineRect2.height * 0.05f, unityEngineRect2.width * 1.1f, unityEngineRect2.height * 1.1f);
+					Rect position6 = new Rect(unityEngineRect2.x - unityEngineRect2.width * 0.02f, unityEngineRect2.y - unityEngineRect2.height * 0.05f, unityEngineRect2.width * 1.1f, unityEngineRect2.height * 1.1f);
 					if (this.m_activeButton == UX_Player.GAMEBUTTON.FIRE)
 					{
-						UnityEngine.GUI.DrawTexture(position6, this.m_imgList[28]);
+						GUI.DrawTexture(position6, this.m_imgList[28]);
 					}
 					else
 					{
-						UnityEngine.GUI.DrawTexture(position6, this.m_imgList[28]);
+						GUI.DrawTexture(position6, this.m_imgList[28]);
 					}
 				}
 				else
 				{
-					UnityEngine.GUI.DrawTexture(unityEngineRect2, this.m_imgList[1]);
+					GUI.DrawTexture(unityEngineRect2, this.m_imgList[1]);
 				}
-				UnityEngine.Rect position7 = this.GetButtonRect(UX_Player.GAMEBUTTON.SCOPE);
-				UnityEngine.GUI.DrawTexture(position7, this.m_imgList[2]);
-				UnityEngine.Rect position8 = this.GetButtonRect(UX_Player.GAMEBUTTON.MELEE);
-				UnityEngine.GUI.DrawTexture(position8, this.m_imgList[3]);
-				UnityEngine.Rect position9 = this.GetButtonRect(UX_Player.GAMEBUTTON.GRENADE);
-				UnityEngine.GUI.DrawTexture(position9, this.m_imgList[4]);
-				UnityEngine.Rect position10 = this.GetButtonRect(UX_Player.GAMEBUTTON.COVER);
-				UnityEngine.GUI.DrawTexture(position10, this.m_imgList[12]);
-				UnityEngine.Rect position11 = this.GetButtonRect(UX_Player.GAMEBUTTON.RELOAD);
-				UnityEngine.GUI.DrawTexture(position11, this.m_imgList[20]);
-				UnityEngine.GUI.DrawTexture(position11, this.m_imgList[22]);
-				UnityEngine.Rect position12 = this.GetButtonRect(UX_Player.GAMEBUTTON.GEAR);
-				UnityEngine.GUI.DrawTexture(position12, this.m_imgList[21]);
-				UnityEngine.GUI.DrawTexture(position12, this.m_imgList[22]);
+				Rect position7 = this.GetButtonRect(UX_Player.GAMEBUTTON.SCOPE);
+				GUI.DrawTexture(position7, this.m_imgList[2]);
+				Rect position8 = this.GetButtonRect(UX_Player.GAMEBUTTON.MELEE);
+				GUI.DrawTexture(position8, this.m_imgList[3]);
+				Rect position9 = this.GetButtonRect(UX_Player.GAMEBUTTON.GRENADE);
+				GUI.DrawTexture(position9, this.m_imgList[4]);
+				Rect position10 = this.GetButtonRect(UX_Player.GAMEBUTTON.COVER);
+				GUI.DrawTexture(position10, this.m_imgList[12]);
+				Rect position11 = this.GetButtonRect(UX_Player.GAMEBUTTON.RELOAD);
+				GUI.DrawTexture(position11, this.m_imgList[20]);
+				GUI.DrawTexture(position11, this.m_imgList[22]);
+				Rect position12 = this.GetButtonRect(UX_Player.GAMEBUTTON.GEAR);
+				GUI.DrawTexture(position12, this.m_imgList[21]);
+				GUI.DrawTexture(position12, this.m_imgList[22]);
 				break;
 			}
 		}
@@ -854,17 +854,17 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Draws four arms outside the rect's edges, so the gap between them equals the rect size. Each
 	/// arm is 3% of the screen height long and 20% of that thick, centred on the edge midpoint.
 	/// </summary>
-	private void DrawCrosshair(UnityEngine.Rect unityEngineRect, bool isRed = false)
+	private void DrawCrosshair(Rect unityEngineRect, bool isRed = false)
 	{
 		float num = (float)Screen.height * 0.03f;
 		float num2 = num * 0.2f;
 		float num3 = num2 * 0.5f;
 		int textureIndex = (!isRed) ? 18 : 23;
 		int textureIndex2 = (!isRed) ? 19 : 24;
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x - num, unityEngineRect.y + unityEngineRect.height * 0.5f - num3, num, num2), this.m_imgList[textureIndex]);
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x + unityEngineRect.width, unityEngineRect.y + unityEngineRect.height * 0.5f - num3, num, num2), this.m_imgList[textureIndex]);
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x + unityEngineRect.width * 0.5f - num3, unityEngineRect.y - num, num2, num), this.m_imgList[textureIndex2]);
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x + unityEngineRect.width * 0.5f - num3, unityEngineRect.y + unityEngineRect.height, num2, num), this.m_imgList[textureIndex2]);
+		GUI.DrawTexture(new Rect(unityEngineRect.x - num, unityEngineRect.y + unityEngineRect.height * 0.5f - num3, num, num2), this.m_imgList[textureIndex]);
+		GUI.DrawTexture(new Rect(unityEngineRect.x + unityEngineRect.width, unityEngineRect.y + unityEngineRect.height * 0.5f - num3, num, num2), this.m_imgList[textureIndex]);
+		GUI.DrawTexture(new Rect(unityEngineRect.x + unityEngineRect.width * 0.5f - num3, unityEngineRect.y - num, num2, num), this.m_imgList[textureIndex2]);
+		GUI.DrawTexture(new Rect(unityEngineRect.x + unityEngineRect.width * 0.5f - num3, unityEngineRect.y + unityEngineRect.height, num2, num), this.m_imgList[textureIndex2]);
 	}
 
 	private void DrawPlayerInfo()
@@ -885,40 +885,40 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		// The panel is anchored at 47% of the width and 75% of the height. A right banner narrows
 		// it to 18% of the width.
-		UnityEngine.Rect position = new Rect((float)Screen.width * 0.47f, (float)Screen.height * 0.75f, (float)Screen.width * 0.2f, (float)Screen.height * 0.2f);
+		Rect position = new Rect((float)Screen.width * 0.47f, (float)Screen.height * 0.75f, (float)Screen.width * 0.2f, (float)Screen.height * 0.2f);
 		if (GameHolder.inst.HasRightBanner())
 		{
 			position.width = (float)Screen.width * 0.18f;
 		}
-		UnityEngine.GUI.DrawTexture(position, (component.GetWaterState() != PlayerNode.WATERSTATE.WATERUNDER) ? this.m_imgList[7] : this.m_imgList[25]);
-		UnityEngine.Rect position2 = new Rect(position.x - position.width * 0.23f, position.y + position.height * 0.08f, position.width * 0.56f, position.height * 0.4f);
-		UnityEngine.GUI.DrawTexture(position2, this.m_imgList[26]);
+		GUI.DrawTexture(position, (component.GetWaterState() != PlayerNode.WATERSTATE.WATERUNDER) ? this.m_imgList[7] : this.m_imgList[25]);
+		Rect position2 = new Rect(position.x - position.width * 0.23f, position.y + position.height * 0.08f, position.width * 0.56f, position.height * 0.4f);
+		GUI.DrawTexture(position2, this.m_imgList[26]);
 		GameData.WeaponInfo ds = GameData.Instance.GetWeaponInfoByOrderIndex(slot.ModelId);
 		if (ds != null)
 		{
-			UnityEngine.GUI.Label(new UnityEngine.Rect(position2.x + position2.width * 0.05f, position2.y + position2.height * 0.08f, position2.width, position2.height * 0.2f), ds.Name, GameHolder.inst.GetSkin().GetStyle("Text8"));
+			GUI.Label(new Rect(position2.x + position2.width * 0.05f, position2.y + position2.height * 0.08f, position2.width, position2.height * 0.2f), ds.Name, GameHolder.inst.GetSkin().GetStyle("Text8"));
 			// The weapon icon is drawn at 70% opacity. GUI.color is then set to opaque white
 			// rather than to the previous value.
-			UnityEngine.GUI.color = new UnityEngine.Color(1f, 1f, 1f, 0.7f);
-			UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(position2.x + position2.width * 0.1f, position2.y, position2.width * 0.8f, position2.height), ds.Icon);
-			UnityEngine.GUI.color = UnityEngine.Color.white;
+			GUI.color = new Color(1f, 1f, 1f, 0.7f);
+			GUI.DrawTexture(new Rect(position2.x + position2.width * 0.1f, position2.y, position2.width * 0.8f, position2.height), ds.Icon);
+			GUI.color = Color.white;
 		}
 		int ammo = slot.AmmoInMagazine;
-		UnityEngine.Rect position3 = new Rect(position.x + position.width * 0.42f, position.y + position.height * 0.15f, position.width * 0.15f, position.height * 0.16f);
-		UnityEngine.GUI.Label(position3, ammo.ToString() + "/" + slot.AmmoReserve.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
-		UnityEngine.Rect position4 = new Rect(position3.x, position3.y + position3.height, position3.width, position3.height);
-		UnityEngine.GUI.Label(position4, component.GetOwnerActorId().ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
-		UnityEngine.Rect rect = new Rect(position.x + position.width * 0.07f, position.y + position.height * 0.47f, position.width * 0.61f, position.height * 0.28f);
+		Rect position3 = new Rect(position.x + position.width * 0.42f, position.y + position.height * 0.15f, position.width * 0.15f, position.height * 0.16f);
+		GUI.Label(position3, ammo.ToString() + "/" + slot.AmmoReserve.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+		Rect position4 = new Rect(position3.x, position3.y + position3.height, position3.width, position3.height);
+		GUI.Label(position4, component.GetOwnerActorId().ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+		Rect rect = new Rect(position.x + position.width * 0.07f, position.y + position.height * 0.47f, position.width * 0.61f, position.height * 0.28f);
 		// Each bar draws the full-width texture inside a group clipped to width times ratio. The
 		// bar is cut off rather than squashed.
 		float num = rect.width * component.GetHealthRatio();
-		UnityEngine.GUI.BeginGroup(new UnityEngine.Rect(rect.x, rect.y, num, rect.height));
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0f, 0f, rect.width, rect.height), this.m_imgList[8]);
-		UnityEngine.GUI.EndGroup();
+		GUI.BeginGroup(new Rect(rect.x, rect.y, num, rect.height));
+		GUI.DrawTexture(new Rect(0f, 0f, rect.width, rect.height), this.m_imgList[8]);
+		GUI.EndGroup();
 		num = rect.width * component.GetHeartRatio();
-		UnityEngine.GUI.BeginGroup(new UnityEngine.Rect(rect.x, rect.y, num, rect.height));
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0f, 0f, rect.width, rect.height), this.m_imgList[9]);
-		UnityEngine.GUI.EndGroup();
+		GUI.BeginGroup(new Rect(rect.x, rect.y, num, rect.height));
+		GUI.DrawTexture(new Rect(0f, 0f, rect.width, rect.height), this.m_imgList[9]);
+		GUI.EndGroup();
 	}
 
 	/// <summary>
@@ -931,10 +931,10 @@ public class UX_Player : Photon.MonoBehaviour
 		{
 			return;
 		}
-		UnityEngine.Color color = UnityEngine.GUI.color;
-		UnityEngine.GUI.color = new UnityEngine.Color(color.r, color.g, color.b, this.m_scopeAlpha);
-		UnityEngine.GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.m_imgList[14]);
-		UnityEngine.GUI.color = color;
+		Color color = GUI.color;
+		GUI.color = new Color(color.r, color.g, color.b, this.m_scopeAlpha);
+		GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.m_imgList[14]);
+		GUI.color = color;
 	}
 
 	private void DrawHitIndicator()
@@ -952,11 +952,11 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		else
 		{
-			UnityEngine.Color color = UnityEngine.GUI.color;
-			UnityEngine.GUI.color = new UnityEngine.Color(color.r, color.g, color.b, this.m_hitAlpha);
+			Color color = GUI.color;
+			GUI.color = new Color(color.r, color.g, color.b, this.m_hitAlpha);
 			float num = (float)Screen.height * 0.1f;
-			this.DrawRotated(new UnityEngine.Rect((float)(Screen.width / 2) - num * 2f, (float)Screen.height * 0.2f, num * 4f, num), this.m_hitAngle, this.m_imgList[11]);
-			UnityEngine.GUI.color = color;
+			this.DrawRotated(new Rect((float)(Screen.width / 2) - num * 2f, (float)Screen.height * 0.2f, num * 4f, num), this.m_hitAngle, this.m_imgList[11]);
+			GUI.color = color;
 		}
 	}
 
@@ -991,10 +991,10 @@ public class UX_Player : Photon.MonoBehaviour
 				this.m_dangerAlpha = 0f;
 			}
 		}
-		UnityEngine.Color color = UnityEngine.GUI.color;
-		UnityEngine.GUI.color = new UnityEngine.Color(color.r, color.g, color.b, this.m_dangerAlpha);
-		UnityEngine.GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.m_imgList[15]);
-		UnityEngine.GUI.color = color;
+		Color color = GUI.color;
+		GUI.color = new Color(color.r, color.g, color.b, this.m_dangerAlpha);
+		GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.m_imgList[15]);
+		GUI.color = color;
 	}
 
 	/// <summary>
@@ -1003,7 +1003,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	private void OpenPopup(UX_Player.POPUPTYPE type, string text)
 	{
-		UnityEngine.Debug.Log("OnPopup = " + type);
+		Debug.Log("OnPopup = " + type);
 		this.m_popupIcon = this.m_imgList[27];
 		this.m_popupType = type;
 		this.m_popupTitle = text;
@@ -1033,46 +1033,46 @@ public class UX_Player : Photon.MonoBehaviour
 		{
 			return;
 		}
-		this.DrawRect(new UnityEngine.Rect(0f, 0f, (float)Screen.width, (float)Screen.height), new UnityEngine.Color(0f, 0f, 0f, 0.5f));
+		this.DrawRect(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), new Color(0f, 0f, 0f, 0.5f));
 		float num = (float)Screen.height * 0.075f;
-		this.DrawRect(this.m_popupRect, UnityEngine.Color.black);
-		UnityEngine.Rect unityEngineRect = new Rect(this.m_popupRect.x, this.m_popupRect.y, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
-		this.DrawRect(new UnityEngine.Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new UnityEngine.Color(1f, 0.5f, 0f, 0.8f));
-		UnityEngine.GUI.Label(unityEngineRect, this.m_popupTitle, GameHolder.inst.GetSkin().GetStyle("Text16"));
+		this.DrawRect(this.m_popupRect, Color.black);
+		Rect unityEngineRect = new Rect(this.m_popupRect.x, this.m_popupRect.y, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
+		this.DrawRect(new Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new Color(1f, 0.5f, 0f, 0.8f));
+		GUI.Label(unityEngineRect, this.m_popupTitle, GameHolder.inst.GetSkin().GetStyle("Text16"));
 		if (this.m_popupIcon != null)
 		{
-			UnityEngine.Rect position = new Rect(this.m_popupRect.x + this.m_popupRect.width * 0.35f, this.m_popupRect.y + this.m_popupRect.height * 0.14f, this.m_popupRect.width * 0.3f, this.m_popupRect.height * 0.48f);
-			UnityEngine.GUI.DrawTexture(position, this.m_popupIcon);
+			Rect position = new Rect(this.m_popupRect.x + this.m_popupRect.width * 0.35f, this.m_popupRect.y + this.m_popupRect.height * 0.14f, this.m_popupRect.width * 0.3f, this.m_popupRect.height * 0.48f);
+			GUI.DrawTexture(position, this.m_popupIcon);
 		}
-		UnityEngine.GUI.color = new UnityEngine.Color(1f, 0f, 0f, 0.8f);
-		UnityEngine.Rect unityEngineRect2 = new Rect(this.m_popupRect.x, this.m_popupRect.y + this.m_popupRect.height * 0.6f, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
-		UnityEngine.GUI.Label(unityEngineRect2, this.m_popupMessage, GameHolder.inst.GetSkin().GetStyle("Text16"));
-		UnityEngine.GUI.color = UnityEngine.Color.white;
-		UnityEngine.Rect unityEngineRect3 = new Rect(this.m_popupRect.x + this.m_popupRect.width / 2f - num * 1.5f, this.m_popupRect.y + this.m_popupRect.height - num * 1.5f, num * 3f, num * 0.9f);
-		UnityEngine.Rect position2 = new Rect(unityEngineRect3.x - num * 1.6f, unityEngineRect3.y, unityEngineRect3.width, unityEngineRect3.height);
-		UnityEngine.Rect position3 = new Rect(unityEngineRect3.x + num * 1.6f, unityEngineRect3.y, unityEngineRect3.width, unityEngineRect3.height);
+		GUI.color = new Color(1f, 0f, 0f, 0.8f);
+		Rect unityEngineRect2 = new Rect(this.m_popupRect.x, this.m_popupRect.y + this.m_popupRect.height * 0.6f, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
+		GUI.Label(unityEngineRect2, this.m_popupMessage, GameHolder.inst.GetSkin().GetStyle("Text16"));
+		GUI.color = Color.white;
+		Rect unityEngineRect3 = new Rect(this.m_popupRect.x + this.m_popupRect.width / 2f - num * 1.5f, this.m_popupRect.y + this.m_popupRect.height - num * 1.5f, num * 3f, num * 0.9f);
+		Rect position2 = new Rect(unityEngineRect3.x - num * 1.6f, unityEngineRect3.y, unityEngineRect3.width, unityEngineRect3.height);
+		Rect position3 = new Rect(unityEngineRect3.x + num * 1.6f, unityEngineRect3.y, unityEngineRect3.width, unityEngineRect3.height);
 		string okText = "OK";
 		switch (this.m_popupType)
 		{
 			case UX_Player.POPUPTYPE.YESNO:
 			{
-				UnityEngine.Color color = UnityEngine.GUI.color;
-				UnityEngine.GUI.color = UnityEngine.Color.black;
-				UnityEngine.GUI.color = UnityEngine.Color.white;
-				if (this.DrawButton(position3, okText, UnityEngine.Color.white, true))
+				Color color = GUI.color;
+				GUI.color = Color.black;
+				GUI.color = Color.white;
+				if (this.DrawButton(position3, okText, Color.white, true))
 				{
 					this.OnPopupConfirm();
 				}
-				if (this.DrawButton(position2, "CANCEL", UnityEngine.Color.white, true))
+				if (this.DrawButton(position2, "CANCEL", Color.white, true))
 				{
 					this.OpenPopup(UX_Player.POPUPTYPE.NONE, string.Empty);
 					this.m_popupState = UX_Player.POPUPSTATE.NONE;
 				}
-				UnityEngine.GUI.color = color;
+				GUI.color = color;
 				break;
 			}
 			case UX_Player.POPUPTYPE.OK:
-				if (this.DrawButton(unityEngineRect3, okText, UnityEngine.Color.white, true))
+				if (this.DrawButton(unityEngineRect3, okText, Color.white, true))
 				{
 					this.OnPopupConfirm();
 				}
@@ -1083,19 +1083,19 @@ public class UX_Player : Photon.MonoBehaviour
 	/// <summary>
 	/// Sets GUI.color and does not restore it, so callers must reset the colour afterwards.
 	/// </summary>
-	private bool DrawButton(UnityEngine.Rect unityEngineRect, string text, UnityEngine.Color color, bool enabled = true)
+	private bool DrawButton(Rect unityEngineRect, string text, Color color, bool enabled = true)
 	{
-		this.DrawRect(unityEngineRect, new UnityEngine.Color(0f, 0f, 0f, 0.5f));
+		this.DrawRect(unityEngineRect, new Color(0f, 0f, 0f, 0.5f));
 		if (enabled)
 		{
-			this.DrawRect(new UnityEngine.Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new UnityEngine.Color(1f, 0.5f, 0f, 0.8f));
+			this.DrawRect(new Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new Color(1f, 0.5f, 0f, 0.8f));
 		}
 		else
 		{
-			this.DrawRect(new UnityEngine.Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new UnityEngine.Color(0.5f, 0.5f, 0.5f, 0.8f));
+			this.DrawRect(new Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new Color(0.5f, 0.5f, 0.5f, 0.8f));
 		}
-		UnityEngine.GUI.color = color;
-		return UnityEngine.GUI.Button(unityEngineRect, text, GameHolder.inst.GetSkin().GetStyle("Text16"));
+		GUI.color = color;
+		return GUI.Button(unityEngineRect, text, GameHolder.inst.GetSkin().GetStyle("Text16"));
 	}
 
 	/// <summary>
@@ -1127,11 +1127,11 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Tints the white dot texture to fill a rect with a solid colour, then restores the previous
 	/// GUI.color.
 	/// </summary>
-	private void DrawRect(UnityEngine.Rect unityEngineRect, UnityEngine.Color color)
+	private void DrawRect(Rect unityEngineRect, Color color)
 	{
-		UnityEngine.Color previous = UnityEngine.GUI.color;
-		UnityEngine.GUI.color = color;
-		UnityEngine.GUI.DrawTexture(unityEngineRect, this.m_imgList[17]);
-		UnityEngine.GUI.color = previous;
+		Color previous = GUI.color;
+		GUI.color = color;
+		GUI.DrawTexture(unityEngineRect, this.m_imgList[17]);
+		GUI.color = previous;
 	}
 }
