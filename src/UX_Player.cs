@@ -43,7 +43,7 @@ public class UX_Player : Photon.MonoBehaviour
 
 	public class ButtonBinding
 	{
-		public UX_Player.GAMEBUTTON Button;
+		public GAMEBUTTON Button;
 
 		public string InputName;
 
@@ -74,7 +74,7 @@ public class UX_Player : Photon.MonoBehaviour
 
 	private float m_chargeValue = 0f;
 
-	private UX_Player.GAMEBUTTON m_activeButton = UX_Player.GAMEBUTTON.MAX;
+	private GAMEBUTTON m_activeButton = GAMEBUTTON.MAX;
 
 	private float m_fireTime = 0f;
 
@@ -84,15 +84,15 @@ public class UX_Player : Photon.MonoBehaviour
 
 	private bool m_dangerFadeIn = true;
 
-	private List<UX_Player.ButtonBinding> m_buttonBindings = new List<UX_Player.ButtonBinding>();
+	private List<ButtonBinding> m_buttonBindings = new List<ButtonBinding>();
 
 	private int m_activeTouchId = -1;
 
 	private Rect m_popupRect;
 
-	private UX_Player.POPUPSTATE m_popupState;
+	private POPUPSTATE m_popupState;
 
-	private UX_Player.POPUPTYPE m_popupType = UX_Player.POPUPTYPE.NONE;
+	private POPUPTYPE m_popupType = POPUPTYPE.NONE;
 
 	private Texture2D m_popupIcon;
 
@@ -163,29 +163,29 @@ public class UX_Player : Photon.MonoBehaviour
 		// Exactly one rect is added per enum value, in enum order. That makes
 		// m_buttonRects[(int)button] the rect for that button. Adding a GAMEBUTTON value without
 		// adding a rect here would misalign every later index.
-		for (UX_Player.GAMEBUTTON gamebutton = UX_Player.GAMEBUTTON.FIRE; gamebutton < UX_Player.GAMEBUTTON.MAX; gamebutton = (UX_Player.GAMEBUTTON)(gamebutton + 1))
+		for (GAMEBUTTON gamebutton = GAMEBUTTON.FIRE; gamebutton < GAMEBUTTON.MAX; gamebutton = (GAMEBUTTON)(gamebutton + 1))
 		{
-			if (gamebutton != UX_Player.GAMEBUTTON.FIRE)
+			if (gamebutton != GAMEBUTTON.FIRE)
 			{
-				if (gamebutton != UX_Player.GAMEBUTTON.MELEE)
+				if (gamebutton != GAMEBUTTON.MELEE)
 				{
-					if (gamebutton != UX_Player.GAMEBUTTON.SCOPE)
+					if (gamebutton != GAMEBUTTON.SCOPE)
 					{
-						if (gamebutton != UX_Player.GAMEBUTTON.GRENADE)
+						if (gamebutton != GAMEBUTTON.GRENADE)
 						{
-							if (gamebutton != UX_Player.GAMEBUTTON.RANK)
+							if (gamebutton != GAMEBUTTON.RANK)
 							{
-								if (gamebutton != UX_Player.GAMEBUTTON.COVER)
+								if (gamebutton != GAMEBUTTON.COVER)
 								{
-									if (gamebutton != UX_Player.GAMEBUTTON.CROUCH)
+									if (gamebutton != GAMEBUTTON.CROUCH)
 									{
-										if (gamebutton != UX_Player.GAMEBUTTON.SPRINT)
+										if (gamebutton != GAMEBUTTON.SPRINT)
 										{
-											if (gamebutton != UX_Player.GAMEBUTTON.GEAR)
+											if (gamebutton != GAMEBUTTON.GEAR)
 											{
-												if (gamebutton != UX_Player.GAMEBUTTON.RELOAD)
+												if (gamebutton != GAMEBUTTON.RELOAD)
 												{
-													if (gamebutton == UX_Player.GAMEBUTTON.PAUSE)
+													if (gamebutton == GAMEBUTTON.PAUSE)
 													{
 														Rect item = new Rect((float)Screen.width - this.m_crosshairRect.height * 1.2f + num2, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height);
 														this.m_buttonRects.Add(item);
@@ -246,14 +246,14 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		// Each binding is polled on its own. The two bindings that share "Weapon" both fire on the
 		// same press.
-		this.AddBinding(UX_Player.GAMEBUTTON.FIRE, "Fire1");
-		this.AddBinding(UX_Player.GAMEBUTTON.COVER, "Run");
-		this.AddBinding(UX_Player.GAMEBUTTON.SCOPE, "Aim");
-		this.AddBinding(UX_Player.GAMEBUTTON.GEAR, "Weapon");
-		this.AddBinding(UX_Player.GAMEBUTTON.RELOAD, "Weapon");
-		this.AddBinding(UX_Player.GAMEBUTTON.GRENADE, "Fire2");
-		this.AddBinding(UX_Player.GAMEBUTTON.MELEE, "Fire3");
-		this.AddBinding(UX_Player.GAMEBUTTON.RANK, "Pause");
+		this.AddBinding(GAMEBUTTON.FIRE, "Fire1");
+		this.AddBinding(GAMEBUTTON.COVER, "Run");
+		this.AddBinding(GAMEBUTTON.SCOPE, "Aim");
+		this.AddBinding(GAMEBUTTON.GEAR, "Weapon");
+		this.AddBinding(GAMEBUTTON.RELOAD, "Weapon");
+		this.AddBinding(GAMEBUTTON.GRENADE, "Fire2");
+		this.AddBinding(GAMEBUTTON.MELEE, "Fire3");
+		this.AddBinding(GAMEBUTTON.RANK, "Pause");
 	}
 
 	/// <summary>
@@ -262,7 +262,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	public void ResetState()
 	{
-		this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+		this.m_activeButton = GAMEBUTTON.MAX;
 		this.m_isPressing = false;
 		this.m_pressTime = 0f;
 		this.m_holdFlag = false;
@@ -286,9 +286,9 @@ public class UX_Player : Photon.MonoBehaviour
 		return this.m_activeTouchId;
 	}
 
-	private void AddBinding(UX_Player.GAMEBUTTON button, string inputName)
+	private void AddBinding(GAMEBUTTON button, string inputName)
 	{
-		UX_Player.ButtonBinding item = new UX_Player.ButtonBinding
+		ButtonBinding item = new ButtonBinding
 		{
 			Button = button,
 			InputName = inputName,
@@ -307,7 +307,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Returns an empty rect when Start has not yet filled the list, so drawing before layout draws
 	/// nothing.
 	/// </summary>
-	private Rect GetButtonRect(UX_Player.GAMEBUTTON button)
+	private Rect GetButtonRect(GAMEBUTTON button)
 	{
 		int num = (int)button;
 		if (num >= this.m_buttonRects.Count)
@@ -317,12 +317,12 @@ public class UX_Player : Photon.MonoBehaviour
 		return this.m_buttonRects[num];
 	}
 
-	public void SetActiveButton(UX_Player.GAMEBUTTON button)
+	public void SetActiveButton(GAMEBUTTON button)
 	{
 		this.m_activeButton = button;
 	}
 
-	public UX_Player.GAMEBUTTON GetActiveButton()
+	public GAMEBUTTON GetActiveButton()
 	{
 		return this.m_activeButton;
 	}
@@ -338,7 +338,7 @@ public class UX_Player : Photon.MonoBehaviour
 			return;
 		}
 		// No button reacts while a popup is open. Its buttons are handled by IMGUI in DrawPopup.
-		if (this.m_popupType != UX_Player.POPUPTYPE.NONE)
+		if (this.m_popupType != POPUPTYPE.NONE)
 		{
 			return;
 		}
@@ -353,14 +353,14 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		// The loop does not stop at the first hit. A position inside overlapping rects would
 		// trigger every button it covers.
-		for (UX_Player.GAMEBUTTON gamebutton = UX_Player.GAMEBUTTON.FIRE; gamebutton < UX_Player.GAMEBUTTON.MAX; gamebutton = (UX_Player.GAMEBUTTON)(gamebutton + 1))
+		for (GAMEBUTTON gamebutton = GAMEBUTTON.FIRE; gamebutton < GAMEBUTTON.MAX; gamebutton = (GAMEBUTTON)(gamebutton + 1))
 		{
 			int key = (int)gamebutton;
 			if (this.m_buttonRects[key].Contains(position))
 			{
 				// PAUSE bypasses the game-state gate so the player can still leave from the room,
 				// loading or result screens.
-				if (gamebutton != UX_Player.GAMEBUTTON.PAUSE)
+				if (gamebutton != GAMEBUTTON.PAUSE)
 				{
 					switch (GameState.Instance.GetState())
 					{
@@ -378,46 +378,46 @@ public class UX_Player : Photon.MonoBehaviour
 				}
 				switch (gamebutton)
 				{
-					case UX_Player.GAMEBUTTON.FIRE:
+					case GAMEBUTTON.FIRE:
 						if (!component.IsReady() && component.IsGearReady())
 						{
 							component.Shoot(true, false);
 						}
 						break;
-					case UX_Player.GAMEBUTTON.MELEE:
+					case GAMEBUTTON.MELEE:
 						component.BeginMelee();
 						break;
-					case UX_Player.GAMEBUTTON.GRENADE:
+					case GAMEBUTTON.GRENADE:
 						if (!component.IsFalling())
 						{
 							component.Shoot(true, true);
 						}
 						break;
-					case UX_Player.GAMEBUTTON.RANK:
+					case GAMEBUTTON.RANK:
 						PlayerManager.inst.ToggleShowTeams();
 						break;
-					case UX_Player.GAMEBUTTON.COVER:
+					case GAMEBUTTON.COVER:
 						component.HandleMoveInput(true);
 						component.SetUnderwater(true);
 						break;
-					case UX_Player.GAMEBUTTON.SCOPE:
+					case GAMEBUTTON.SCOPE:
 						component.ToggleAim();
 						break;
-					case UX_Player.GAMEBUTTON.GEAR:
+					case GAMEBUTTON.GEAR:
 						component.ChangeGear(0, false);
 						break;
-					case UX_Player.GAMEBUTTON.RELOAD:
+					case GAMEBUTTON.RELOAD:
 						component.TriggerGearAction();
 						break;
-					case UX_Player.GAMEBUTTON.PAUSE:
+					case GAMEBUTTON.PAUSE:
 						// During play, leaving needs confirmation through the YESNO popup, and the
 						// LEAVE state tells OnPopupConfirm what to do. In other states, apart from
 						// loading, the player leaves at once.
 						switch (GameState.Instance.GetState())
 						{
 							case GameState.GAMESTATE.PLAYING:
-								this.OpenPopup(UX_Player.POPUPTYPE.YESNO, "Do you want to leave the game?");
-								this.m_popupState = UX_Player.POPUPSTATE.LEAVE;
+								this.OpenPopup(POPUPTYPE.YESNO, "Do you want to leave the game?");
+								this.m_popupState = POPUPSTATE.LEAVE;
 								this.m_popupMessage = "You can get a penalty if you leave the game!";
 								break;
 							case GameState.GAMESTATE.LOADLEVEL:
@@ -451,7 +451,7 @@ public class UX_Player : Photon.MonoBehaviour
 		if (this.m_activeTouchId == -1)
 		{
 			this.m_isPressing = false;
-			this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+			this.m_activeButton = GAMEBUTTON.MAX;
 			this.m_pressTime = 0f;
 			component.SetSprint(false);
 			component.HandleMoveInput(false);
@@ -459,12 +459,12 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		else if (this.m_activeTouchId == touchId)
 		{
-			if (this.m_activeButton == UX_Player.GAMEBUTTON.FIRE)
+			if (this.m_activeButton == GAMEBUTTON.FIRE)
 			{
 				component.EndShootAnimation();
 			}
 			this.m_isPressing = false;
-			this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+			this.m_activeButton = GAMEBUTTON.MAX;
 			this.m_pressTime = 0f;
 			component.SetSprint(false);
 			component.HandleMoveInput(false);
@@ -567,7 +567,7 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		// Only presses are blocked in the room, loading and result states. Releases always go
 		// through, so a button held across a state change still clears.
-		if (pressed && this.m_buttonBindings[index].Button != UX_Player.GAMEBUTTON.PAUSE)
+		if (pressed && this.m_buttonBindings[index].Button != GAMEBUTTON.PAUSE)
 		{
 			switch (GameState.Instance.GetState())
 			{
@@ -583,32 +583,32 @@ public class UX_Player : Photon.MonoBehaviour
 			{
 				switch (this.m_buttonBindings[index].Button)
 				{
-					case UX_Player.GAMEBUTTON.FIRE:
+					case GAMEBUTTON.FIRE:
 						if (component.IsGearReady())
 						{
 							component.Shoot(true, false);
 						}
 						break;
-					case UX_Player.GAMEBUTTON.MELEE:
+					case GAMEBUTTON.MELEE:
 						component.BeginMelee();
 						break;
-					case UX_Player.GAMEBUTTON.GRENADE:
+					case GAMEBUTTON.GRENADE:
 						if (!component.IsFalling())
 						{
 							component.Shoot(true, true);
 						}
 						break;
-					case UX_Player.GAMEBUTTON.RANK:
+					case GAMEBUTTON.RANK:
 						PlayerManager.inst.SetShowTeams(true);
 						break;
-					case UX_Player.GAMEBUTTON.COVER:
+					case GAMEBUTTON.COVER:
 						component.HandleMoveInput(true);
 						component.SetUnderwater(true);
 						break;
-					case UX_Player.GAMEBUTTON.SCOPE:
+					case GAMEBUTTON.SCOPE:
 						component.SetAim(true, false);
 						break;
-					case UX_Player.GAMEBUTTON.GEAR:
+					case GAMEBUTTON.GEAR:
 						component.ChangeGear(0, false);
 						break;
 				}
@@ -622,20 +622,20 @@ public class UX_Player : Photon.MonoBehaviour
 			{
 				switch (this.m_buttonBindings[index].Button)
 				{
-					case UX_Player.GAMEBUTTON.SCOPE:
+					case GAMEBUTTON.SCOPE:
 						component.SetAim(false, false);
 						break;
-					case UX_Player.GAMEBUTTON.COVER:
+					case GAMEBUTTON.COVER:
 						component.SetUnderwater(false);
 						break;
-					case UX_Player.GAMEBUTTON.RANK:
+					case GAMEBUTTON.RANK:
 						PlayerManager.inst.SetShowTeams(false);
 						break;
 				}
 				// Every release clears shooting, sprint and move input whatever the button was.
 				// This keeps held actions from persisting after any key up.
 				this.m_isPressing = false;
-				this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+				this.m_activeButton = GAMEBUTTON.MAX;
 				this.m_pressTime = 0f;
 				component.StopShooting();
 				component.SetSprint(false);
@@ -668,7 +668,7 @@ public class UX_Player : Photon.MonoBehaviour
 	{
 		// While FIRE is the active button, a shot is requested every frame the gear is ready.
 		// Holding the button therefore gives continuous fire.
-		if (this.m_activeButton == UX_Player.GAMEBUTTON.FIRE)
+		if (this.m_activeButton == GAMEBUTTON.FIRE)
 		{
 			PlayerNode component = base.GetComponent<PlayerNode>();
 			if (component == null)
@@ -743,7 +743,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	private void DrawButtons()
 	{
-		Rect position = this.GetButtonRect(UX_Player.GAMEBUTTON.PAUSE);
+		Rect position = this.GetButtonRect(GAMEBUTTON.PAUSE);
 		GUI.DrawTexture(position, this.m_imgList[6]);
 		switch (GameState.Instance.GetState())
 		{
@@ -762,7 +762,7 @@ public class UX_Player : Photon.MonoBehaviour
 				{
 					return;
 				}
-				Rect unityEngineRect = this.GetButtonRect(UX_Player.GAMEBUTTON.RANK);
+				Rect unityEngineRect = this.GetButtonRect(GAMEBUTTON.RANK);
 				// The base crosshair size is the RANK strip height, 10% of the screen height,
 				// scaled by (100 - accuracy)%. For example, 108 px at accuracy 80 gives 21.6 px.
 				// Higher accuracy means a tighter crosshair.
@@ -814,11 +814,11 @@ public class UX_Player : Photon.MonoBehaviour
 				{
 					return;
 				}
-				Rect unityEngineRect2 = this.GetButtonRect(UX_Player.GAMEBUTTON.FIRE);
+				Rect unityEngineRect2 = this.GetButtonRect(GAMEBUTTON.FIRE);
 				if (component.IsReady())
 				{
 					Rect position6 = new Rect(unityEngineRect2.x - unityEngineRect2.width * 0.02f, unityEngineRect2.y - unityEngineRect2.height * 0.05f, unityEngineRect2.width * 1.1f, unityEngineRect2.height * 1.1f);
-					if (this.m_activeButton == UX_Player.GAMEBUTTON.FIRE)
+					if (this.m_activeButton == GAMEBUTTON.FIRE)
 					{
 						GUI.DrawTexture(position6, this.m_imgList[28]);
 					}
@@ -831,18 +831,18 @@ public class UX_Player : Photon.MonoBehaviour
 				{
 					GUI.DrawTexture(unityEngineRect2, this.m_imgList[1]);
 				}
-				Rect position7 = this.GetButtonRect(UX_Player.GAMEBUTTON.SCOPE);
+				Rect position7 = this.GetButtonRect(GAMEBUTTON.SCOPE);
 				GUI.DrawTexture(position7, this.m_imgList[2]);
-				Rect position8 = this.GetButtonRect(UX_Player.GAMEBUTTON.MELEE);
+				Rect position8 = this.GetButtonRect(GAMEBUTTON.MELEE);
 				GUI.DrawTexture(position8, this.m_imgList[3]);
-				Rect position9 = this.GetButtonRect(UX_Player.GAMEBUTTON.GRENADE);
+				Rect position9 = this.GetButtonRect(GAMEBUTTON.GRENADE);
 				GUI.DrawTexture(position9, this.m_imgList[4]);
-				Rect position10 = this.GetButtonRect(UX_Player.GAMEBUTTON.COVER);
+				Rect position10 = this.GetButtonRect(GAMEBUTTON.COVER);
 				GUI.DrawTexture(position10, this.m_imgList[12]);
-				Rect position11 = this.GetButtonRect(UX_Player.GAMEBUTTON.RELOAD);
+				Rect position11 = this.GetButtonRect(GAMEBUTTON.RELOAD);
 				GUI.DrawTexture(position11, this.m_imgList[20]);
 				GUI.DrawTexture(position11, this.m_imgList[22]);
-				Rect position12 = this.GetButtonRect(UX_Player.GAMEBUTTON.GEAR);
+				Rect position12 = this.GetButtonRect(GAMEBUTTON.GEAR);
 				GUI.DrawTexture(position12, this.m_imgList[21]);
 				GUI.DrawTexture(position12, this.m_imgList[22]);
 				break;
@@ -1001,7 +1001,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Passing NONE closes the popup, since DrawPopup and HandleTouchDown both check m_popupType.
 	/// The message text is not reset here.
 	/// </summary>
-	private void OpenPopup(UX_Player.POPUPTYPE type, string text)
+	private void OpenPopup(POPUPTYPE type, string text)
 	{
 		Debug.Log("OnPopup = " + type);
 		this.m_popupIcon = this.m_imgList[27];
@@ -1015,12 +1015,12 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	private void OnPopupConfirm()
 	{
-		if (this.m_popupState == UX_Player.POPUPSTATE.LEAVE)
+		if (this.m_popupState == POPUPSTATE.LEAVE)
 		{
 			this.LeaveGame();
 		}
-		this.m_popupState = UX_Player.POPUPSTATE.NONE;
-		this.OpenPopup(UX_Player.POPUPTYPE.NONE, string.Empty);
+		this.m_popupState = POPUPSTATE.NONE;
+		this.OpenPopup(POPUPTYPE.NONE, string.Empty);
 	}
 
 	/// <summary>
@@ -1029,7 +1029,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	private void DrawPopup()
 	{
-		if (this.m_popupType == UX_Player.POPUPTYPE.NONE)
+		if (this.m_popupType == POPUPTYPE.NONE)
 		{
 			return;
 		}
@@ -1054,7 +1054,7 @@ public class UX_Player : Photon.MonoBehaviour
 		string okText = "OK";
 		switch (this.m_popupType)
 		{
-			case UX_Player.POPUPTYPE.YESNO:
+			case POPUPTYPE.YESNO:
 			{
 				Color color = GUI.color;
 				GUI.color = Color.black;
@@ -1065,13 +1065,13 @@ public class UX_Player : Photon.MonoBehaviour
 				}
 				if (this.DrawButton(position2, "CANCEL", Color.white, true))
 				{
-					this.OpenPopup(UX_Player.POPUPTYPE.NONE, string.Empty);
-					this.m_popupState = UX_Player.POPUPSTATE.NONE;
+					this.OpenPopup(POPUPTYPE.NONE, string.Empty);
+					this.m_popupState = POPUPSTATE.NONE;
 				}
 				GUI.color = color;
 				break;
 			}
-			case UX_Player.POPUPTYPE.OK:
+			case POPUPTYPE.OK:
 				if (this.DrawButton(unityEngineRect3, okText, Color.white, true))
 				{
 					this.OnPopupConfirm();
