@@ -163,7 +163,7 @@ public class UX_Player : Photon.MonoBehaviour
 		// Exactly one rect is added per enum value, in enum order. That makes
 		// m_buttonRects[(int)button] the rect for that button. Adding a GAMEBUTTON value without
 		// adding a rect here would misalign every later index.
-		for (GAMEBUTTON gamebutton = GAMEBUTTON.FIRE; gamebutton < GAMEBUTTON.MAX; gamebutton = (GAMEBUTTON)(gamebutton + 1))
+		for (GAMEBUTTON gamebutton = GAMEBUTTON.FIRE; gamebutton < GAMEBUTTON.MAX; gamebutton++)
 		{
 			if (gamebutton != GAMEBUTTON.FIRE)
 			{
@@ -353,7 +353,7 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		// The loop does not stop at the first hit. A position inside overlapping rects would
 		// trigger every button it covers.
-		for (GAMEBUTTON gamebutton = GAMEBUTTON.FIRE; gamebutton < GAMEBUTTON.MAX; gamebutton = (GAMEBUTTON)(gamebutton + 1))
+		for (GAMEBUTTON gamebutton = GAMEBUTTON.FIRE; gamebutton < GAMEBUTTON.MAX; gamebutton++)
 		{
 			int key = (int)gamebutton;
 			if (this.m_buttonRects[key].Contains(position))
