@@ -147,12 +147,12 @@ public class UX_Player : Photon.MonoBehaviour
 		// The crosshair box is a square 10% of the screen height, centred. For example, a
 		// 1080-pixel-high screen gives a 108x108 box. Many button offsets below are multiples of
 		// its width.
-		float num = (float)Screen.height * 0.1f;
-		this.m_crosshairRect = new Rect((float)(Screen.width / 2) - num / 2f, (float)(Screen.height / 2) - num / 2f, num, num);
-		num = (float)Screen.width * 0.45f;
+		float num = Screen.height * 0.1f;
+		this.m_crosshairRect = new Rect(Screen.width / 2 - num / 2f, Screen.height / 2 - num / 2f, num, num);
+		num = Screen.width * 0.45f;
 		// The popup is 45% of the screen width and 50% of the screen height, centred on both axes.
-		this.m_popupRect = new Rect((float)(Screen.width / 2) - num * 0.5f, (float)(Screen.height / 2) - (float)Screen.height * 0.25f, num * 1f, (float)Screen.height * 0.5f);
-		num = (float)Screen.height * 0.2f;
+		this.m_popupRect = new Rect(Screen.width / 2 - num * 0.5f, Screen.height / 2 - Screen.height * 0.25f, num * 1f, Screen.height * 0.5f);
+		num = Screen.height * 0.2f;
 		float num2 = 0f;
 		// With a right-side banner, every button moves left by 1.9 crosshair widths so none sit
 		// under it. On a 1080-pixel-high screen that shift is -205.2 px.
@@ -187,33 +187,33 @@ public class UX_Player : Photon.MonoBehaviour
 												{
 													if (gamebutton == GAMEBUTTON.PAUSE)
 													{
-														Rect item = new Rect((float)Screen.width - this.m_crosshairRect.height * 1.2f + num2, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height);
+														Rect item = new Rect(Screen.width - this.m_crosshairRect.height * 1.2f + num2, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height);
 														this.m_buttonRects.Add(item);
 													}
 												}
 												else
 												{
-													this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 4.8f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+													this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.8f + num2, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 												}
 											}
 											else
 											{
-												this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 6.5f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+												this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 6.5f + num2, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 											}
 										}
 										else
 										{
-											this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 5.3f + num2, (float)Screen.height - num * 1.1f, num * 0.6f, num * 0.6f));
+											this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 5.3f + num2, Screen.height - num * 1.1f, num * 0.6f, num * 0.6f));
 										}
 									}
 									else
 									{
-										this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 4.8f + num2, (float)Screen.height - num * 0.8f, num * 0.6f, num * 0.6f));
+										this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.8f + num2, Screen.height - num * 0.8f, num * 0.6f, num * 0.6f));
 									}
 								}
 								else
 								{
-									this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 2.8f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+									this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 2.8f + num2, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 								}
 							}
 							else
@@ -221,27 +221,27 @@ public class UX_Player : Photon.MonoBehaviour
 								// The RANK strip is 4 button heights wide and half of one high, at
 								// the top centre. DrawButtons also uses its height as the base
 								// crosshair size.
-								this.m_buttonRects.Add(new Rect((float)(Screen.width / 2) - num * 2f + num2, 0f, num * 4f, num * 0.5f));
+								this.m_buttonRects.Add(new Rect(Screen.width / 2 - num * 2f + num2, 0f, num * 4f, num * 0.5f));
 							}
 						}
 						else
 						{
-							this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 2.8f + num2, (float)Screen.height * 0.5f, num * 0.6f, num * 0.6f));
+							this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 2.8f + num2, Screen.height * 0.5f, num * 0.6f, num * 0.6f));
 						}
 					}
 					else
 					{
-						this.m_buttonRects.Add(new Rect((float)Screen.width - num * 0.8f + num2, (float)Screen.height - num * 1.6f, num * 0.6f, num * 0.6f));
+						this.m_buttonRects.Add(new Rect(Screen.width - num * 0.8f + num2, Screen.height - num * 1.6f, num * 0.6f, num * 0.6f));
 					}
 				}
 				else
 				{
-					this.m_buttonRects.Add(new Rect((float)Screen.width - this.m_crosshairRect.width * 4.5f + num2, (float)Screen.height * 0.5f, num * 0.6f, num * 0.6f));
+					this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.5f + num2, Screen.height * 0.5f, num * 0.6f, num * 0.6f));
 				}
 			}
 			else
 			{
-				this.m_buttonRects.Add(new Rect((float)Screen.width - num * 2f + num2, (float)Screen.height - num * 1.8f, num, num));
+				this.m_buttonRects.Add(new Rect(Screen.width - num * 2f + num2, Screen.height - num * 1.8f, num, num));
 			}
 		}
 		// Each binding is polled on its own. The two bindings that share "Weapon" both fire on the
@@ -730,7 +730,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	private void DrawRotated(Rect rect, float angle, Texture2D texture)
 	{
-		Vector2 pivotPoint = new Vector2((float)(Screen.width / 2), (float)(Screen.height / 2));
+		Vector2 pivotPoint = new Vector2(Screen.width / 2, Screen.height / 2);
 		Matrix4x4 matrix = GUI.matrix;
 		GUIUtility.RotateAroundPivot(angle, pivotPoint);
 		GUI.DrawTexture(rect, texture);
@@ -787,7 +787,7 @@ public class UX_Player : Photon.MonoBehaviour
 							num4 = 1f;
 						}
 						width += num4 * num;
-						Rect position2 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
+						Rect position2 = new Rect(Screen.width / 2 - width / 2f, Screen.height / 2 - width / 2f, width, width);
 						this.DrawCrosshair(position2, component.HasAimAssist());
 						if (component.HasAimAssist())
 						{
@@ -799,7 +799,7 @@ public class UX_Player : Photon.MonoBehaviour
 					else
 					{
 						width += (1f - component.GetAimOffset()) * num;
-						Rect position4 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
+						Rect position4 = new Rect(Screen.width / 2 - width / 2f, Screen.height / 2 - width / 2f, width, width);
 						this.DrawCrosshair(position4, component.HasAimAssist());
 						if (component.HasAimAssist())
 						{
@@ -856,7 +856,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	private void DrawCrosshair(Rect unityEngineRect, bool isRed = false)
 	{
-		float num = (float)Screen.height * 0.03f;
+		float num = Screen.height * 0.03f;
 		float num2 = num * 0.2f;
 		float num3 = num2 * 0.5f;
 		int textureIndex = (!isRed) ? 18 : 23;
@@ -885,10 +885,10 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		// The panel is anchored at 47% of the width and 75% of the height. A right banner narrows
 		// it to 18% of the width.
-		Rect position = new Rect((float)Screen.width * 0.47f, (float)Screen.height * 0.75f, (float)Screen.width * 0.2f, (float)Screen.height * 0.2f);
+		Rect position = new Rect(Screen.width * 0.47f, Screen.height * 0.75f, Screen.width * 0.2f, Screen.height * 0.2f);
 		if (GameHolder.inst.HasRightBanner())
 		{
-			position.width = (float)Screen.width * 0.18f;
+			position.width = Screen.width * 0.18f;
 		}
 		GUI.DrawTexture(position, (component.GetWaterState() != PlayerNode.WATERSTATE.WATERUNDER) ? this.m_imgList[7] : this.m_imgList[25]);
 		Rect position2 = new Rect(position.x - position.width * 0.23f, position.y + position.height * 0.08f, position.width * 0.56f, position.height * 0.4f);
@@ -933,7 +933,7 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		Color color = GUI.color;
 		GUI.color = new Color(color.r, color.g, color.b, this.m_scopeAlpha);
-		GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.m_imgList[14]);
+		GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), this.m_imgList[14]);
 		GUI.color = color;
 	}
 
@@ -954,8 +954,8 @@ public class UX_Player : Photon.MonoBehaviour
 		{
 			Color color = GUI.color;
 			GUI.color = new Color(color.r, color.g, color.b, this.m_hitAlpha);
-			float num = (float)Screen.height * 0.1f;
-			this.DrawRotated(new Rect((float)(Screen.width / 2) - num * 2f, (float)Screen.height * 0.2f, num * 4f, num), this.m_hitAngle, this.m_imgList[11]);
+			float num = Screen.height * 0.1f;
+			this.DrawRotated(new Rect(Screen.width / 2 - num * 2f, Screen.height * 0.2f, num * 4f, num), this.m_hitAngle, this.m_imgList[11]);
 			GUI.color = color;
 		}
 	}
@@ -993,7 +993,7 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		Color color = GUI.color;
 		GUI.color = new Color(color.r, color.g, color.b, this.m_dangerAlpha);
-		GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.m_imgList[15]);
+		GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), this.m_imgList[15]);
 		GUI.color = color;
 	}
 
@@ -1033,8 +1033,8 @@ public class UX_Player : Photon.MonoBehaviour
 		{
 			return;
 		}
-		this.DrawRect(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), new Color(0f, 0f, 0f, 0.5f));
-		float num = (float)Screen.height * 0.075f;
+		this.DrawRect(new Rect(0f, 0f, Screen.width, Screen.height), new Color(0f, 0f, 0f, 0.5f));
+		float num = Screen.height * 0.075f;
 		this.DrawRect(this.m_popupRect, Color.black);
 		Rect unityEngineRect = new Rect(this.m_popupRect.x, this.m_popupRect.y, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
 		this.DrawRect(new Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new Color(1f, 0.5f, 0f, 0.8f));
