@@ -153,12 +153,12 @@ public class UX_Player : Photon.MonoBehaviour
 		// The popup is 45% of the screen width and 50% of the screen height, centred on both axes.
 		this.m_popupRect = new Rect(Screen.width / 2 - num * 0.5f, Screen.height / 2 - Screen.height * 0.25f, num * 1f, Screen.height * 0.5f);
 		num = Screen.height * 0.2f;
-		float num2 = 0f;
+		float bannerShift = 0f;
 		// With a right-side banner, every button moves left by 1.9 crosshair widths so none sit
 		// under it. On a 1080-pixel-high screen that shift is -205.2 px.
 		if (GameHolder.inst.HasRightBanner())
 		{
-			num2 = -this.m_crosshairRect.width * 1.9f;
+			bannerShift = -this.m_crosshairRect.width * 1.9f;
 		}
 		// Exactly one rect is added per enum value, in enum order. That makes
 		// m_buttonRects[(int)button] the rect for that button. Adding a GAMEBUTTON value without
@@ -187,33 +187,33 @@ public class UX_Player : Photon.MonoBehaviour
 												{
 													if (gamebutton == GAMEBUTTON.PAUSE)
 													{
-														Rect item = new Rect(Screen.width - this.m_crosshairRect.height * 1.2f + num2, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height);
+														Rect item = new Rect(Screen.width - this.m_crosshairRect.height * 1.2f + bannerShift, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height);
 														this.m_buttonRects.Add(item);
 													}
 												}
 												else
 												{
-													this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.8f + num2, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+													this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.8f + bannerShift, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 												}
 											}
 											else
 											{
-												this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 6.5f + num2, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+												this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 6.5f + bannerShift, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 											}
 										}
 										else
 										{
-											this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 5.3f + num2, Screen.height - num * 1.1f, num * 0.6f, num * 0.6f));
+											this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 5.3f + bannerShift, Screen.height - num * 1.1f, num * 0.6f, num * 0.6f));
 										}
 									}
 									else
 									{
-										this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.8f + num2, Screen.height - num * 0.8f, num * 0.6f, num * 0.6f));
+										this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.8f + bannerShift, Screen.height - num * 0.8f, num * 0.6f, num * 0.6f));
 									}
 								}
 								else
 								{
-									this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 2.8f + num2, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+									this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 2.8f + bannerShift, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 								}
 							}
 							else
@@ -221,27 +221,27 @@ public class UX_Player : Photon.MonoBehaviour
 								// The RANK strip is 4 button heights wide and half of one high, at
 								// the top centre. DrawButtons also uses its height as the base
 								// crosshair size.
-								this.m_buttonRects.Add(new Rect(Screen.width / 2 - num * 2f + num2, 0f, num * 4f, num * 0.5f));
+								this.m_buttonRects.Add(new Rect(Screen.width / 2 - num * 2f + bannerShift, 0f, num * 4f, num * 0.5f));
 							}
 						}
 						else
 						{
-							this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 2.8f + num2, Screen.height * 0.5f, num * 0.6f, num * 0.6f));
+							this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 2.8f + bannerShift, Screen.height * 0.5f, num * 0.6f, num * 0.6f));
 						}
 					}
 					else
 					{
-						this.m_buttonRects.Add(new Rect(Screen.width - num * 0.8f + num2, Screen.height - num * 1.6f, num * 0.6f, num * 0.6f));
+						this.m_buttonRects.Add(new Rect(Screen.width - num * 0.8f + bannerShift, Screen.height - num * 1.6f, num * 0.6f, num * 0.6f));
 					}
 				}
 				else
 				{
-					this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.5f + num2, Screen.height * 0.5f, num * 0.6f, num * 0.6f));
+					this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.5f + bannerShift, Screen.height * 0.5f, num * 0.6f, num * 0.6f));
 				}
 			}
 			else
 			{
-				this.m_buttonRects.Add(new Rect(Screen.width - num * 2f + num2, Screen.height - num * 1.8f, num, num));
+				this.m_buttonRects.Add(new Rect(Screen.width - num * 2f + bannerShift, Screen.height - num * 1.8f, num, num));
 			}
 		}
 		// Each binding is polled on its own. The two bindings that share "Weapon" both fire on the
@@ -762,31 +762,31 @@ public class UX_Player : Photon.MonoBehaviour
 				{
 					return;
 				}
-				Rect unityEngineRect = this.GetButtonRect(GAMEBUTTON.RANK);
+				Rect rankRect = this.GetButtonRect(GAMEBUTTON.RANK);
 				// The base crosshair size is the RANK strip height, 10% of the screen height,
 				// scaled by (100 - accuracy)%. For example, 108 px at accuracy 80 gives 21.6 px.
 				// Higher accuracy means a tighter crosshair.
-				float num = unityEngineRect.height;
-				GearManager.WeaponSlot gear0 = component.GetCurrentGearInfo();
-				if (gear0 != null)
+				float baseSize = rankRect.height;
+				GearManager.WeaponSlot gear = component.GetCurrentGearInfo();
+				if (gear != null)
 				{
-					float num2 = gear0.CurrentAccuracy;
-					num2 = (100f - num2) * 0.01f;
-					num *= num2;
+					float accuracyScale = gear.CurrentAccuracy;
+					accuracyScale = (100f - accuracyScale) * 0.01f;
+					baseSize *= accuracyScale;
 				}
 				if (!PlayerManager.inst.IsMinimapVisible())
 				{
 					// The drawn size is the base plus up to one more base. That extra comes from
 					// the charge value (capped at 1) or from 1 minus the aim offset.
-					float width = num;
+					float width = baseSize;
 					if (this.m_isCharging)
 					{
-						float num4 = this.m_chargeValue;
-						if (num4 > 1f)
+						float cappedCharge = this.m_chargeValue;
+						if (cappedCharge > 1f)
 						{
-							num4 = 1f;
+							cappedCharge = 1f;
 						}
-						width += num4 * num;
+						width += cappedCharge * baseSize;
 						Rect position2 = new Rect(Screen.width / 2 - width / 2f, Screen.height / 2 - width / 2f, width, width);
 						this.DrawCrosshair(position2, component.HasAimAssist());
 						if (component.HasAimAssist())
@@ -798,7 +798,7 @@ public class UX_Player : Photon.MonoBehaviour
 					}
 					else
 					{
-						width += (1f - component.GetAimOffset()) * num;
+						width += (1f - component.GetAimOffset()) * baseSize;
 						Rect position4 = new Rect(Screen.width / 2 - width / 2f, Screen.height / 2 - width / 2f, width, width);
 						this.DrawCrosshair(position4, component.HasAimAssist());
 						if (component.HasAimAssist())
@@ -814,10 +814,10 @@ public class UX_Player : Photon.MonoBehaviour
 				{
 					return;
 				}
-				Rect unityEngineRect2 = this.GetButtonRect(GAMEBUTTON.FIRE);
+				Rect fireRect = this.GetButtonRect(GAMEBUTTON.FIRE);
 				if (component.IsReady())
 				{
-					Rect position6 = new Rect(unityEngineRect2.x - unityEngineRect2.width * 0.02f, unityEngineRect2.y - unityEngineRect2.height * 0.05f, unityEngineRect2.width * 1.1f, unityEngineRect2.height * 1.1f);
+					Rect position6 = new Rect(fireRect.x - fireRect.width * 0.02f, fireRect.y - fireRect.height * 0.05f, fireRect.width * 1.1f, fireRect.height * 1.1f);
 					if (this.m_activeButton == GAMEBUTTON.FIRE)
 					{
 						GUI.DrawTexture(position6, this.m_imgList[28]);
@@ -829,7 +829,7 @@ public class UX_Player : Photon.MonoBehaviour
 				}
 				else
 				{
-					GUI.DrawTexture(unityEngineRect2, this.m_imgList[1]);
+					GUI.DrawTexture(fireRect, this.m_imgList[1]);
 				}
 				Rect position7 = this.GetButtonRect(GAMEBUTTON.SCOPE);
 				GUI.DrawTexture(position7, this.m_imgList[2]);
@@ -854,17 +854,17 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Draws four arms outside the rect's edges, so the gap between them equals the rect size. Each
 	/// arm is 3% of the screen height long and 20% of that thick, centred on the edge midpoint.
 	/// </summary>
-	private void DrawCrosshair(Rect unityEngineRect, bool isRed = false)
+	private void DrawCrosshair(Rect rect, bool isRed = false)
 	{
-		float num = Screen.height * 0.03f;
-		float num2 = num * 0.2f;
-		float num3 = num2 * 0.5f;
+		float armLength = Screen.height * 0.03f;
+		float armThickness = armLength * 0.2f;
+		float halfThickness = armThickness * 0.5f;
 		int textureIndex = (!isRed) ? 18 : 23;
 		int textureIndex2 = (!isRed) ? 19 : 24;
-		GUI.DrawTexture(new Rect(unityEngineRect.x - num, unityEngineRect.y + unityEngineRect.height * 0.5f - num3, num, num2), this.m_imgList[textureIndex]);
-		GUI.DrawTexture(new Rect(unityEngineRect.x + unityEngineRect.width, unityEngineRect.y + unityEngineRect.height * 0.5f - num3, num, num2), this.m_imgList[textureIndex]);
-		GUI.DrawTexture(new Rect(unityEngineRect.x + unityEngineRect.width * 0.5f - num3, unityEngineRect.y - num, num2, num), this.m_imgList[textureIndex2]);
-		GUI.DrawTexture(new Rect(unityEngineRect.x + unityEngineRect.width * 0.5f - num3, unityEngineRect.y + unityEngineRect.height, num2, num), this.m_imgList[textureIndex2]);
+		GUI.DrawTexture(new Rect(rect.x - armLength, rect.y + rect.height * 0.5f - halfThickness, armLength, armThickness), this.m_imgList[textureIndex]);
+		GUI.DrawTexture(new Rect(rect.x + rect.width, rect.y + rect.height * 0.5f - halfThickness, armLength, armThickness), this.m_imgList[textureIndex]);
+		GUI.DrawTexture(new Rect(rect.x + rect.width * 0.5f - halfThickness, rect.y - armLength, armThickness, armLength), this.m_imgList[textureIndex2]);
+		GUI.DrawTexture(new Rect(rect.x + rect.width * 0.5f - halfThickness, rect.y + rect.height, armThickness, armLength), this.m_imgList[textureIndex2]);
 	}
 
 	private void DrawPlayerInfo()
@@ -893,14 +893,14 @@ public class UX_Player : Photon.MonoBehaviour
 		GUI.DrawTexture(position, (component.GetWaterState() != PlayerNode.WATERSTATE.WATERUNDER) ? this.m_imgList[7] : this.m_imgList[25]);
 		Rect position2 = new Rect(position.x - position.width * 0.23f, position.y + position.height * 0.08f, position.width * 0.56f, position.height * 0.4f);
 		GUI.DrawTexture(position2, this.m_imgList[26]);
-		GameData.WeaponInfo ds = GameData.Instance.GetWeaponInfoByOrderIndex(slot.ModelId);
-		if (ds != null)
+		GameData.WeaponInfo weaponInfo = GameData.Instance.GetWeaponInfoByOrderIndex(slot.ModelId);
+		if (weaponInfo != null)
 		{
-			GUI.Label(new Rect(position2.x + position2.width * 0.05f, position2.y + position2.height * 0.08f, position2.width, position2.height * 0.2f), ds.Name, GameHolder.inst.GetSkin().GetStyle("Text8"));
+			GUI.Label(new Rect(position2.x + position2.width * 0.05f, position2.y + position2.height * 0.08f, position2.width, position2.height * 0.2f), weaponInfo.Name, GameHolder.inst.GetSkin().GetStyle("Text8"));
 			// The weapon icon is drawn at 70% opacity. GUI.color is then set to opaque white
 			// rather than to the previous value.
 			GUI.color = new Color(1f, 1f, 1f, 0.7f);
-			GUI.DrawTexture(new Rect(position2.x + position2.width * 0.1f, position2.y, position2.width * 0.8f, position2.height), ds.Icon);
+			GUI.DrawTexture(new Rect(position2.x + position2.width * 0.1f, position2.y, position2.width * 0.8f, position2.height), weaponInfo.Icon);
 			GUI.color = Color.white;
 		}
 		int ammo = slot.AmmoInMagazine;
@@ -911,12 +911,12 @@ public class UX_Player : Photon.MonoBehaviour
 		Rect rect = new Rect(position.x + position.width * 0.07f, position.y + position.height * 0.47f, position.width * 0.61f, position.height * 0.28f);
 		// Each bar draws the full-width texture inside a group clipped to width times ratio. The
 		// bar is cut off rather than squashed.
-		float num = rect.width * component.GetHealthRatio();
-		GUI.BeginGroup(new Rect(rect.x, rect.y, num, rect.height));
+		float fillWidth = rect.width * component.GetHealthRatio();
+		GUI.BeginGroup(new Rect(rect.x, rect.y, fillWidth, rect.height));
 		GUI.DrawTexture(new Rect(0f, 0f, rect.width, rect.height), this.m_imgList[8]);
 		GUI.EndGroup();
-		num = rect.width * component.GetHeartRatio();
-		GUI.BeginGroup(new Rect(rect.x, rect.y, num, rect.height));
+		fillWidth = rect.width * component.GetHeartRatio();
+		GUI.BeginGroup(new Rect(rect.x, rect.y, fillWidth, rect.height));
 		GUI.DrawTexture(new Rect(0f, 0f, rect.width, rect.height), this.m_imgList[9]);
 		GUI.EndGroup();
 	}
@@ -1034,23 +1034,23 @@ public class UX_Player : Photon.MonoBehaviour
 			return;
 		}
 		this.DrawRect(new Rect(0f, 0f, Screen.width, Screen.height), new Color(0f, 0f, 0f, 0.5f));
-		float num = Screen.height * 0.075f;
+		float rowHeight = Screen.height * 0.075f;
 		this.DrawRect(this.m_popupRect, Color.black);
-		Rect unityEngineRect = new Rect(this.m_popupRect.x, this.m_popupRect.y, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
-		this.DrawRect(new Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new Color(1f, 0.5f, 0f, 0.8f));
-		GUI.Label(unityEngineRect, this.m_popupTitle, GameHolder.inst.GetSkin().GetStyle("Text16"));
+		Rect titleRect = new Rect(this.m_popupRect.x, this.m_popupRect.y, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
+		this.DrawRect(new Rect(titleRect.x, titleRect.y, titleRect.width, 2f), new Color(1f, 0.5f, 0f, 0.8f));
+		GUI.Label(titleRect, this.m_popupTitle, GameHolder.inst.GetSkin().GetStyle("Text16"));
 		if (this.m_popupIcon != null)
 		{
 			Rect position = new Rect(this.m_popupRect.x + this.m_popupRect.width * 0.35f, this.m_popupRect.y + this.m_popupRect.height * 0.14f, this.m_popupRect.width * 0.3f, this.m_popupRect.height * 0.48f);
 			GUI.DrawTexture(position, this.m_popupIcon);
 		}
 		GUI.color = new Color(1f, 0f, 0f, 0.8f);
-		Rect unityEngineRect2 = new Rect(this.m_popupRect.x, this.m_popupRect.y + this.m_popupRect.height * 0.6f, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
-		GUI.Label(unityEngineRect2, this.m_popupMessage, GameHolder.inst.GetSkin().GetStyle("Text16"));
+		Rect messageRect = new Rect(this.m_popupRect.x, this.m_popupRect.y + this.m_popupRect.height * 0.6f, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
+		GUI.Label(messageRect, this.m_popupMessage, GameHolder.inst.GetSkin().GetStyle("Text16"));
 		GUI.color = Color.white;
-		Rect unityEngineRect3 = new Rect(this.m_popupRect.x + this.m_popupRect.width / 2f - num * 1.5f, this.m_popupRect.y + this.m_popupRect.height - num * 1.5f, num * 3f, num * 0.9f);
-		Rect position2 = new Rect(unityEngineRect3.x - num * 1.6f, unityEngineRect3.y, unityEngineRect3.width, unityEngineRect3.height);
-		Rect position3 = new Rect(unityEngineRect3.x + num * 1.6f, unityEngineRect3.y, unityEngineRect3.width, unityEngineRect3.height);
+		Rect buttonRect = new Rect(this.m_popupRect.x + this.m_popupRect.width / 2f - rowHeight * 1.5f, this.m_popupRect.y + this.m_popupRect.height - rowHeight * 1.5f, rowHeight * 3f, rowHeight * 0.9f);
+		Rect cancelRect = new Rect(buttonRect.x - rowHeight * 1.6f, buttonRect.y, buttonRect.width, buttonRect.height);
+		Rect okRect = new Rect(buttonRect.x + rowHeight * 1.6f, buttonRect.y, buttonRect.width, buttonRect.height);
 		string okText = "OK";
 		switch (this.m_popupType)
 		{
@@ -1059,11 +1059,11 @@ public class UX_Player : Photon.MonoBehaviour
 				Color color = GUI.color;
 				GUI.color = Color.black;
 				GUI.color = Color.white;
-				if (this.DrawButton(position3, okText, Color.white, true))
+				if (this.DrawButton(okRect, okText, Color.white, true))
 				{
 					this.OnPopupConfirm();
 				}
-				if (this.DrawButton(position2, "CANCEL", Color.white, true))
+				if (this.DrawButton(cancelRect, "CANCEL", Color.white, true))
 				{
 					this.OpenPopup(POPUPTYPE.NONE, string.Empty);
 					this.m_popupState = POPUPSTATE.NONE;
@@ -1072,7 +1072,7 @@ public class UX_Player : Photon.MonoBehaviour
 				break;
 			}
 			case POPUPTYPE.OK:
-				if (this.DrawButton(unityEngineRect3, okText, Color.white, true))
+				if (this.DrawButton(buttonRect, okText, Color.white, true))
 				{
 					this.OnPopupConfirm();
 				}
@@ -1083,19 +1083,19 @@ public class UX_Player : Photon.MonoBehaviour
 	/// <summary>
 	/// Sets GUI.color and does not restore it, so callers must reset the colour afterwards.
 	/// </summary>
-	private bool DrawButton(Rect unityEngineRect, string text, Color color, bool enabled = true)
+	private bool DrawButton(Rect rect, string text, Color color, bool enabled = true)
 	{
-		this.DrawRect(unityEngineRect, new Color(0f, 0f, 0f, 0.5f));
+		this.DrawRect(rect, new Color(0f, 0f, 0f, 0.5f));
 		if (enabled)
 		{
-			this.DrawRect(new Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new Color(1f, 0.5f, 0f, 0.8f));
+			this.DrawRect(new Rect(rect.x, rect.y, rect.width, 2f), new Color(1f, 0.5f, 0f, 0.8f));
 		}
 		else
 		{
-			this.DrawRect(new Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new Color(0.5f, 0.5f, 0.5f, 0.8f));
+			this.DrawRect(new Rect(rect.x, rect.y, rect.width, 2f), new Color(0.5f, 0.5f, 0.5f, 0.8f));
 		}
 		GUI.color = color;
-		return GUI.Button(unityEngineRect, text, GameHolder.inst.GetSkin().GetStyle("Text16"));
+		return GUI.Button(rect, text, GameHolder.inst.GetSkin().GetStyle("Text16"));
 	}
 
 	/// <summary>
@@ -1127,11 +1127,11 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Tints the white dot texture to fill a rect with a solid colour, then restores the previous
 	/// GUI.color.
 	/// </summary>
-	private void DrawRect(Rect unityEngineRect, Color color)
+	private void DrawRect(Rect rect, Color color)
 	{
 		Color previous = GUI.color;
 		GUI.color = color;
-		GUI.DrawTexture(unityEngineRect, this.m_imgList[17]);
+		GUI.DrawTexture(rect, this.m_imgList[17]);
 		GUI.color = previous;
 	}
 }
