@@ -187,8 +187,7 @@ public class UX_Player : Photon.MonoBehaviour
 												{
 													if (gamebutton == GAMEBUTTON.PAUSE)
 													{
-														Rect item = new Rect(Screen.width - this.m_crosshairRect.height * 1.2f + bannerShift, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height);
-														this.m_buttonRects.Add(item);
+														this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.height * 1.2f + bannerShift, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height));
 													}
 												}
 												else
@@ -288,13 +287,12 @@ public class UX_Player : Photon.MonoBehaviour
 
 	private void AddBinding(GAMEBUTTON button, string inputName)
 	{
-		ButtonBinding item = new ButtonBinding
+		this.m_buttonBindings.Add(new ButtonBinding
 		{
 			Button = button,
 			InputName = inputName,
 			IsPressed = false
-		};
-		this.m_buttonBindings.Add(item);
+		});
 	}
 
 	public void ShowHitIndicator(float angle = 0f)
@@ -355,8 +353,7 @@ public class UX_Player : Photon.MonoBehaviour
 		// trigger every button it covers.
 		for (GAMEBUTTON gamebutton = GAMEBUTTON.FIRE; gamebutton < GAMEBUTTON.MAX; gamebutton++)
 		{
-			int key = (int)gamebutton;
-			if (this.m_buttonRects[key].Contains(position))
+			if (this.m_buttonRects[(int)gamebutton].Contains(position))
 			{
 				// PAUSE bypasses the game-state gate so the player can still leave from the room,
 				// loading or result screens.
