@@ -143,7 +143,7 @@ public class UX_Player : Photon.MonoBehaviour
 		this.m_imgList[26] = (Resources.Load("UI/Play/ui_play_weaponinfo") as Texture2D);
 		this.m_imgList[27] = (Resources.Load("UI/Common/ui_common_sign") as Texture2D);
 		this.m_imgList[28] = (Resources.Load("UI/Play/ui_button_fire_auto") as Texture2D);
-		GameButton gameButton = base.gameObject.AddComponent(typeof(GameButton)) as GameButton;
+		base.gameObject.AddComponent(typeof(GameButton));
 		// The crosshair box is a square 10% of the screen height, centred. For example, a
 		// 1080-pixel-high screen gives a 108x108 box. Many button offsets below are multiples of
 		// its width.
