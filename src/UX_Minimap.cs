@@ -43,7 +43,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 	private int					eiZoneCtr		= 0;
 
 	private PunTeams.Team		eeTeam 			= PunTeams.Team.none;
-	private float				efNoTeamTime	= 0;
+	private float				efHoldTime	= 0;
 
 	private PunTeams.Team		eeMyTeam		= PunTeams.Team.none;
 	private float				efTimeOutSafe	= 0;
@@ -538,7 +538,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		}
 		
 		eeTeam = inSel;
-		efNoTeamTime = 0;
+		efHoldTime = 0;
 		
 		GameState.Instance.SetMissionTeam((byte)inSel);
 	}
@@ -735,11 +735,11 @@ public class UX_Minimap : Photon.MonoBehaviour
 		{
 			// While a team holds the zone, only the master adds a point every half second. The
 			// point goes to blue or to the other side.
-			efNoTeamTime += Time.deltaTime * 2.0f;
+			efHoldTime += Time.deltaTime * 2.0f;
 			
-			if (efNoTeamTime >= 1.0f) 
+			if (efHoldTime >= 1.0f) 
 			{
-				efNoTeamTime = 0;
+				efHoldTime = 0;
 				GameState.Instance.AddMissionScore(eeTeam == PunTeams.Team.blue ? true : false);
 			}
 		}
