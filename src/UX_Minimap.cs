@@ -853,9 +853,9 @@ public class UX_Minimap : Photon.MonoBehaviour
 		
 		GUI.color = new Color (1, 1, 1, temAlpha);
 
-		string templevelString = (GameModeManager.inst.GetGameMode () == GameModeManager.GAMEMODE.TEAMMISSION) ? "CAPTUREZONE IS SET" : "SAFEZONE IS SET";
+		string temZoneMessage = (GameModeManager.inst.GetGameMode () == GameModeManager.GAMEMODE.TEAMMISSION) ? "CAPTUREZONE IS SET" : "SAFEZONE IS SET";
 
-		GUI.Label (temRectPos, templevelString, GameHolder.inst.GetTextManager().GetStyle("Text16"));
+		GUI.Label (temRectPos, temZoneMessage, GameHolder.inst.GetTextManager().GetStyle("Text16"));
 		
 		GUI.color = temColor;
 	}
