@@ -39,7 +39,7 @@ public class GameState : Photon.MonoBehaviour
 	private	bool			m_bMissionMove		= false;
 	private	float			m_fMissionMove		= 0;
 
-	private	int				m_nKillCount	= 0;
+	private	int				m_nMaxAliveCount	= 0;
 	private	int				m_nSurvivedCount = 0;
 	private	int				m_nReservedCount = 0;
 	private	Vector2			VEC_KILLEDSIZE;
@@ -78,7 +78,7 @@ public class GameState : Photon.MonoBehaviour
 		public string	text;
 		public float	lifeTime;
 	};
-	private List<CenterMessage> m_listZoneInfo = new List<CenterMessage>();
+	private List<CenterMessage> m_listCenterMessage = new List<CenterMessage>();
 	
 	public class KillFeedEntry
 	{
@@ -145,7 +145,7 @@ public class GameState : Photon.MonoBehaviour
 		
 		m_pref3DText = new GameObject[(int)TEXT3DTYPE.MAX];
 		
-		m_pref3DText[0] = Resources.Load("Model/Text/3DTextMiddle") as GameObject;
+		m_pref3DText[(int)TEXT3DTYPE.MIDDLE] = Resources.Load("Model/Text/3DTextMiddle") as GameObject;
 	}
 	
 	void Start ()
@@ -260,8 +260,8 @@ public class GameState : Photon.MonoBehaviour
 	
 	public void SetAliveCount(int nCount)
 	{
-		if(nCount > m_nKillCount)
-			m_nKillCount = nCount;
+		if(nCount > m_nMaxAliveCount)
+			m_nMaxAliveCount = nCount;
 		
 		m_nSurvivedCount = nCount;
 	}
@@ -469,11 +469,11 @@ public class GameState : Photon.MonoBehaviour
 		if ( oPlayerNode == null )
 			return;
 			
-		UX_Minimap oMiniamp = oPlayerNode.GetMinimap();
-		if ( oMiniamp == null )
+		UX_Minimap oMinimap = oPlayerNode.GetMinimap();
+		if ( oMinimap == null )
 			return;
 		
-		oMiniamp.ApplyZoneSetup(nZoneState, vZonePosition);
+		oMinimap.ApplyZoneSetup(nZoneState, vZonePosition);
 	}
 	
 	public void SendZoneInfo(int nZoneState, int eZoneState, Vector2 vZonePosition, float fZoneTime)
@@ -490,11 +490,11 @@ public class GameState : Photon.MonoBehaviour
 		if ( oPlayerNode == null )
 			return;
 			
-		UX_Minimap oMiniamp = oPlayerNode.GetMinimap();
-		if ( oMiniamp == null )
+		UX_Minimap oMinimap = oPlayerNode.GetMinimap();
+		if ( oMinimap == null )
 			return;
 		
-		oMiniamp.ReceiveZoneInfo(nZoneState, eZoneState, vZonePosition, fZoneTime);
+		oMinimap.ReceiveZoneInfo(nZoneState, eZoneState, vZonePosition, fZoneTime);
 	}
 	
 	public void RequestZoneInfo()
@@ -510,10 +510,10 @@ public class GameState : Photon.MonoBehaviour
 		if(PlayerManager.inst.IsLocalMaster())
 		{
 			PlayerNode oPlayerNode = PlayerManager.inst.GetLocalNode();
-			UX_Minimap oMiniamp = oPlayerNode.GetMinimap();
-			if(oMiniamp != null)
+			UX_Minimap oMinimap = oPlayerNode.GetMinimap();
+			if(oMinimap != null)
 			{
-				oMiniamp.SendZoneInfo();
+				oMinimap.SendZoneInfo();
 			}
 		}
 	}
@@ -581,7 +581,7 @@ public class GameState : Photon.MonoBehaviour
 		aInfo.bounds = new Rect((Screen.width / 2 - SIZE.x/2), Screen.height*0.15f, SIZE.x, SIZE.y);
 		aInfo.text = chat;
 		aInfo.lifeTime = 0.0f;
-		m_listZoneInfo.Add(aInfo);
+		m_listCenterMessage.Add(aInfo);
 	}
 	
 	public void AddSystemFeed(PlayerNode oPlayer, string sMessage)
@@ -834,7 +834,7 @@ public class GameState : Photon.MonoBehaviour
 		return UX_Result.RESULTTYPE.DRAW;
 	}
 	
-	private void UpdateRespawnTime(bool bFadeIn)
+	private void SetKillCamEnabled(bool bFadeIn)
 	{
 		if(m_oTargetNode != null)
 		{	
@@ -860,14 +860,14 @@ public class GameState : Photon.MonoBehaviour
 				m_fRespawnTime -= Time.deltaTime;
 				if(m_bFailedRespawn && m_fRespawnTime < 6.0f)
 				{
-					UpdateRespawnTime(true);
+					SetKillCamEnabled(true);
 					m_bFailedRespawn = false;
 				}
 				if(m_fRespawnTime <= 0.0f)
 				{
 					m_fRespawnTime = 0.0f;
 					
-					UpdateRespawnTime(false);
+					SetKillCamEnabled(false);
 					
 					m_eGameState = GAMESTATE.PLAYING;
 					m_oPlayerNode.RespawnPlayer();
@@ -906,7 +906,7 @@ public class GameState : Photon.MonoBehaviour
 		}
 	}
 	
-	private void UpdateKilledInformation()
+	private void UpdateMissionMove()
 	{
 		if (m_bMissionMove)
 		{
@@ -926,7 +926,7 @@ public class GameState : Photon.MonoBehaviour
 		UpdatePlayResult();
 		UpdateGameState();
 		
-		UpdateKilledInformation();
+		UpdateMissionMove();
 		
 		for(int i=m_listKilledInfo.Count - 1; i >= 0; i --)
 		{
@@ -938,7 +938,7 @@ public class GameState : Photon.MonoBehaviour
 			UpdateFloatingScore(i);
 		}
 		
-		for(int i=m_listZoneInfo.Count - 1; i >= 0; i --)
+		for(int i=m_listCenterMessage.Count - 1; i >= 0; i --)
 		{
 			UpdateChatText(i);
 		}
@@ -946,13 +946,13 @@ public class GameState : Photon.MonoBehaviour
 	
 	private void UpdateChatText(int index)
 	{
-		m_listZoneInfo[index].lifeTime += Time.deltaTime;
+		m_listCenterMessage[index].lifeTime += Time.deltaTime;
 		
-		if(m_listZoneInfo[index].lifeTime >= 2.0f)
+		if(m_listCenterMessage[index].lifeTime >= 2.0f)
 		{
-			m_listZoneInfo[index].lifeTime = 0.0f;
+			m_listCenterMessage[index].lifeTime = 0.0f;
 			
-			m_listZoneInfo.RemoveAt(index);
+			m_listCenterMessage.RemoveAt(index);
 		}
 	}
 	
@@ -1142,8 +1142,8 @@ public class GameState : Photon.MonoBehaviour
 		string sText = "NONE";
 		switch(m_nMissionTeam)
 		{	
-			case 2:			GUI.color = new Color(0.27f, 0.58f, 0.7f, fParameter);			sText = "BLUE";		break;
-			case 1:			GUI.color = new Color(1.0f, 0.3f, 0.2f, fParameter);			sText = "RED";			break;
+			case (int)PunTeams.Team.blue:	GUI.color = new Color(0.27f, 0.58f, 0.7f, fParameter);			sText = "BLUE";		break;
+			case (int)PunTeams.Team.red:	GUI.color = new Color(1.0f, 0.3f, 0.2f, fParameter);			sText = "RED";			break;
 			default:		GUI.color = new Color(0.5f, 0.5f, 0.5f, 0.5f);																break;
 		}
 		
@@ -1175,8 +1175,8 @@ public class GameState : Photon.MonoBehaviour
 		GUI.DrawTexture(new Rect(PT_DEFAULT.x-fSIZE*5.6f, PT_DEFAULT.y, PT_DEFAULT.width*2.3f, PT_DEFAULT.height*1.2f), m_imgList[2]);
 		GUI.DrawTexture(new Rect(PT_DEFAULT.x+fSIZE*3.0f, PT_DEFAULT.y, PT_DEFAULT.width*2.3f, PT_DEFAULT.height*1.2f), m_imgList[3]);
 		
-		Rect rtKillCount	= new Rect(PT_DEFAULT.x-fSIZE*4, PT_DEFAULT.y, PT_DEFAULT.width, PT_DEFAULT.height);
-		Rect rtSurvivedCount	= new Rect(PT_DEFAULT.x+fSIZE*4, PT_DEFAULT.y, PT_DEFAULT.width, PT_DEFAULT.height);
+		Rect rtSurvivedCount	= new Rect(PT_DEFAULT.x-fSIZE*4, PT_DEFAULT.y, PT_DEFAULT.width, PT_DEFAULT.height);
+		Rect rtKillCount	= new Rect(PT_DEFAULT.x+fSIZE*4, PT_DEFAULT.y, PT_DEFAULT.width, PT_DEFAULT.height);
 		
 		int nKillCount = 0;
 		PlayerNode oPlayerNode = PlayerManager.inst.GetLocalNode();
@@ -1186,12 +1186,12 @@ public class GameState : Photon.MonoBehaviour
 		}
 		
 		GUI.color = Color.gray;
-		GUI.Label(new Rect(rtKillCount.x+1, rtKillCount.y+1, rtKillCount.width, rtKillCount.height), m_nSurvivedCount.ToString(), oSkin.GetStyle("Text28Italic"));
-		GUI.Label(new Rect(rtSurvivedCount.x+1, rtSurvivedCount.y+1, rtSurvivedCount.width, rtSurvivedCount.height), nKillCount.ToString(), oSkin.GetStyle("Text28Italic"));
+		GUI.Label(new Rect(rtSurvivedCount.x+1, rtSurvivedCount.y+1, rtSurvivedCount.width, rtSurvivedCount.height), m_nSurvivedCount.ToString(), oSkin.GetStyle("Text28Italic"));
+		GUI.Label(new Rect(rtKillCount.x+1, rtKillCount.y+1, rtKillCount.width, rtKillCount.height), nKillCount.ToString(), oSkin.GetStyle("Text28Italic"));
 		
 		GUI.color = Color.white;
-		GUI.Label(rtKillCount, m_nSurvivedCount.ToString(), oSkin.GetStyle("Text28Italic"));
-		GUI.Label(rtSurvivedCount, nKillCount.ToString(), oSkin.GetStyle("Text28Italic"));
+		GUI.Label(rtSurvivedCount, m_nSurvivedCount.ToString(), oSkin.GetStyle("Text28Italic"));
+		GUI.Label(rtKillCount, nKillCount.ToString(), oSkin.GetStyle("Text28Italic"));
 		
 		GUI.color = color;
 	}
@@ -1249,15 +1249,15 @@ public class GameState : Photon.MonoBehaviour
 	
 	void UpdateChatInfo(GUISkin oSkin)
 	{
-		for(int i= 0; i < m_listZoneInfo.Count; i ++)
+		for(int i= 0; i < m_listCenterMessage.Count; i ++)
 		{
 			Color color = GUI.color;
 			
-			GUI.color = new Color(1, 1, 1, 2.0f - m_listZoneInfo[i].lifeTime);
+			GUI.color = new Color(1, 1, 1, 2.0f - m_listCenterMessage[i].lifeTime);
 			
-			GUI.DrawTexture(m_listZoneInfo[i].bounds, m_imgList[0]);
+			GUI.DrawTexture(m_listCenterMessage[i].bounds, m_imgList[0]);
 			
-			GUI.Label(m_listZoneInfo[i].bounds, m_listZoneInfo[i].text, oSkin.GetStyle("Text32"));
+			GUI.Label(m_listCenterMessage[i].bounds, m_listCenterMessage[i].text, oSkin.GetStyle("Text32"));
 			
 			GUI.color = color;
 		}

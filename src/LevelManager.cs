@@ -86,7 +86,7 @@ void Awake() {
 	gameObject.AddComponent(typeof(GameState));
 	// Any level other than VILLAGE gets a PlayerManager here in Awake. This must happen before
 	// Start, because InitRoadMap calls PlayerManager.inst for several levels.
-	if (m_idxLevel > 0) {
+	if (m_idxLevel > LEVELTYPE.VILLAGE) {
 		gameObject.AddComponent(typeof(PlayerManager));
 	}
 	gameObject.AddComponent(typeof(UX_Result));
@@ -237,12 +237,12 @@ IEnumerator CheckWater () {
 	GameObject pWater = GameObject.FindWithTag("Respawn");
 	if (pWater != null)
 	{
-	 	var pm = PlayerManager.inst.GetLocalNode();
-		if (pm != null) {
+	 	var pNode = PlayerManager.inst.GetLocalNode();
+		if (pNode != null) {
 
-			pm.AddMinimap();
+			pNode.AddMinimap();
 
-			var cameraManager = pm.GetCameraManager();
+			var cameraManager = pNode.GetCameraManager();
 			if (cameraManager != null) {
 				cameraManager.ShowAdventureCamera(pWater.transform);
 			}

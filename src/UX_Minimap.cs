@@ -43,7 +43,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 	private int					eiZoneCtr		= 0;
 
 	private PunTeams.Team		eeTeam 			= PunTeams.Team.none;
-	private float				efNoTeamTime	= 0;
+	private float				efHoldTime	= 0;
 
 	private PunTeams.Team		eeMyTeam		= PunTeams.Team.none;
 	private float				efTimeOutSafe	= 0;
@@ -77,10 +77,10 @@ public class UX_Minimap : Photon.MonoBehaviour
 		toTexMap[3] = Resources.Load("UI/Play/ui_play_minimap_circle") as Texture2D;
 		toTexMap[4] = Resources.Load("UI/Play/ui_play_radar_point_ally") as Texture2D;
 
-		GameObject temGobjAmro = GameObject.Find ("prefRadar");
-		if (temGobjAmro != null) 
+		GameObject temGobjRadar = GameObject.Find ("prefRadar");
+		if (temGobjRadar != null) 
 		{		
-			toRadarArrow = temGobjAmro.transform;
+			toRadarArrow = temGobjRadar.transform;
 		}
 
 		toPlayerNode = GetComponent<PlayerNode>();
@@ -417,13 +417,13 @@ public class UX_Minimap : Photon.MonoBehaviour
 		// unchanged.
 		switch (inState) 
 		{
-		case 1:
+		case (int)ZONESTATE.START:
 			eeZoneState = ZONESTATE.START;
 			break;
-		case 2:
+		case (int)ZONESTATE.CHANGE:
 			eeZoneState = ZONESTATE.CHANGE;
 			break;
-		case 3:
+		case (int)ZONESTATE.PLAY:
 			eeZoneState = ZONESTATE.PLAY;
 			break;
 		}
@@ -486,7 +486,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		}
 	}
 	
-	private void SetPlayerZoomRadi(ZONETYPE inType, float inRadi)
+	private void SetZoneRadius(ZONETYPE inType, float inRadi)
 	{
 		int temInd = (int)inType;
 		
@@ -498,7 +498,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		MInimapZonList [temInd].radius = inRadi;
 	}
 	
-	private float GetPlayerZoomRadi(ZONETYPE inType)
+	private float GetZoneRadius(ZONETYPE inType)
 	{
 		int temInd = (int)inType;
 		
@@ -538,7 +538,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		}
 		
 		eeTeam = inSel;
-		efNoTeamTime = 0;
+		efHoldTime = 0;
 		
 		GameState.Instance.SetMissionTeam((byte)inSel);
 	}
@@ -555,7 +555,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		
 		UpdateZoneEffect ();
 
-		CheckVaildOut ();
+		UpdateCaptureScore ();
 
 		CheckZoneOut ();
 	}
@@ -576,8 +576,8 @@ public class UX_Minimap : Photon.MonoBehaviour
 		
 		float temRotY = toPlayerNode.GetTransform ().localEulerAngles.y;
 		
-		(toRadarArrow as Transform).position = new Vector3 (vecPlayerMinimapPos.x, (toRadarArrow as Transform).position.y, vecPlayerMinimapPos.z);
-		(toRadarArrow as Transform).localEulerAngles = new Vector3 ((toRadarArrow as Transform).localEulerAngles.x, temRotY, (toRadarArrow as Transform).localEulerAngles.z);
+		toRadarArrow.position = new Vector3 (vecPlayerMinimapPos.x, toRadarArrow.position.y, vecPlayerMinimapPos.z);
+		toRadarArrow.localEulerAngles = new Vector3 (toRadarArrow.localEulerAngles.x, temRotY, toRadarArrow.localEulerAngles.z);
 
 		switch (GameModeManager.inst.GetGameMode()) 
 		{
@@ -595,7 +595,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 	/// </summary>
 	private void UpdateMinimapTeam()
 	{
-		PunTeams.Team temTeam = PlayerManager.inst.GetDominantTeamNear (GetZonePosition (ZONETYPE.BLUE), GetPlayerZoomRadi (ZONETYPE.BLUE));
+		PunTeams.Team temTeam = PlayerManager.inst.GetDominantTeamNear (GetZonePosition (ZONETYPE.BLUE), GetZoneRadius (ZONETYPE.BLUE));
 		
 		SelectTeam (temTeam);
 	}
@@ -614,7 +614,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		
 		// 4.891 scales the stored radius into world distance for the damage check. 9.4 below
 		// scales the guide sphere in the same way.
-		float temRadiW = GetPlayerZoomRadi (ZONETYPE.BLUE) * 4.891f;
+		float temRadiW = GetZoneRadius (ZONETYPE.BLUE) * 4.891f;
 		
 		float ftmDelta = 0.0f;
 		
@@ -648,7 +648,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 			
 			toTrGuide.position = new Vector3 (temBlue.x, 0, temBlue.z);
 			
-			float temRadiH = GetPlayerZoomRadi (ZONETYPE.BLUE) * 9.4f;
+			float temRadiH = GetZoneRadius (ZONETYPE.BLUE) * 9.4f;
 			toTrGuide.localScale = new Vector3 (temRadiH, temRadiH, temRadiH);
 			
 			SetGuideSphere (temGuideColor2);
@@ -719,7 +719,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 		}
 	}
 
-	private void CheckVaildOut()
+	private void UpdateCaptureScore()
 	{
 		if (GameModeManager.inst.GetGameMode () != GameModeManager.GAMEMODE.TEAMMISSION) 
 		{
@@ -735,11 +735,11 @@ public class UX_Minimap : Photon.MonoBehaviour
 		{
 			// While a team holds the zone, only the master adds a point every half second. The
 			// point goes to blue or to the other side.
-			efNoTeamTime += Time.deltaTime * 2.0f;
+			efHoldTime += Time.deltaTime * 2.0f;
 			
-			if (efNoTeamTime >= 1.0f) 
+			if (efHoldTime >= 1.0f) 
 			{
-				efNoTeamTime = 0;
+				efHoldTime = 0;
 				GameState.Instance.AddMissionScore(eeTeam == PunTeams.Team.blue ? true : false);
 			}
 		}
@@ -853,9 +853,9 @@ public class UX_Minimap : Photon.MonoBehaviour
 		
 		GUI.color = new Color (1, 1, 1, temAlpha);
 
-		string templevelString = (GameModeManager.inst.GetGameMode () == GameModeManager.GAMEMODE.TEAMMISSION) ? "CAPTUREZONE IS SET" : "SAFEZONE IS SET";
+		string temZoneMessage = (GameModeManager.inst.GetGameMode () == GameModeManager.GAMEMODE.TEAMMISSION) ? "CAPTUREZONE IS SET" : "SAFEZONE IS SET";
 
-		GUI.Label (temRectPos, templevelString, GameHolder.inst.GetTextManager().GetStyle("Text16"));
+		GUI.Label (temRectPos, temZoneMessage, GameHolder.inst.GetTextManager().GetStyle("Text16"));
 		
 		GUI.color = temColor;
 	}
@@ -863,7 +863,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 	/// <summary>
 	/// 绘制安全区域小地图使用
 	/// </summary>
-	private void ControlMinimapText( Rect updateRect, Texture2D drawTexture2D )
+	private void DrawCenteredTexture( Rect updateRect, Texture2D drawTexture2D )
 	{
 		// Treats the rect position as a centre rather than a corner.
 		Rect drawRect = new Rect(updateRect.x - updateRect.width * 0.5f, updateRect.y - updateRect.height * 0.5f, updateRect.width, updateRect.height);
@@ -904,8 +904,8 @@ public class UX_Minimap : Photon.MonoBehaviour
 			tempBlueArea.z *= -toSizeX;
 			
 			// The factor of 10 makes the drawn circle size follow the world circle scale.
-			float temBlueSize = GetPlayerZoomRadi(ZONETYPE.BLUE) * toSizeX * 10;
-			ControlMinimapText(new Rect(erZoomRect.width * 0.5f + tempBlueArea.x , erZoomRect.height * 0.5f + tempBlueArea.z, temBlueSize, temBlueSize), toTexMap [3]);
+			float temBlueSize = GetZoneRadius(ZONETYPE.BLUE) * toSizeX * 10;
+			DrawCenteredTexture(new Rect(erZoomRect.width * 0.5f + tempBlueArea.x , erZoomRect.height * 0.5f + tempBlueArea.z, temBlueSize, temBlueSize), toTexMap [3]);
 			
 			GUI.color = Color.white;
 			
@@ -913,9 +913,9 @@ public class UX_Minimap : Photon.MonoBehaviour
 			tempWhiteArea.x *= toSizeX;
 			tempWhiteArea.z *= -toSizeX;
 			
-			float temWhiteSize = GetPlayerZoomRadi(ZONETYPE.WHITE) * toSizeX * 10;
+			float temWhiteSize = GetZoneRadius(ZONETYPE.WHITE) * toSizeX * 10;
 			
-			ControlMinimapText (new Rect(erZoomRect.width * 0.5f + tempWhiteArea.x, erZoomRect.height * 0.5f + tempWhiteArea.z, temWhiteSize, temWhiteSize), toTexMap [3]);
+			DrawCenteredTexture (new Rect(erZoomRect.width * 0.5f + tempWhiteArea.x, erZoomRect.height * 0.5f + tempWhiteArea.z, temWhiteSize, temWhiteSize), toTexMap [3]);
 		}
 		
 		// Maps with a small layout show allies of the local team. The others show only the local
@@ -928,7 +928,7 @@ public class UX_Minimap : Photon.MonoBehaviour
 			temPlayerPos.z *= -toSizeX;
 			
 			Rect temRectPlayerPos = new Rect (erZoomRect.width * 0.5f + temPlayerPos.x, erZoomRect.height * 0.5f + temPlayerPos.z, Screen.height * 0.02f, Screen.height * 0.02f);
-			ControlMinimapText (temRectPlayerPos, toTexMap [4]);
+			DrawCenteredTexture (temRectPlayerPos, toTexMap [4]);
 			
 			PlayerNode temMyPlayer = PlayerManager.inst.GetLocalNode ();
 			
@@ -961,10 +961,10 @@ public class UX_Minimap : Photon.MonoBehaviour
 					Vector3 temAreaBlue = temPlayerNode.GetPosition ();
 					temAreaBlue.x *= toSizeX;
 					temAreaBlue.z *= -toSizeX;
-					Rect temRectAreaBuleU = new Rect (erZoomRect.width * 0.5f + temAreaBlue.x, erZoomRect.height * 0.5f + temAreaBlue.z, Screen.height * 0.02f, Screen.height * 0.02f);
-					ControlMinimapText (temRectAreaBuleU, toTexMap [4]);
+					Rect temRectAreaBlue = new Rect (erZoomRect.width * 0.5f + temAreaBlue.x, erZoomRect.height * 0.5f + temAreaBlue.z, Screen.height * 0.02f, Screen.height * 0.02f);
+					DrawCenteredTexture (temRectAreaBlue, toTexMap [4]);
 					
-					Rect temTextB = new Rect (temRectAreaBuleU.x, temRectAreaBuleU.y - temRectAreaBuleU.height * 1.5f, temRectAreaBuleU.height, temRectAreaBuleU.width);
+					Rect temTextB = new Rect (temRectAreaBlue.x, temRectAreaBlue.y - temRectAreaBlue.height * 1.5f, temRectAreaBlue.height, temRectAreaBlue.width);
 					GUI.color = Color.black;
 					GUI.Label(new Rect(temTextB.x+1, temTextB.y+1, temTextB.width, temTextB.height), temPlayerNode.GetPlayerName(), GameHolder.inst.GetTextManager().GetStyle("Text8Middle"));
 					GUI.color = Color.white;
@@ -981,13 +981,13 @@ public class UX_Minimap : Photon.MonoBehaviour
 						continue;
 					}
 					
-					Vector3 temAreaBlue = temPlayerNode.GetPosition ();
-					temAreaBlue.x *= toSizeX;
-					temAreaBlue.z *= -toSizeX;
-					Rect temRectAreaBuleU = new Rect (erZoomRect.width * 0.5f + temAreaBlue.x, erZoomRect.height * 0.5f + temAreaBlue.z, Screen.height * 0.02f, Screen.height * 0.02f);
-					ControlMinimapText (temRectAreaBuleU, toTexMap [4]);
+					Vector3 temAreaRed = temPlayerNode.GetPosition ();
+					temAreaRed.x *= toSizeX;
+					temAreaRed.z *= -toSizeX;
+					Rect temRectAreaRed = new Rect (erZoomRect.width * 0.5f + temAreaRed.x, erZoomRect.height * 0.5f + temAreaRed.z, Screen.height * 0.02f, Screen.height * 0.02f);
+					DrawCenteredTexture (temRectAreaRed, toTexMap [4]);
 					
-					Rect temTextR = new Rect (temRectAreaBuleU.x, temRectAreaBuleU.y - temRectAreaBuleU.height * 1.5f, temRectAreaBuleU.height, temRectAreaBuleU.width);
+					Rect temTextR = new Rect (temRectAreaRed.x, temRectAreaRed.y - temRectAreaRed.height * 1.5f, temRectAreaRed.height, temRectAreaRed.width);
 					GUI.color = Color.black;
 					GUI.Label(new Rect(temTextR.x+1, temTextR.y+1, temTextR.width, temTextR.height), temPlayerNode.GetPlayerName(), GameHolder.inst.GetTextManager().GetStyle("Text8Middle"));
 					GUI.color = Color.white;

@@ -43,7 +43,7 @@ public class UX_Player : Photon.MonoBehaviour
 
 	public class ButtonBinding
 	{
-		public UX_Player.GAMEBUTTON Button;
+		public GAMEBUTTON Button;
 
 		public string InputName;
 
@@ -74,25 +74,25 @@ public class UX_Player : Photon.MonoBehaviour
 
 	private float m_chargeValue = 0f;
 
-	private UX_Player.GAMEBUTTON m_activeButton = UX_Player.GAMEBUTTON.MAX;
+	private GAMEBUTTON m_activeButton = GAMEBUTTON.MAX;
 
 	private float m_fireTime = 0f;
 
 	private bool m_hideButtons = false;
 
-	private List<UnityEngine.Rect> m_buttonRects = new List<UnityEngine.Rect>();
+	private List<Rect> m_buttonRects = new List<Rect>();
 
 	private bool m_dangerFadeIn = true;
 
-	private List<UX_Player.ButtonBinding> m_buttonBindings = new List<UX_Player.ButtonBinding>();
+	private List<ButtonBinding> m_buttonBindings = new List<ButtonBinding>();
 
 	private int m_activeTouchId = -1;
 
-	private UnityEngine.Rect m_popupRect;
+	private Rect m_popupRect;
 
-	private UX_Player.POPUPSTATE m_popupState;
+	private POPUPSTATE m_popupState;
 
-	private UX_Player.POPUPTYPE m_popupType = UX_Player.POPUPTYPE.NONE;
+	private POPUPTYPE m_popupType = POPUPTYPE.NONE;
 
 	private Texture2D m_popupIcon;
 
@@ -100,7 +100,7 @@ public class UX_Player : Photon.MonoBehaviour
 
 	private string m_popupMessage = "Text\n";
 
-	private UnityEngine.Rect m_crosshairRect = new UnityEngine.Rect(0f, 0f, 0f, 0f);
+	private Rect m_crosshairRect = new Rect(0f, 0f, 0f, 0f);
 
 	public UX_Player()
 	{
@@ -143,77 +143,76 @@ public class UX_Player : Photon.MonoBehaviour
 		this.m_imgList[26] = (Resources.Load("UI/Play/ui_play_weaponinfo") as Texture2D);
 		this.m_imgList[27] = (Resources.Load("UI/Common/ui_common_sign") as Texture2D);
 		this.m_imgList[28] = (Resources.Load("UI/Play/ui_button_fire_auto") as Texture2D);
-		GameButton gameButton = base.gameObject.AddComponent(typeof(GameButton)) as GameButton;
+		base.gameObject.AddComponent(typeof(GameButton));
 		// The crosshair box is a square 10% of the screen height, centred. For example, a
 		// 1080-pixel-high screen gives a 108x108 box. Many button offsets below are multiples of
 		// its width.
-		float num = (float)Screen.height * 0.1f;
-		this.m_crosshairRect = new UnityEngine.Rect((float)(Screen.width / 2) - num / 2f, (float)(Screen.height / 2) - num / 2f, num, num);
-		num = (float)Screen.width * 0.45f;
+		float num = Screen.height * 0.1f;
+		this.m_crosshairRect = new Rect(Screen.width / 2 - num / 2f, Screen.height / 2 - num / 2f, num, num);
+		num = Screen.width * 0.45f;
 		// The popup is 45% of the screen width and 50% of the screen height, centred on both axes.
-		this.m_popupRect = new UnityEngine.Rect((float)(Screen.width / 2) - num * 0.5f, (float)(Screen.height / 2) - (float)Screen.height * 0.25f, num * 1f, (float)Screen.height * 0.5f);
-		num = (float)Screen.height * 0.2f;
-		float num2 = 0f;
+		this.m_popupRect = new Rect(Screen.width / 2 - num * 0.5f, Screen.height / 2 - Screen.height * 0.25f, num * 1f, Screen.height * 0.5f);
+		num = Screen.height * 0.2f;
+		float bannerShift = 0f;
 		// With a right-side banner, every button moves left by 1.9 crosshair widths so none sit
 		// under it. On a 1080-pixel-high screen that shift is -205.2 px.
 		if (GameHolder.inst.HasRightBanner())
 		{
-			num2 = -this.m_crosshairRect.width * 1.9f;
+			bannerShift = -this.m_crosshairRect.width * 1.9f;
 		}
 		// Exactly one rect is added per enum value, in enum order. That makes
 		// m_buttonRects[(int)button] the rect for that button. Adding a GAMEBUTTON value without
 		// adding a rect here would misalign every later index.
-		for (UX_Player.GAMEBUTTON gamebutton = UX_Player.GAMEBUTTON.FIRE; gamebutton < UX_Player.GAMEBUTTON.MAX; gamebutton = (UX_Player.GAMEBUTTON)(gamebutton + 1))
+		for (GAMEBUTTON gamebutton = GAMEBUTTON.FIRE; gamebutton < GAMEBUTTON.MAX; gamebutton++)
 		{
-			if (gamebutton != UX_Player.GAMEBUTTON.FIRE)
+			if (gamebutton != GAMEBUTTON.FIRE)
 			{
-				if (gamebutton != UX_Player.GAMEBUTTON.MELEE)
+				if (gamebutton != GAMEBUTTON.MELEE)
 				{
-					if (gamebutton != UX_Player.GAMEBUTTON.SCOPE)
+					if (gamebutton != GAMEBUTTON.SCOPE)
 					{
-						if (gamebutton != UX_Player.GAMEBUTTON.GRENADE)
+						if (gamebutton != GAMEBUTTON.GRENADE)
 						{
-							if (gamebutton != UX_Player.GAMEBUTTON.RANK)
+							if (gamebutton != GAMEBUTTON.RANK)
 							{
-								if (gamebutton != UX_Player.GAMEBUTTON.COVER)
+								if (gamebutton != GAMEBUTTON.COVER)
 								{
-									if (gamebutton != UX_Player.GAMEBUTTON.CROUCH)
+									if (gamebutton != GAMEBUTTON.CROUCH)
 									{
-										if (gamebutton != UX_Player.GAMEBUTTON.SPRINT)
+										if (gamebutton != GAMEBUTTON.SPRINT)
 										{
-											if (gamebutton != UX_Player.GAMEBUTTON.GEAR)
+											if (gamebutton != GAMEBUTTON.GEAR)
 											{
-												if (gamebutton != UX_Player.GAMEBUTTON.RELOAD)
+												if (gamebutton != GAMEBUTTON.RELOAD)
 												{
-													if (gamebutton == UX_Player.GAMEBUTTON.PAUSE)
+													if (gamebutton == GAMEBUTTON.PAUSE)
 													{
-														UnityEngine.Rect item = new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.height * 1.2f + num2, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height);
-														this.m_buttonRects.Add(item);
+														this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.height * 1.2f + bannerShift, this.m_crosshairRect.height * 0.2f, this.m_crosshairRect.height, this.m_crosshairRect.height));
 													}
 												}
 												else
 												{
-													this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 4.8f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+													this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.8f + bannerShift, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 												}
 											}
 											else
 											{
-												this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 6.5f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+												this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 6.5f + bannerShift, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 											}
 										}
 										else
 										{
-											this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 5.3f + num2, (float)Screen.height - num * 1.1f, num * 0.6f, num * 0.6f));
+											this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 5.3f + bannerShift, Screen.height - num * 1.1f, num * 0.6f, num * 0.6f));
 										}
 									}
 									else
 									{
-										this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 4.8f + num2, (float)Screen.height - num * 0.8f, num * 0.6f, num * 0.6f));
+										this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.8f + bannerShift, Screen.height - num * 0.8f, num * 0.6f, num * 0.6f));
 									}
 								}
 								else
 								{
-									this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 2.8f + num2, (float)Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
+									this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 2.8f + bannerShift, Screen.height - num * 0.73f, num * 0.6f, num * 0.6f));
 								}
 							}
 							else
@@ -221,39 +220,39 @@ public class UX_Player : Photon.MonoBehaviour
 								// The RANK strip is 4 button heights wide and half of one high, at
 								// the top centre. DrawButtons also uses its height as the base
 								// crosshair size.
-								this.m_buttonRects.Add(new UnityEngine.Rect((float)(Screen.width / 2) - num * 2f + num2, 0f, num * 4f, num * 0.5f));
+								this.m_buttonRects.Add(new Rect(Screen.width / 2 - num * 2f + bannerShift, 0f, num * 4f, num * 0.5f));
 							}
 						}
 						else
 						{
-							this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 2.8f + num2, (float)Screen.height * 0.5f, num * 0.6f, num * 0.6f));
+							this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 2.8f + bannerShift, Screen.height * 0.5f, num * 0.6f, num * 0.6f));
 						}
 					}
 					else
 					{
-						this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - num * 0.8f + num2, (float)Screen.height - num * 1.6f, num * 0.6f, num * 0.6f));
+						this.m_buttonRects.Add(new Rect(Screen.width - num * 0.8f + bannerShift, Screen.height - num * 1.6f, num * 0.6f, num * 0.6f));
 					}
 				}
 				else
 				{
-					this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - this.m_crosshairRect.width * 4.5f + num2, (float)Screen.height * 0.5f, num * 0.6f, num * 0.6f));
+					this.m_buttonRects.Add(new Rect(Screen.width - this.m_crosshairRect.width * 4.5f + bannerShift, Screen.height * 0.5f, num * 0.6f, num * 0.6f));
 				}
 			}
 			else
 			{
-				this.m_buttonRects.Add(new UnityEngine.Rect((float)Screen.width - num * 2f + num2, (float)Screen.height - num * 1.8f, num, num));
+				this.m_buttonRects.Add(new Rect(Screen.width - num * 2f + bannerShift, Screen.height - num * 1.8f, num, num));
 			}
 		}
 		// Each binding is polled on its own. The two bindings that share "Weapon" both fire on the
 		// same press.
-		this.AddBinding(UX_Player.GAMEBUTTON.FIRE, "Fire1");
-		this.AddBinding(UX_Player.GAMEBUTTON.COVER, "Run");
-		this.AddBinding(UX_Player.GAMEBUTTON.SCOPE, "Aim");
-		this.AddBinding(UX_Player.GAMEBUTTON.GEAR, "Weapon");
-		this.AddBinding(UX_Player.GAMEBUTTON.RELOAD, "Weapon");
-		this.AddBinding(UX_Player.GAMEBUTTON.GRENADE, "Fire2");
-		this.AddBinding(UX_Player.GAMEBUTTON.MELEE, "Fire3");
-		this.AddBinding(UX_Player.GAMEBUTTON.RANK, "Pause");
+		this.AddBinding(GAMEBUTTON.FIRE, "Fire1");
+		this.AddBinding(GAMEBUTTON.COVER, "Run");
+		this.AddBinding(GAMEBUTTON.SCOPE, "Aim");
+		this.AddBinding(GAMEBUTTON.GEAR, "Weapon");
+		this.AddBinding(GAMEBUTTON.RELOAD, "Weapon");
+		this.AddBinding(GAMEBUTTON.GRENADE, "Fire2");
+		this.AddBinding(GAMEBUTTON.MELEE, "Fire3");
+		this.AddBinding(GAMEBUTTON.RANK, "Pause");
 	}
 
 	/// <summary>
@@ -262,7 +261,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	public void ResetState()
 	{
-		this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+		this.m_activeButton = GAMEBUTTON.MAX;
 		this.m_isPressing = false;
 		this.m_pressTime = 0f;
 		this.m_holdFlag = false;
@@ -286,15 +285,14 @@ public class UX_Player : Photon.MonoBehaviour
 		return this.m_activeTouchId;
 	}
 
-	private void AddBinding(UX_Player.GAMEBUTTON button, string inputName)
+	private void AddBinding(GAMEBUTTON button, string inputName)
 	{
-		UX_Player.ButtonBinding item = new UX_Player.ButtonBinding
+		this.m_buttonBindings.Add(new ButtonBinding
 		{
 			Button = button,
 			InputName = inputName,
 			IsPressed = false
-		};
-		this.m_buttonBindings.Add(item);
+		});
 	}
 
 	public void ShowHitIndicator(float angle = 0f)
@@ -307,7 +305,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Returns an empty rect when Start has not yet filled the list, so drawing before layout draws
 	/// nothing.
 	/// </summary>
-	private UnityEngine.Rect GetButtonRect(UX_Player.GAMEBUTTON button)
+	private Rect GetButtonRect(GAMEBUTTON button)
 	{
 		int num = (int)button;
 		if (num >= this.m_buttonRects.Count)
@@ -317,12 +315,12 @@ public class UX_Player : Photon.MonoBehaviour
 		return this.m_buttonRects[num];
 	}
 
-	public void SetActiveButton(UX_Player.GAMEBUTTON button)
+	public void SetActiveButton(GAMEBUTTON button)
 	{
 		this.m_activeButton = button;
 	}
 
-	public UX_Player.GAMEBUTTON GetActiveButton()
+	public GAMEBUTTON GetActiveButton()
 	{
 		return this.m_activeButton;
 	}
@@ -331,14 +329,14 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Only one press is handled at a time. m_isPressing stays set until a matching HandleTouchUp,
 	/// so later touches are ignored until then.
 	/// </summary>
-	public void HandleTouchDown(UnityEngine.Vector2 position, int touchId = -1)
+	public void HandleTouchDown(Vector2 position, int touchId = -1)
 	{
 		if (this.m_isPressing)
 		{
 			return;
 		}
 		// No button reacts while a popup is open. Its buttons are handled by IMGUI in DrawPopup.
-		if (this.m_popupType != UX_Player.POPUPTYPE.NONE)
+		if (this.m_popupType != POPUPTYPE.NONE)
 		{
 			return;
 		}
@@ -353,14 +351,13 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		// The loop does not stop at the first hit. A position inside overlapping rects would
 		// trigger every button it covers.
-		for (UX_Player.GAMEBUTTON gamebutton = UX_Player.GAMEBUTTON.FIRE; gamebutton < UX_Player.GAMEBUTTON.MAX; gamebutton = (UX_Player.GAMEBUTTON)(gamebutton + 1))
+		for (GAMEBUTTON gamebutton = GAMEBUTTON.FIRE; gamebutton < GAMEBUTTON.MAX; gamebutton++)
 		{
-			int key = (int)gamebutton;
-			if (this.m_buttonRects[key].Contains(position))
+			if (this.m_buttonRects[(int)gamebutton].Contains(position))
 			{
 				// PAUSE bypasses the game-state gate so the player can still leave from the room,
 				// loading or result screens.
-				if (gamebutton != UX_Player.GAMEBUTTON.PAUSE)
+				if (gamebutton != GAMEBUTTON.PAUSE)
 				{
 					switch (GameState.Instance.GetState())
 					{
@@ -378,46 +375,46 @@ public class UX_Player : Photon.MonoBehaviour
 				}
 				switch (gamebutton)
 				{
-					case UX_Player.GAMEBUTTON.FIRE:
+					case GAMEBUTTON.FIRE:
 						if (!component.IsAutoShoot() && component.IsGearReady())
 						{
 							component.Shoot(true, false);
 						}
 						break;
-					case UX_Player.GAMEBUTTON.MELEE:
+					case GAMEBUTTON.MELEE:
 						component.BeginMelee();
 						break;
-					case UX_Player.GAMEBUTTON.GRENADE:
+					case GAMEBUTTON.GRENADE:
 						if (!component.IsThrowingGrenade())
 						{
 							component.Shoot(true, true);
 						}
 						break;
-					case UX_Player.GAMEBUTTON.RANK:
+					case GAMEBUTTON.RANK:
 						PlayerManager.inst.ToggleShowTeams();
 						break;
-					case UX_Player.GAMEBUTTON.COVER:
+					case GAMEBUTTON.COVER:
 						component.HandleCoverButton(true);
 						component.SetUnderwater(true);
 						break;
-					case UX_Player.GAMEBUTTON.SCOPE:
+					case GAMEBUTTON.SCOPE:
 						component.ToggleAim();
 						break;
-					case UX_Player.GAMEBUTTON.GEAR:
+					case GAMEBUTTON.GEAR:
 						component.ChangeGear(0, false);
 						break;
-					case UX_Player.GAMEBUTTON.RELOAD:
+					case GAMEBUTTON.RELOAD:
 						component.TriggerGearAction();
 						break;
-					case UX_Player.GAMEBUTTON.PAUSE:
+					case GAMEBUTTON.PAUSE:
 						// During play, leaving needs confirmation through the YESNO popup, and the
 						// LEAVE state tells OnPopupConfirm what to do. In other states, apart from
 						// loading, the player leaves at once.
 						switch (GameState.Instance.GetState())
 						{
 							case GameState.GAMESTATE.PLAYING:
-								this.OpenPopup(UX_Player.POPUPTYPE.YESNO, "Do you want to leave the game?");
-								this.m_popupState = UX_Player.POPUPSTATE.LEAVE;
+								this.OpenPopup(POPUPTYPE.YESNO, "Do you want to leave the game?");
+								this.m_popupState = POPUPSTATE.LEAVE;
 								this.m_popupMessage = "You can get a penalty if you leave the game!";
 								break;
 							case GameState.GAMESTATE.LOADLEVEL:
@@ -441,7 +438,7 @@ public class UX_Player : Photon.MonoBehaviour
 	/// With no tracked touch id, any touch up fully resets the press state. Otherwise only the
 	/// tracked finger's release does, and a release from any other finger is ignored.
 	/// </summary>
-	public void HandleTouchUp(UnityEngine.Vector2 position, int touchId = -1)
+	public void HandleTouchUp(Vector2 position, int touchId = -1)
 	{
 		PlayerNode component = base.GetComponent<PlayerNode>();
 		if (component == null)
@@ -451,7 +448,7 @@ public class UX_Player : Photon.MonoBehaviour
 		if (this.m_activeTouchId == -1)
 		{
 			this.m_isPressing = false;
-			this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+			this.m_activeButton = GAMEBUTTON.MAX;
 			this.m_pressTime = 0f;
 			component.SetSprint(false);
 			component.HandleCoverButton(false);
@@ -459,12 +456,12 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		else if (this.m_activeTouchId == touchId)
 		{
-			if (this.m_activeButton == UX_Player.GAMEBUTTON.FIRE)
+			if (this.m_activeButton == GAMEBUTTON.FIRE)
 			{
 				component.EndShootAnimation();
 			}
 			this.m_isPressing = false;
-			this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+			this.m_activeButton = GAMEBUTTON.MAX;
 			this.m_pressTime = 0f;
 			component.SetSprint(false);
 			component.HandleCoverButton(false);
@@ -473,7 +470,7 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 	}
 
-	public void HandleDrag(UnityEngine.Vector2 delta)
+	public void HandleDrag(Vector2 delta)
 	{
 		PlayerNode component = base.GetComponent<PlayerNode>();
 		if (component == null)
@@ -542,7 +539,7 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 	}
 
-	public void ApplyScopeSway(UnityEngine.Vector2 sway, float amount)
+	public void ApplyScopeSway(Vector2 sway, float amount)
 	{
 	}
 
@@ -567,7 +564,7 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		// Only presses are blocked in the room, loading and result states. Releases always go
 		// through, so a button held across a state change still clears.
-		if (pressed && this.m_buttonBindings[index].Button != UX_Player.GAMEBUTTON.PAUSE)
+		if (pressed && this.m_buttonBindings[index].Button != GAMEBUTTON.PAUSE)
 		{
 			switch (GameState.Instance.GetState())
 			{
@@ -583,32 +580,32 @@ public class UX_Player : Photon.MonoBehaviour
 			{
 				switch (this.m_buttonBindings[index].Button)
 				{
-					case UX_Player.GAMEBUTTON.FIRE:
+					case GAMEBUTTON.FIRE:
 						if (component.IsGearReady())
 						{
 							component.Shoot(true, false);
 						}
 						break;
-					case UX_Player.GAMEBUTTON.MELEE:
+					case GAMEBUTTON.MELEE:
 						component.BeginMelee();
 						break;
-					case UX_Player.GAMEBUTTON.GRENADE:
+					case GAMEBUTTON.GRENADE:
 						if (!component.IsThrowingGrenade())
 						{
 							component.Shoot(true, true);
 						}
 						break;
-					case UX_Player.GAMEBUTTON.RANK:
+					case GAMEBUTTON.RANK:
 						PlayerManager.inst.SetShowTeams(true);
 						break;
-					case UX_Player.GAMEBUTTON.COVER:
+					case GAMEBUTTON.COVER:
 						component.HandleCoverButton(true);
 						component.SetUnderwater(true);
 						break;
-					case UX_Player.GAMEBUTTON.SCOPE:
+					case GAMEBUTTON.SCOPE:
 						component.SetAim(true, false);
 						break;
-					case UX_Player.GAMEBUTTON.GEAR:
+					case GAMEBUTTON.GEAR:
 						component.ChangeGear(0, false);
 						break;
 				}
@@ -622,20 +619,20 @@ public class UX_Player : Photon.MonoBehaviour
 			{
 				switch (this.m_buttonBindings[index].Button)
 				{
-					case UX_Player.GAMEBUTTON.SCOPE:
+					case GAMEBUTTON.SCOPE:
 						component.SetAim(false, false);
 						break;
-					case UX_Player.GAMEBUTTON.COVER:
+					case GAMEBUTTON.COVER:
 						component.SetUnderwater(false);
 						break;
-					case UX_Player.GAMEBUTTON.RANK:
+					case GAMEBUTTON.RANK:
 						PlayerManager.inst.SetShowTeams(false);
 						break;
 				}
 				// Every release clears shooting, sprint and move input whatever the button was.
 				// This keeps held actions from persisting after any key up.
 				this.m_isPressing = false;
-				this.m_activeButton = UX_Player.GAMEBUTTON.MAX;
+				this.m_activeButton = GAMEBUTTON.MAX;
 				this.m_pressTime = 0f;
 				component.StopShooting();
 				component.SetSprint(false);
@@ -653,11 +650,11 @@ public class UX_Player : Photon.MonoBehaviour
 	{
 		for (int i = 0; i < this.m_buttonBindings.Count; i++)
 		{
-			if (UnityEngine.Input.GetButtonDown(this.m_buttonBindings[i].InputName))
+			if (Input.GetButtonDown(this.m_buttonBindings[i].InputName))
 			{
 				this.HandleButtonInput(i, true);
 			}
-			if (UnityEngine.Input.GetButtonUp(this.m_buttonBindings[i].InputName))
+			if (Input.GetButtonUp(this.m_buttonBindings[i].InputName))
 			{
 				this.HandleButtonInput(i, false);
 			}
@@ -668,7 +665,7 @@ public class UX_Player : Photon.MonoBehaviour
 	{
 		// While FIRE is the active button, a shot is requested every frame the gear is ready.
 		// Holding the button therefore gives continuous fire.
-		if (this.m_activeButton == UX_Player.GAMEBUTTON.FIRE)
+		if (this.m_activeButton == GAMEBUTTON.FIRE)
 		{
 			PlayerNode component = base.GetComponent<PlayerNode>();
 			if (component == null)
@@ -728,13 +725,13 @@ public class UX_Player : Photon.MonoBehaviour
 	/// The rotation pivot is always the screen centre, whatever the rect. The previous GUI.matrix
 	/// is restored so later draws are not rotated.
 	/// </summary>
-	private void DrawRotated(UnityEngine.Rect rect, float angle, Texture2D texture)
+	private void DrawRotated(Rect rect, float angle, Texture2D texture)
 	{
-		Vector2 pivotPoint = new Vector2((float)(Screen.width / 2), (float)(Screen.height / 2));
-		UnityEngine.Matrix4x4 matrix = UnityEngine.GUI.matrix;
-		UnityEngine.GUIUtility.RotateAroundPivot(angle, pivotPoint);
-		UnityEngine.GUI.DrawTexture(rect, texture);
-		UnityEngine.GUI.matrix = matrix;
+		Vector2 pivotPoint = new Vector2(Screen.width / 2, Screen.height / 2);
+		Matrix4x4 matrix = GUI.matrix;
+		GUIUtility.RotateAroundPivot(angle, pivotPoint);
+		GUI.DrawTexture(rect, texture);
+		GUI.matrix = matrix;
 	}
 
 	/// <summary>
@@ -743,8 +740,8 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	private void DrawButtons()
 	{
-		UnityEngine.Rect position = this.GetButtonRect(UX_Player.GAMEBUTTON.PAUSE);
-		UnityEngine.GUI.DrawTexture(position, this.m_imgList[6]);
+		Rect position = this.GetButtonRect(GAMEBUTTON.PAUSE);
+		GUI.DrawTexture(position, this.m_imgList[6]);
 		switch (GameState.Instance.GetState())
 		{
 			case GameState.GAMESTATE.ROOM:
@@ -762,50 +759,50 @@ public class UX_Player : Photon.MonoBehaviour
 				{
 					return;
 				}
-				UnityEngine.Rect unityEngineRect = this.GetButtonRect(UX_Player.GAMEBUTTON.RANK);
+				Rect rankRect = this.GetButtonRect(GAMEBUTTON.RANK);
 				// The base crosshair size is the RANK strip height, 10% of the screen height,
 				// scaled by (100 - accuracy)%. For example, 108 px at accuracy 80 gives 21.6 px.
 				// Higher accuracy means a tighter crosshair.
-				float num = unityEngineRect.height;
-				GearManager.WeaponSlot gear0 = component.GetCurrentGearInfo();
-				if (gear0 != null)
+				float baseSize = rankRect.height;
+				GearManager.WeaponSlot gear = component.GetCurrentGearInfo();
+				if (gear != null)
 				{
-					float num2 = gear0.CurrentAccuracy;
-					num2 = (100f - num2) * 0.01f;
-					num *= num2;
+					float accuracyScale = gear.CurrentAccuracy;
+					accuracyScale = (100f - accuracyScale) * 0.01f;
+					baseSize *= accuracyScale;
 				}
 				if (!PlayerManager.inst.IsMinimapVisible())
 				{
 					// The drawn size is the base plus up to one more base. That extra comes from
 					// the charge value (capped at 1) or from 1 minus the aim offset.
-					float width = num;
+					float width = baseSize;
 					if (this.m_isCharging)
 					{
-						float num4 = this.m_chargeValue;
-						if (num4 > 1f)
+						float cappedCharge = this.m_chargeValue;
+						if (cappedCharge > 1f)
 						{
-							num4 = 1f;
+							cappedCharge = 1f;
 						}
-						width += num4 * num;
-						UnityEngine.Rect position2 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
+						width += cappedCharge * baseSize;
+						Rect position2 = new Rect(Screen.width / 2 - width / 2f, Screen.height / 2 - width / 2f, width, width);
 						this.DrawCrosshair(position2, component.HasAimAssist());
 						if (component.HasAimAssist())
 						{
-							UnityEngine.Rect position3 = new Rect(position2.x, position2.y + position2.height, position2.width, position2.height * 0.3f);
-							this.DrawRect(position3, new UnityEngine.Color(0f, 0f, 0f, 0.4f));
-							UnityEngine.GUI.Label(position3, component.GetTargetName());
+							Rect position3 = new Rect(position2.x, position2.y + position2.height, position2.width, position2.height * 0.3f);
+							this.DrawRect(position3, new Color(0f, 0f, 0f, 0.4f));
+							GUI.Label(position3, component.GetTargetName());
 						}
 					}
 					else
 					{
-						width += (1f - component.GetAimOffset()) * num;
-						UnityEngine.Rect position4 = new Rect((float)(Screen.width / 2) - width / 2f, (float)(Screen.height / 2) - width / 2f, width, width);
+						width += (1f - component.GetAimOffset()) * baseSize;
+						Rect position4 = new Rect(Screen.width / 2 - width / 2f, Screen.height / 2 - width / 2f, width, width);
 						this.DrawCrosshair(position4, component.HasAimAssist());
 						if (component.HasAimAssist())
 						{
-							UnityEngine.Rect position5 = new Rect(position4.x - position4.width * 0.5f, position4.y + position4.height, position4.width * 2f, position4.height * 0.6f);
-							this.DrawRect(position5, new UnityEngine.Color(0f, 0f, 0f, 0.4f));
-							UnityEngine.GUI.Label(position5, component.GetTargetName(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+							Rect position5 = new Rect(position4.x - position4.width * 0.5f, position4.y + position4.height, position4.width * 2f, position4.height * 0.6f);
+							this.DrawRect(position5, new Color(0f, 0f, 0f, 0.4f));
+							GUI.Label(position5, component.GetTargetName(), GameHolder.inst.GetSkin().GetStyle("Text16"));
 						}
 					}
 				}
@@ -814,37 +811,37 @@ public class UX_Player : Photon.MonoBehaviour
 				{
 					return;
 				}
-				UnityEngine.Rect unityEngineRect2 = this.GetButtonRect(UX_Player.GAMEBUTTON.FIRE);
+				Rect fireRect = this.GetButtonRect(GAMEBUTTON.FIRE);
 				if (component.IsAutoShoot())
 				{
-					UnityEngine.Rect position6 = new UnityEngine.Rect(unityEngineRect2.x - unityEngineRect2.width * 0.02f, unityEngineRect2.y - unityEngineRect2.height * 0.05f, unityEngineRect2.width * 1.1f, unityEngineRect2.height * 1.1f);
-					if (this.m_activeButton == UX_Player.GAMEBUTTON.FIRE)
+					Rect position6 = new Rect(fireRect.x - fireRect.width * 0.02f, fireRect.y - fireRect.height * 0.05f, fireRect.width * 1.1f, fireRect.height * 1.1f);
+					if (this.m_activeButton == GAMEBUTTON.FIRE)
 					{
-						UnityEngine.GUI.DrawTexture(position6, this.m_imgList[28]);
+						GUI.DrawTexture(position6, this.m_imgList[28]);
 					}
 					else
 					{
-						UnityEngine.GUI.DrawTexture(position6, this.m_imgList[28]);
+						GUI.DrawTexture(position6, this.m_imgList[28]);
 					}
 				}
 				else
 				{
-					UnityEngine.GUI.DrawTexture(unityEngineRect2, this.m_imgList[1]);
+					GUI.DrawTexture(fireRect, this.m_imgList[1]);
 				}
-				UnityEngine.Rect position7 = this.GetButtonRect(UX_Player.GAMEBUTTON.SCOPE);
-				UnityEngine.GUI.DrawTexture(position7, this.m_imgList[2]);
-				UnityEngine.Rect position8 = this.GetButtonRect(UX_Player.GAMEBUTTON.MELEE);
-				UnityEngine.GUI.DrawTexture(position8, this.m_imgList[3]);
-				UnityEngine.Rect position9 = this.GetButtonRect(UX_Player.GAMEBUTTON.GRENADE);
-				UnityEngine.GUI.DrawTexture(position9, this.m_imgList[4]);
-				UnityEngine.Rect position10 = this.GetButtonRect(UX_Player.GAMEBUTTON.COVER);
-				UnityEngine.GUI.DrawTexture(position10, this.m_imgList[12]);
-				UnityEngine.Rect position11 = this.GetButtonRect(UX_Player.GAMEBUTTON.RELOAD);
-				UnityEngine.GUI.DrawTexture(position11, this.m_imgList[20]);
-				UnityEngine.GUI.DrawTexture(position11, this.m_imgList[22]);
-				UnityEngine.Rect position12 = this.GetButtonRect(UX_Player.GAMEBUTTON.GEAR);
-				UnityEngine.GUI.DrawTexture(position12, this.m_imgList[21]);
-				UnityEngine.GUI.DrawTexture(position12, this.m_imgList[22]);
+				Rect position7 = this.GetButtonRect(GAMEBUTTON.SCOPE);
+				GUI.DrawTexture(position7, this.m_imgList[2]);
+				Rect position8 = this.GetButtonRect(GAMEBUTTON.MELEE);
+				GUI.DrawTexture(position8, this.m_imgList[3]);
+				Rect position9 = this.GetButtonRect(GAMEBUTTON.GRENADE);
+				GUI.DrawTexture(position9, this.m_imgList[4]);
+				Rect position10 = this.GetButtonRect(GAMEBUTTON.COVER);
+				GUI.DrawTexture(position10, this.m_imgList[12]);
+				Rect position11 = this.GetButtonRect(GAMEBUTTON.RELOAD);
+				GUI.DrawTexture(position11, this.m_imgList[20]);
+				GUI.DrawTexture(position11, this.m_imgList[22]);
+				Rect position12 = this.GetButtonRect(GAMEBUTTON.GEAR);
+				GUI.DrawTexture(position12, this.m_imgList[21]);
+				GUI.DrawTexture(position12, this.m_imgList[22]);
 				break;
 			}
 		}
@@ -854,17 +851,17 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Draws four arms outside the rect's edges, so the gap between them equals the rect size. Each
 	/// arm is 3% of the screen height long and 20% of that thick, centred on the edge midpoint.
 	/// </summary>
-	private void DrawCrosshair(UnityEngine.Rect unityEngineRect, bool isRed = false)
+	private void DrawCrosshair(Rect rect, bool isRed = false)
 	{
-		float num = (float)Screen.height * 0.03f;
-		float num2 = num * 0.2f;
-		float num3 = num2 * 0.5f;
+		float armLength = Screen.height * 0.03f;
+		float armThickness = armLength * 0.2f;
+		float halfThickness = armThickness * 0.5f;
 		int textureIndex = (!isRed) ? 18 : 23;
 		int textureIndex2 = (!isRed) ? 19 : 24;
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x - num, unityEngineRect.y + unityEngineRect.height * 0.5f - num3, num, num2), this.m_imgList[textureIndex]);
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x + unityEngineRect.width, unityEngineRect.y + unityEngineRect.height * 0.5f - num3, num, num2), this.m_imgList[textureIndex]);
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x + unityEngineRect.width * 0.5f - num3, unityEngineRect.y - num, num2, num), this.m_imgList[textureIndex2]);
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(unityEngineRect.x + unityEngineRect.width * 0.5f - num3, unityEngineRect.y + unityEngineRect.height, num2, num), this.m_imgList[textureIndex2]);
+		GUI.DrawTexture(new Rect(rect.x - armLength, rect.y + rect.height * 0.5f - halfThickness, armLength, armThickness), this.m_imgList[textureIndex]);
+		GUI.DrawTexture(new Rect(rect.x + rect.width, rect.y + rect.height * 0.5f - halfThickness, armLength, armThickness), this.m_imgList[textureIndex]);
+		GUI.DrawTexture(new Rect(rect.x + rect.width * 0.5f - halfThickness, rect.y - armLength, armThickness, armLength), this.m_imgList[textureIndex2]);
+		GUI.DrawTexture(new Rect(rect.x + rect.width * 0.5f - halfThickness, rect.y + rect.height, armThickness, armLength), this.m_imgList[textureIndex2]);
 	}
 
 	private void DrawPlayerInfo()
@@ -885,40 +882,40 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		// The panel is anchored at 47% of the width and 75% of the height. A right banner narrows
 		// it to 18% of the width.
-		UnityEngine.Rect position = new Rect((float)Screen.width * 0.47f, (float)Screen.height * 0.75f, (float)Screen.width * 0.2f, (float)Screen.height * 0.2f);
+		Rect position = new Rect(Screen.width * 0.47f, Screen.height * 0.75f, Screen.width * 0.2f, Screen.height * 0.2f);
 		if (GameHolder.inst.HasRightBanner())
 		{
-			position.width = (float)Screen.width * 0.18f;
+			position.width = Screen.width * 0.18f;
 		}
-		UnityEngine.GUI.DrawTexture(position, (component.GetWaterState() != PlayerNode.WATERSTATE.WATERUNDER) ? this.m_imgList[7] : this.m_imgList[25]);
-		UnityEngine.Rect position2 = new Rect(position.x - position.width * 0.23f, position.y + position.height * 0.08f, position.width * 0.56f, position.height * 0.4f);
-		UnityEngine.GUI.DrawTexture(position2, this.m_imgList[26]);
-		GameData.WeaponInfo ds = GameData.Instance.GetWeaponInfoByOrderIndex(slot.ModelId);
-		if (ds != null)
+		GUI.DrawTexture(position, (component.GetWaterState() != PlayerNode.WATERSTATE.WATERUNDER) ? this.m_imgList[7] : this.m_imgList[25]);
+		Rect position2 = new Rect(position.x - position.width * 0.23f, position.y + position.height * 0.08f, position.width * 0.56f, position.height * 0.4f);
+		GUI.DrawTexture(position2, this.m_imgList[26]);
+		GameData.WeaponInfo weaponInfo = GameData.Instance.GetWeaponInfoByOrderIndex(slot.ModelId);
+		if (weaponInfo != null)
 		{
-			UnityEngine.GUI.Label(new UnityEngine.Rect(position2.x + position2.width * 0.05f, position2.y + position2.height * 0.08f, position2.width, position2.height * 0.2f), ds.Name, GameHolder.inst.GetSkin().GetStyle("Text8"));
+			GUI.Label(new Rect(position2.x + position2.width * 0.05f, position2.y + position2.height * 0.08f, position2.width, position2.height * 0.2f), weaponInfo.Name, GameHolder.inst.GetSkin().GetStyle("Text8"));
 			// The weapon icon is drawn at 70% opacity. GUI.color is then set to opaque white
 			// rather than to the previous value.
-			UnityEngine.GUI.color = new UnityEngine.Color(1f, 1f, 1f, 0.7f);
-			UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(position2.x + position2.width * 0.1f, position2.y, position2.width * 0.8f, position2.height), ds.Icon);
-			UnityEngine.GUI.color = UnityEngine.Color.white;
+			GUI.color = new Color(1f, 1f, 1f, 0.7f);
+			GUI.DrawTexture(new Rect(position2.x + position2.width * 0.1f, position2.y, position2.width * 0.8f, position2.height), weaponInfo.Icon);
+			GUI.color = Color.white;
 		}
 		int ammo = slot.AmmoInMagazine;
-		UnityEngine.Rect position3 = new Rect(position.x + position.width * 0.42f, position.y + position.height * 0.15f, position.width * 0.15f, position.height * 0.16f);
-		UnityEngine.GUI.Label(position3, ammo.ToString() + "/" + slot.AmmoReserve.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
-		UnityEngine.Rect position4 = new Rect(position3.x, position3.y + position3.height, position3.width, position3.height);
-		UnityEngine.GUI.Label(position4, component.GetGrenadeCount().ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
-		UnityEngine.Rect rect = new Rect(position.x + position.width * 0.07f, position.y + position.height * 0.47f, position.width * 0.61f, position.height * 0.28f);
+		Rect position3 = new Rect(position.x + position.width * 0.42f, position.y + position.height * 0.15f, position.width * 0.15f, position.height * 0.16f);
+		GUI.Label(position3, ammo.ToString() + "/" + slot.AmmoReserve.ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+		Rect position4 = new Rect(position3.x, position3.y + position3.height, position3.width, position3.height);
+		GUI.Label(position4, component.GetGrenadeCount().ToString(), GameHolder.inst.GetSkin().GetStyle("Text16"));
+		Rect rect = new Rect(position.x + position.width * 0.07f, position.y + position.height * 0.47f, position.width * 0.61f, position.height * 0.28f);
 		// Each bar draws the full-width texture inside a group clipped to width times ratio. The
 		// bar is cut off rather than squashed.
-		float num = rect.width * component.GetHealthRatio();
-		UnityEngine.GUI.BeginGroup(new UnityEngine.Rect(rect.x, rect.y, num, rect.height));
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0f, 0f, rect.width, rect.height), this.m_imgList[8]);
-		UnityEngine.GUI.EndGroup();
-		num = rect.width * component.GetHeartRatio();
-		UnityEngine.GUI.BeginGroup(new UnityEngine.Rect(rect.x, rect.y, num, rect.height));
-		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0f, 0f, rect.width, rect.height), this.m_imgList[9]);
-		UnityEngine.GUI.EndGroup();
+		float fillWidth = rect.width * component.GetHealthRatio();
+		GUI.BeginGroup(new Rect(rect.x, rect.y, fillWidth, rect.height));
+		GUI.DrawTexture(new Rect(0f, 0f, rect.width, rect.height), this.m_imgList[8]);
+		GUI.EndGroup();
+		fillWidth = rect.width * component.GetHeartRatio();
+		GUI.BeginGroup(new Rect(rect.x, rect.y, fillWidth, rect.height));
+		GUI.DrawTexture(new Rect(0f, 0f, rect.width, rect.height), this.m_imgList[9]);
+		GUI.EndGroup();
 	}
 
 	/// <summary>
@@ -931,10 +928,10 @@ public class UX_Player : Photon.MonoBehaviour
 		{
 			return;
 		}
-		UnityEngine.Color color = UnityEngine.GUI.color;
-		UnityEngine.GUI.color = new UnityEngine.Color(color.r, color.g, color.b, this.m_scopeAlpha);
-		UnityEngine.GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.m_imgList[14]);
-		UnityEngine.GUI.color = color;
+		Color color = GUI.color;
+		GUI.color = new Color(color.r, color.g, color.b, this.m_scopeAlpha);
+		GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), this.m_imgList[14]);
+		GUI.color = color;
 	}
 
 	private void DrawHitIndicator()
@@ -952,11 +949,11 @@ public class UX_Player : Photon.MonoBehaviour
 		}
 		else
 		{
-			UnityEngine.Color color = UnityEngine.GUI.color;
-			UnityEngine.GUI.color = new UnityEngine.Color(color.r, color.g, color.b, this.m_hitAlpha);
-			float num = (float)Screen.height * 0.1f;
-			this.DrawRotated(new UnityEngine.Rect((float)(Screen.width / 2) - num * 2f, (float)Screen.height * 0.2f, num * 4f, num), this.m_hitAngle, this.m_imgList[11]);
-			UnityEngine.GUI.color = color;
+			Color color = GUI.color;
+			GUI.color = new Color(color.r, color.g, color.b, this.m_hitAlpha);
+			float num = Screen.height * 0.1f;
+			this.DrawRotated(new Rect(Screen.width / 2 - num * 2f, Screen.height * 0.2f, num * 4f, num), this.m_hitAngle, this.m_imgList[11]);
+			GUI.color = color;
 		}
 	}
 
@@ -991,19 +988,19 @@ public class UX_Player : Photon.MonoBehaviour
 				this.m_dangerAlpha = 0f;
 			}
 		}
-		UnityEngine.Color color = UnityEngine.GUI.color;
-		UnityEngine.GUI.color = new UnityEngine.Color(color.r, color.g, color.b, this.m_dangerAlpha);
-		UnityEngine.GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.m_imgList[15]);
-		UnityEngine.GUI.color = color;
+		Color color = GUI.color;
+		GUI.color = new Color(color.r, color.g, color.b, this.m_dangerAlpha);
+		GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), this.m_imgList[15]);
+		GUI.color = color;
 	}
 
 	/// <summary>
 	/// Passing NONE closes the popup, since DrawPopup and HandleTouchDown both check m_popupType.
 	/// The message text is not reset here.
 	/// </summary>
-	private void OpenPopup(UX_Player.POPUPTYPE type, string text)
+	private void OpenPopup(POPUPTYPE type, string text)
 	{
-		UnityEngine.Debug.Log("OnPopup = " + type);
+		Debug.Log("OnPopup = " + type);
 		this.m_popupIcon = this.m_imgList[27];
 		this.m_popupType = type;
 		this.m_popupTitle = text;
@@ -1015,12 +1012,12 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	private void OnPopupConfirm()
 	{
-		if (this.m_popupState == UX_Player.POPUPSTATE.LEAVE)
+		if (this.m_popupState == POPUPSTATE.LEAVE)
 		{
 			this.LeaveGame();
 		}
-		this.m_popupState = UX_Player.POPUPSTATE.NONE;
-		this.OpenPopup(UX_Player.POPUPTYPE.NONE, string.Empty);
+		this.m_popupState = POPUPSTATE.NONE;
+		this.OpenPopup(POPUPTYPE.NONE, string.Empty);
 	}
 
 	/// <summary>
@@ -1029,50 +1026,50 @@ public class UX_Player : Photon.MonoBehaviour
 	/// </summary>
 	private void DrawPopup()
 	{
-		if (this.m_popupType == UX_Player.POPUPTYPE.NONE)
+		if (this.m_popupType == POPUPTYPE.NONE)
 		{
 			return;
 		}
-		this.DrawRect(new UnityEngine.Rect(0f, 0f, (float)Screen.width, (float)Screen.height), new UnityEngine.Color(0f, 0f, 0f, 0.5f));
-		float num = (float)Screen.height * 0.075f;
-		this.DrawRect(this.m_popupRect, UnityEngine.Color.black);
-		UnityEngine.Rect unityEngineRect = new Rect(this.m_popupRect.x, this.m_popupRect.y, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
-		this.DrawRect(new UnityEngine.Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new UnityEngine.Color(1f, 0.5f, 0f, 0.8f));
-		UnityEngine.GUI.Label(unityEngineRect, this.m_popupTitle, GameHolder.inst.GetSkin().GetStyle("Text16"));
+		this.DrawRect(new Rect(0f, 0f, Screen.width, Screen.height), new Color(0f, 0f, 0f, 0.5f));
+		float rowHeight = Screen.height * 0.075f;
+		this.DrawRect(this.m_popupRect, Color.black);
+		Rect titleRect = new Rect(this.m_popupRect.x, this.m_popupRect.y, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
+		this.DrawRect(new Rect(titleRect.x, titleRect.y, titleRect.width, 2f), new Color(1f, 0.5f, 0f, 0.8f));
+		GUI.Label(titleRect, this.m_popupTitle, GameHolder.inst.GetSkin().GetStyle("Text16"));
 		if (this.m_popupIcon != null)
 		{
-			UnityEngine.Rect position = new Rect(this.m_popupRect.x + this.m_popupRect.width * 0.35f, this.m_popupRect.y + this.m_popupRect.height * 0.14f, this.m_popupRect.width * 0.3f, this.m_popupRect.height * 0.48f);
-			UnityEngine.GUI.DrawTexture(position, this.m_popupIcon);
+			Rect position = new Rect(this.m_popupRect.x + this.m_popupRect.width * 0.35f, this.m_popupRect.y + this.m_popupRect.height * 0.14f, this.m_popupRect.width * 0.3f, this.m_popupRect.height * 0.48f);
+			GUI.DrawTexture(position, this.m_popupIcon);
 		}
-		UnityEngine.GUI.color = new UnityEngine.Color(1f, 0f, 0f, 0.8f);
-		UnityEngine.Rect unityEngineRect2 = new Rect(this.m_popupRect.x, this.m_popupRect.y + this.m_popupRect.height * 0.6f, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
-		UnityEngine.GUI.Label(unityEngineRect2, this.m_popupMessage, GameHolder.inst.GetSkin().GetStyle("Text16"));
-		UnityEngine.GUI.color = UnityEngine.Color.white;
-		UnityEngine.Rect unityEngineRect3 = new Rect(this.m_popupRect.x + this.m_popupRect.width / 2f - num * 1.5f, this.m_popupRect.y + this.m_popupRect.height - num * 1.5f, num * 3f, num * 0.9f);
-		UnityEngine.Rect position2 = new Rect(unityEngineRect3.x - num * 1.6f, unityEngineRect3.y, unityEngineRect3.width, unityEngineRect3.height);
-		UnityEngine.Rect position3 = new Rect(unityEngineRect3.x + num * 1.6f, unityEngineRect3.y, unityEngineRect3.width, unityEngineRect3.height);
+		GUI.color = new Color(1f, 0f, 0f, 0.8f);
+		Rect messageRect = new Rect(this.m_popupRect.x, this.m_popupRect.y + this.m_popupRect.height * 0.6f, this.m_popupRect.width, this.m_popupRect.height * 0.12f);
+		GUI.Label(messageRect, this.m_popupMessage, GameHolder.inst.GetSkin().GetStyle("Text16"));
+		GUI.color = Color.white;
+		Rect buttonRect = new Rect(this.m_popupRect.x + this.m_popupRect.width / 2f - rowHeight * 1.5f, this.m_popupRect.y + this.m_popupRect.height - rowHeight * 1.5f, rowHeight * 3f, rowHeight * 0.9f);
+		Rect cancelRect = new Rect(buttonRect.x - rowHeight * 1.6f, buttonRect.y, buttonRect.width, buttonRect.height);
+		Rect okRect = new Rect(buttonRect.x + rowHeight * 1.6f, buttonRect.y, buttonRect.width, buttonRect.height);
 		string okText = "OK";
 		switch (this.m_popupType)
 		{
-			case UX_Player.POPUPTYPE.YESNO:
+			case POPUPTYPE.YESNO:
 			{
-				UnityEngine.Color color = UnityEngine.GUI.color;
-				UnityEngine.GUI.color = UnityEngine.Color.black;
-				UnityEngine.GUI.color = UnityEngine.Color.white;
-				if (this.DrawButton(position3, okText, UnityEngine.Color.white, true))
+				Color color = GUI.color;
+				GUI.color = Color.black;
+				GUI.color = Color.white;
+				if (this.DrawButton(okRect, okText, Color.white, true))
 				{
 					this.OnPopupConfirm();
 				}
-				if (this.DrawButton(position2, "CANCEL", UnityEngine.Color.white, true))
+				if (this.DrawButton(cancelRect, "CANCEL", Color.white, true))
 				{
-					this.OpenPopup(UX_Player.POPUPTYPE.NONE, string.Empty);
-					this.m_popupState = UX_Player.POPUPSTATE.NONE;
+					this.OpenPopup(POPUPTYPE.NONE, string.Empty);
+					this.m_popupState = POPUPSTATE.NONE;
 				}
-				UnityEngine.GUI.color = color;
+				GUI.color = color;
 				break;
 			}
-			case UX_Player.POPUPTYPE.OK:
-				if (this.DrawButton(unityEngineRect3, okText, UnityEngine.Color.white, true))
+			case POPUPTYPE.OK:
+				if (this.DrawButton(buttonRect, okText, Color.white, true))
 				{
 					this.OnPopupConfirm();
 				}
@@ -1083,19 +1080,19 @@ public class UX_Player : Photon.MonoBehaviour
 	/// <summary>
 	/// Sets GUI.color and does not restore it, so callers must reset the colour afterwards.
 	/// </summary>
-	private bool DrawButton(UnityEngine.Rect unityEngineRect, string text, UnityEngine.Color color, bool enabled = true)
+	private bool DrawButton(Rect rect, string text, Color color, bool enabled = true)
 	{
-		this.DrawRect(unityEngineRect, new UnityEngine.Color(0f, 0f, 0f, 0.5f));
+		this.DrawRect(rect, new Color(0f, 0f, 0f, 0.5f));
 		if (enabled)
 		{
-			this.DrawRect(new UnityEngine.Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new UnityEngine.Color(1f, 0.5f, 0f, 0.8f));
+			this.DrawRect(new Rect(rect.x, rect.y, rect.width, 2f), new Color(1f, 0.5f, 0f, 0.8f));
 		}
 		else
 		{
-			this.DrawRect(new UnityEngine.Rect(unityEngineRect.x, unityEngineRect.y, unityEngineRect.width, 2f), new UnityEngine.Color(0.5f, 0.5f, 0.5f, 0.8f));
+			this.DrawRect(new Rect(rect.x, rect.y, rect.width, 2f), new Color(0.5f, 0.5f, 0.5f, 0.8f));
 		}
-		UnityEngine.GUI.color = color;
-		return UnityEngine.GUI.Button(unityEngineRect, text, GameHolder.inst.GetSkin().GetStyle("Text16"));
+		GUI.color = color;
+		return GUI.Button(rect, text, GameHolder.inst.GetSkin().GetStyle("Text16"));
 	}
 
 	/// <summary>
@@ -1127,11 +1124,11 @@ public class UX_Player : Photon.MonoBehaviour
 	/// Tints the white dot texture to fill a rect with a solid colour, then restores the previous
 	/// GUI.color.
 	/// </summary>
-	private void DrawRect(UnityEngine.Rect unityEngineRect, UnityEngine.Color color)
+	private void DrawRect(Rect rect, Color color)
 	{
-		UnityEngine.Color previous = UnityEngine.GUI.color;
-		UnityEngine.GUI.color = color;
-		UnityEngine.GUI.DrawTexture(unityEngineRect, this.m_imgList[17]);
-		UnityEngine.GUI.color = previous;
+		Color previous = GUI.color;
+		GUI.color = color;
+		GUI.DrawTexture(rect, this.m_imgList[17]);
+		GUI.color = previous;
 	}
 }
