@@ -110,8 +110,8 @@ public class SoundNode : MonoBehaviour
             mWaterSoundCounter = 0.0f;
             switch (_value)
             {
-                case 340455341:
-                case 1986972818:
+                case (int)PlayerNode.MOTION.CoverLo_Idle2CoverL:
+                case (int)PlayerNode.MOTION.CoverLo_Idle2CoverR:
                     QueueEvent(1, 0.1f);
                     // Random.Range with ints excludes the upper bound, so this yields 0–9 and the
                     // extra sound plays about 30% of the time.
@@ -120,18 +120,18 @@ public class SoundNode : MonoBehaviour
                         QueueEvent(4, 0.2f);
                     }
                     break;
-                case 701453134:
-                case 1273720945:
+                case (int)PlayerNode.MOTION.CoverHi_Idle2CoverL:
+                case (int)PlayerNode.MOTION.CoverHi_Idle2CoverR:
                     QueueEvent(1, 0.0f);
                     if (mIsLocalUser && (Random.Range(0, 10) > 6))
                     {
                         QueueEvent(4, 0.1f);
                     }
                     break;
-                case 785781886:
+                case (int)PlayerNode.MOTION.Rifle_SprintLoop:
                     mIdleSoundCounter = 0.0f;
                     break;
-                case 2110663009:
+                case (int)PlayerNode.MOTION.Rolling:
                     PlaySound(2, 1.0f);
                     // Values 6–9 pass, so this plays about 40% of the time.
                     if (mIsLocalUser && (Random.Range(0, 10) > 5))
@@ -139,18 +139,18 @@ public class SoundNode : MonoBehaviour
                         PlaySound(5, 1.0f);
                     }
                     break;
-                case 2112801704:
-                case -2142500783:
-                case -1281596672:
+                case (int)PlayerNode.MOTION.Rifle_Grenade_Throw_Single3:
+                case (int)PlayerNode.MOTION.Rifle_Grenade_Throw_Single:
+                case (int)PlayerNode.MOTION.Rifle_Grenade_Throw_Single2:
                     // With the third argument true the index is passed through unchanged instead
                     // of shifted by 15.
                     PlaySound(6, 1.0f, true);
                     break;
-                case -1546996312:
+                case (int)PlayerNode.MOTION.KB_HighKO_R:
                     PlaySound(5, 1.0f, true);
                     break;
-                case -1129257368:
-                case -1039032703:
+                case (int)PlayerNode.MOTION.Fall_ToWater_InPlace:
+                case (int)PlayerNode.MOTION.Underwater_ToWater_Fwd:
                     if (!mIsLocalUser)
                     {
                         PlaySound(7, 1.0f, false);
@@ -158,8 +158,8 @@ public class SoundNode : MonoBehaviour
                     break;
                 default:
                     // mSoundTag still holds the previous value here, so this plays only when
-                    // leaving the 785781886 state.
-                    if (mSoundTag == 785781886)
+                    // leaving the Rifle_SprintLoop state.
+                    if (mSoundTag == (int)PlayerNode.MOTION.Rifle_SprintLoop)
                         PlaySound(0);
                     break;
             }
@@ -202,7 +202,7 @@ public class SoundNode : MonoBehaviour
 
         switch (mSoundTag)
         {
-            case 233574272:
+            case (int)PlayerNode.MOTION.Rifle_RunFwdLoop:
                 // Scaled by 3, so sound 0 repeats about every third of a second.
                 mWaterSoundCounter += Time.deltaTime*3.0f;
                 if (mWaterSoundCounter >= 1.0f)
@@ -211,7 +211,7 @@ public class SoundNode : MonoBehaviour
                     PlaySound(0);
                 }
                 break;
-            case 785781886:
+            case (int)PlayerNode.MOTION.Rifle_SprintLoop:
                 // Scaled by 4, so sound 6 repeats about every quarter second.
                 mWaterSoundCounter += Time.deltaTime*4.0f;
                 if (mWaterSoundCounter >= 1.0f)
@@ -229,7 +229,7 @@ public class SoundNode : MonoBehaviour
                     }
                 }
                 break;
-            case 1189482105:
+            case (int)PlayerNode.MOTION.Water_Swim_Fwd:
                 {
                     // Scaled by 2, so sound 8 repeats about every half second at 0.4 volume.
                     mIdleSoundCounter2 += Time.deltaTime * 2.0f;
