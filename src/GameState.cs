@@ -709,7 +709,7 @@ public class GameState : Photon.MonoBehaviour
 			case PlayerNode.DAMAGETYPE.WEAPON:	
 				break;
 				
-			case PlayerNode.DAMAGETYPE.HEADSHOT:	nPoint += 40;	AddFloatingScore(eKillerRule, 40, "Headshot Point +", imgType);	UX_Result.Instance.AddExp();	break;
+			case PlayerNode.DAMAGETYPE.HEADSHOT:	nPoint += 40;	AddFloatingScore(eKillerRule, 40, "Headshot Point +", imgType);	UX_Result.Instance.AddHeadshot();	break;
 			case PlayerNode.DAMAGETYPE.MELEE:		nPoint += 60;	AddFloatingScore(eKillerRule, 60, "Melee Finish Point +", imgType); UX_Result.Instance.AddGem();		break;
 			case PlayerNode.DAMAGETYPE.GRENADE:		nPoint += 30;	AddFloatingScore(eKillerRule, 30, "Grenade Point +", imgType); UX_Result.Instance.AddBonus();		break;
 		}

@@ -400,7 +400,7 @@ public partial class LobbyManager : MonoBehaviour {
 		if( userData == null)
 			return;
 		
-		StartCoroutine(NetworkCoroutines.inst.SendUserStatus(MatchSession.inst.GetUserId(), userData.Score, userData.Level, userData.Group, userData.Tier, userData.kill, userData.death, userData.SourceId, userData.Flags));
+		StartCoroutine(NetworkCoroutines.inst.SendUserStatus(MatchSession.inst.GetUserId(), userData.Score, userData.Win, userData.Lose, userData.Draw, userData.kill, userData.death, userData.Headshot, userData.SurvivalWin));
 	}
 
 	#endregion

@@ -33,14 +33,12 @@ public partial class LobbyManager : MonoBehaviour
 		if (userBtl != null) {
 			Rect heightRt = new Rect (detailRt.x, detailRt.y, detailRt.width * 0.5f, nameRt.height);
 
-			// Wins, losses, headshots and survivals are read from Level, Group, SourceId and
-			// Flags; the record panel depends on these fields carrying those counts.
-			int nWin	= userBtl.Level;
-			int nLose	= userBtl.Group;
+			int nWin	= userBtl.Win;
+			int nLose	= userBtl.Lose;
 			int nKill	= userBtl.kill;
 			int nDeath	= userBtl.death;
-			int nHead	= userBtl.SourceId;
-			int nSurvive= userBtl.Flags;
+			int nHead	= userBtl.Headshot;
+			int nSurvive= userBtl.SurvivalWin;
 
 			for (int i=0; i<3; i++) {
 				string nValueStr = nWin.ToString ();

@@ -267,8 +267,8 @@ public class NetworkCoroutines {
 		return AccountRequest( a => Server.SetItem( a, _nSlot, _nItemId, _nState, _nEquipSlot ) );
 	}
 
-	public IEnumerator SendUserStatus ( int _nSlot, int score, int level, int group, int tier, int kill, int death, int sourceId, int flags ) {
-		return AccountRequest( a => Server.SetCharacter( a, _nSlot, score, level, group, tier, kill, death, sourceId, flags ) );
+	public IEnumerator SendUserStatus ( int _nSlot, int score, int win, int lose, int draw, int kill, int death, int headshot, int survivalWin ) {
+		return AccountRequest( a => Server.SetCharacter( a, _nSlot, score, win, lose, draw, kill, death, headshot, survivalWin ) );
 	}
 
 	public IEnumerator SendItemEffectState ( int _nSlot, int _nStageId, int _nState, int _nSource ) {
@@ -339,12 +339,12 @@ public class NetworkCoroutines {
 		return AccountRequest( a => SaveAccount( a ) );
 	}
 
-	public IEnumerator SendPlayerResult ( int _nSlot, int score, int level, int group, int tier, int kill, int death, int sourceId, int flags ) {
-		return SendUserStatus( _nSlot, score, level, group, tier, kill, death, sourceId, flags );
+	public IEnumerator SendPlayerResult ( int _nSlot, int score, int win, int lose, int draw, int kill, int death, int headshot, int survivalWin ) {
+		return SendUserStatus( _nSlot, score, win, lose, draw, kill, death, headshot, survivalWin );
 	}
 
-	public IEnumerator SendRankResult ( int _nSlot, int score, int win, int lose, int kill, int killStreak, int survivalWin ) {
-		return AccountRequest( a => Server.SetRank( a, score, win, lose, kill, killStreak, survivalWin ) );
+	public IEnumerator SendRankResult ( int _nSlot, int score, int win, int lose, int kill, int headshot, int survivalWin ) {
+		return AccountRequest( a => Server.SetRank( a, score, win, lose, kill, headshot, survivalWin ) );
 	}
 	#endregion
 

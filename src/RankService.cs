@@ -27,7 +27,7 @@ public class RankService
         public int gold;//gold
         public int kill;
 
-        public int killStreak;
+        public int headshot;
         public int survivalWin;
     }
 
@@ -50,7 +50,7 @@ public class RankService
     /// rank throws.
     /// </summary>
     public void AddRankBoardData(int rank, string name, int country, int win, int lose, int score, 
-                                  int exp, int gold, int kill, int killStreak, int survivalWin)
+                                  int exp, int gold, int kill, int headshot, int survivalWin)
     {
         if (rank >= infoList.Count)
         {
@@ -64,7 +64,7 @@ public class RankService
             val.exp = exp;
             val.gold = gold;
             val.kill = kill;
-            val.killStreak = killStreak;
+            val.headshot = headshot;
             val.survivalWin = survivalWin;
 
             infoList.Add(val);
@@ -80,7 +80,7 @@ public class RankService
             infoList[rank].exp = exp;
             infoList[rank].gold = gold;
             infoList[rank].kill = kill;
-            infoList[rank].killStreak = killStreak;
+            infoList[rank].headshot = headshot;
             infoList[rank].survivalWin = survivalWin;
         }
     }
@@ -116,7 +116,7 @@ public class RankService
     /// values.
     /// </summary>
     public void SetRankMySelfData(int rank, int score, int exp, int gold, 
-        int kill, int killStreak, int survivalWin)
+        int kill, int headshot, int survivalWin)
     {
         if (myInfo == null)
             myInfo = new RankBoardData();
@@ -127,7 +127,7 @@ public class RankService
 
         myInfo.gold = gold;
         myInfo.kill = kill;
-        myInfo.killStreak = killStreak;
+        myInfo.headshot = headshot;
 
         myInfo.survivalWin = survivalWin;
     }

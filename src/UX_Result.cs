@@ -41,7 +41,7 @@ public class UX_Result : MonoBehaviour {
     private float m_fTimer      = 0f;
     private int m_addGoldVal    = 0;
     private int m_addExpVal     = 0;
-    private int m_addKillVal    = 0;
+    private int m_addHeadshotVal    = 0;
     private int m_addGemVal     = 0;
     private int m_addBonusVal   = 0;
     private int m_rankVal       = 1;                     // 순위
@@ -151,8 +151,8 @@ public class UX_Result : MonoBehaviour {
     }
 
     //------------------------------------------------------------------
-    public void AddExp( ) {
-        m_addKillVal ++;
+    public void AddHeadshot( ) {
+        m_addHeadshotVal ++;
     }
 
     //------------------------------------------------------------------
@@ -209,7 +209,7 @@ public class UX_Result : MonoBehaviour {
         // massive data
         pLVInfo.kill += m_killVal;
         pLVInfo.death += m_deadVal;
-        pLVInfo.SourceId += m_addKillVal;
+        pLVInfo.Headshot += m_addHeadshotVal;
 
 
         // 랭킹 정보 갱신       
@@ -218,13 +218,13 @@ public class UX_Result : MonoBehaviour {
         // 점수 랭킹
         pAccountData.score += m_scoreVal/10;
         pAccountData.kill += m_killVal;
-        pAccountData.killStreak += m_addKillVal;
+        pAccountData.headshot += m_addHeadshotVal;
 
         // 서바이벌
         GameModeManager.GAMEMODE gameMode = GameModeManager.inst.GetGameMode();
         if( gameMode == GameModeManager.GAMEMODE.SURVIVAL ) {
             if( m_rankVal == 1 ) {
-                pLVInfo.Flags ++;
+                pLVInfo.SurvivalWin ++;
                 pAccountData.survivalWin ++;
             }
         }
@@ -232,15 +232,15 @@ public class UX_Result : MonoBehaviour {
         if ( m_resultType != RESULTTYPE.INVALID ) {
             switch( m_resultType ) {
                 case RESULTTYPE.WIN:
-                    pLVInfo.Level ++;
+                    pLVInfo.Win ++;
                     pAccountData.win ++;
                     break;
                 case RESULTTYPE.LOST:
-                    pLVInfo.Group ++;
+                    pLVInfo.Lose ++;
                     pAccountData.lose ++;
                     break;
                 case RESULTTYPE.DRAW:
-                    pLVInfo.Tier ++;
+                    pLVInfo.Draw ++;
                     break;
             }
         }  
@@ -268,13 +268,13 @@ public class UX_Result : MonoBehaviour {
         StartCoroutine( NetworkCoroutines.inst.SendPlayerResult( 
                                                     MatchSession.inst.GetCharacterSlot(),
                                                     pLVInfo.Score,
-                                                    pLVInfo.Level,
-                                                    pLVInfo.Group,
-                                                    pLVInfo.Tier,
+                                                    pLVInfo.Win,
+                                                    pLVInfo.Lose,
+                                                    pLVInfo.Draw,
                                                     pLVInfo.kill,
                                                     pLVInfo.death,
-                                                    pLVInfo.SourceId,
-                                                    pLVInfo.Flags ) );
+                                                    pLVInfo.Headshot,
+                                                    pLVInfo.SurvivalWin ) );
     }
 
     //------------------------------------------------------------------
@@ -292,7 +292,7 @@ public class UX_Result : MonoBehaviour {
                                                     pUserRank.win,
                                                     pUserRank.lose,
                                                     pUserRank.kill,
-                                                    pUserRank.killStreak,
+                                                    pUserRank.headshot,
                                                     pUserRank.survivalWin ) );
     }
 

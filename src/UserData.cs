@@ -92,19 +92,19 @@ public class UserData {
     /// Overwrites every field of an existing player but keeps its effects and item slots. A new
     /// player gets empty effect maps and one zero-count slot per ITEMSLOT value.
     /// </summary>
-    public void ModifyHeroInfo(int id, int score, int level, int group, int tier, int kill, int death, int sourceId, int flags)
+    public void ModifyHeroInfo(int id, int score, int win, int lose, int draw, int kill, int death, int headshot, int survivalWin)
     {
         if (heroInfoMap.ContainsKey(id))
         {
             heroInfoMap[id].Id = id;
             heroInfoMap[id].Score = score;
-            heroInfoMap[id].Level = level;
-            heroInfoMap[id].Group = group;
-            heroInfoMap[id].Tier = tier;
+            heroInfoMap[id].Win = win;
+            heroInfoMap[id].Lose = lose;
+            heroInfoMap[id].Draw = draw;
             heroInfoMap[id].kill = kill;
             heroInfoMap[id].death = death;
-            heroInfoMap[id].SourceId = sourceId;
-            heroInfoMap[id].Flags = flags;
+            heroInfoMap[id].Headshot = headshot;
+            heroInfoMap[id].SurvivalWin = survivalWin;
 
             return;
         }
@@ -112,13 +112,13 @@ public class UserData {
         Player newInfo = new Player();
         newInfo.Id = id;
         newInfo.Score = score;
-        newInfo.Level = level;
-        newInfo.Group = group;
-        newInfo.Tier = tier;
+        newInfo.Win = win;
+        newInfo.Lose = lose;
+        newInfo.Draw = draw;
         newInfo.kill = kill;
         newInfo.death = death;
-        newInfo.SourceId = sourceId;
-        newInfo.Flags = flags;
+        newInfo.Headshot = headshot;
+        newInfo.SurvivalWin = survivalWin;
 
         newInfo.Effects = new Dictionary<int, StatusEffect>();
 
@@ -519,13 +519,13 @@ public class UserData {
     {
         public int Id;
         public int Score;
-        public int Level;
-        public int Group;
-        public int Tier;
+        public int Win;
+        public int Lose;
+        public int Draw;
         public int kill;
         public int death;
-        public int SourceId;
-        public int Flags;
+        public int Headshot;
+        public int SurvivalWin;
         public Dictionary<int, StatusEffect> Effects;
         public Dictionary<int, ItemSlotEntry> ItemSlots;
         public Dictionary<int, ItemEffect> ItemEffects;

@@ -100,7 +100,7 @@ public class NetworkTests : IDisposable
 		RankService.RankBoardData me = RankService.inst.GetRankMySelfData();
 		Assert.Equal("alice", RankService.inst.GetRankBoardData(me.rank - 1).name);
 		Assert.Equal(5, me.win);
-		Assert.Equal(6, me.killStreak);
+		Assert.Equal(6, me.headshot);
 	}
 
 	[Fact]
